@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class Garden_Items : MonoBehaviour
+{
+    void Start()
+    {   
+    }
+
+   
+    void Update()
+    {
+    }
+}

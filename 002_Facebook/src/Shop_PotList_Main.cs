@@ -1,0 +1,270 @@
+using Syderex.CodeExtensions;
+using UnityEngine;
+
+/// <summary>
+/// Builds the seed list for a pot by reusing the grid's children in order. Random seeds come first,
+/// then event seeds, then normal seeds.
+/// </summary>
+public class Shop_PotList_Main : MonoBehaviour
+{
+	public GameObject Object_Grid;
+
+	public GameObject Object_Detail_view;
+
+	public UIScrollView Panel_Drag;
+
+	public int Set_Pot_ID;
+
+	private string Select_slot_id;
+
+	private string[] LoadPotCoolTimeData;
+
+	private int m_SeedCounter;
+
+	/// <summary>
+	/// The counter must be reset before building, because AddSeed uses it as the index of the next
+	/// child.
+	/// </summary>
+	public void ShowWindow(int pot_id, string select_id = "0")
+	{
+		m_SeedCounter = 0;
+		Set_Pot_ID = pot_id;
+		Select_slot_id = select_id;
+		// Index 3 of the cool-time data is compared with seed item ids and index 4 with "0" to
+		// mark the growing seed.
+		LoadPotCoolTimeData = msystem.LoadCoolTime(Memory.Instance.pot_id[Set_Pot_ID]);
+		CreateSeedBoard();
+	}
+
+	/// <summary>
+	/// The scroll position is stored so the list can be restored the next time it opens.
+	/// </summary>
+	public void CloseWin()
+	{
+		Memory.Instance.ScrollValue_SeedList = Panel_Drag.horizontalScrollBar.value;
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
+		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
+	}
+
+	private void CreateSeedBoard()
+	{
+		Shop_PotList_Item[] componentsInChildren = Object_Grid.GetComponentsInChildren<Shop_PotList_Item>();
+		foreach (Shop_PotList_Item shop_PotList_Item in componentsInChildren)
+		{
+			// Clearing tweenTarget on every slot stops leftover button tweens from the previous
+			// build from acting on reused slots.
+			shop_PotList_Item.transform.Find("ngui_slot").GetComponent<UIButton>().tweenTarget = null;
+		}
+		AddRandomSeed();
+		AddEventSeed();
+		AddNormalSeed();
+		// Hiding runs after all adds, so only the children beyond the number filled are turned
+		// off.
+		HideUnusedSlots();
+		Object_Grid.GetComponent<UIGrid>().repositionNow = true;
+		Object_Detail_view.GetComponent<Shop_PotList_Detail>().ShowInfo(Set_Pot_ID, Select_slot_id);
+		GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
+	}
+
+	private void InitScrollView()
+	{
+		Panel_Drag.ResetPosition();
+		Panel_Drag.horizontalScrollBar.value = Memory.Instance.ScrollValue_SeedList;
+	}
+
+	/// <summary>
+	/// The rows are read by index from 0 to Count-1, so the keys must be contiguous from 0.
+	/// </summary>
+	private void AddRandomSeed()
+	{
+		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> dictionary = msystem.LoadSeedDataTypeDictionaryAllLows("0");
+		if (dictionary == null || dictionary.Count <= 0)
+		{
+			return;
+		}
+		for (int i = 0; i < dictionary.Count; i++)
+		{
+			if (!dictionary[i]["show"].Equals("1"))
+			{
+				continue;
+			}
+			// In review mode only rows whose seed_type is "random" are listed.
+			if (Memory.Instance.ReviewMode)
+			{
+				if (dictionary[i]["seed_type"] == "random")
+				{
+					AddSeed(dictionary[i]);
+				}
+			}
+			else
+			{
+				AddSeed(dictionary[i]);
+			}
+		}
+	}
+
+	private void AddEventSeed()
+	{
+		System.Collections.Generic.List<EventState> list_evtstate_Seed = UnDisposableObjectsManager.m_obj_EventManager.GetComponent<EventManager>().m_list_evtstate_Seed;
+		for (int i = 0; i < list_evtstate_Seed.Count; i++)
+		{
+			// Event seeds are left out entirely in review mode.
+			if (!Memory.Instance.ReviewMode)
+			{
+				AddSeed(msystem.LoadSeedDataTypeDictionary(list_evtstate_Seed[i].excute_id.ToString()), arg_Event: true);
+			}
+		}
+	}
+
+	private void AddNormalSeed()
+	{
+		// Rows are fetched by their index as a string key, from 0 to the row count minus 1.
+		int dBDataCount = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDBDataCount("db_seed_list");
+		UnityEngine.Debug.Log("AddNormalSeed : " + dBDataCount);
+		for (int i = 0; i < dBDataCount; i++)
+		{
+			System.Collections.Generic.Dictionary<string, string> dataRow = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_seed_list", i.ToString());
+			// Rows with "item_id" equal to "0" are random seeds, already added, so they are
+			// skipped here.
+			if (dataRow["item_id"].Equals("0"))
+			{
+				continue;
+			}
+			// Review mode ignores "show" and lists groups up to ReviewGroupLimit.
+			if (Memory.Instance.ReviewMode)
+			{
+				if (dataRow["item_id"].ToInt() <= Memory.Instance.ReviewGroupLimit)
+				{
+					AddSeed(dataRow);
+				}
+			}
+			else if (dataRow["show"].Equals("1"))
+			{
+				AddSeed(dataRow);
+			}
+			else if (dataRow["show"].Equals("2") && msystem.LoadSeedShopData()[dataRow["item_id"].ToInt()] != "0")
+			{
+				AddSeed(dataRow);
+			}
+		}
+	}
+
+	private void HideUnusedSlots()
+	{
+		for (int i = 0; i < Object_Grid.transform.childCount; i++)
+		{
+			if (i >= m_SeedCounter)
+			{
+				Object_Grid.transform.GetChild(i).gameObject.SetActive(false);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Fills the next unused grid child. More seeds than children would make GetChild throw.
+	/// </summary>
+	private void AddSeed(System.Collections.Generic.Dictionary<string, string> arg_SeedInfo, bool arg_Event = false)
+	{
+		GameObject obj = Object_Grid.transform.GetChild(m_SeedCounter).gameObject;
+		obj.SetActive(true);
+		// The slot whose position matches the selected id starts toggled on.
+		if (Select_slot_id.ToInt() == m_SeedCounter)
+		{
+			obj.transform.Find("ngui_slot").GetComponent<UIToggle>().value = true;
+		}
+		if (LoadPotCoolTimeData[4] == "0" && LoadPotCoolTimeData[3] == arg_SeedInfo["item_id"])
+		{
+			obj.transform.Find("now_growing").gameObject.SetActive(true);
+		}
+		else
+		{
+			obj.transform.Find("now_growing").gameObject.SetActive(false);
+		}
+		// Both "-" and "0" mean no grade, so no star sprite is requested.
+		if (arg_SeedInfo["seed_grade"] == "-" || arg_SeedInfo["seed_grade"] == "0")
+		{
+			obj.transform.Find("grade").gameObject.SetActive(false);
+		}
+		else
+		{
+			obj.transform.Find("grade").gameObject.SetActive(true);
+			obj.transform.Find("grade").GetComponent<tk2dBaseSprite>().SetSprite(string.Format("UI_grade_star_{0}", arg_SeedInfo["seed_grade"]));
+		}
+		// Reset first, because reused slots may still show the marker from an earlier build.
+		obj.transform.Find("complete").gameObject.SetActive(false);
+		if (arg_SeedInfo["item_id"] == "0")
+		{
+			obj.transform.Find("have_bg").gameObject.SetActive(false);
+		}
+		else
+		{
+			System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> dictionary = msystem.MandrakeListCreate(arg_SeedInfo["item_id"]);
+			int num = 0;
+			for (int i = 0; i < dictionary.Count; i++)
+			{
+				int mandCount = msystem.GetMandCount(dictionary[i]["type"].ToInt(), dictionary[i]["id"].ToInt());
+				if (mandCount > 0)
+				{
+					num++;
+				}
+			}
+			// The seed is complete only when every mandrake in its group has a count above 0. An
+			// empty group also counts as complete.
+			if (dictionary.Count == num)
+			{
+				obj.transform.Find("complete").gameObject.SetActive(true);
+			}
+			if (msystem.LoadSeedShopData()[arg_SeedInfo["item_id"].ToInt()] == "0")
+			{
+				obj.transform.Find("have_bg").gameObject.SetActive(false);
+			}
+			else
+			{
+				obj.transform.Find("have_bg").gameObject.SetActive(true);
+				if (arg_Event)
+				{
+					obj.transform.Find("have_bg").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "seed_event");
+				}
+				else
+				{
+					obj.transform.Find("have_bg").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "seed_have");
+				}
+			}
+		}
+		// Event seeds always show the event icon, whatever their "hot" value.
+		if (arg_Event)
+		{
+			obj.transform.Find("state_icon").gameObject.SetActive(true);
+			obj.transform.Find("state_icon").GetComponent<LocalizingImage>().ResetLocalizingImage(msystem.Hot_icon_name("event"));
+		}
+		else if (msystem.Hot_icon_name(arg_SeedInfo["hot"]) == "-")
+		{
+			obj.transform.Find("state_icon").gameObject.SetActive(false);
+		}
+		else
+		{
+			obj.transform.Find("state_icon").gameObject.SetActive(true);
+			obj.transform.Find("state_icon").GetComponent<LocalizingImage>().ResetLocalizingImage(msystem.Hot_icon_name(arg_SeedInfo["hot"]));
+		}
+		tk2dBaseSprite component = obj.transform.Find("0_icon").GetComponent<tk2dBaseSprite>();
+		component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, arg_SeedInfo["sprite"]);
+		// The item stores the row's "id", not its "item_id"; the detail view later resolves it
+		// back to seed data.
+		obj.GetComponent<Shop_PotList_Item>().item_id = arg_SeedInfo["id"];
+		obj.GetComponent<Shop_PotList_Item>().pot_id = Set_Pot_ID;
+		obj.GetComponent<Shop_PotList_Item>().m_Event = arg_Event;
+		m_SeedCounter++;
+	}
+
+	/// <summary>
+	/// Unloads the retained icon bundle, if any, and clears the back-button flag.
+	/// </summary>
+	private void ResetBackbutton()
+	{
+		if (Memory.Instance.get_AssetBundle_IconPotInfo != null)
+		{
+			Memory.Instance.get_AssetBundle_IconPotInfo.Unload(unloadAllLoadedObjects: true);
+		}
+		Memory.Instance.BackButton = false;
+	}
+}
