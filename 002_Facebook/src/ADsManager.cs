@@ -190,7 +190,7 @@ public static ADsManager Instance
 
   public void Result_Request_Permission(AndroidNative_Manager.PERMISSION_RESULT result)
   {
-    if(result == AndroidNative_Manager.PERMISSION_RESULT.Granted)
+    if(result == AndroidNative_Manager.PERMISSION_RESULT.Success)
     {
       Debug.Log("===== Check permission Tapjoy 3 ======");
       Initialize_Tapjoy();

@@ -47,9 +47,9 @@ public class Account_StartGame : MonoBehaviour
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
 
 		if( Application.platform == RuntimePlatform.Android )
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(551), msystem.TextLoad(3), this.gameObject , "ConfirmStartFB" , "CancelLogin");
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(551), msystem.TextLoad(3), this.gameObject , "ConfirmStartGameServices" , "CancelLogin");
 		else
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(550), msystem.TextLoad(3), this.gameObject , "ConfirmStartFB" , "CancelLogin");
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(550), msystem.TextLoad(3), this.gameObject , "ConfirmStartGameServices" , "CancelLogin");
 	}
 
 	// 페이스북 로그인
@@ -132,7 +132,7 @@ public class Account_StartGame : MonoBehaviour
 		{
 			string[] strTemp = result.Split(new char[] {'?'});
 
-			GameObject.Find("TitlePanel").GetComponent<title_gamestart>().Login_Account(strTemp[1], strTemp[2], 1);
+			GameObject.Find("TitlePanel").GetComponent<title_gamestart>().Login_Account(strTemp[0], strTemp[1], 1, null);
 			CloseWin();
 		}
 	}

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 /// alerts wait their turn.
 /// </summary>
 public class Main_Control : MonoBehaviour {
+	public enum ALERT_MODE { OK = 0, YES_NO = 5 }
 	public GameObject panel_alert;
 	public GameObject panel_confirm;
 	public GameObject panel_confirm_2;

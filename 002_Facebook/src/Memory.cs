@@ -193,6 +193,7 @@ public class Memory  {
 	public int Tutorail_step = 0;
 	public int Push_ID = 0;
 	
+	public const string LOCAL_FRIENDDATA_KEY = "LFDFL";
 	public string AssetBundlesFolder = "null";
 	public string AssetBundlesUpdateList = "null";
 	public string AssetBundlesVoiceList = "null";

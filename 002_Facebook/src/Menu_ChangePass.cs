@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using HttpRequester_ForStructure;
+using static HttpRequester_ForStructure;
 
 /// <summary>
 /// Password-reset window. The new password can only be sent after the server has accepted the

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 using UnityEngine;
-using HttpRequester_ForStructure;
+using static HttpRequester_ForStructure;
 
 /// <summary>
 /// Settings window. Each toggle handler flips the stored value and then calls ResetToggle, so the

@@ -132,7 +132,7 @@ public class Tamhum_goguma_main : MonoBehaviour
         post_data.Add("slot_6_mandrake_type", "5");
         post_data.Add("slot_6_mandrake_id", Memory.Instance.TreasureMandrakeList[5]["id"]);
 
-        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured(url_pass, post_data, SetTreasureHuntResult, Fail_Connect);
+        UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ResetTreasureHuntResponse>(url_pass, post_data, SetTreasureHuntResult, Fail_Connect);
     }
 
 	private void SetTreasureHuntResult(ResetTreasureHuntResponse result)
@@ -332,7 +332,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 	
 	void ConfirmSelectUseStar(List<string> setPriceList)
 	{
-		Dictionary<int,int>			user_money_list		= msystem.LoadUserData();
+		int[]			user_money_list		= msystem.LoadUserData();
 		if (user_money_list[setPriceList[0].ToInt()] >= setPriceList[1].ToInt())
 		{
 			use_star	= setPriceList[1];
@@ -681,7 +681,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 		post_data.Add("reward_material_item_id_2",                 get_box_result_matt_id_2);
 		post_data.Add("reward_material_item_count_2",              get_box_result_matt_count_2.ToString());
 		post_data.Add("reward_mandrake_composite_id",			"0");
-		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured(url_pass, post_data, ResultTreasureHunt, Fail_Connect);
+		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<CompleteTreasureHuntResponse_v2>(url_pass, post_data, ResultTreasureHunt, Fail_Connect);
 	}
 	
 	void ResultAddBoxItems(Dictionary<string, string> getItemData)

@@ -1,0 +1,82 @@
+// Stand-in for UnityEngine.AndroidJavaClass/AndroidJavaObject: there is no Java here; constructing works, Call/CallStatic only log, Call<T>/GetStatic<T> return default(T) (a new AndroidJavaObject for AndroidJavaObject so call chains go on).
+using System;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject : IDisposable
+	{
+		protected string m_ClassName;
+
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			m_ClassName = className;
+		}
+
+		static T Default<T>()
+		{
+			if (typeof(T) == typeof(AndroidJavaClass)) return (T)(object)new AndroidJavaClass("java.lang.Object");
+			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
+			return default(T);
+		}
+
+		static string Args(object[] args)
+		{
+			if (args == null) return "";
+			string[] s = new string[args.Length];
+			for (int i = 0; i < args.Length; i++) s[i] = args[i] == null ? "null" : args[i].ToString();
+			return string.Join(", ", s);
+		}
+
+		public void Call(string methodName, params object[] args)
+		{
+			Debug.Log("AndroidJavaObject(" + m_ClassName + ")." + methodName + "(" + Args(args) + ") (no Java here)");
+		}
+
+		public T Call<T>(string methodName, params object[] args)
+		{
+			Call(methodName, args);
+			return Default<T>();
+		}
+
+		public void CallStatic(string methodName, params object[] args)
+		{
+			Debug.Log("AndroidJavaClass(" + m_ClassName + ")." + methodName + "(" + Args(args) + ") (no Java here)");
+		}
+
+		public T CallStatic<T>(string methodName, params object[] args)
+		{
+			CallStatic(methodName, args);
+			return Default<T>();
+		}
+
+		public T Get<T>(string fieldName) { return Default<T>(); }
+		public void Set<T>(string fieldName, T val) { }
+		public T GetStatic<T>(string fieldName) { return Default<T>(); }
+		public void SetStatic<T>(string fieldName, T val) { }
+		public IntPtr GetRawObject() { return IntPtr.Zero; }
+		public IntPtr GetRawClass() { return IntPtr.Zero; }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+
+	public class AndroidJavaProxy
+	{
+		public readonly string javaInterfaceName;
+		public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
+	}
+
+	public class AndroidJavaException : Exception
+	{
+		public AndroidJavaException(string message) : base(message) { }
+	}
+
+	public static class AndroidJNI
+	{
+		public static int AttachCurrentThread() { return 0; }
+		public static int DetachCurrentThread() { return 0; }
+	}
+}

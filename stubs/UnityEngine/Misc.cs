@@ -1,0 +1,401 @@
+// Stand-in for Unity's small static services and attributes: Debug, Time, Input, Application, Screen, ScreenCapture, enums and inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	//============================================================ Debug
+
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+	public static class Debug
+	{
+		public static bool isDebugBuild { get { return true; } }
+
+		static void Write(string kind, object message)
+		{
+			Console.Out.WriteLine("[" + kind + "] " + (message == null ? "Null" : message.ToString()));
+		}
+
+		public static void Log(object message) { Write("Log", message); }
+		public static void Log(object message, Object context) { Write("Log", message); }
+		public static void LogWarning(object message) { Write("Warning", message); }
+		public static void LogWarning(object message, Object context) { Write("Warning", message); }
+		public static void LogError(object message) { Write("Error", message); }
+		public static void LogError(object message, Object context) { Write("Error", message); }
+		public static void LogFormat(string format, params object[] args) { Write("Log", string.Format(format, args)); }
+		public static void LogWarningFormat(string format, params object[] args) { Write("Warning", string.Format(format, args)); }
+		public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args)); }
+		public static void LogException(Exception exception) { Engine.LogException(exception); }
+		public static void LogException(Exception exception, Object context) { Engine.LogException(exception); }
+		public static void Assert(bool condition) { if (!condition) Write("Assert", "Assertion failed"); }
+		public static void Assert(bool condition, object message) { if (!condition) Write("Assert", message); }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+		public static void Break() { }
+	}
+
+	//============================================================ Time
+
+	public static class Time
+	{
+		static float s_Time, s_DeltaTime, s_UnscaledDeltaTime, s_UnscaledTime, s_LevelLoadTime;
+		static int s_FrameCount;
+
+		public static float time { get { return s_Time; } }
+		public static float deltaTime { get { return s_DeltaTime; } }
+		public static float smoothDeltaTime { get { return s_DeltaTime; } }
+		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
+		public static float unscaledTime { get { return s_UnscaledTime; } }
+		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
+		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
+		public static float fixedTime { get { return s_Time; } }
+		public static int frameCount { get { return s_FrameCount; } }
+		public static float timeScale { get; set; } = 1f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public static float maximumDeltaTime { get; set; } = 0.3333333f;
+		public static int captureFramerate { get; set; }
+
+		internal static void Advance(float dt)
+		{
+			s_FrameCount++;
+			s_UnscaledDeltaTime = dt;
+			s_UnscaledTime += dt;
+			s_DeltaTime = dt * timeScale;
+			s_Time += s_DeltaTime;
+		}
+
+		internal static void OnLevelLoaded() { s_LevelLoadTime = s_Time; }
+
+		internal static void ResetClock()
+		{
+			s_Time = s_DeltaTime = s_UnscaledDeltaTime = s_UnscaledTime = s_LevelLoadTime = 0f;
+			s_FrameCount = 0;
+			timeScale = 1f;
+		}
+	}
+
+	//============================================================ Input
+
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 rawPosition { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+
+		internal static void Press(KeyCode key) { s_Pending.Add(key); }
+
+		internal static void BeginFrame()
+		{
+			s_Down = new HashSet<KeyCode>(s_Pending);
+			s_Pending.Clear();
+		}
+
+		internal static void EndFrame() { s_Down.Clear(); }
+
+		internal static void ResetKeys()
+		{
+			s_Pending.Clear();
+			s_Down.Clear();
+		}
+
+		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
+		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return s_Down.Contains(key); }
+		public static bool GetKeyDown(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKeyDown(k); }
+		public static bool GetKey(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKey(k); }
+		public static bool GetKeyUp(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKeyUp(k); }
+		public static bool GetButtonDown(string buttonName) { return false; }
+		public static bool GetButton(string buttonName) { return false; }
+		public static bool GetButtonUp(string buttonName) { return false; }
+		public static float GetAxis(string axisName) { return 0f; }
+		public static bool anyKey { get { return s_Down.Count > 0; } }
+		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
+
+		public static int touchCount { get { return 0; } }
+		public static Touch[] touches { get { return new Touch[0]; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static bool touchSupported { get { return true; } }
+		public static bool multiTouchEnabled { get; set; } = true;
+
+		public static Vector3 mousePosition { get; set; }
+		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static Vector3 acceleration { get { return Vector3.zero; } }
+		public static string inputString { get { return ""; } }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+		N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+		Delete = 127, KeypadEnter = 271, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277,
+		Home = 278, End = 279, PageUp = 280, PageDown = 281,
+		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
+		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308, Menu = 319,
+		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329
+	}
+
+	//============================================================ Application
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+	}
+
+	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+	public static class Application
+	{
+		public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
+
+		public static RuntimePlatform platform { get { return Engine.Platform; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isMobilePlatform { get { return Engine.Platform == RuntimePlatform.Android || Engine.Platform == RuntimePlatform.IPhonePlayer; } }
+		public static bool isFocused { get { return true; } }
+		public static string version { get { return "1.0"; } }
+		public static string unityVersion { get { return "2018.4.0f1"; } }
+		public static string identifier { get { return "com.stand-in.game"; } }
+		public static string bundleIdentifier { get { return identifier; } }
+		public static string productName { get { return "Game"; } }
+		public static string companyName { get { return "Stand-in"; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.Korean; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string p = Engine.PersistentRoot;
+				Directory.CreateDirectory(p);
+				return p;
+			}
+		}
+
+		public static string temporaryCachePath
+		{
+			get
+			{
+				string p = Path.Combine(Engine.PersistentRoot, "Cache");
+				Directory.CreateDirectory(p);
+				return p;
+			}
+		}
+
+		public static string dataPath { get { return Engine.DataPath; } }
+		public static string streamingAssetsPath { get { return Path.Combine(Engine.DataPath, "StreamingAssets"); } }
+
+		public static void OpenURL(string url)
+		{
+			Engine.OpenedUrls.Add(url);
+			Debug.Log("Application.OpenURL: " + url);
+		}
+
+		public static void Quit()
+		{
+			Engine.QuitRequested = true;
+			Debug.Log("Application.Quit");
+		}
+
+		public static void Unload()
+		{
+			Engine.QuitRequested = true;
+			Debug.Log("Application.Unload");
+		}
+
+		public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
+		{
+			string file = Path.Combine(persistentDataPath, "advertising_id.txt");
+			if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString());
+			delegateMethod(File.ReadAllText(file).Trim(), true, "");
+			return true;
+		}
+
+		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManagement.SceneManager.LoadSceneAsync(levelName); }
+		public static string loadedLevelName { get { return Engine.ActiveSceneName; } }
+		public static void CaptureScreenshot(string filename) { ScreenCapture.CaptureScreenshot(filename); }
+	}
+
+	//============================================================ Screen
+
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 720;
+		public static int height { get; set; } = 1280;
+		public static float dpi { get { return 320f; } }
+		public static bool fullScreen { get; set; } = true;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static bool autorotateToPortrait { get; set; } = true;
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; }
+		public static bool autorotateToLandscapeRight { get; set; }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
+
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+	}
+
+	//============================================================ ScreenCapture
+
+	public static class ScreenCapture
+	{
+		// A blank 1x1 PNG.
+		internal static readonly byte[] BlankPng = Convert.FromBase64String(
+			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
+
+		// As on a phone: the file (a blank image here) appears under persistentDataPath at the end of the frame.
+		public static void CaptureScreenshot(string filename)
+		{
+			Engine.s_PendingScreenshots.Add(filename);
+		}
+
+		public static void CaptureScreenshot(string filename, int superSize) { CaptureScreenshot(filename); }
+
+		internal static void WritePending()
+		{
+			foreach (string f in Engine.s_PendingScreenshots)
+			{
+				string path = Path.IsPathRooted(f) ? f : Path.Combine(Application.persistentDataPath, f);
+				Directory.CreateDirectory(Path.GetDirectoryName(path));
+				File.WriteAllBytes(path, BlankPng);
+			}
+			Engine.s_PendingScreenshots.Clear();
+		}
+	}
+
+	//============================================================ Attributes
+
+	public class PropertyAttribute : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName) { }
+		public AddComponentMenu(string menuName, int order) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class DisallowMultipleComponent : Attribute { }
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class RangeAttribute : PropertyAttribute
+	{
+		public readonly float min, max;
+		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class HeaderAttribute : PropertyAttribute
+	{
+		public readonly string header;
+		public HeaderAttribute(string header) { this.header = header; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TooltipAttribute : PropertyAttribute
+	{
+		public readonly string tooltip;
+		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+	}
+
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class SpaceAttribute : PropertyAttribute
+	{
+		public SpaceAttribute() { }
+		public SpaceAttribute(float height) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class TextAreaAttribute : PropertyAttribute
+	{
+		public TextAreaAttribute() { }
+		public TextAreaAttribute(int minLines, int maxLines) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)]
+	public class MultilineAttribute : PropertyAttribute
+	{
+		public MultilineAttribute() { }
+		public MultilineAttribute(int lines) { }
+	}
+
+	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+	public sealed class ContextMenu : Attribute
+	{
+		public ContextMenu(string itemName) { }
+	}
+}
+
+namespace UnityEngine.Serialization
+{
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+	public class FormerlySerializedAsAttribute : Attribute
+	{
+		public FormerlySerializedAsAttribute(string oldName) { }
+	}
+}

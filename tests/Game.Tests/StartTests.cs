@@ -1,0 +1,108 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Jobs 1-4: the logo, the version gate, the bundle update and the notices, from the Player's start.
+public class StartTests
+{
+	static GameObject Clone(string name)
+	{
+		return Engine.RootObjects.LastOrDefault(o => o.name == name + "(Clone)");
+	}
+
+	static string Label(GameObject panel, string child)
+	{
+		return panel.transform.Find(child).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void Launch_FadesTheLogoAndLoadsTheUpdateScene()
+	{
+		using (Player player = new Player())
+		{
+			player.Start();
+			player.Wait(0.5f);
+			Assert.Equal("0_logo", Engine.ActiveSceneName);
+			player.Wait(2f);
+			Assert.True(GameObject.Find("logo/GalsaTraLogo_Texture").activeSelf);
+			Assert.True(player.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
+			Assert.True(player.WaitUntil(() => GameObject.Find("TitlePanel") != null, 10f));
+		}
+	}
+
+	[Fact]
+	public void VersionGate_MaintenanceShowsTheServerStateAndClosingQuits()
+	{
+		using (Player player = new Player())
+		{
+			player.Server.State.ServerValue = "2";
+			player.Start();
+			Assert.True(player.WaitUntil(() => Clone("panel_serverstate") != null, 15f));
+			PlayMakerFSM fsm = Clone("panel_serverstate").GetComponent<PlayMakerFSM>();
+			Assert.True(player.WaitUntil(() => fsm.ActiveStateName == "show_win", 5f));
+			Assert.Null(GameObject.Find("TitlePanel"));
+			player.Send("panel_serverstate(Clone)", "CloseWin");
+			Assert.True(Engine.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void VersionGate_UnlistedAppVersionAsksForTheStore()
+	{
+		using (Player player = new Player())
+		{
+			player.Server.State.ListedAppVersions.Clear();
+			player.Start();
+			Assert.True(player.WaitUntil(() => Clone("panel_alert") != null, 15f));
+			Assert.Equal(msystem.TextLoad(611), Label(Clone("panel_alert"), "Label_Content"));
+			player.Send("panel_alert(Clone)", "CloseWin");
+			Assert.Contains(msystem.SettingLoad("store_link"), Engine.OpenedUrls);
+			Assert.Null(GameObject.Find("TitlePanel"));
+		}
+	}
+
+	[Fact]
+	public void Update_DownloadsTheBundlesAndRetriesAFailedOne()
+	{
+		using (Player player = new Player())
+		{
+			player.Server.State.FailingBundles.Add("icon_mix.unity3d");
+			player.Start();
+			Assert.True(player.WaitUntil(() => Clone("panel_alert") != null, 15f));
+			Assert.Equal(msystem.TextLoad(612), Label(Clone("panel_alert"), "Label_Content"));
+
+			player.Server.State.FailingBundles.Clear();
+			player.Send("panel_alert(Clone)", "CloseWin");
+			Assert.True(player.WaitUntil(() => GameObject.Find("TitlePanel") != null, 15f));
+			Assert.True(File.Exists(Path.Combine(player.PersistentDataPath, "icon_mix.unity3d")));
+			Assert.Contains("icon_mix.unity3d", File.ReadAllText(Path.Combine(player.PersistentDataPath, "update_list.xml")));
+			Assert.Equal(0, GameObject.Find("TitlePanel").GetComponent<title_main>().obj_DownloadData.activeSelf ? 1 : 0);
+		}
+	}
+
+	[Fact]
+	public void Notices_ShowLinkAndNotTodayIsRemembered()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "garden-notice-" + System.Guid.NewGuid().ToString("N"));
+		using (Player player = new Player(null, RuntimePlatform.Android, data))
+		{
+			player.Server.State.Notices[0].Link = "https://example.invalid/event";
+			player.Start();
+			Assert.True(player.WaitUntil(() => Clone("panel_notice") != null && Clone("panel_notice").GetComponent<PlayMakerFSM>().ActiveStateName == "show_win", 20f));
+			player.Send("panel_notice(Clone)", "LinkNoticeBtn");
+			Assert.Contains("https://example.invalid/event", Engine.OpenedUrls);
+			player.Send("panel_notice(Clone)", "notToday");
+			player.Send("panel_notice(Clone)", "CloseWin");
+		}
+		using (Player player = new Player(null, RuntimePlatform.Android, data))
+		{
+			player.Start();
+			Assert.True(player.WaitUntil(() => GameObject.Find("TitlePanel") != null, 20f));
+			player.Wait(1f);
+			Assert.Null(Clone("panel_notice"));
+		}
+	}
+}
