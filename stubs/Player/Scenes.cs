@@ -11,8 +11,39 @@ public static partial class Scenes
 		{
 			case "0_logo": Logo(); break;
 			case "1_update": Update(); break;
+			case "3_tutorial": TutorialScene(); break;
+			case "4_main": MainParts(); break;
 			default: Debug.LogError("Scenes: no scene named " + name); break;
 		}
+	}
+
+	//============================================================================
+	// Hooks each part of the game fills in its own file (Scenes_<part>.cs)
+	//============================================================================
+	static partial void TitlePanels(GameObject title, title_main main);
+	static partial void TutorialScene();
+	static partial void MainScene();
+	static partial void MainShop(GameObject sceneControl);
+	static partial void MainFriends(GameObject sceneControl);
+	static partial void MainMenu(GameObject sceneControl);
+	static partial void MainCollection(GameObject sceneControl);
+	static partial void MainExplore(GameObject sceneControl);
+	static partial void MainTown(GameObject sceneControl);
+	static partial void MainExtras(GameObject sceneControl);
+
+	// 4_main: the garden part builds the scene, then each part adds its panels.
+	static void MainParts()
+	{
+		MainScene();
+		GameObject sc = GameObject.Find("sceneControl");
+		if (sc == null) return;
+		MainShop(sc);
+		MainFriends(sc);
+		MainMenu(sc);
+		MainCollection(sc);
+		MainExplore(sc);
+		MainTown(sc);
+		MainExtras(sc);
 	}
 
 	//============================================================================
@@ -48,7 +79,7 @@ public static partial class Scenes
 		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
-	static PlayMakerFSM Fsm(GameObject go)
+	public static PlayMakerFSM Fsm(GameObject go)
 	{
 		return go.AddComponent<PlayMakerFSM>();
 	}
@@ -91,7 +122,8 @@ public static partial class Scenes
 		main.label_DownloadData = download.AddComponent<UILabel>();
 		main.gauge_DownloadData = download.AddComponent<UISlider>();
 		title_gamestart start = title.AddComponent<title_gamestart>();
-		start.nicknamePanel = NicknamePanel();
+		start.nicknamePanel = Prefab("titl_nickname");
+		TitlePanels(title, main);
 
 		GameObject app = Obj("app_start");
 		app.AddComponent<VersionChecker>();
@@ -99,13 +131,6 @@ public static partial class Scenes
 		app_start appStart = app.AddComponent<app_start>();
 		appStart.TitlePanel = title;
 		appStart.panel_notice = NoticePanel();
-	}
-
-	static GameObject NicknamePanel()
-	{
-		GameObject panel = Prefab("titl_nickname");
-		Fsm(panel);
-		return panel;
 	}
 
 	static GameObject NoticePanel()
@@ -126,7 +151,7 @@ public static partial class Scenes
 	//============================================================================
 	// What every scene after the logo holds: the pop-up factory, sound and the back key
 	//============================================================================
-	static void CommonObjects(bool title)
+	public static void CommonObjects(bool title)
 	{
 		GameObject main = Obj("mainControl");
 		Main_Control control = main.AddComponent<Main_Control>();
@@ -136,6 +161,11 @@ public static partial class Scenes
 		control.panel_serverstate = ServerStatePanel();
 		control.panel_notification = MiniAlertPanel("Notification_Win");
 		control.panel_notification2 = MiniAlertPanel("Notification_Win2");
+		control.panel_confirm = ConfirmPanel("panel_confirm");
+		control.panel_confirm_2 = ConfirmPanel("panel_confirm_2");
+		control.panel_confirm_money = ConfirmPanel("panel_confirm_money");
+		control.panel_game_exit = ConfirmPanel("panel_game_exit");
+		control.panel_inputwin = InputPanel();
 
 		Obj("soundControl").AddComponent<System_Sound>();
 		Obj("android_backkey").AddComponent<android_backkey>().now_title = title;
@@ -148,6 +178,32 @@ public static partial class Scenes
 		alertWin alert = panel.AddComponent<alertWin>();
 		alert.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
 		alert.Label_Btn = Child<UILabel>(panel, "Label_Btn").gameObject;
+		return panel;
+	}
+
+	static GameObject ConfirmPanel(string name)
+	{
+		GameObject panel = Prefab(name);
+		Fsm(panel);
+		System_Confirm confirm = panel.AddComponent<System_Confirm>();
+		confirm.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
+		confirm.Label_Btn = Child<UILabel>(panel, "Label_Btn").gameObject;
+		confirm.Label_Btn2 = Child<UILabel>(panel, "Label_Btn2").gameObject;
+		confirm.Btn_Cancel = Obj("Btn_Cancel", panel);
+		confirm.Price_Icon = Child<tk2dSprite>(panel, "Price_Icon").gameObject;
+		confirm.Price_Value = Child<UILabel>(panel, "Price_Value").gameObject;
+		return panel;
+	}
+
+	static GameObject InputPanel()
+	{
+		GameObject panel = Prefab("panel_inputwin");
+		Fsm(panel);
+		System_InputWindow input = panel.AddComponent<System_InputWindow>();
+		input.Label_Title = Child<UILabel>(panel, "Label_Title").gameObject;
+		input.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
+		input.Label_Btn = Child<UILabel>(panel, "Label_Btn").gameObject;
+		input.Input_Text = Child<UIInput>(panel, "Input_Text");
 		return panel;
 	}
 
