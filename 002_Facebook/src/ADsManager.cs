@@ -251,6 +251,7 @@ public static ADsManager Instance
 
     TapjoyUnity.Tapjoy.OnConnectSuccess += Tapjoy_OnConnectSuccess;
     TapjoyUnity.Tapjoy.OnConnectFailure += Tapjoy_OnConnectFailure;
+    TapjoyUnity.Tapjoy.Connect(SDK_KEY);
   }
 
   public void SetUser()

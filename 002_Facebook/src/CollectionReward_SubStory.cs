@@ -61,8 +61,7 @@ public class CollectionReward_SubStory : MonoBehaviour {
 		transform.Find("title").GetComponent<UILabel>().text = string.Format( msystem.TextLoad(486), set_Data["save_slot"], set_Data[msystem.toLocalizingExtension("title")] );
 
 		CollectionReward_Reward Reward_Script = transform.Find("reward").GetComponent<CollectionReward_Reward>();
-		// Starts true and any unmet goal clears it. In the seed branch the result is assigned, so
-		// it can also set the flag back to true after an earlier goal cleared it.
+		// Starts true and any unmet goal clears it.
 		bool collectionTake = true;
 
 		for(int i = 1 ; i <= 3 ; ++i){
@@ -71,7 +70,8 @@ public class CollectionReward_SubStory : MonoBehaviour {
 			}else if(set_Data[ string.Format("check_type{0}", i) ] == "4" || set_Data[ string.Format("check_type{0}", i) ] == "5"){
 				transform.Find(i.ToString()).gameObject.SetActive(true);
 
-				collectionTake = msystem.CheckSeedItem( set_Data[ string.Format("check_id{0}", i) ] );
+				bool seedTake = msystem.CheckSeedItem( set_Data[ string.Format("check_id{0}", i) ] );
+				if(seedTake==false) collectionTake = false;
 				tk2dSprite Mandrake_Sprite = transform.Find(i.ToString()).GetComponent<tk2dSprite>();
 				Mandrake_Sprite.SetSprite(set_col, set_Data[ string.Format("sprite_{0}", i) ] );
 				CollectionReward_Slot Mandrake_Slot = transform.Find(i.ToString()).GetComponent<CollectionReward_Slot>();
@@ -95,8 +95,8 @@ public class CollectionReward_SubStory : MonoBehaviour {
 				tk2dTextMesh Gauge_TM =		Gauge_Obj.transform.Find("cnt").GetComponent<tk2dTextMesh>();
 				tk2dClippedSprite Gauge_CS =	Gauge_Obj.transform.Find("bar").GetComponent<tk2dClippedSprite>();
 
-				transform.Find(i.ToString()).transform.Find("cv").gameObject.SetActive(!collectionTake);
-				if(collectionTake==false){
+				transform.Find(i.ToString()).transform.Find("cv").gameObject.SetActive(!seedTake);
+				if(seedTake==false){
 					Gauge_TM.text = "0%";
 					Gauge_CS.ClipRect = new Rect(0, 0, 0, 1);
 				}else{

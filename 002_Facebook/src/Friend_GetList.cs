@@ -446,8 +446,8 @@ public class Friend_GetList : MonoBehaviour
                 // triggers TamhumPresentGet after the request count arrives.
                 if (is_explore_help_reward == "1")
                 {
-                    // Rebuilding the list adds the same friend again. The reward request sends
-                    // only uuid and user_key, so only whether the list is non-empty matters.
+                    // The reward request sends only uuid and user_key, so only whether the list
+                    // is non-empty matters; GetRequestCount empties it when it asks.
                     SetTamhumPresent.Add(fuuid);
                 }
 
@@ -835,6 +835,7 @@ public class Friend_GetList : MonoBehaviour
         // only from TamhumPresentGetComplete.
         if (SetTamhumPresent.Count > 0)
         {
+            SetTamhumPresent.Clear();
             TamhumPresentGet();
         }
         else

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// In-app purchase wrapper of the shop. BILLING STAND-IN: there is no store here. The products
-/// and their prices come from the game server's shop list, and a purchase answers "cancelled"
-/// unless a test sets StandIn_NextPurchasePaid for its next purchase.
+/// In-app purchase wrapper of the shop. The products and their prices come from the game server's
+/// shop list; a purchase goes to the store through script_TStore, which answers the store window
+/// (PurchaseResult → IAP_StoreListener / Shop_Store_Main). The store here is the billing stand-in:
+/// it answers "cancelled" unless a test sets StandIn_NextPurchasePaid for its next purchase.
 /// </summary>
 public static class IAP_Manager
 {
@@ -17,12 +18,16 @@ public static class IAP_Manager
 	public static Action<string> m_eventhandler_Retrieve;			// iap id of a restored purchase
 
 	// Set only by tests: the next purchase is paid.
-	public static bool StandIn_NextPurchasePaid;
+	public static bool StandIn_NextPurchasePaid
+	{
+		get { return Billing.NextPurchasePaid; }
+		set { Billing.NextPurchasePaid = value; }
+	}
 
-	const string RESULT_USER_CANCELLED = "1";
+	// The store answers the store window, whose PurchaseResult takes these messages.
+	const string STORE_OBJECT = "Shop_Store(Clone)";
 
 	static bool is_initialize;
-	static int order_count;
 	static Dictionary<string, string> price_list = new Dictionary<string, string>();
 
 	//============================================================================
@@ -47,6 +52,7 @@ public static class IAP_Manager
 					if (!string.IsNullOrEmpty(info.product_id))
 						price_list[info.product_id] = string.Format("{0:N0}", info.price_android);
 				}
+				script_TStore.Initialize(STORE_OBJECT, "PurchasingEventHandler", "GetShopPrice", "PurchasingCancelHandler");
 				is_initialize = true;
 				result(true);
 			},
@@ -71,20 +77,30 @@ public static class IAP_Manager
 
 	public static void Purchase(string product_id)
 	{
-		if (!StandIn_NextPurchasePaid)
+		int code = script_TStore.CallPaymentRequest(Application.identifier, product_id);
+		if (code != 0)
 		{
-			Debug.Log("IAP_Manager Purchase cancelled : " + product_id);
+			Debug.Log("IAP_Manager Purchase not requested : " + product_id + " / " + code);
 			if (m_eventhandler_PurchaseFailed != null)
-				m_eventhandler_PurchaseFailed(RESULT_USER_CANCELLED);
-			return;
+				m_eventhandler_PurchaseFailed(code.ToString());
 		}
+	}
 
-		StandIn_NextPurchasePaid = false;
-		order_count++;
-		string order_id = string.Format("GPA.STANDIN-{0}-{1}", product_id, order_count);
-		string receipt = string.Format("{{\"orderId\":\"{0}\",\"productId\":\"{1}\",\"purchaseState\":0}}", order_id, product_id);
-		Debug.Log("IAP_Manager Purchase paid : " + order_id);
+	/// <summary>
+	/// The store's receipt of a paid purchase, handed on by PurchaseResult.
+	/// </summary>
+	public static void PurchaseCompleted(string receipt)
+	{
+		StoreReceipt info = JsonUtility.FromJson<StoreReceipt>(receipt);
+		Debug.Log("IAP_Manager Purchase paid : " + info.orderId);
 		if (m_eventhandler_PurchaseOK != null)
-			m_eventhandler_PurchaseOK(order_id, receipt);
+			m_eventhandler_PurchaseOK(info.orderId, receipt);
+	}
+
+	[Serializable]
+	public class StoreReceipt
+	{
+		public string orderId;
+		public string productId;
 	}
 }

@@ -64,7 +64,7 @@ public class Tutorial_Scene : MonoBehaviour {
         // The clip table is recreated here so keys from an earlier run cannot collide with the Add
         // calls in the voice loaders.
         Memory.Instance.VoiceTutorial = new Dictionary<string, AudioClip>();
-        StartTutorial();
+        GetComponent<AssetBundleLoader>().GetSingleAssetBundle("voice_tutorial_1.unity3d", LoadPart1Complete);
     }
 
     void LoadPart1Complete(AssetBundle tmp_AssetBundle)

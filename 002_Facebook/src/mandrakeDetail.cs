@@ -425,7 +425,7 @@ public class mandrakeDetail : MonoBehaviour {
 	}
 	
 	void VoicePlay(){
-		if(getDB["voice"] != "-"){
+		if(getDB["voice_detail"] != "-"){
 			// The detail voice is fetched the first time it is requested and played straight from
 			// memory after that.
 			if(voice_clip == null){

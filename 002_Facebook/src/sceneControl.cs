@@ -82,6 +82,9 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	void Start()
 	{
+		// The ad services (Unity Ads, Tapjoy) the garden's Dorong and the free-star offer wall use.
+		ADsManager.Instance.Initialize();
+
 		Show_PotInfo();
 
 		if (GetComponent<assetbundleControl>() != null)

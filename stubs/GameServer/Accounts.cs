@@ -122,6 +122,8 @@ public partial class GameServer
 		int weed = Tables.SettingInt("pot_jabcho_grow_time_min", 60);
 		for (int pod = 1; pod <= FlowerCount(); pod++)
 			a.Flowers[pod] = new ServerState.Flower { PodId = pod, PodKey = pod, MandrakeId = 0, Start = DateTime.Now.AddSeconds(-weed), GrowSeconds = weed, OriginSeconds = weed };
+		// The garden's sprinkler (cool-time 1): level 1 (db_garden_items id 1), charged.
+		a.SetCoolTime(1, 1, 0);
 		State.Accounts[a.UserKey] = a;
 		return a;
 	}

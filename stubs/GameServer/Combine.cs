@@ -208,7 +208,7 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = 0, ["complete_chunk"] = Pack(a.CollectQuestsDone, max) });
 	}
 
-	// 2 no such quest, 3 done already, 4 the mandrakes are not collected yet.
+	// 2 no such quest, 3 done already, 4 the mandrakes or seeds are not collected yet.
 	Reply CompleteCollectQuest(Request req)
 	{
 		Account a = Caller(req);
@@ -225,7 +225,9 @@ public partial class GameServer
 			{
 				if (row["check_type" + i] == "-" || row["check_id" + i] == "-") continue;
 				int kind = ServerTables.ToInt(row["check_type" + i]);
-				if (Account.Get(a.Book(kind), ServerTables.ToInt(row["check_id" + i])) < ServerTables.ToInt(row["check_cnt" + i])) result = 4;
+				// 4 and 5: a bought seed (the owned illust ids); 0..2: mandrakes of that kind.
+				if (kind == 4 || kind == 5) { if (!a.Illusts.Contains(ServerTables.ToInt(row["check_id" + i]))) result = 4; }
+				else if (Account.Get(a.Book(kind), ServerTables.ToInt(row["check_id" + i])) < ServerTables.ToInt(row["check_cnt" + i])) result = 4;
 			}
 			type = ServerTables.ToInt(row["reward_type"]);
 			id = ServerTables.ToInt(row["reward_id"]);

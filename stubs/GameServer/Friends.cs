@@ -308,7 +308,7 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = 0, ["IsRecommendable"] = !a.RecommendDone });
 	}
 
-	// 612 no such nick, 613 yourself, 614 already answered.
+	// 614 no such nick, 612 yourself, 613 already friends, 2 already answered. The referrer becomes a friend.
 	Reply Recommand(Request req)
 	{
 		Account a = Caller(req);
@@ -316,17 +316,22 @@ public partial class GameServer
 		bool agree = req.Str("is_agree") == "1";
 		int result = 0;
 		Account target = null;
-		if (a.RecommendDone) result = 614;
+		if (a.RecommendDone) result = 2;
 		else if (agree)
 		{
 			target = State.FindByNick(req.Str("target_nick"));
-			if (target == null) result = 612;
-			else if (target == a) result = 613;
+			if (target == null) result = 614;
+			else if (target == a) result = 612;
+			else if (a.Friends.Contains(target.UserKey)) result = 613;
 		}
 		if (result == 0)
 		{
 			a.RecommendDone = true;
-			if (target != null) target.Recommended++;
+			if (target != null)
+			{
+				target.Recommended++;
+				if (a.Friends.Count < State.MaxFriends && target.Friends.Count < State.MaxFriends) MakeFriends(a, target);
+			}
 		}
 		return Reply.Json(new JsonObject { ["result"] = result, ["is_agree"] = agree && result == 0 });
 	}
@@ -361,7 +366,7 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = 0, ["mails"] = list });
 	}
 
-	// 2 no such mail, 3 already taken or nothing attached.
+	// 2 no such mail, 3 already taken or nothing to grant; a notice (type 0) is only marked read.
 	Reply RecvMail(Request req)
 	{
 		Account a = Caller(req);
@@ -369,7 +374,7 @@ public partial class GameServer
 		ServerState.MailItem m = a.Mails.FirstOrDefault(x => x.Key == req.Int("mail_key", -1));
 		int result = 0;
 		if (m == null) result = 2;
-		else if (m.Received || m.ItemType == 0 || !Grant(a, m.ItemType, m.ItemId, m.ItemCount)) result = 3;
+		else if (m.Received || (m.ItemType != 0 && !MailGrant(a, m.ItemType, m.ItemId, m.ItemCount))) result = 3;
 		if (result == 0) m.Received = true;
 		return Reply.Json(new JsonObject {
 			["result"] = result,
@@ -379,17 +384,32 @@ public partial class GameServer
 		});
 	}
 
-	// 601 no such coupon, 602 already used by this account, 603 expired, 604 used up. The reward arrives as mail.
+	// Mail rewards beyond Grant's: 7 an expedition done once more, 8 an equip item (badge), 9 a seed (illust id).
+	bool MailGrant(Account a, int type, int id, int count)
+	{
+		switch (type)
+		{
+		case 7: Account.Inc(a.Explored, id, 1); return true;
+		case 8: a.Badges.Add(id); return true;
+		case 9: a.Illusts.Add(id); return true;
+		}
+		return Grant(a, type, id, count);
+	}
+
+	// As the game reads them: 601 no serial sent, 602 no such coupon, 603 already used by this account,
+	// 604 used up, 605 expired. The reward arrives as mail.
 	Reply AcquireCouponReward(Request req)
 	{
 		Account a = Caller(req);
 		if (a == null) return Denied();
-		ServerState.CouponReward c;
+		ServerState.CouponReward c = null;
 		int result = 0;
-		if (!State.Coupons.TryGetValue(req.Str("coupon_serial").Trim(), out c)) result = 601;
-		else if (c.UsedBy.Contains(a.UserKey)) result = 602;
-		else if (c.Expires < DateTime.Now) result = 603;
+		string serial = req.Str("coupon_serial").Trim();
+		if (serial.Length == 0) result = 601;
+		else if (!State.Coupons.TryGetValue(serial, out c)) result = 602;
+		else if (c.UsedBy.Contains(a.UserKey)) result = 603;
 		else if (c.OncePerServer && c.UsedBy.Count > 0) result = 604;
+		else if (c.Expires < DateTime.Now) result = 605;
 		if (result == 0)
 		{
 			c.UsedBy.Add(a.UserKey);

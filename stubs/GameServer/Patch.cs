@@ -109,7 +109,7 @@ public partial class GameServer
 
 		add("icon_mix", Asset("atlas_icon_mix", Collection));
 		add("icon_illust", Asset("atlas_icon_illust", Collection));
-		add("icon_badge", Asset("atlas_equip", Collection));
+		add("icon_badge", Asset("atlas_equip", Collection) + Asset("clip", Animation));
 		add("icon_collection_reward", Asset("atlas_icon_collection_reward", Collection));
 		add("house_hiru", Asset("atlas_house_hiru", Collection));
 		add("house_yoru", Asset("atlas_house_yoru", Collection));

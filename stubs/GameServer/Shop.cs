@@ -35,7 +35,7 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["m_Version"] = State.ShopVersion, ["market_type"] = req.Int("market_type"), ["shopInfos"] = list });
 	}
 
-	// m_Result 0 ok, 2 unknown item or old list, 3 no receipt / receipt used, 511 balances differ, 532 short.
+	// m_Result 0 ok, 2 unknown item or old list, 3 no receipt / receipt used / receipt of another product, 511 balances differ, 532 short.
 	Reply Purchase(Request req)
 	{
 		Account a = Caller(req);
@@ -45,7 +45,7 @@ public partial class GameServer
 		string receipt = req.Unescaped("ReceiptToken");
 		if (item == null || req.Str("ShopVersion") != State.ShopVersion) result = 2;
 		else if (a.Star != req.Int("Star") || a.Money != req.Int("Money") || a.Heart != req.Int("Heart")) result = 511;
-		else if (item.PriceType == 0 && (string.IsNullOrEmpty(receipt) || State.UsedReceipts.Contains(receipt))) result = 3;
+		else if (item.PriceType == 0 && (string.IsNullOrEmpty(receipt) || State.UsedReceipts.Contains(receipt) || !receipt.Contains("\"productId\":\"" + item.ProductId + "\""))) result = 3;
 		else if (item.PriceType != 0 && a.Currency(item.PriceType) < item.PriceValue) result = 532;
 
 		JsonObject o = new JsonObject { ["m_Result"] = result, ["m_PaymentType"] = 0, ["m_PaymentAmount"] = 0, ["m_MerchandiseType"] = 0, ["m_MerchandiseAmount"] = 0 };

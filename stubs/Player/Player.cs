@@ -29,6 +29,22 @@ public class Player : IDisposable
 		Engine.Platform = platform;
 		Engine.PersistentDataPath = PersistentDataPath;
 		Engine.SceneBuilder = Scenes.Build;
+		Billing.Install();
+		FreshMemory();
+	}
+
+	// A new player is a new process: the game's session singleton starts blank (e.g. no uuid from an earlier player).
+	static void FreshMemory()
+	{
+		Memory fresh = (Memory)Activator.CreateInstance(typeof(Memory), true);
+		foreach (System.Reflection.FieldInfo f in typeof(Memory).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+			f.SetValue(Memory.Instance, f.GetValue(fresh));
+	}
+
+	// A player that takes over a server started before it (e.g. by an earlier player on the same data) and disposes it.
+	public Player(GameServer server, string persistentDataPath, RuntimePlatform platform = RuntimePlatform.Android) : this(server.BaseUrl, platform, persistentDataPath)
+	{
+		Server = server;
 	}
 
 	public static RuntimePlatform ParsePlatform(string name)
@@ -95,9 +111,19 @@ public class Player : IDisposable
 		GameObject target = Find(path);
 		if (target == null) return "no active object: " + path;
 		if (arg == null) target.SendMessage(method);
+		else if (TakesObject(target, method) && Find(arg) != null) target.SendMessage(method, Find(arg));
 		else target.SendMessage(method, arg);
 		Engine.Step(FrameTime);
 		return string.Empty;
+	}
+
+	// A handler that gets the pressed button itself (e.g. TouchMenuBtn(GameObject)): the arg is then that object's path.
+	static bool TakesObject(GameObject target, string method)
+	{
+		foreach (MonoBehaviour c in target.GetComponents<MonoBehaviour>())
+			foreach (System.Reflection.MethodInfo m in c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+				if (m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject)) return true;
+		return false;
 	}
 
 	// An input field: the text goes into its UIInput, and its change handlers hear of it.

@@ -104,6 +104,7 @@ public static partial class Scenes
 		System_Launching launching = logo.AddComponent<System_Launching>();
 		launching.Video_GalsaTraLogo = video;
 		launching.GalsaTraLogo_Texture = fallback;
+		RemoteConsole();
 	}
 
 	//============================================================================
@@ -121,6 +122,7 @@ public static partial class Scenes
 		main.obj_DownloadData = download;
 		main.label_DownloadData = download.AddComponent<UILabel>();
 		main.gauge_DownloadData = download.AddComponent<UISlider>();
+		LoadingTip(download, "1");
 		title_gamestart start = title.AddComponent<title_gamestart>();
 		start.nicknamePanel = Prefab("titl_nickname");
 		TitlePanels(title, main);
@@ -158,6 +160,7 @@ public static partial class Scenes
 		control.panel_alert = AlertPanel("panel_alert");
 		control.panel_textwin = AlertPanel("panel_textwin");
 		control.panel_loading = Prefab("panel_loading");
+		LoadingTip(control.panel_loading, "2");
 		control.panel_serverstate = ServerStatePanel();
 		control.panel_notification = MiniAlertPanel("Notification_Win");
 		control.panel_notification2 = MiniAlertPanel("Notification_Win2");

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AndroidJavaClass/AndroidJavaObject: there is no Java here; constructing works, Call/CallStatic only log, Call<T>/GetStatic<T> return default(T) (a new AndroidJavaObject for AndroidJavaObject so call chains go on).
+// Stand-in for UnityEngine.AndroidJavaClass/AndroidJavaObject: there is no Java here; constructing works, Call/CallStatic only log unless a plug-in stand-in answers the method (JavaMethods), Call<T>/GetStatic<T> return default(T) (a new AndroidJavaObject for AndroidJavaObject so call chains go on).
 using System;
 
 namespace UnityEngine
@@ -6,6 +6,9 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		protected string m_ClassName;
+
+		// Java methods a plug-in stand-in answers for, by method name (e.g. the store's billing); the others only log.
+		public static readonly System.Collections.Generic.Dictionary<string, Func<object[], object>> JavaMethods = new System.Collections.Generic.Dictionary<string, Func<object[], object>>();
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
@@ -29,11 +32,13 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args)
 		{
+			if (JavaMethods.ContainsKey(methodName)) { JavaMethods[methodName](args); return; }
 			Debug.Log("AndroidJavaObject(" + m_ClassName + ")." + methodName + "(" + Args(args) + ") (no Java here)");
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
+			if (JavaMethods.ContainsKey(methodName)) return (T)JavaMethods[methodName](args);
 			Call(methodName, args);
 			return Default<T>();
 		}

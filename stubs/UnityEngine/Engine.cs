@@ -74,7 +74,7 @@ namespace UnityEngine
 			ActiveSceneName = "";
 		}
 
-		// One frame: scene load asked for before this frame, Start, Update, coroutines, Invoke, LateUpdate, end of frame, destroys, scene load.
+		// One frame: scene load asked for before this frame, Start, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, destroys, scene load.
 		public static void Step(float deltaTime)
 		{
 			if (s_PendingScene != null) LoadPendingScene();
@@ -111,6 +111,7 @@ namespace UnityEngine
 			}
 
 			RunLifecycle("LateUpdate");
+			RunLifecycle("OnGUI");
 
 			foreach (Coroutine co in s_Coroutines.ToArray())
 				if (!co.m_Done && co.m_Wait is WaitForEndOfFrame) Resume(co);

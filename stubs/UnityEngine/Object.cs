@@ -244,6 +244,8 @@ namespace UnityEngine
 				cc.transform.m_Parent = dt;
 				dt.m_Children.Add(cc.transform);
 				Engine.RemoveRoot(cc);
+				// Only the root stays marked while the clone is put together; its children follow it.
+				cc.m_Building = false;
 			}
 			return go;
 		}

@@ -10,10 +10,17 @@ namespace TapjoyUnity
 		// connect events have already gone by when the game subscribes.
 		public static bool IsConnected { get { return true; } }
 
-#pragma warning disable CS0067
 		public static event Action OnConnectSuccess;
+#pragma warning disable CS0067
 		public static event Action OnConnectFailure;
 #pragma warning restore CS0067
+
+		// Connecting again (the plug-in is connected already) reports success.
+		public static void Connect(string sdkKey)
+		{
+			Log("connect");
+			if (OnConnectSuccess != null) OnConnectSuccess();
+		}
 
 		public static void SetDebugEnabled(bool enabled)
 		{

@@ -1,0 +1,50 @@
+// Stand-in for the scene pieces of the extras: the loading tips, the remote log console and the effect prefabs' particle timers.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	//============================================================================
+	// Loading tips (tip_script): a label with its FSM, whose "wait" the script sets before each "next"
+	//============================================================================
+	public static tip_script LoadingTip(GameObject parent, string type)
+	{
+		GameObject label = Obj("label_tip", parent);
+		label.AddComponent<UILabel>();
+		Fsm(label);
+		tip_script tip = label.AddComponent<tip_script>();
+		tip.Tip_Type = type;
+		return tip;
+	}
+
+	//============================================================================
+	// The remote log console of the first scene (release build: it only says so)
+	//============================================================================
+	static void RemoteConsole()
+	{
+		Obj("ConsoleProRemoteServer").AddComponent<FlyingWormConsole3.ConsoleProRemoteServer>();
+	}
+
+	//============================================================================
+	// 4_main
+	//============================================================================
+	static partial void MainExtras(GameObject sceneControl)
+	{
+		EffectTimers(GameObject.Find("effectControl").GetComponent<effectControl>());
+	}
+
+	// The one-shot effects effectControl instantiates go away after their time; the pooled
+	// harvest dust only hides, to be shown again by the next harvest.
+	public static void EffectTimers(effectControl effects)
+	{
+		ParticleTimer(effects.Fx_IconCoin, true);
+		ParticleTimer(effects.Fx_IconStar, true);
+		ParticleTimer(effects.Fx_SprinklerRain, true);
+		ParticleTimer(effects.Fx_HarvestDust, false);
+	}
+
+	static void ParticleTimer(GameObject fx, bool destroy)
+	{
+		if (fx == null || fx.GetComponent<Fx_ParticleManager>() != null) return;
+		fx.AddComponent<Fx_ParticleManager>().isDestroy = destroy;
+	}
+}

@@ -1,0 +1,230 @@
+// Stand-in for the 4_main scene: the frame (top bar, bottom menu, camera, effects, window controller) and the garden with its window prefabs.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	//============================================================================
+	// 4_main
+	//============================================================================
+	static partial void MainScene()
+	{
+		CommonObjects(false);
+		Main_Control control = GameObject.Find("mainControl").GetComponent<Main_Control>();
+		control.panel_open_pot = PotOpenPanel();
+		control.event_focus = Prefab("event_focus");
+		MainTutorialPanel(control);
+
+		GameObject camera = Obj("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		Fsm(camera);
+
+		GameObject sc = Obj("sceneControl");
+		sc.AddComponent<HttpRequester>();
+		sc.AddComponent<AssetBundleLoader>();
+		sc.AddComponent<assetbundleControl>();
+		sceneControl scene = sc.AddComponent<sceneControl>();
+		GardenPrefabs(scene);
+
+		EffectControl();
+		MainTop();
+		MainBottom();
+		Garden();
+	}
+
+	// The tutorial part's panel, when its builder offers one.
+	static partial void MainTutorialPanel(Main_Control control);
+
+	//============================================================================
+	// The frame
+	//============================================================================
+	static void MainTop()
+	{
+		GameObject top = Obj("main_top");
+		Menu_Top menu = top.AddComponent<Menu_Top>();
+		menu.label_mandrake = Child<tk2dTextMesh>(Obj("Label_1_MandrakeCount", top), "count");
+		menu.label_illust = Child<tk2dTextMesh>(Obj("Label_2_IllustCount", top), "count");
+		menu.label_coins = Child<tk2dTextMesh>(top, "label_coins");
+		menu.label_stars = Child<tk2dTextMesh>(top, "label_stars");
+		menu.obj_mail_btn = Obj("mail_btn", top);
+		Fsm(menu.obj_mail_btn);
+		menu.label_mail_count = Child<tk2dTextMesh>(menu.obj_mail_btn, "label_mail_count");
+	}
+
+	static void MainBottom()
+	{
+		GameObject bottom = Obj("main_bottom");
+		bottom.AddComponent<VersionChecker>();
+		bottom.AddComponent<Menu_Bottom>();
+		for (int i = 1; i <= 5; i++)
+		{
+			UIButtonMessage button = Obj("menu" + i, bottom).AddComponent<UIButtonMessage>();
+			button.target = bottom;
+			button.functionName = "TouchedBtn";
+		}
+	}
+
+	static void EffectControl()
+	{
+		GameObject fx = Obj("effectControl");
+		effectControl effects = fx.AddComponent<effectControl>();
+		effects.Fx_IconCoin = Prefab("Fx_IconCoin");
+		effects.Fx_IconStar = Prefab("Fx_IconStar");
+		effects.Fx_HarvestDust = Prefab("Fx_HarvestDust");
+		effects.Fx_mandrake_get = Prefab("Fx_mandrake_get");
+		effects.Fx_mandrake_get.AddComponent<tk2dSprite>();
+		Fsm(effects.Fx_mandrake_get);
+		effects.Fx_SprinklerRain = Prefab("Fx_SprinklerRain");
+		effects.Fx_WaterCan = Prefab("Fx_WaterCan");
+		Fsm(effects.Fx_WaterCan);
+		effects.Fx_OpenNewPotObj = Prefab("Fx_OpenNewPot");
+		Fsm(effects.Fx_OpenNewPotObj);
+		effects.Fx_GachaWait = Prefab("Fx_GachaWait");
+		Fsm(effects.Fx_GachaWait);
+		effects.Fx_GachaWait.AddComponent<fx_gacha_wait>().handle = Child<tk2dSprite>(effects.Fx_GachaWait, "handle");
+	}
+
+	//============================================================================
+	// The garden
+	//============================================================================
+	static void Garden()
+	{
+		GameObject bg = Obj("Garden_MainBg");
+		Garden_Background background = bg.AddComponent<Garden_Background>();
+		background.obj_bg = Child<tk2dSprite>(bg, "Sprite1");
+		background.obj_table_2 = Child<tk2dTiledSprite>(bg, "Sprite2");
+		background.obj_table_1 = Child<tk2dSprite>(bg, "Table");
+		background.Fx_Garden_Sunshine = Obj("Fx_Garden_Sunshine", bg);
+		background.Fx_Garden_BugFly = Obj("Fx_Garden_BugFly", bg);
+		Obj("GardenBG_EditBtn", bg).AddComponent<GardenBG_EditBtn>();
+
+		GameObject garden = Obj("Garden_Pot");
+		garden.AddComponent<UIScrollView>();
+		Garden_Pot_panel panel = garden.AddComponent<Garden_Pot_panel>();
+		panel.Pot_Drag = Child<UIWidget>(garden, "Pot_Drag");
+		for (int p = 1; p <= 6; p++)
+		{
+			GameObject pot = Obj("Pot" + p, garden);
+			pot.AddComponent<tk2dSprite>();
+			Fsm(pot);
+			pot.AddComponent<Garden_Harvest_All>();
+			pot.AddComponent<Garden_Pot>().Pot_id = p;
+			Child<tk2dSprite>(pot, "Harvest");
+			for (int f = 1; f <= 4; f++)
+			{
+				GameObject flower = Obj("Flower" + f, pot);
+				flower.AddComponent<tk2dSprite>();
+				flower.AddComponent<Garden_Harvest>();
+				Garden_Flower gf = flower.AddComponent<Garden_Flower>();
+				gf.Flower_id = (p - 1) * 4 + f;
+				gf.Flower_index = f - 1;
+				gf._time_bg = Child<tk2dSprite>(flower, "time_bg");
+				gf._time_show = Child<LocalizingImage>(gf._time_bg.gameObject, "time_show");
+				gf._time_show.gameObject.AddComponent<tk2dSprite>();
+				gf._time_value = Child<tk2dTextMesh>(gf._time_bg.gameObject, "time_value");
+			}
+			panel.Pot_System_List[p - 1] = pot;
+			GameObject buy = Obj("PotBuy" + p, garden);
+			buy.AddComponent<Garden_PotBuy>();
+			UIButtonMessage press = buy.AddComponent<UIButtonMessage>();
+			press.target = pot;
+			press.functionName = "TouchedPotBuy";
+			panel.Pot_System_List_Buy[p - 1] = buy;
+		}
+
+		GameObject items = Obj("Garden_Items");
+		items.AddComponent<Garden_Items>();
+		GameObject sprinkler = Obj("0_Sprinkler", items);
+		sprinkler.AddComponent<tk2dSprite>();
+		Fsm(sprinkler);
+		sprinkler.AddComponent<Garden_item_sprinker>().fx_splinker = Child<ParticleSystem>(sprinkler, "fx_splinker");
+
+		// The ladybugs' skeleton art (blank).
+		if (Memory.Instance.Asset_SekData_Ladybug == null)
+			Memory.Instance.Asset_SekData_Ladybug = ScriptableObject.CreateInstance<Spine.Unity.SkeletonDataAsset>();
+		for (int type = 0; type <= 1; type++)
+		{
+			GameObject bug = Obj(type == 0 ? "Garden_Ladybug" : "Garden_FairyBug");
+			Fsm(bug);
+			Garden_Ladybug ladybug = bug.AddComponent<Garden_Ladybug>();
+			ladybug.BugType = type;
+			ladybug.SkelBug = Child<SkeletonAnimation>(bug, "SkelBug");
+			ladybug.SkelBug.gameObject.AddComponent<MeshRenderer>();
+			ladybug.Fx_Show = Prefab("Fx_Show_Bug");
+			ladybug.Fx_Show.AddComponent<MeshRenderer>();
+			ladybug.Fx_Kill = Prefab("Fx_Kill_Bug");
+		}
+	}
+
+	// The garden's windows, made by sceneControl and Main_Control.
+	static void GardenPrefabs(sceneControl scene)
+	{
+		scene.obj_FlowerWaitFx = Prefab("FlowerWaitFx");
+		Fsm(scene.obj_FlowerWaitFx);
+		scene.obj_FlowerJabchoFx = Prefab("FlowerJabchoFx");
+		Fsm(scene.obj_FlowerJabchoFx);
+
+		GameObject flower = Window<Garden_Flower_info>("Garden_Flower_info");
+		flower.AddComponent<Garden_UseWater>();
+		On<UILabel>(flower, "Object_titleTxt", "Object_timeTxt", "Object_need_label");
+		On<tk2dSlicedSprite>(flower, "Object_timebar");
+		On<tk2dTextMesh>(flower, "Object_have_watercount", "Object_need_watercount");
+		On<tk2dSprite>(flower, "jabcho_flower1", "jabcho_flower2");
+		scene.prefab_Garden_Flower_info = flower;
+	}
+
+	//============================================================================
+	// Window helpers
+	//============================================================================
+	// A window prefab with its FSM and component T; each inspector field of T that is still
+	// empty gets a child of the field's name (with the field's component).
+	static GameObject Window<T>(string name) where T : Component
+	{
+		GameObject panel = Prefab(name);
+		Fsm(panel);
+		Fill(panel.AddComponent<T>(), panel);
+		return panel;
+	}
+
+	static void Fill(Component c, GameObject parent)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		{
+			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+			if (f.FieldType == typeof(GameObject) && f.GetValue(c) == null)
+				f.SetValue(c, Obj(f.Name, parent));
+			else if (f.FieldType == typeof(GameObject[]) && f.GetValue(c) is GameObject[] list)
+				for (int i = 0; i < list.Length; i++) list[i] = list[i] ?? Obj(f.Name + i, parent);
+			else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null)
+			{
+				Type t = f.FieldType == typeof(tk2dBaseSprite) ? typeof(tk2dSprite) : f.FieldType;
+				f.SetValue(c, Obj(f.Name, parent).AddComponent(t));
+			}
+		}
+	}
+
+	// Component T on the named children of a window.
+	static void On<T>(GameObject panel, params string[] children) where T : Component
+	{
+		foreach (string child in children)
+			panel.transform.Find(child).gameObject.AddComponent<T>();
+	}
+
+	static GameObject PotOpenPanel()
+	{
+		GameObject panel = Prefab("panel_open_pot");
+		Fsm(panel);
+		Garden_Pot_Open open = panel.AddComponent<Garden_Pot_Open>();
+		open.label_title = Child<UILabel>(panel, "label_title");
+		open.label_condition = Child<UILabel>(panel, "label_condition");
+		open.button_buy_coin = Obj("button_buy_coin", panel);
+		open.buy_unlock_price_icon = Child<tk2dSprite>(open.button_buy_coin, "price_icon");
+		open.buy_unlock_price_label = Child<tk2dTextMesh>(open.button_buy_coin, "price");
+		open.button_buy_star = Obj("button_buy_star", panel);
+		open.buy_now_price_icon = Child<tk2dSprite>(open.button_buy_star, "price_icon");
+		open.buy_now_price_label = Child<tk2dTextMesh>(open.button_buy_star, "price");
+		return panel;
+	}
+}

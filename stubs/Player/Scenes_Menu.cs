@@ -1,0 +1,129 @@
+// Stand-in for the menu's prefabs in 4_main: the menu panel, options, password change, help, staff credits, the in-game notice and account linking.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// Rows of the help list in the prefab; the list fills them in order and hides the rest.
+	const int MenuHelpRows = 10;
+
+	static partial void MainMenu(GameObject sceneControl)
+	{
+		sceneControl sc = sceneControl.GetComponent<sceneControl>();
+		sc.prefab_Menu_Panel = MenuPanel();
+		sc.prefab_Menu_Config = MenuConfigPanel();
+		sc.prefab_Menu_ChangePass = MenuChangePassPanel();
+		sc.prefab_Menu_Help = MenuHelpPanel();
+		sc.prefab_Menu_Staff = MenuStaffPanel();
+		sc.prefab_Notice = NoticePanel();
+		sc.prefab_Account_Main = AccountMainPanel();
+
+		// The bottom bar's menu button (Menu_Bottom.TouchedBtn with the button, "menu6").
+		GameObject bottom = GameObject.Find("main_bottom");
+		UIButtonMessage menu6 = Obj("menu6", bottom).AddComponent<UIButtonMessage>();
+		menu6.target = bottom;
+		menu6.functionName = "TouchedBtn";
+	}
+
+	// A menu entry: a press sends TouchedMenu(entry) to the panel.
+	static GameObject MenuButton(string name, GameObject parent, GameObject panel)
+	{
+		GameObject button = Obj(name, parent);
+		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+		message.target = panel;
+		message.functionName = "TouchedMenu";
+		return button;
+	}
+
+	// A count badge on an entry; the panel hides and shows the badge (the label's parent).
+	static tk2dTextMesh MenuBadge(GameObject button)
+	{
+		GameObject badge = Obj("badge", button);
+		Child<tk2dSprite>(badge, "badge_bg");
+		return Child<tk2dTextMesh>(badge, "count");
+	}
+
+	// Menu_Panel: the entries in MenuGrid, the coupon and offer-wall entries beside it.
+	static GameObject MenuPanel()
+	{
+		GameObject panel = Prefab("Menu_Panel");
+		Fsm(panel);
+		Menu_Panel menu = panel.AddComponent<Menu_Panel>();
+		menu.MenuGrid = Obj("MenuGrid", panel).AddComponent<UIGrid>();
+		GameObject grid = menu.MenuGrid.gameObject;
+		foreach (string name in new[] { "Menu_Icon_1", "Menu_Icon_2", "Menu_Icon_3", "Menu_notice", "Menu_shop", "Menu_option", "Menu_collection_reward", "Menu_game_achievement", "Menu_game_leaderboard", "Menu_more_games" })
+			MenuButton(name, grid, panel);
+		menu.label_mail_count = MenuBadge(MenuButton("Menu_mail", grid, panel));
+		menu.label_help_count = MenuBadge(MenuButton("Menu_help", grid, panel));
+		menu.obj_menu_account = MenuButton("Menu_account", grid, panel);
+		Child<UILabel>(menu.obj_menu_account, "Menu_Label");
+		MenuButton("Menu_Coupon", panel, panel);
+		MenuButton("Menu_Adpopcorn", panel, panel);
+		return panel;
+	}
+
+	// Menu_Config: the toggles and sliders; their presses go to the panel (Config_*).
+	static GameObject MenuConfigPanel()
+	{
+		GameObject panel = Prefab("Menu_Config");
+		Fsm(panel);
+		panel.AddComponent<HttpRequester>();
+		Menu_Config config = panel.AddComponent<Menu_Config>();
+		config.Version_Label = Child<UILabel>(panel, "Version_Label");
+		config.Btn_Quit = Obj("Btn_Quit", panel);
+		config.Toggle_SE = Child<UIToggle>(panel, "Toggle_SE");
+		config.Toggle_PUSH = Child<UIToggle>(panel, "Toggle_PUSH");
+		config.Toggle_VOICE = Child<UIToggle>(panel, "Toggle_VOICE");
+		config.Toggle_VOICE_PLAY = Child<UIToggle>(panel, "Toggle_VOICE_PLAY");
+		config.Toggle_TOWN = Child<UIToggle>(panel, "Toggle_TOWN");
+		config.Slider_BGM = Child<UISlider>(panel, "Slider_BGM");
+		config.Slider_GroupCount = Child<UISlider>(panel, "Slider_GroupCount");
+		config.GroupCount_Label = Child<UILabel>(panel, "GroupCount_Label");
+		return panel;
+	}
+
+	// Menu_ChangePass: the question, the answer with its check icon, the new password twice.
+	static GameObject MenuChangePassPanel()
+	{
+		GameObject panel = Prefab("Menu_ChangePass");
+		Fsm(panel);
+		Menu_ChangePass change = panel.AddComponent<Menu_ChangePass>();
+		change.Question_Text = Child<UILabel>(panel, "Question_Text");
+		change.input_answer = Input(panel, "input_answer");
+		change.Icon_Check = Child<tk2dSprite>(panel, "Icon_Check");
+		change.input_resetpw1 = Input(panel, "input_resetpw1");
+		change.input_resetpw2 = Input(panel, "input_resetpw2");
+		return panel;
+	}
+
+	// Menu_Help: the title and the topic rows (row_N: "new" mark, title, Menu_Help_Slot).
+	static GameObject MenuHelpPanel()
+	{
+		GameObject panel = Prefab("Menu_Help");
+		Fsm(panel);
+		Menu_Help help = panel.AddComponent<Menu_Help>();
+		help.Obj_Title_Text = Child<UILabel>(panel, "Obj_Title_Text");
+		help.Obj_List_Grid = Obj("Obj_List_Grid", panel).AddComponent<UIGrid>();
+		for (int i = 0; i < MenuHelpRows; i++)
+		{
+			GameObject row = Obj("row_" + i, help.Obj_List_Grid.gameObject);
+			row.AddComponent<Menu_Help_Slot>();
+			Child<tk2dSprite>(row, "new");
+			Child<UILabel>(row, "title");
+		}
+		return panel;
+	}
+
+	// Menu_Staff: the credits label, its collider sized to the text for scrolling.
+	static GameObject MenuStaffPanel()
+	{
+		GameObject panel = Prefab("Menu_Staff");
+		Fsm(panel);
+		Menu_Staff staff = panel.AddComponent<Menu_Staff>();
+		UILabel text = Child<UILabel>(panel, "Object_Text");
+		text.overflowMethod = UILabel.Overflow.ResizeHeight;
+		text.width = 600;
+		text.gameObject.AddComponent<BoxCollider>();
+		staff.Object_Text = text.gameObject;
+		return panel;
+	}
+}

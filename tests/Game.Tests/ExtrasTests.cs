@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using Facebook.Unity.Example;
+using UnityEngine;
+using Xunit;
+
+// Jobs 70-71: the Facebook example menus, and the extras (tips, fades, effects, storage) where the game uses them.
+public class ExtrasTests
+{
+	static ConsoleBase Menu(GameObject host, string name)
+	{
+		return (ConsoleBase)host.AddComponent(typeof(msystem).Assembly.GetType("Facebook.Unity.Example." + name));
+	}
+
+	// Job 70: as in the SDK's example scene, each menu's buttons are pressed and it shows the sign-in stand-in's answer.
+	[Fact]
+	public void FacebookExampleMenus_AnswerThroughTheSignIn()
+	{
+		using (Player player = new Player())
+		{
+			Kit.ToTitle(player);
+			GameObject example = Scenes.Obj("FacebookExample");
+			ConsoleBase token = Menu(example, "AccessTokenMenu");
+			ConsoleBase events = Menu(example, "AppEvents");
+			ConsoleBase links = Menu(example, "AppLinks");
+			player.Wait(0.1f);
+			Assert.Equal(new[] { "Get App Link", "Fetch Deferred App Link" }, links.Buttons);
+
+			// Signed out and in as the example scene's main menu does.
+			FB.Init();
+			FB.LogOut();
+			token.Press("Refresh Access Token");
+			player.Wait(0.1f);
+			Assert.StartsWith("Error", token.Status);
+			Assert.Contains("No current access token", token.LastResponse);
+
+			string login = null;
+			FB.LogInWithReadPermissions(new[] { "public_profile" }, r => login = r.AccessToken.TokenString);
+			token.Press("Refresh Access Token");
+			player.Wait(0.1f);
+			Assert.StartsWith("Success", token.Status);
+			Assert.Contains(login, token.LastResponse);
+
+			events.Press("Log FB App Event");
+			player.Wait(0.1f);
+			Assert.Equal("Logged FB.AppEvent", events.Status);
+			Assert.StartsWith("You may see results showing up at https://www.facebook.com/analytics/" + FB.AppId, LogView.Events[0]);
+
+			links.Press("Get App Link");
+			links.Press("Fetch Deferred App Link");
+			player.Wait(0.1f);
+			Assert.StartsWith("Success", links.Status);
+			Assert.Contains("did_complete", links.LastResponse);
+			Assert.Contains("AppLinkResult", LogView.Events[1]);
+		}
+	}
+
+	// Job 71: in 4_main a harvest shows the next pooled dust effect, and its particle timer hides it again.
+	[Fact]
+	public void Harvest_ShowsThePooledDustAndHidesItAgain()
+	{
+		GameServer server = GameServer.Start();
+		string data = Path.Combine(Path.GetTempPath(), "garden-extras-" + Guid.NewGuid().ToString("N"));
+		using (Player first = new Player(server.BaseUrl, RuntimePlatform.Android, data))
+		{
+			Kit.NewGuest(first, "duster");
+			Kit.FinishTutorial(server, Memory.Instance.uuid);
+		}
+		lock (server.State)
+		{
+			ServerState.Flower f = server.State.Accounts.Values.Single().Flowers[1];
+			f.MandrakeId = 1;
+			f.Rare = 0;
+			f.Start = DateTime.Now.AddSeconds(-5);
+			f.GrowSeconds = f.OriginSeconds = 1;
+		}
+		using (Player p = new Player(server, data, RuntimePlatform.Android))
+		{
+			Kit.ToTitle(p);
+			Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
+			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main" && GameObject.Find("main_top") != null, 30f), p.Show());
+			List<GameObject> dust = null;
+			Assert.True(p.WaitUntil(() => (dust = Engine.RootObjects.Where(o => o.name == "Fx_HarvestDust(Clone)").ToList()).Count == 16, 2f));
+			Assert.True(p.WaitUntil(() => dust.All(d => !d.activeSelf), 2f));
+
+			p.Send("Garden_Pot/Pot1/Flower1", "TouchedFlower");
+			Assert.True(p.WaitUntil(() => dust[1].activeSelf, 5f));
+			Assert.Equal(GameObject.Find("Garden_Pot/Pot1/Flower1").transform.position.z - 200f, dust[1].transform.position.z);
+			p.Wait(1.1f);
+			Assert.False(dust[1].activeSelf);
+			Assert.Equal(16, Engine.RootObjects.Count(o => o.name == "Fx_HarvestDust(Clone)"));
+		}
+	}
+
+	// The loading panel shows a random "[TIP]" of type 2, and the FSM's next round (ShowTip) another one with the row's wait.
+	[Fact]
+	public void LoadingPanel_ShowsTipsOfItsType()
+	{
+		using (Player player = new Player())
+		{
+			Kit.ToTitle(player);
+			player.Send("mainControl", "ShowLoading");
+			GameObject tip = Player.Find("panel_loading(Clone)/label_tip");
+			List<string> tips = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tip", "type", "2").Values.Select(r => "[TIP] " + r["tip"]).ToList();
+			Assert.Contains(tip.GetComponent<UILabel>().text, tips);
+			player.Send("panel_loading(Clone)/label_tip", "ShowTip");
+			Assert.Contains(tip.GetComponent<UILabel>().text, tips);
+			PlayMakerFSM fsm = tip.GetComponent<PlayMakerFSM>();
+			Assert.Equal("next", fsm.ActiveStateName);
+			Assert.Equal(6f, fsm.Fsm.Variables.GetFsmFloat("wait").Value);
+		}
+	}
+
+	// The game-start chain's download display shows the type 1 tips: row 0 first, then the FSM's rounds step through the rows and wrap.
+	[Fact]
+	public void DownloadTip_StepsThroughItsRowsAndWraps()
+	{
+		using (Player player = new Player())
+		{
+			Kit.ToTitle(player);
+			Kit.Press(player, Kit.Nickname(player, "tipreader"), "Start_Guest");
+			Kit.Confirm(player);
+			UILabel tip = null;
+			Assert.True(player.WaitUntil(() => (tip = Player.Find("TitlePanel/DownloadData/label_tip")?.GetComponent<UILabel>()) != null && tip.text != "", 10f));
+			List<string> rows = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tip", "type", "1").Values.Select(r => r["tip"]).ToList();
+			Assert.Equal(rows[0], tip.text);
+			List<string> shown = new List<string>();
+			for (int i = 0; i <= rows.Count; i++)
+			{
+				tip.gameObject.SendMessage("ShowTip");
+				shown.Add(tip.text);
+			}
+			Assert.Equal(rows.Append(rows[0]), shown);
+		}
+	}
+
+	// Storage keeps the sound settings in PlayerPrefs across a restart; _BinaryFormatter files live under persistentDataPath.
+	[Fact]
+	public void Storage_KeepsSettingsAcrossARestart()
+	{
+		string path = Path.Combine(Path.GetTempPath(), "garden-extras-" + Guid.NewGuid().ToString("N"));
+		using (Player player = new Player(persistentDataPath: path))
+		{
+			player.Start();
+			Assert.True(player.WaitUntil(() => GameObject.Find("soundControl") != null, 15f));
+			Assert.Equal(0.5f, (float)Storage.Load("SET_BGM_VOLUME", 0f));
+			Storage.Save("SET_BGM_VOLUME", 0.25f);
+
+			_BinaryFormatter bf = new _BinaryFormatter();
+			bf.BinarySerialize(new List<string> { "a", "b" }, "slots.bin");
+			Assert.True(File.Exists(Path.Combine(path, "slots.bin")));
+			Assert.Equal(new List<string> { "a", "b" }, bf.BinaryDeserialize<List<string>>("slots.bin"));
+			bf.DeleteFile("slots.bin");
+			Assert.False(bf.IsExistFile("slots.bin"));
+		}
+		using (Player player = new Player(persistentDataPath: path))
+		{
+			player.Start();
+			Assert.True(player.WaitUntil(() => GameObject.Find("soundControl") != null, 15f));
+			Assert.Equal(0.25f, Memory.Instance.VolumeBGM);
+		}
+	}
+
+	// FadeInOut: after the delay the sprites go from origin to target over the fade-in, then the callback; no fade at all is refused.
+	[Fact]
+	public void FadeInOut_FadesAfterTheDelayThenCallsBack()
+	{
+		using (Player player = new Player())
+		{
+			GameObject go = Scenes.Obj("fade");
+			SpriteRenderer parent = go.AddComponent<SpriteRenderer>();
+			SpriteRenderer child = Scenes.Child<SpriteRenderer>(go, "child");
+			FadeInOut fade = go.AddComponent<FadeInOut>();
+			bool done = false;
+			fade.Init_Set_and_Play(0.5f, 1f, 0f, 0f, 0f, 1f, () => done = true);
+			player.Wait(0.45f);
+			Assert.Equal(0f, child.color.a);
+			player.Wait(0.55f);
+			Assert.InRange(child.color.a, 0.4f, 0.6f);
+			Assert.False(done);
+			player.Wait(0.6f);
+			Assert.Equal(1f, parent.color.a);
+			Assert.True(done);
+
+			done = false;
+			fade.Init_Set_and_Play(0f, 0f, 0f, 0f, 1f, 0f, () => done = true);
+			player.Wait(0.5f);
+			Assert.Equal(1f, child.color.a);
+			Assert.False(done);
+		}
+	}
+}

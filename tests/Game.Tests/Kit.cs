@@ -1,0 +1,138 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Shared steps through the Player: to the title, a new guest, an account that finished the tutorial in 4_main.
+public static class Kit
+{
+	// The newest "name(Clone)" in the scene (closed windows stay in the tree).
+	public static GameObject Last(string name)
+	{
+		return Engine.RootObjects.LastOrDefault(o => o != null && o.name == name + "(Clone)");
+	}
+
+	// A button press on an object: the message, then a frame.
+	public static void Press(Player p, GameObject target, string method, string arg = null)
+	{
+		Assert.NotNull(target);
+		if (arg == null) target.SendMessage(method);
+		else target.SendMessage(method, arg);
+		p.Wait(Player.FrameTime);
+	}
+
+	// An input field below a window.
+	public static void Type(Player p, GameObject window, string path, string text)
+	{
+		window.transform.Find(path).GetComponent<UIInput>().value = text;
+		p.Wait(Player.FrameTime);
+	}
+
+	public static string State(GameObject window)
+	{
+		return window == null ? null : window.GetComponent<PlayMakerFSM>().ActiveStateName;
+	}
+
+	// The text of the alert on screen (Alert, MsgBox), or null.
+	public static string AlertText(Player p)
+	{
+		p.Wait(0.2f);
+		GameObject alert = Last("panel_alert");
+		if (alert == null || State(alert) == "close_win") return null;
+		return alert.transform.Find("Label_Content").GetComponent<UILabel>().text;
+	}
+
+	public static void CloseAlert(Player p)
+	{
+		Press(p, Last("panel_alert"), "CloseWin");
+	}
+
+	// Yes on the newest confirm window.
+	public static void Confirm(Player p)
+	{
+		GameObject confirm = Last("panel_confirm");
+		Assert.Equal("show_win", State(confirm));
+		Press(p, confirm, "ConfirmYes");
+	}
+
+	public static string T(int id)
+	{
+		return msystem.TextLoad(id);
+	}
+
+	// Start, wait for the title screen and close the notice window if it shows.
+	public static void ToTitle(Player p)
+	{
+		p.Start();
+		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 30f), "no update scene");
+		// app_start hides the title on its first frame and shows it after the update.
+		p.Wait(Player.FrameTime);
+		Assert.True(p.WaitUntil(() => GameObject.Find("TitlePanel") != null, 30f), "no title screen\n" + p.Show());
+		p.Wait(Player.FrameTime);
+		GameObject notice = Last("panel_notice");
+		// The back key closes it, as a player would (and frees its back-key layer), unless an alert is over it.
+		if (notice != null && p.WaitUntil(() => notice == null || State(notice) == "show_win", 10f) && notice != null)
+		{
+			if (Memory.Instance.UI_Layer_3 == null) p.Back();
+			else Press(p, notice, "CloseWin");
+		}
+	}
+
+	// The nickname panel with a nickname typed and checked.
+	public static GameObject Nickname(Player p, string nick)
+	{
+		Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
+		GameObject panel = Last("titl_nickname");
+		Assert.NotNull(panel);
+		Type(p, panel, "input_nick", nick);
+		Press(p, panel, "Check_NickName");
+		tk2dBaseSprite icon = panel.transform.Find("Icon_CheckNick").GetComponent<tk2dBaseSprite>();
+		Assert.True(p.WaitUntil(() => icon.CurrentSprite.name != "", 10f), "no nickname check");
+		return panel;
+	}
+
+	// Title → nickname → guest → the game-start chain → 3_tutorial.
+	public static void NewGuest(Player p, string nick)
+	{
+		ToTitle(p);
+		GameObject panel = Nickname(p, nick);
+		Assert.Equal("UI_check_nick_1", panel.transform.Find("Icon_CheckNick").GetComponent<tk2dBaseSprite>().CurrentSprite.name);
+		Press(p, panel, "Start_Guest");
+		Confirm(p);
+		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "3_tutorial", 30f), "no tutorial\n" + p.Show());
+	}
+
+	// An account left as by the finished tutorial: pots 1-3 timed with seed item 1001 (Tutorial_Scene.SetPot*CoolTime).
+	public static void FinishTutorial(GameServer server, string uuid)
+	{
+		int growing = int.Parse(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringData("db_seed_list", "sinsundo", 0));
+		lock (server.State)
+		{
+			ServerState.Account a = server.State.Accounts.Values.Single(x => x.Uuid == uuid);
+			a.SetCoolTime(Memory.Instance.pot_id[1], 1001, growing);
+			a.SetCoolTime(Memory.Instance.pot_id[2], 1001, 1);
+			a.SetCoolTime(Memory.Instance.pot_id[3], 1001, 1);
+		}
+	}
+
+	// A player in 4_main with a guest that finished the tutorial, started again with its stored uuid.
+	// The returned player owns the server.
+	public static Player EnterMain(string nick = "gardener", RuntimePlatform platform = RuntimePlatform.Android)
+	{
+		GameServer server = GameServer.Start();
+		string data = Path.Combine(Path.GetTempPath(), "garden-main-" + System.Guid.NewGuid().ToString("N"));
+		string uuid;
+		using (Player first = new Player(server.BaseUrl, platform, data))
+		{
+			NewGuest(first, nick);
+			uuid = Memory.Instance.uuid;
+			FinishTutorial(server, uuid);
+		}
+		Player p = new Player(server, data, platform);
+		ToTitle(p);
+		Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
+		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main", 30f), "no main scene\n" + p.Show());
+		Assert.Equal(uuid, Memory.Instance.uuid);
+		return p;
+	}
+}

@@ -1,0 +1,349 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 45-52: the menu panel, coupon, settings, password, account deletion, help, linking, game services.
+public class MenuTests
+{
+	static ServerState.Account Me(Player p)
+	{
+		return p.Server.State.FindByUuid(Memory.Instance.uuid);
+	}
+
+	// The bottom bar's menu button, with the panel's mail check answered.
+	static GameObject OpenMenu(Player p)
+	{
+		p.Wait(0.2f);
+		Kit.Press(p, GameObject.Find("main_bottom/menu6"), "OnClick");
+		GameObject menu = Kit.Last("Menu_Panel");
+		Assert.NotNull(menu);
+		Assert.True(p.WaitUntil(() => Kit.Last("panel_loading") == null, 10f), "loading stays");
+		return menu;
+	}
+
+	// A menu entry pressed (its button message sends TouchedMenu to the panel).
+	static void Tap(Player p, GameObject menu, string entry)
+	{
+		Transform t = menu.transform.Find("MenuGrid/" + entry) ?? menu.transform.Find(entry);
+		Kit.Press(p, t.gameObject, "OnClick");
+		p.Wait(0.3f);
+	}
+
+	static string Text(GameObject window, string path)
+	{
+		return window.transform.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// The input window: the text typed, then its confirm button.
+	static void Input(Player p, string text)
+	{
+		GameObject win = Kit.Last("panel_inputwin");
+		Assert.Equal("show_win", Kit.State(win));
+		Kit.Type(p, win, "Input_Text", text);
+		Kit.Press(p, win, "ConfirmYes");
+	}
+
+	static GameObject OpenConfig(Player p)
+	{
+		Tap(p, OpenMenu(p), "Menu_option");
+		GameObject config = Kit.Last("Menu_Config");
+		Assert.Equal("show_win", Kit.State(config));
+		return config;
+	}
+
+	[Fact]
+	public void MenuPanel_RoutesEachEntryAndMarksUnreadMail()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			lock (p.Server.State)
+				Me(p).Mails.Add(new ServerState.MailItem { Key = 90, Title = "gift", ItemType = 1, ItemId = 1, ItemCount = 10 });
+			GameObject menu = OpenMenu(p);
+			Assert.Equal("1", menu.transform.Find("MenuGrid/Menu_mail/badge/count").GetComponent<tk2dTextMesh>().text);
+			Assert.True(menu.transform.Find("MenuGrid/Menu_mail/badge").gameObject.activeSelf);
+			Assert.Equal(Kit.T(310), Text(Kit.Last("Notification_Win"), "label_text"));
+			Assert.Equal(Kit.T(66), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+
+			sceneControl sc = GameObject.Find("sceneControl").GetComponent<sceneControl>();
+			var routes = new[] {
+				("Menu_Icon_1", sc.prefab_CollectionBook_Mandrake), ("Menu_Icon_2", sc.prefab_CollectionBook_Illust),
+				("Menu_Icon_3", sc.prefab_CollectionBook_Story), ("Menu_notice", sc.prefab_Notice),
+				("Menu_mail", sc.prefab_Mail_Main), ("Menu_shop", sc.prefab_Shop_Store),
+				("Menu_option", sc.prefab_Menu_Config), ("Menu_help", sc.prefab_Menu_Help),
+				("Menu_collection_reward", sc.prefab_CollectionReward_Panel) };
+			foreach (var (entry, prefab) in routes)
+			{
+				Tap(p, menu, entry);
+				Assert.True(Kit.Last(prefab.name) != null, entry + " opened nothing");
+			}
+		}
+	}
+
+	[Fact]
+	public void Coupon_RewardArrivesByMailAndEachRefusalHasItsMessage()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			lock (p.Server.State)
+			{
+				p.Server.State.Coupons["GIFT"] = new ServerState.CouponReward { ItemType = 1, ItemId = 2, Count = 5 };
+				p.Server.State.Coupons["OLD"] = new ServerState.CouponReward { ItemType = 1, ItemId = 2, Count = 5, Expires = DateTime.Now.AddDays(-1) };
+				p.Server.State.Coupons["ONCE"] = new ServerState.CouponReward { ItemType = 1, ItemId = 2, Count = 5, OncePerServer = true };
+				p.Server.State.Coupons["ONCE"].UsedBy.Add(1);
+			}
+			GameObject menu = OpenMenu(p);
+			foreach (var (code, text) in new[] { ("GIFT", 298), ("GIFT", 303), ("", 300), ("NOPE", 299), ("ONCE", 301), ("OLD", 302) })
+			{
+				Tap(p, menu, "Menu_Coupon");
+				Assert.Equal(Kit.T(296), Text(Kit.Last("panel_inputwin"), "Label_Title"));
+				Input(p, code);
+				Assert.True(p.WaitUntil(() => Kit.AlertText(p) != null, 10f));
+				Assert.Equal(Kit.T(text), Kit.AlertText(p));
+				Kit.CloseAlert(p);
+			}
+			ServerState.MailItem mail = Me(p).Mails.Single();
+			Assert.Equal((1, 2, 5, false), (mail.ItemType, mail.ItemId, mail.ItemCount, mail.Received));
+		}
+	}
+
+	[Fact]
+	public void Settings_AreKeptAndPushGoesToTheServer()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			GameObject config = OpenConfig(p);
+			Menu_Config c = config.GetComponent<Menu_Config>();
+			Assert.Equal(string.Format(Kit.T(244), "1.0.0", "1", Memory.Instance.svkey), c.Version_Label.text);
+
+			bool se = Load.LoadBool("SET_SE"), bgm = Load.LoadBool("SET_BGM"), town = Load.LoadBool("SET_TOWN");
+			bool voice = (bool)Storage.Load("SET_VOICE");
+			foreach (string m in new[] { "Config_SE", "Config_BGM", "Config_TOWN", "Config_VOICE" })
+				Kit.Press(p, config, m);
+			Assert.Equal((!se, !bgm, !town, !voice), (Load.LoadBool("SET_SE"), Load.LoadBool("SET_BGM"), Load.LoadBool("SET_TOWN"), (bool)Storage.Load("SET_VOICE")));
+			Assert.Equal((se ? 0f : 1f, !town, !voice), (Memory.Instance.VolumeSE, Memory.Instance.TownLowQuality, c.Toggle_VOICE_PLAY.value));
+
+			c.Slider_BGM.value = 0f;
+			Kit.Press(p, config, "Config_BGM_Volume");
+			Assert.Equal(0.0001f, (float)Storage.Load("SET_BGM_VOLUME"));
+			c.Slider_GroupCount.value = 1f / 3f;
+			Kit.Press(p, config, "Config_GroupCount");
+			Assert.Equal(2, Load.LoadInt("HouseGroupCount"));
+			Assert.Equal(string.Format(Kit.T(450), 2), c.GroupCount_Label.text);
+
+			// Voice playback: turning it on asks first; no keeps it off.
+			Kit.Press(p, config, "Config_VOICE_Confirm");
+			Kit.Press(p, Kit.Last("panel_confirm"), "ConfirmNo");
+			Assert.False(Memory.Instance.VoicePlayState);
+			Kit.Press(p, config, "Config_VOICE_Confirm");
+			Assert.Equal(Kit.T(307), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Confirm(p);
+			Assert.True(Memory.Instance.VoicePlayState && (bool)Storage.Load("VOICE_PLAY_STATE") && c.Toggle_VOICE.value);
+
+			bool push = Load.LoadBool("SET_PUSH");
+			Kit.Press(p, config, "Config_PUSH");
+			Assert.True(p.WaitUntil(() => Load.LoadBool("SET_PUSH") != push, 10f));
+			Assert.Equal(!push, Me(p).Push);
+			Kit.Press(p, config, "Config_PUSH");
+			Assert.True(p.WaitUntil(() => Load.LoadBool("SET_PUSH") == push, 10f));
+			Assert.Equal(push, Me(p).Push);
+
+			// The server refuses (the account is gone): the alert, and the toggle takes no more presses.
+			lock (p.Server.State) Me(p).Deleted = true;
+			Kit.Press(p, config, "Config_PUSH");
+			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(161), 10f));
+			Assert.False(c.Toggle_PUSH.enabled);
+			Assert.Equal(push, Load.LoadBool("SET_PUSH"));
+		}
+	}
+
+	[Fact]
+	public void ChangePassword_NeedsTheAnswerThenAValidConfirmedPassword()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			lock (p.Server.State)
+			{
+				ServerState.Account a = Me(p);
+				a.Logins[2] = "gardener1";
+				a.PasswordHash = scr_PasswordEnc.GetEncPassword("oldpw");
+				a.Question = "First pet?";
+				a.AnswerHash = scr_PasswordEnc.GetEncPassword("rex");
+			}
+			// As after a log-in with the own id.
+			Memory.Instance.Account = 2;
+			Memory.Instance.userid = "gardener1";
+			GameObject menu = OpenMenu(p);
+			Assert.Equal(Kit.T(343), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+			Tap(p, menu, "Menu_account");
+			Assert.True(p.WaitUntil(() => Kit.Last("Menu_ChangePass") != null, 10f));
+			GameObject win = Kit.Last("Menu_ChangePass");
+			Assert.Equal("First pet?", Text(win, "Question_Text"));
+			tk2dBaseSprite icon = win.transform.Find("Icon_Check").GetComponent<tk2dBaseSprite>();
+
+			Action<string, int> refused = (method, text) => {
+				Kit.Press(p, win, method);
+				Assert.True(p.WaitUntil(() => Kit.AlertText(p) != null, 10f));
+				Assert.Equal(Kit.T(text), Kit.AlertText(p));
+				Kit.CloseAlert(p);
+			};
+			refused("ResetPassword", 340);
+			refused("Check_Answer", 194);
+			Kit.Type(p, win, "input_answer", "cat");
+			refused("Check_Answer", 213);
+			Assert.Equal("UI_check_nick_2", icon.CurrentSprite.name);
+			Kit.Type(p, win, "input_answer", "rex");
+			Kit.Press(p, win, "Check_Answer");
+			Assert.True(p.WaitUntil(() => icon.CurrentSprite.name == "UI_check_nick_1", 10f));
+
+			foreach (var (pw1, pw2, text) in new[] { ("", "", 194), ("abc", "abc", 194), ("ab cd", "ab cd", 195), ("newpw1!", "newpw2!", 208) })
+			{
+				Kit.Type(p, win, "input_resetpw1", pw1);
+				Kit.Type(p, win, "input_resetpw2", pw2);
+				refused("ResetPassword", text);
+			}
+			Kit.Type(p, win, "input_resetpw2", "newpw1!");
+			Kit.Press(p, win, "ResetPassword");
+			Assert.Equal(string.Format(Kit.T(344), "gardener1", 7), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Confirm(p);
+			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(341), 10f));
+			Assert.Equal("close_win", Kit.State(win));
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("newpw1!"), Me(p).PasswordHash);
+		}
+	}
+
+	[Fact]
+	public void DeleteAccount_OnlyWithTheCodeShownThenBackToTheStart()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			ServerState.Account me = Me(p);
+			GameObject config = OpenConfig(p);
+			Kit.Press(p, config, "DeleteAccount");
+			Assert.Equal(Kit.T(252), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Confirm(p);
+			Input(p, "0000");
+			Assert.Equal(Kit.T(293), Kit.AlertText(p));
+			Kit.CloseAlert(p);
+			Assert.False(me.Deleted);
+
+			Kit.Press(p, config, "DeleteAccount");
+			Kit.Confirm(p);
+			string shown = Text(Kit.Last("panel_inputwin"), "Label_Content");
+			string code = shown.Substring(shown.Length - 4);
+			Assert.Equal(string.Format(Kit.T(253), code), shown);
+			Input(p, code);
+			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "0_logo", 10f));
+			Assert.True(me.Deleted);
+			Assert.Null(Memory.Instance.userkey);
+			Assert.Equal(0, Load.LoadInt("TITLEILLUST"));
+			Assert.False(PlayerPrefs.HasKey("SET_BGM_VOLUME"));
+		}
+	}
+
+	[Fact]
+	public void Help_MarksReadTopics_ShowsStaff_AndReplaysTheTutorial()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			GameObject menu = OpenMenu(p);
+			Tap(p, menu, "Menu_help");
+			GameObject help = Kit.Last("Menu_Help");
+			Assert.Equal("show_win", Kit.State(help));
+			Assert.Equal(string.Format(Kit.T(162), 4), Text(help, "Obj_Title_Text"));
+			Assert.Equal("Harvesting", Text(help, "Obj_List_Grid/row_1/title"));
+			Assert.False(help.transform.Find("Obj_List_Grid/row_4").gameObject.activeSelf);
+
+			Kit.Press(p, help.transform.Find("Obj_List_Grid/row_1").gameObject, "ShowDetail");
+			Assert.Equal("Tap a ripe flower to get its mandrake.", Text(Kit.Last("panel_textwin"), "Label_Content"));
+			Assert.False(help.transform.Find("Obj_List_Grid/row_1/new").gameObject.activeSelf);
+			Assert.True(help.transform.Find("Obj_List_Grid/row_0/new").gameObject.activeSelf);
+			Assert.Equal(string.Format(Kit.T(162), 3), Text(help, "Obj_Title_Text"));
+			Assert.Equal("3", menu.transform.Find("MenuGrid/Menu_help/badge/count").GetComponent<tk2dTextMesh>().text);
+			Kit.Press(p, Kit.Last("panel_textwin"), "CloseWin");
+
+			Kit.Press(p, help, "ShowStaff");
+			GameObject staff = Kit.Last("Menu_Staff");
+			p.Wait(0.1f);
+			Assert.Equal("show_win", Kit.State(staff));
+			UILabel credits = staff.transform.Find("Object_Text").GetComponent<UILabel>();
+			Assert.StartsWith("[ffcc66]Mandrake Garden[-]" + Environment.NewLine + Environment.NewLine + "[aaaaaa]Producer[-]", credits.text);
+			Assert.Equal(credits.height, (int)staff.transform.Find("Object_Text").GetComponent<BoxCollider>().size.y);
+
+			Kit.Press(p, help, "RevivalTutorial");
+			Assert.Equal(Kit.T(312), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Confirm(p);
+			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "3_tutorial", 10f));
+		}
+	}
+
+	[Fact]
+	public void LinkOwnId_ThenLogOutToTheTitle_AndExit()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			GameObject menu = OpenMenu(p);
+			Tap(p, menu, "Menu_account");
+			GameObject account = Kit.Last("Account_Main");
+			Assert.Equal(Kit.T(566), Text(account, "label_alert"));
+			Kit.Press(p, account, "Login_Syderex");
+			Assert.Equal(Kit.T(205), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Confirm(p);
+			GameObject create = Kit.Last("Account_CreateAccount");
+			Assert.Equal("show_win", Kit.State(create));
+			foreach (var (field, text) in new[] { ("input_userid", "gardener1"), ("input_resetpw1", "secret1"), ("input_resetpw2", "secret1"), ("input_question", "First pet?"), ("input_answer", "rex"), ("input_answer2", "rex") })
+				Kit.Type(p, create, field, text);
+			Kit.Press(p, create, "RegistAccount");
+			Kit.Confirm(p);
+			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(212), 10f));
+			Assert.Equal((2, "gardener1"), (Memory.Instance.Account, Memory.Instance.userid));
+			Assert.Equal(Kit.T(343), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+			Assert.Equal("gardener1", Me(p).Logins[2]);
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Me(p).AnswerHash);
+			Kit.CloseAlert(p);
+
+			GameObject config = OpenConfig(p);
+			Kit.Press(p, config, "GoToExit");
+			Assert.Equal("exit_game", Kit.State(config));
+			Kit.Press(p, config, "GoToTitle");
+			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
+			Assert.Equal((0, null), (Memory.Instance.Account, Memory.Instance.userkey));
+		}
+	}
+
+	[Theory]
+	[InlineData("Login_Facebook", 206, 217, 1)]
+	[InlineData("Login_GameServices", 556, 553, 3)]
+	public void LinkFacebookOrGameServices_FromTheMenu(string route, int ask, int done, int type)
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			GameObject menu = OpenMenu(p);
+			Tap(p, menu, "Menu_account");
+			Kit.Press(p, Kit.Last("Account_Main"), route);
+			Assert.Equal(Kit.T(ask), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Confirm(p);
+			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(done), 10f));
+			Assert.Equal(type, Memory.Instance.Account);
+			Assert.True(Me(p).Logins.ContainsKey(type));
+			Assert.Equal(Kit.T(216), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+		}
+	}
+
+	[Fact]
+	public void Achievements_AndLeaderboard_OpenThroughGameServices()
+	{
+		using (Player p = Kit.EnterMain())
+		{
+			GameObject menu = OpenMenu(p);
+			Tap(p, menu, "Menu_game_achievement");
+			Tap(p, menu, "Menu_game_leaderboard");
+			Assert.Null(Kit.AlertText(p));
+
+			// Services that were never set up: the alert.
+			typeof(GameServies_Manager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			Tap(p, menu, "Menu_game_leaderboard");
+			Assert.Equal(Kit.T(562), Kit.AlertText(p));
+		}
+	}
+}

@@ -1,0 +1,259 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 28-34: the star store, coins and watering cans, free stars, the Moonbangoo (badges, emoticons, equip),
+// the share-link reward and the Dorong ad reward, from the Player's start.
+public class ShopTests
+{
+	static ServerState.Account Me(Player p)
+	{
+		lock (p.Server.State) return p.Server.State.Accounts.Values.Single(x => x.Uuid == Memory.Instance.uuid);
+	}
+
+	static string Top(string label)
+	{
+		return GameObject.Find("main_top/" + label).GetComponent<tk2dTextMesh>().text;
+	}
+
+	// The store window on the given tab (Menu_Top's star / coin buttons), with its list shown.
+	static GameObject OpenStore(Player p, string button)
+	{
+		p.Send("main_top", button);
+		GameObject store = Kit.Last("Shop_Store");
+		Assert.True(p.WaitUntil(() => Kit.State(store) == "show_win", 10f), "no store");
+		return store;
+	}
+
+	static void Buy(Player p, GameObject store, int slot)
+	{
+		Kit.Press(p, store.transform.Find("ItemListGrid/item" + slot + "/btn_buy").gameObject, "OnClick");
+		Kit.Confirm(p);
+	}
+
+	// Job 28: the list from the server; the billing stand-in answers unpaid (cancel), then the test's paid answer adds stars.
+	[Fact]
+	public void StarStore_CancelledThenPaid()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			GameObject store = OpenStore(p, "OpenStoreStar");
+			Transform item = store.transform.Find("ItemListGrid/item0");
+			Assert.Equal("10", item.Find("get_count").GetComponent<tk2dTextMesh>().text);
+			Assert.False(store.transform.Find("ItemListGrid/item2").gameObject.activeSelf);
+			int stars = Me(p).Star;
+
+			Buy(p, store, 0);
+			Assert.Equal(Kit.T(114), Kit.AlertText(p));
+			Assert.Equal(stars, Me(p).Star);
+			Kit.CloseAlert(p);
+
+			IAP_Manager.StandIn_NextPurchasePaid = true;
+			Buy(p, store, 0);
+			Assert.Equal(Kit.T(111), Kit.AlertText(p));
+			Assert.Equal(stars + 10, Me(p).Star);
+			Assert.Equal((stars + 10).ToString(), Top("label_stars"));
+			Assert.Equal("4_main", Engine.ActiveSceneName);
+		}
+	}
+
+	// Balances on both sides, as a player who earned them would have.
+	static void Give(Player p, int money, int star)
+	{
+		ServerState.Account a = Me(p);
+		lock (p.Server.State) { a.Money = money; a.Star = star; }
+		msystem.ChangeUserData(1, money);
+		msystem.ChangeUserData(2, star);
+	}
+
+	// Job 29: coins for stars; without stars the player is sent to the store's star tab.
+	[Fact]
+	public void Coins_ForStars_ShortGoesToStore()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			Give(p, 0, 0);
+			GameObject store = OpenStore(p, "OpenStoreCoin");
+			Assert.Equal("1000", store.transform.Find("ItemListGrid/item0/get_count").GetComponent<tk2dTextMesh>().text);
+			Buy(p, store, 0);
+			GameObject go = Kit.Last("panel_confirm");
+			Assert.Equal(Kit.T(32), go.transform.Find("Label_Content").GetComponent<UILabel>().text);
+			Kit.Confirm(p);
+			GameObject again = Kit.Last("Shop_Store");
+			Assert.True(p.WaitUntil(() => Kit.State(again) == "show_win", 10f));
+			Assert.True(again.transform.Find("Categori_Group/Button_0").GetComponent<UIToggle>().value);
+
+			Give(p, 0, 10);
+			store = OpenStore(p, "OpenStoreCoin");
+			Buy(p, store, 0);
+			Assert.Equal(Kit.T(111), Kit.AlertText(p));
+			Assert.Equal(1000, Me(p).Money);
+			Assert.Equal(5, Me(p).Star);
+			Assert.Equal("1000", Top("label_coins"));
+		}
+	}
+
+	// Job 29: watering cans (the store's third tab) for stars.
+	[Fact]
+	public void WateringCans_ForStars()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			Give(p, 0, 10);
+			GameObject store = OpenStore(p, "OpenStoreStar");
+			int cans = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID);
+			Kit.Press(p, store.transform.Find("Categori_Group/Button_2").gameObject, "OnClick");
+			Buy(p, store, 0);
+			Assert.Equal(Kit.T(111), Kit.AlertText(p));
+			Assert.Equal(7, Me(p).Star);
+			Assert.Equal((cans + 5).ToString(), store.transform.Find("Object_Water_Count").GetComponent<UILabel>().text);
+			lock (p.Server.State) Assert.Equal(cans + 5, Me(p).Inventory[Memory.Instance.WateringPotSlotID]);
+		}
+	}
+
+	// Job 28: a paid purchase of a blocked player: the ban check sends the player back to 1_update.
+	[Fact]
+	public void StarStore_BlockedUserBackToUpdate()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			GameObject store = OpenStore(p, "OpenStoreStar");
+			lock (p.Server.State) Me(p).Banned = true;
+			IAP_Manager.StandIn_NextPurchasePaid = true;
+			Buy(p, store, 1);
+			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
+			Assert.Null(Memory.Instance.userkey);
+		}
+	}
+
+	// Job 30: free stars: the offer wall (Tapjoy) is requested and shown; its answer closes the loading, no failure alert.
+	[Fact]
+	public void FreeStars_OfferWall()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			GameObject store = OpenStore(p, "OpenStoreStar");
+			Kit.Press(p, store.transform.Find("Categori_Group/Button_FreeStar").gameObject, "OnClick");
+			Assert.Null(Kit.AlertText(p));
+			Assert.Null(GameObject.Find("panel_loading(Clone)"));
+		}
+	}
+
+	// The friend screen's menu button (Button_5 Moonbangoo, Button_6 share link) and the window it opens.
+	static GameObject FromFriendMenu(Player p, string button, string window)
+	{
+		lock (p.Server.State) Me(p).RecommendDone = true;
+		p.Wait(1f);
+		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu5"));
+		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_List")) == "show_win", 20f), "no friend screen");
+		Assert.Equal("", p.Send("Friend_List(Clone)", "TouchMenuBtn", "Friend_List(Clone)/MenuGrid/" + button));
+		GameObject win = Kit.Last(window);
+		Assert.True(p.WaitUntil(() => Kit.State(win) == "show_win", 10f), "no " + window);
+		return win;
+	}
+
+	// Job 31: the badge machine draws a badge the player lacks; an emoticon is bought.
+	[Fact]
+	public void Moonbangoo_DrawBadge_BuyEmoticon()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			Give(p, 0, 100);
+			GameObject shop = FromFriendMenu(p, "Button_5", "Shop_Moonbangoo");
+			Assert.Equal("0/6", shop.transform.Find("panel_BadgeItem/lbl_BadgeItemCount").GetComponent<tk2dTextMesh>().text);
+
+			Kit.Press(p, shop.transform.Find("panel_BadgeItem/btn_machine").gameObject, "OnClick");
+			Kit.Press(p, Kit.Last("panel_confirm_money"), "ConfirmYes");
+			Assert.True(p.WaitUntil(() => Kit.State(shop) == "show_result", 10f));
+			int badge;
+			lock (p.Server.State) badge = Me(p).Badges.Single();
+			Assert.Equal(70, Me(p).Star);
+			Assert.Equal("70", Top("label_stars"));
+			Assert.Equal("1/6", shop.transform.Find("panel_BadgeItem/lbl_BadgeItemCount").GetComponent<tk2dTextMesh>().text);
+			Assert.True(shop.transform.Find("panel_BadgeItem/obj_HaveListPanel/grid_BadgeItemList/" + badge).gameObject.activeSelf);
+
+			Kit.Press(p, shop.transform.Find("SubMenu/emoticon").gameObject, "OnClick");
+			GameObject slot = shop.transform.Find("Panel_EmoticonItem/grid_EmoticonItemList/1001").gameObject;
+			Kit.Press(p, slot.transform.Find("buyButton").gameObject, "OnClick");
+			Kit.Press(p, Kit.Last("panel_confirm_money"), "ConfirmYes");
+			Assert.True(p.WaitUntil(() => !slot.transform.Find("buyButton").gameObject.activeSelf, 10f));
+			lock (p.Server.State) Assert.Contains(1001, Me(p).Badges);
+			Assert.Equal(65, Me(p).Star);
+			Assert.Equal("65", Top("label_stars"));
+		}
+	}
+
+	// Job 32: equipping an owned badge, then removing it: the server slot and Equip_Skill's harvest coins follow.
+	[Fact]
+	public void Moonbangoo_EquipBadge_ChangesHarvestCoins()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			lock (p.Server.State) Me(p).Badges.Add(1);
+			msystem.SaveEquipInven("1");
+			Assert.Equal(100, Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge));
+			GameObject shop = FromFriendMenu(p, "Button_5", "Shop_Moonbangoo");
+
+			Kit.Press(p, shop.transform.Find("panel_BadgeItem/obj_HaveListPanel/grid_BadgeItemList/1/apply").gameObject, "OnClick");
+			Assert.Equal(Kit.T(531), Kit.AlertText(p));
+			Assert.Equal("close_win", Kit.State(shop));
+			lock (p.Server.State) Assert.Equal("1", Me(p).BadgeSlot1);
+			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
+			// Badge 1: harvest coins +10% (the game's float percent floors 100 * 0.0999.. to 9).
+			Assert.InRange(Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge), 109, 110);
+
+			// Removed again on the friend screen's badge picker: no badge, no bonus.
+			Kit.CloseAlert(p);
+			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_badge"));
+			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_ChangeBadge")) == "show_win", 20f));
+			Assert.Equal("", p.Send("Friend_ChangeBadge(Clone)", "ResetItem"));
+			Assert.True(p.WaitUntil(() => Me(p).BadgeSlot1 == "0", 10f));
+			Assert.True(p.WaitUntil(() => Memory.Instance.user_Equip_slot_1_badge == "0", 10f));
+			Assert.Equal(100, Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge));
+		}
+	}
+
+	// Job 33: the share-link reward turns a recommendation into coins.
+	[Fact]
+	public void ShareLink_Reward()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			Give(p, 0, 0);
+			lock (p.Server.State) Me(p).Recommended = 2;
+			GameObject share = FromFriendMenu(p, "Button_6", "Share_Url");
+			Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
+			Assert.True(p.WaitUntil(() => Me(p).Money == 100, 10f));
+			Assert.Equal("100", Top("label_coins"));
+			Assert.Equal("show_win", Kit.State(Kit.Last("NewFind_Mandrake")));
+			lock (p.Server.State) Assert.Equal(1, Me(p).Recommended);
+		}
+	}
+
+	// Job 34: Dorong's window, an ad watched to the end, the reward added.
+	[Fact]
+	public void Dorong_AdReward()
+	{
+		using (Player p = Kit.EnterMain("shopper"))
+		{
+			Give(p, 0, 0);
+			Assert.Equal("", p.Send("Garden_Dorong/btn_dorong", "OnClick"));
+			GameObject info = Kit.Last("GardenDorongInfo");
+			Assert.True(p.WaitUntil(() => Kit.State(info) == "show_win", 10f));
+			Assert.True(info.transform.Find("m_btn_ShowAds").gameObject.activeSelf);
+
+			Kit.Press(p, info.transform.Find("m_btn_ShowAds").gameObject, "OnClick");
+			Assert.True(p.WaitUntil(() => Kit.Last("NewFind_Mandrake") != null, 10f));
+			ServerState.Account a = Me(p);
+			lock (p.Server.State)
+			{
+				Assert.Equal(1, a.UnityAdsPlays);
+				Assert.True(a.Money + a.Star > 0);
+				Assert.Equal(a.Money.ToString(), Top("label_coins"));
+				Assert.Equal(a.Star.ToString(), Top("label_stars"));
+			}
+			Assert.False(info.transform.Find("m_btn_ShowAds").gameObject.activeSelf);
+			Assert.True(info.transform.Find("m_lbl_Timer").gameObject.activeSelf);
+		}
+	}
+}
