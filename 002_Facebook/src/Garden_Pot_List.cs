@@ -292,8 +292,7 @@ public class Garden_Pot_List : MonoBehaviour {
         GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0, string.Empty);
-        // Garden_item_info must be on this same object or these handlers throw after the alert.
-        this.GetComponent<Garden_item_info>().CloseWin();
+        CloseWin();
     }
 
     private void GetIllustResult(GetIllustResult result){
@@ -301,12 +300,12 @@ public class Garden_Pot_List : MonoBehaviour {
         Memory.Instance.LoadIllustData = result.illust;
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(105), msystem.TextLoad(3), 0, string.Empty);
-        this.GetComponent<Garden_item_info>().CloseWin();
+        CloseWin();
     }
 
     private void Fail_Connect(int result, string message){
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0, string.Empty);
-        this.GetComponent<Garden_item_info>().CloseWin();
+        CloseWin();
     }
 }

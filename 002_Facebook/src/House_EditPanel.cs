@@ -208,7 +208,7 @@ public class House_EditPanel : MonoBehaviour {
 
         // Tapping the selected seed again clears the selection; tapping another moves the
         // highlight to it and drops any house-slot selection.
-        if (select_seed_id.Contains(a_SeedList.transform.parent.name))
+        if (select_seed_id == a_SeedList.transform.parent.name)
         {
             select_seed_id = "0";
 

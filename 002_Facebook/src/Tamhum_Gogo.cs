@@ -799,7 +799,7 @@ public class Tamhum_Gogo : MonoBehaviour
             {
                 case RuntimePlatform.Android:
                     {
-                        PlayerPrefs.DeleteKey("LFDFL");
+                        PlayerPrefs.DeleteKey(new SimpleAES().Encrypt("LFDFL"));
 
                         break;
                     }

@@ -432,6 +432,7 @@ public class Tamhum_List : MonoBehaviour
 	public void StartTamhum(Dictionary<string, string> getDB)
 	{
 		m_db_SelectedExploringSlot = getDB;
+		select_tamhum_id = getDB["id"];
 		string groupID = GetGroupID();
 		if (HaveIProperCondition())
 		{

@@ -180,7 +180,7 @@ public static partial class msystem
 
 	/// <summary>
 	/// Six mandrakes for a new treasure hunt: five distinct normal or rare ones, then one mix.
-	/// Each row is the mandrake's row with "is_complete" and "slot_idx" added.
+	/// Each row is the mandrake's row with "is_complete" and "slot_idx" (the server's slot, 1..6) added.
 	/// </summary>
 	public static List<Dictionary<string, string>> TreasureMandrakeList()
 	{
@@ -200,7 +200,7 @@ public static partial class msystem
 		for (int i = 0; i < list.Count; i++)
 		{
 			list[i]["is_complete"] = "False";
-			list[i]["slot_idx"] = i.ToString();
+			list[i]["slot_idx"] = (i + 1).ToString();
 		}
 		return list;
 	}

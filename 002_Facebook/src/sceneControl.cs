@@ -84,6 +84,8 @@ public class sceneControl : MonoBehaviour
 	{
 		// The ad services (Unity Ads, Tapjoy) the garden's Dorong and the free-star offer wall use.
 		ADsManager.Instance.Initialize();
+		// The running events: event seeds in the seed list, event expeditions.
+		UnDisposableObjectsManager.m_EventManager.GetEventListFromServer();
 
 		Show_PotInfo();
 

@@ -148,6 +148,14 @@ public partial class GameServer
 	{
 		Account a = Caller(req);
 		if (a == null) return Denied();
+		// A hunt never set up yet answers as one that has run out, so the client picks its six walkers.
+		if (a.TreasureHunt.Count == 0)
+		{
+			List<Dictionary<string, string>> normal = Tables.Rows(ServerTables.MandTable(0)).Take(5).ToList();
+			for (int i = 0; i < normal.Count; i++)
+				a.TreasureHunt.Add(new ServerState.TreasureSlot { SlotIdx = i + 1, MandrakeType = 3, MandrakeId = ServerTables.ToInt(normal[i]["id"]) });
+			a.TreasureHunt.Add(new ServerState.TreasureSlot { SlotIdx = 6, MandrakeType = 5, MandrakeId = ServerTables.ToInt(Tables.Rows(ServerTables.MandTable(2)).First()["id"]) });
+		}
 		int left = (int)(a.TreasureHuntExpires - DateTime.Now).TotalSeconds;
 		JsonArray list = new JsonArray();
 		foreach (ServerState.TreasureSlot s in a.TreasureHunt.OrderBy(s => s.SlotIdx))
@@ -175,6 +183,7 @@ public partial class GameServer
 	}
 
 	// The rewards are worked out by the client from its tables; the server checks the slot and pays.
+	// 2 wrong slot or reward, 3 walked already (and not paid for again), 4 the hunt ran out, 532 too few stars.
 	Reply CompleteTreasureHunt(Request req)
 	{
 		Account a = Caller(req);
@@ -186,7 +195,8 @@ public partial class GameServer
 			"reward_inventory_item_count_2", "reward_material_item_id", "reward_material_item_count", "reward_material_item_id_2", "reward_material_item_count_2" };
 		int result = 0;
 		if (s == null || s.MandrakeType != req.Int("treasure_hunt_mandrake_type") || s.MandrakeId != req.Int("treasure_hunt_mandrake_id")) result = 2;
-		else if (s.Complete) result = 3;
+		// A walker that has walked goes again only for its grade's stars.
+		else if (s.Complete && useStar < Tables.SettingInt("treasure_try_again_cost_grade" + Tables.RowById(ServerTables.MandTable(s.MandrakeType - 3), s.MandrakeId)["grade"], 1)) result = 3;
 		else if (a.TreasureHuntExpires < DateTime.Now) result = 4;
 		else if (numbers.Any(n => req.Int(n) < 0)) result = 2;
 		else if (!Pay(a, 0, useStar)) result = 532;

@@ -267,6 +267,8 @@ public partial class GameServer
 			{
 				if (c == null) c = SetCoolTime(a, id, item, 0);
 				c.ItemId = item;
+				// the new level starts charged
+				c.Length = Math.Max(0, (int)(DateTime.Now - c.Start).TotalSeconds);
 			}
 		}
 		else if (cat == 2)
@@ -345,7 +347,9 @@ public partial class GameServer
 		CoolTime c;
 		a.CoolTimes.TryGetValue(id, out c);
 		int result = 0;
-		if (e == null || a.UsedEventKeys.Contains(key) || item != EventSeedPrefix + e.ExecuteId) result = 2;
+		// The event's seed, or one of the seeds it grows at random.
+		bool seed = Tables.Row("db_seed_list", "item_id", (item - EventSeedPrefix).ToString(CultureInfo.InvariantCulture)) != null;
+		if (e == null || a.UsedEventKeys.Contains(key) || !seed) result = 2;
 		else if (c == null) result = 3;
 		else if (!Pay(a, req.Int("use_money"), req.Int("use_star"))) result = 4;
 		if (result == 0)

@@ -25,7 +25,7 @@ public static partial class Scenes
 		GameObject.Find("mainControl").GetComponent<Main_Control>().panel_selectfriend = SelectFriendPanel();
 	}
 
-	static UIButtonMessage Button(GameObject button, GameObject target, string function)
+	static UIButtonMessage TamhumButton(GameObject button, GameObject target, string function)
 	{
 		UIButtonMessage msg = button.AddComponent<UIButtonMessage>();
 		msg.target = target;
@@ -46,14 +46,14 @@ public static partial class Scenes
 		{
 			GameObject marker = Obj("area_" + i, main.area_list);
 			marker.AddComponent<tk2dSprite>();
-			Button(marker, panel, "TouchedArea");
+			TamhumButton(marker, panel, "TouchedArea");
 			Child<tk2dTextMesh>(marker, "count");
 			Child<UILabel>(Obj("Area_Name", marker), "Name");
 		}
 
 		Tamhum_goguma goguma = panel.AddComponent<Tamhum_goguma>();
 		GameObject island = Obj("goguma", panel);
-		Button(island, panel, "OpenGoguma");
+		TamhumButton(island, panel, "OpenGoguma");
 		goguma.obj_NewLabel = Obj("obj_NewLabel", island);
 		goguma.panel_goguma_main = GogumaMainPanel();
 		return panel;
@@ -88,7 +88,7 @@ public static partial class Scenes
 		Child<tk2dSprite>(row, "Sprite_Mandrake");
 		Child<tk2dSprite>(row, "Sprite_BG");
 		GameObject start = Obj("Button_Start", row);
-		Button(start, row, "TamhumStart");
+		TamhumButton(start, row, "TamhumStart");
 		Child<UILabel>(start, "Label");
 		GameObject frame = Child<tk2dSlicedSprite>(row, "Condition_Frame").gameObject;
 		Child<tk2dSprite>(frame, "Icon_price");
@@ -109,7 +109,7 @@ public static partial class Scenes
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<AssetBundleLoader>();
 		System_SelectFriend select = panel.AddComponent<System_SelectFriend>();
-		Button(Obj("Button_Confirm", panel), panel, "ConfirmSelect");
+		TamhumButton(Obj("Button_Confirm", panel), panel, "ConfirmSelect");
 		select.Friend_Count_Max = Child<UILabel>(panel, "Friend_Count_Max");
 		select.obj_NoList = Obj("obj_NoList", panel);
 		select.my_Info_Slot = Obj("my_Info_Slot", panel);
@@ -133,7 +133,7 @@ public static partial class Scenes
 			BadgeAnimators(slot);
 			GameObject check = Obj("check", slot);
 			check.AddComponent<UIToggle>();
-			Button(check, slot, "Select_Slot");
+			TamhumButton(check, slot, "Select_Slot");
 		}
 		return panel;
 	}
@@ -167,7 +167,7 @@ public static partial class Scenes
 			chara.AddComponent<tk2dSpriteAnimator>();
 			chara.AddComponent<Tamhum_Gogo_cha>();
 			Fsm(chara);
-			Button(chara, panel, "TouchedChara");
+			TamhumButton(chara, panel, "TouchedChara");
 			gogo.CharaList[i] = chara;
 			gogo.CharaFocus[i] = Obj("focus", chara);
 		}
@@ -176,15 +176,15 @@ public static partial class Scenes
 		gogo.Main_Label_RewardText = Child<UILabel>(panel, "Main_Label_RewardText");
 		gogo.Main_Label_DisableCanceling = Child<UILabel>(panel, "Main_Label_DisableCanceling");
 		gogo.Main_Button_Cancel = Obj("Main_Button_Cancel", panel);
-		Button(gogo.Main_Button_Cancel, panel, "TamhumCancel");
+		TamhumButton(gogo.Main_Button_Cancel, panel, "TamhumCancel");
 		gogo.Main_Button_Instance = Obj("Main_Button_Instance", panel);
-		Button(gogo.Main_Button_Instance, panel, "TamhumNowComplete");
+		TamhumButton(gogo.Main_Button_Instance, panel, "TamhumNowComplete");
 		gogo.Main_Button_Complete = Obj("Main_Button_Complete", panel);
-		Button(gogo.Main_Button_Complete, panel, "TamhumCompleteTouched");
+		TamhumButton(gogo.Main_Button_Complete, panel, "TamhumCompleteTouched");
 
 		GameObject info = Obj("FriendInfo", panel);
 		gogo.FriendInfo_AvataIcon = Child<tk2dSprite>(info, "FriendInfo_AvataIcon");
-		Button(gogo.FriendInfo_AvataIcon.gameObject, panel, "ShowFriendAvataInfo");
+		TamhumButton(gogo.FriendInfo_AvataIcon.gameObject, panel, "ShowFriendAvataInfo");
 		gogo.FriendInfo_MandCount = Child<tk2dTextMesh>(info, "FriendInfo_MandCount");
 		gogo.FriendInfo_IllustCount = Child<tk2dTextMesh>(info, "FriendInfo_IllustCount");
 		gogo.FriendInfo_UserName = Child<UILabel>(info, "FriendInfo_UserName");
@@ -193,8 +193,8 @@ public static partial class Scenes
 		gogo.FriendInfo_RequestButton = Obj("FriendInfo_RequestButton", info);
 		Tamhum_FriendYoChung request = gogo.FriendInfo_RequestButton.AddComponent<Tamhum_FriendYoChung>();
 		request.main_panel = gogo;
-		Button(gogo.FriendInfo_RequestButton, gogo.FriendInfo_RequestButton, "RequestFriend");
-		Button(Obj("Button_CloseFriend", info), panel, "CloseFriend");
+		TamhumButton(gogo.FriendInfo_RequestButton, gogo.FriendInfo_RequestButton, "RequestFriend");
+		TamhumButton(Obj("Button_CloseFriend", info), panel, "CloseFriend");
 		return panel;
 	}
 
@@ -217,8 +217,8 @@ public static partial class Scenes
 		{
 			GameObject slot = Obj("slot_" + i, main.MandrakeGrid);
 			// The buttons send themselves; the walker is the grandparent's name.
-			Button(Obj("button", Obj("button_use", slot)), panel, "TouchStartSelect");
-			Button(Obj("button", Obj("button_reuse", slot)), panel, "TouchReStartSelect");
+			TamhumButton(Obj("button", Obj("button_use", slot)), panel, "TouchStartSelect");
+			TamhumButton(Obj("button", Obj("button_reuse", slot)), panel, "TouchReStartSelect");
 			Obj("Label_aleady_use", slot);
 			Obj("Label_no_have", slot);
 			Child<tk2dSprite>(slot, "icon_mandrake");
@@ -252,11 +252,11 @@ public static partial class Scenes
 		result.Fx_Coin = Prefab("Fx_Coin");
 		Fsm(result.Fx_Coin);
 		result.ResultViewButton = Obj("ResultViewButton", panel);
-		Button(result.ResultViewButton, panel, "ShowResult");
+		TamhumButton(result.ResultViewButton, panel, "ShowResult");
 
 		result.ResultWindow = Obj("ResultWindow", panel);
 		result.ResultWindow.transform.localScale = Vector3.zero;
-		Button(Obj("Button_Close", result.ResultWindow), panel, "CloseWin");
+		TamhumButton(Obj("Button_Close", result.ResultWindow), panel, "CloseWin");
 		result.ResultGrid = Obj("ResultGrid", result.ResultWindow);
 		result.ResultGrid.AddComponent<UIGrid>();
 		for (int i = 0; i < GogumaRewardRows; i++)

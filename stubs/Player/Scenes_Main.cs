@@ -173,6 +173,202 @@ public static partial class Scenes
 		On<tk2dTextMesh>(flower, "Object_have_watercount", "Object_need_watercount");
 		On<tk2dSprite>(flower, "jabcho_flower1", "jabcho_flower2");
 		scene.prefab_Garden_Flower_info = flower;
+
+		scene.prefab_Garden_Pot_info = PotInfoPanel();
+		scene.prefab_Shop_PotList = PotSeedListPanel();
+		scene.prefab_Garden_Pot_List = PotSkinPanel();
+		scene.prefab_Garden_item_info = ItemInfoPanel();
+		scene.prefab_GardenBG_List = GardenBgPanel();
+		scene.prefab_GardenBG_Prev = GardenBgPrevPanel();
+		scene.prefab_Daily_Reward = DailyRewardPanel();
+	}
+
+	//============================================================================
+	// Pots and seeds
+	//============================================================================
+	static GameObject PotInfoPanel()
+	{
+		GameObject panel = Prefab("Garden_Pot_info");
+		Fsm(panel);
+		panel.AddComponent<AssetBundleLoader>();
+		Garden_Pot_info info = panel.AddComponent<Garden_Pot_info>();
+		info.Object_Mand_Grid = IconGrid(panel, "Object_Mand_Grid", 6);
+		Fill(info, panel);
+		On<UILabel>(panel, "Object_titleTxt", "Object_timeTxt", "Object_timeState");
+		On<tk2dSlicedSprite>(panel, "Object_timebar");
+		Garden_Pot_rare rare = panel.AddComponent<Garden_Pot_rare>();
+		Fill(rare, panel);
+		Fill(panel.AddComponent<Garden_Pot_change>(), panel);
+		return panel;
+	}
+
+	// Collection icons: a sprite and a CollectionBook_Icon each.
+	static GameObject IconGrid(GameObject parent, string name, int count)
+	{
+		GameObject grid = Obj(name, parent);
+		grid.AddComponent<UIGrid>();
+		for (int i = 0; i < count; i++)
+		{
+			GameObject icon = Obj("icon" + i, grid);
+			icon.AddComponent<tk2dSprite>();
+			icon.AddComponent<CollectionBook_Icon>();
+		}
+		return grid;
+	}
+
+	// A sprite whose name follows the language.
+	static void Localized(GameObject parent, string name)
+	{
+		GameObject go = Obj(name, parent);
+		go.AddComponent<tk2dSprite>();
+		go.AddComponent<LocalizingImage>();
+	}
+
+	static GameObject PotSeedListPanel()
+	{
+		GameObject panel = Prefab("Shop_PotList");
+		Fsm(panel);
+		panel.AddComponent<AssetBundleLoader>();
+		Shop_PotList_Main main = panel.AddComponent<Shop_PotList_Main>();
+		main.Panel_Drag = Child<UIScrollView>(panel, "Panel_Drag");
+		main.Panel_Drag.horizontalScrollBar = Child<UIProgressBar>(main.Panel_Drag.gameObject, "scroll_bar");
+		main.Object_Grid = Obj("Object_Grid", main.Panel_Drag.gameObject);
+		main.Object_Grid.AddComponent<UIGrid>();
+		for (int i = 0; i < 8; i++)
+		{
+			GameObject slot = Obj("seed" + i, main.Object_Grid);
+			UIButtonMessage press = slot.AddComponent<UIButtonMessage>();
+			press.functionName = "TouchedItem";
+			slot.AddComponent<Shop_PotList_Item>();
+			GameObject toggle = Obj("ngui_slot", slot);
+			toggle.AddComponent<UIButton>();
+			toggle.AddComponent<UIToggle>();
+			Obj("now_growing", slot);
+			Child<tk2dSprite>(slot, "grade");
+			Obj("complete", slot);
+			Child<tk2dSprite>(slot, "have_bg");
+			Localized(slot, "state_icon");
+			Child<tk2dSprite>(slot, "0_icon");
+		}
+
+		GameObject detail = Obj("Object_Detail_view", panel);
+		main.Object_Detail_view = detail;
+		Fsm(detail);
+		Shop_PotList_Detail view = detail.AddComponent<Shop_PotList_Detail>();
+		view.Parent_panel = panel;
+		view.mandlist_grid = IconGrid(detail, "mandlist_grid", 6);
+		view.groupseedlist = Obj("groupseedlist", detail);
+		for (int i = 1; i <= 3; i++)
+		{
+			GameObject seed = Obj("seed" + i, view.groupseedlist);
+			Obj("have_bg", seed);
+			Child<tk2dSprite>(seed, "grade");
+			Child<tk2dTextMesh>(seed, "prob");
+			Child<tk2dSprite>(seed, "icon");
+		}
+		Fill(view, detail);
+		On<tk2dSprite>(detail, "buy_seed_price_icon", "random_seeding_price_icon");
+		On<tk2dTextMesh>(detail, "buy_seed_price_value", "random_seeding_price_value");
+		On<UILabel>(detail, "have_label_1", "have_label_2");
+		Child<UILabel>(detail, "name");
+		Child<UILabel>(detail, "discript1");
+		Child<UILabel>(detail, "discript2");
+		Child<tk2dSprite>(detail, "icon");
+		return panel;
+	}
+
+	//============================================================================
+	// Skins: pots, the sprinkler, the garden background and table
+	//============================================================================
+	// Slots whose taps go to the window's TouchedItem; the code names each after its skin id.
+	static UIGrid SkinGrid(GameObject parent, string name, GameObject window, int count)
+	{
+		GameObject grid = Obj(name, parent);
+		for (int i = 0; i < count; i++)
+		{
+			GameObject slot = Obj("slot" + i, grid);
+			slot.AddComponent<tk2dSlicedSprite>();
+			UIButtonMessage press = slot.AddComponent<UIButtonMessage>();
+			press.target = window;
+			press.functionName = "TouchedItem";
+			Child<tk2dSprite>(slot, "item");
+			Child<UILabel>(slot, "item_name");
+			GameObject locked = Obj("lock", slot);
+			GameObject buy = Obj("buy_item", locked);
+			Child<tk2dSprite>(buy, "price_icon");
+			Child<tk2dTextMesh>(buy, "price");
+			Child<UILabel>(locked, "lock_text");
+			Localized(slot, "state_icon");
+		}
+		return grid.AddComponent<UIGrid>();
+	}
+
+	static GameObject PotSkinPanel()
+	{
+		GameObject panel = Prefab("Garden_Pot_List");
+		Fsm(panel);
+		panel.AddComponent<Garden_Pot_List>().m_grid = SkinGrid(panel, "m_grid", panel, 5);
+		return panel;
+	}
+
+	static GameObject ItemInfoPanel()
+	{
+		GameObject panel = Prefab("Garden_item_info");
+		Fsm(panel);
+		Garden_item_skin skin = panel.AddComponent<Garden_item_skin>();
+		skin.m_grid = SkinGrid(panel, "m_grid", panel, 3);
+		Fill(skin, panel);
+		Fill(panel.AddComponent<Garden_item_info>(), panel);
+		On<tk2dSprite>(panel, "btn_upgrade_price_icon", "btn_use_eru_price_icon");
+		On<tk2dTextMesh>(panel, "btn_upgrade_price_value", "btn_use_eru_price_value");
+		On<UILabel>(panel, "Object_name", "Object_discript", "Object_discript_prev", "Object_discript_next", "Object_timeText");
+		On<tk2dSlicedSprite>(panel, "Object_timebar");
+		GameObject frame = Obj("panel", panel);
+		Child<tk2dSlicedSprite>(frame, "Window");
+		Obj("Group2", frame);
+		return panel;
+	}
+
+	static GameObject GardenBgPanel()
+	{
+		GameObject panel = Prefab("GardenBG_List");
+		Fsm(panel);
+		panel.AddComponent<AssetBundleLoader>();
+		GardenBG_List list = panel.AddComponent<GardenBG_List>();
+		list.m_grid_bg = SkinGrid(panel, "m_grid_bg", panel, 3);
+		list.m_grid_table = SkinGrid(panel, "m_grid_table", panel, 3);
+		return panel;
+	}
+
+	static GameObject GardenBgPrevPanel()
+	{
+		GameObject panel = Prefab("GardenBG_Prev");
+		Fsm(panel);
+		panel.AddComponent<AssetBundleLoader>();
+		Fill(panel.AddComponent<GardenBG_Prev>(), panel);
+		return panel;
+	}
+
+	//============================================================================
+	// The daily login reward
+	//============================================================================
+	static GameObject DailyRewardPanel()
+	{
+		GameObject panel = Prefab("daily_reward");
+		Fsm(panel);
+		daily_reward_main reward = panel.AddComponent<daily_reward_main>();
+		reward.grid = Obj("grid", panel);
+		for (int i = 0; i < 7; i++)
+		{
+			GameObject day = Obj("day" + (i + 1), reward.grid);
+			Child<UILabel>(day, "day");
+			Child<tk2dTextMesh>(day, "item_count");
+			Child<tk2dSprite>(day, "item_icon");
+			Fsm(Obj("check", day));
+		}
+		Fill(reward, panel);
+		reward.msg.AddComponent<UILabel>();
+		return panel;
 	}
 
 	//============================================================================

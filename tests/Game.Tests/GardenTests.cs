@@ -12,7 +12,7 @@ public class GardenTests
 {
 	// A guest that finished the tutorial, its server account changed by setup, started again
 	// with its stored uuid into 4_main.
-	static Player Enter(Action<ServerState.Account> setup = null)
+	static Player Enter(Action<ServerState.Account> setup = null, Action<ServerState> world = null, Action atTitle = null)
 	{
 		GameServer server = GameServer.Start();
 		string data = Path.Combine(Path.GetTempPath(), "garden-" + Guid.NewGuid().ToString("N"));
@@ -22,9 +22,13 @@ public class GardenTests
 			Kit.FinishTutorial(server, Memory.Instance.uuid);
 		}
 		lock (server.State)
+		{
 			if (setup != null) setup(server.State.Accounts.Values.Single());
+			if (world != null) world(server.State);
+		}
 		Player p = new Player(server, data, RuntimePlatform.Android);
 		Kit.ToTitle(p);
+		if (atTitle != null) atTitle();
 		Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
 		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main" && GameObject.Find("main_top") != null, 30f), p.Show());
 		p.Wait(0.5f);
@@ -207,6 +211,341 @@ public class GardenTests
 				Assert.Equal(Equip_Skill.GetSprinklerCoolTime(level["regen_time"].ToInt(), "0"), p.Server.State.Accounts.Values.Single().CoolTimes[1].Length);
 			// Charging: a tap opens its info window instead.
 			Assert.True(DateTime.Parse(msystem.LoadCoolTime(1)[2]) > DateTime.Now);
+		}
+	}
+
+	// The pot's seed (a 1 s random seed after the tutorial) has run out.
+	static void Ended(Account a, int pot)
+	{
+		a.CoolTimes[Memory.Instance.pot_id[pot]].Start = DateTime.Now.AddSeconds(-10);
+	}
+
+	// The newest window of that prefab, once shown.
+	static GameObject Shown(Player p, string name)
+	{
+		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last(name)) == "show_win", 5f), p.Show());
+		return Kit.Last(name);
+	}
+
+	static Account Acc(Player p)
+	{
+		return p.Server.State.Accounts.Values.Single();
+	}
+
+	// Yes on the newest confirm window of that kind (panel_confirm_money, panel_confirm_2); second: its second button.
+	static void Yes(Player p, string panel, bool second = false)
+	{
+		Kit.Press(p, Shown(p, panel), second ? "ConfirmYes2" : "ConfirmYes");
+	}
+
+	// The seed list of a pot whose seed has run out (Garden_Pot.TouchedPot), a seed slot tapped.
+	static GameObject SeedDetail(Player p, int pot, int slot)
+	{
+		p.Send("Garden_Pot/Pot" + pot, "TouchedPot");
+		Shown(p, "Shop_PotList");
+		p.Send("Shop_PotList(Clone)/Panel_Drag/Object_Grid/seed" + slot, "OnClick");
+		p.Wait(0.2f);
+		return Player.Find("Shop_PotList(Clone)/Object_Detail_view");
+	}
+
+	// Job 19: an owned seed and a group seed (random, for stars)
+	[Fact]
+	public void Plant_AnOwnedSeedFreeAndAGroupSeedForStars()
+	{
+		using (Player p = Enter(a => { a.Illusts.Add(2); a.Star = 10; Ended(a, 2); Ended(a, 3); }))
+		{
+			// Pot 2's seed has run out; slot 3 is seed 2 (after the two random seeds).
+			GameObject detail = SeedDetail(p, 2, 3);
+			Assert.Equal(msystem.LoadSeedDataString("2", "name".toLocalizingExtension()), Text(detail, "name"));
+			Assert.Equal(Kit.T(34), Text(detail, "have_label_1"));
+			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
+			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2])[3] == "2", 5f));
+			Assert.Equal("0", msystem.LoadCoolTime(Memory.Instance.pot_id[2])[4]);
+			Assert.Equal(string.Format(Kit.T(37), msystem.LoadSeedDataString("2", "name".toLocalizingExtension())), Kit.AlertText(p));
+			Assert.Equal("close_win", Kit.State(Kit.Last("Shop_PotList")));
+
+			// Pot 3: the group seed (slot 1) costs 5 stars and grows seed 1, 2 or 3 for its sinsundo.
+			SeedDetail(p, 3, 1);
+			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
+			Yes(p, "panel_confirm");
+			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[3])[4] == "1", 5f));
+			Assert.Equal("5", Text("main_top/label_stars"));
+			string[] pot = msystem.LoadCoolTime(Memory.Instance.pot_id[3]);
+			Assert.Contains(pot[3], new[] { "1", "2", "3" });
+			Assert.InRange((DateTime.Parse(pot[2]) - DateTime.Now).TotalSeconds, 3590, 3601);
+			lock (p.Server.State)
+			{
+				Assert.Equal(5, Acc(p).Star);
+				Assert.Equal(2, Acc(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+				Assert.Equal(1000 + int.Parse(pot[3]), Acc(p).CoolTimes[Memory.Instance.pot_id[3]].ItemId);
+			}
+		}
+	}
+
+	// Job 19: the free event seed
+	[Fact]
+	public void Plant_TheEventSeedOnceForFree()
+	{
+		using (Player p = Enter(a => Ended(a, 2), s => s.Events.Add(new ServerState.ServerEvent { EventType = 1, ExecuteId = 4, EventKey = 77 })))
+		{
+			Assert.True(p.WaitUntil(() => UnDisposableObjectsManager.m_EventManager.m_list_evtstate_Seed.Count == 1, 5f));
+			// After the two random seeds, slot 2 is the event seed.
+			GameObject detail = SeedDetail(p, 2, 2);
+			Assert.Equal(msystem.LoadSeedDataString("4", "name".toLocalizingExtension()), Text(detail, "name"));
+			Assert.Equal(Kit.T(374), Text(detail, "have_label_1"));
+			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
+			Assert.True(p.WaitUntil(() => UnDisposableObjectsManager.m_EventManager.m_list_evtstate_Seed.Count == 0, 5f));
+			string[] pot = msystem.LoadCoolTime(Memory.Instance.pot_id[2]);
+			Assert.Equal("1", pot[4]);
+			Assert.Contains(pot[3], new[] { "1", "2", "3" });
+			lock (p.Server.State)
+			{
+				Assert.Contains(77, Acc(p).UsedEventKeys);
+				Assert.Equal(2000 + int.Parse(pot[3]), Acc(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+			}
+		}
+	}
+
+	// Job 20
+	[Fact]
+	public void BuySeed_UnlocksItForCoinsThenPlantsIt()
+	{
+		using (Player p = Enter(a => { a.Money = 1000; Ended(a, 2); }))
+		{
+			GameObject detail = SeedDetail(p, 2, 3);
+			Assert.True(detail.transform.Find("buy_seed_btn").gameObject.activeSelf);
+			Assert.Equal("300", Text(detail, "buy_seed_price_value"));
+			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
+			Yes(p, "panel_confirm");
+			// Owned now; "plant it now?"
+			GameObject ask = Shown(p, "panel_confirm_2");
+			Assert.Equal("700", Text("main_top/label_coins"));
+			Assert.True(msystem.CheckSeedItem("2"));
+			Kit.Press(p, ask, "ConfirmYes");
+			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2])[3] == "2", 5f));
+			lock (p.Server.State)
+			{
+				Assert.Contains(2, Acc(p).Illusts);
+				Assert.Equal(700, Acc(p).Money);
+				Assert.Equal(2, Acc(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+			}
+		}
+	}
+
+	// Pot 1 (seed 1 from the tutorial) with its four flowers growing: a tap opens its info window.
+	static GameObject PotInfo(Player p)
+	{
+		p.Send("Garden_Pot/Pot1", "TouchedPot");
+		return Shown(p, "Garden_Pot_info");
+	}
+
+	static void PotGrowing(Account a)
+	{
+		for (int f = 1; f <= 4; f++) Growing(a, f, 1, 3600);
+	}
+
+	// Job 21
+	[Fact]
+	public void RareMandrake_BoughtForStarsOnceTheGroupIsMastered()
+	{
+		using (Player p = Enter(a => { a.Star = 30; PotGrowing(a); for (int i = 1; i <= 3; i++) Account.Inc(a.BookNormal, i, 10); }))
+		{
+			GameObject info = PotInfo(p);
+			Assert.Equal("UI_Btn_normal", info.transform.Find("Object_Button_BG").GetComponent<tk2dSprite>().CurrentSprite.name);
+			p.Send("Garden_Pot_info(Clone)", "GetRareMandrake");
+			Yes(p, "panel_confirm_money");
+			Assert.True(p.WaitUntil(() => msystem.GetMandCount(1, 1) == 1, 5f));
+			Assert.Equal("10", Text("main_top/label_stars"));
+			Assert.Equal("close_win", Kit.State(info));
+			lock (p.Server.State)
+			{
+				Assert.Equal(10, Acc(p).Star);
+				Assert.Equal(1, Account.Get(Acc(p).Book(1), 1));
+			}
+		}
+	}
+
+	static GameObject PotSkins(Player p)
+	{
+		PotInfo(p);
+		p.Send("Garden_Pot_info(Clone)", "ChangePotImage");
+		return Shown(p, "Garden_Pot_List");
+	}
+
+	// Job 22
+	[Fact]
+	public void PotSkin_BuysTheGoldPotAndPutsItOn()
+	{
+		using (Player p = Enter(a => { a.Money = 600; PotGrowing(a); }))
+		{
+			GameObject list = PotSkins(p);
+			// Skin 5, the gold pot, is for sale.
+			Assert.Equal("500", Text(list, "m_grid/5/lock/buy_item/price"));
+			p.Send("Garden_Pot_List(Clone)/m_grid/5", "OnClick");
+			Yes(p, "panel_confirm_money");
+			Assert.True(p.WaitUntil(() => !list.transform.Find("m_grid/5/lock").gameObject.activeSelf, 5f));
+			Assert.Equal("100", Text("main_top/label_coins"));
+			p.Send("Garden_Pot_List(Clone)/m_grid/5", "OnClick");
+			Yes(p, "panel_confirm");
+			Assert.Equal("pot_3", GameObject.Find("Pot1").GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("close_win", Kit.State(list));
+			lock (p.Server.State)
+			{
+				Assert.Contains(12, Acc(p).Illusts);
+				Assert.Equal(100, Acc(p).Money);
+			}
+		}
+	}
+
+	// Job 22: the server's balance differs (511): it is read again and the window closes.
+	[Fact]
+	public void PotSkin_ResyncsTheBalanceTheServerDisagreesWith()
+	{
+		using (Player p = Enter(a => { a.Money = 600; PotGrowing(a); }))
+		{
+			GameObject list = PotSkins(p);
+			lock (p.Server.State)
+				Acc(p).Money = 900;
+			p.Send("Garden_Pot_List(Clone)/m_grid/5", "OnClick");
+			Yes(p, "panel_confirm_money");
+			Assert.True(p.WaitUntil(() => Kit.State(list) == "close_win", 5f));
+			Assert.Equal(Kit.T(105), Kit.AlertText(p));
+			Assert.Equal("900", Text("main_top/label_coins"));
+			lock (p.Server.State)
+				Assert.DoesNotContain(12, Acc(p).Illusts);
+		}
+	}
+
+	static GameObject SprinklerInfo(Player p)
+	{
+		p.Send("Garden_Items/0_Sprinkler", "RainBtnTouch");
+		return Shown(p, "Garden_item_info");
+	}
+
+	static string SprinklerState()
+	{
+		return GameObject.Find("0_Sprinkler").GetComponent<PlayMakerFSM>().ActiveStateName;
+	}
+
+	// Job 23: upgrade
+	[Fact]
+	public void Sprinkler_UpgradesWhileChargingAndComesBackCharged()
+	{
+		using (Player p = Enter(a => { a.Money = 600; a.SetCoolTime(1, 1, 3600); }))
+		{
+			Assert.NotEqual("start_ani", SprinklerState());
+			GameObject info = SprinklerInfo(p);
+			Assert.Equal("500", Text(info, "btn_upgrade_price_value"));
+			p.Send("Garden_item_info(Clone)", "TouchedUpgradeBtn");
+			Yes(p, "panel_confirm");
+			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(1)[3] == "2", 5f));
+			p.Wait(0.1f);
+			Assert.Equal("100", Text("main_top/label_coins"));
+			Assert.Equal("start_ani", SprinklerState());
+			Assert.Equal("sprinkler_2", GameObject.Find("0_Sprinkler").GetComponent<tk2dSprite>().CurrentSprite.name);
+			lock (p.Server.State)
+			{
+				Assert.Equal(2, Acc(p).CoolTimes[1].ItemId);
+				Assert.True(Acc(p).CoolTimes[1].RestSeconds <= 0);
+				Assert.Equal(100, Acc(p).Money);
+			}
+		}
+	}
+
+	// Job 23: recharge now (the top level has no upgrade)
+	[Fact]
+	public void Sprinkler_RechargesNowForAStar()
+	{
+		using (Player p = Enter(a => { a.Star = 5; a.SetCoolTime(1, 3, 3600); }))
+		{
+			GameObject info = SprinklerInfo(p);
+			Assert.True(info.transform.Find("btn_use_eru").gameObject.activeSelf);
+			Assert.False(info.transform.Find("btn_upgrade").gameObject.activeSelf);
+			p.Send("Garden_item_info(Clone)", "TouchedReduceCooltimeBtn");
+			Yes(p, "panel_confirm");
+			Assert.True(p.WaitUntil(() => SprinklerState() == "start_ani", 5f));
+			Assert.Equal("4", Text("main_top/label_stars"));
+			lock (p.Server.State)
+			{
+				Assert.True(Acc(p).CoolTimes[1].RestSeconds <= 0);
+				Assert.Equal(4, Acc(p).Star);
+			}
+		}
+	}
+
+	// Job 23: skin
+	[Fact]
+	public void SprinklerSkin_IsBoughtAndPutOn()
+	{
+		using (Player p = Enter(a => { a.Star = 15; a.SetCoolTime(1, 3, 3600); }))
+		{
+			GameObject info = SprinklerInfo(p);
+			p.Send("Garden_item_info(Clone)/m_grid/2", "OnClick");
+			Yes(p, "panel_confirm_money");
+			Assert.True(p.WaitUntil(() => !info.transform.Find("m_grid/2/lock").gameObject.activeSelf, 5f));
+			Assert.Equal("5", Text("main_top/label_stars"));
+			p.Send("Garden_item_info(Clone)/m_grid/2", "OnClick");
+			Yes(p, "panel_confirm");
+			Assert.Equal("sprinkler_skin_2", GameObject.Find("0_Sprinkler").GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.Equal("close_win", Kit.State(info));
+			lock (p.Server.State)
+				Assert.Contains(11, Acc(p).Illusts);
+		}
+	}
+
+	// Job 24
+	[Fact]
+	public void GardenBackground_IsBoughtPreviewedAndInstalled()
+	{
+		using (Player p = Enter(a => a.Star = 25))
+		{
+			p.Send("Garden_MainBg/GardenBG_EditBtn", "ChangeGardenBG");
+			GameObject list = Shown(p, "GardenBG_List");
+			p.Send("GardenBG_List(Clone)/m_grid_bg/8", "OnClick");
+			Yes(p, "panel_confirm_money");
+			Assert.True(p.WaitUntil(() => !list.transform.Find("m_grid_bg/8/lock").gameObject.activeSelf, 5f));
+			Assert.Equal("5", Text("main_top/label_stars"));
+
+			// The second button previews it, the first installs it.
+			p.Send("GardenBG_List(Clone)/m_grid_bg/8", "OnClick");
+			Yes(p, "panel_confirm_2", true);
+			GameObject prev = Shown(p, "GardenBG_Prev");
+			Assert.Equal(OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_item_skins", "id", "8")[0]["name".toLocalizingExtension()], Text(prev, "m_item_name"));
+			p.Send("GardenBG_List(Clone)/m_grid_bg/8", "OnClick");
+			Yes(p, "panel_confirm_2");
+			Assert.True(p.WaitUntil(() => Kit.State(list) == "close_win", 5f));
+			Assert.Equal("1", Memory.Instance.garden_bg_id);
+			Assert.Same(Memory.Instance.Asset_garden_bg_col, GameObject.Find("Garden_MainBg").GetComponent<Garden_Background>().obj_bg.Collection);
+			lock (p.Server.State)
+				Assert.Contains(13, Acc(p).Illusts);
+		}
+	}
+
+	// Job 26. Nothing in the code fills Memory.DailyRewardResult and DDayCount (no reply of the
+	// start chain carries a login-reward list); the test gives them as that source would.
+	[Fact]
+	public void DailyReward_ClaimsTheDaysCoins()
+	{
+		Dictionary<int, Dictionary<string, string>> days = new Dictionary<int, Dictionary<string, string>>();
+		for (int i = 0; i < 3; i++)
+			days[i] = new Dictionary<string, string> { { "item_type", "1" }, { "item_id", "1" }, { "item_count", ((i + 1) * 100).ToString() } };
+		using (Player p = Enter(a => a.Money = 0, null, () => { Memory.Instance.DailyRewardResult = days; Memory.Instance.DDayCount = 2; }))
+		{
+			GameObject win = Kit.Last("daily_reward");
+			Assert.Equal(Kit.T(84).Replace("/d", "2"), Text(win, "msg"));
+			Assert.Equal("aready", Kit.State(win.transform.Find("grid/day1/check").gameObject));
+			p.Send("daily_reward(Clone)", "CloseWin");
+			Assert.Equal("get", Kit.State(win.transform.Find("grid/day2/check").gameObject));
+			// The check's "get" animation ends in SetDailyReward.
+			p.Send("daily_reward(Clone)", "SetDailyReward");
+			Assert.True(p.WaitUntil(() => Memory.Instance.DRewardRecv == 1, 5f));
+			Assert.Equal(Kit.T(85).Replace("/d", "2").Replace("/t", Kit.T(87)).Replace("/c", "200"), Kit.AlertText(p));
+			Assert.Equal("200", Text("main_top/label_coins"));
+			lock (p.Server.State)
+			{
+				Assert.Equal(200, Acc(p).Money);
+				Assert.Equal(2, Acc(p).LoginRewardDay);
+			}
 		}
 	}
 
