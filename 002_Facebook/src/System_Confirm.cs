@@ -104,21 +104,27 @@ public class System_Confirm : MonoBehaviour
 
 	void Answer(string method_name, int se_id, object arg)
 	{
+		Close(this, ref is_closed, GetSendObject, method_name, se_id, arg);
+	}
+
+	// Closes a dialog once (also System_InputWindow) and sends the answer to its target object.
+	public static void Close(MonoBehaviour win, ref bool is_closed, GameObject send_obj, string method_name, int se_id, object arg)
+	{
 		if (is_closed)
 			return;
 		is_closed = true;
 
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(se_id);
-		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
+		win.GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
 		Memory.Instance.BackButton = false;
-		Destroy(gameObject);
+		Destroy(win.gameObject);
 
-		if (GetSendObject != null && !string.IsNullOrEmpty(method_name))
+		if (send_obj != null && !string.IsNullOrEmpty(method_name))
 		{
 			if (arg != null)
-				GetSendObject.SendMessage(method_name, arg, SendMessageOptions.DontRequireReceiver);
+				send_obj.SendMessage(method_name, arg, SendMessageOptions.DontRequireReceiver);
 			else
-				GetSendObject.SendMessage(method_name, SendMessageOptions.DontRequireReceiver);
+				send_obj.SendMessage(method_name, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

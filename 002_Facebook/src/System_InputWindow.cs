@@ -55,22 +55,7 @@ public class System_InputWindow : MonoBehaviour
 
 	void Answer(string method_name, int se_id, string text)
 	{
-		if (is_closed)
-			return;
-		is_closed = true;
-
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(se_id);
-		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
-		Memory.Instance.BackButton = false;
-		Destroy(gameObject);
-
-		if (GetSendObject != null && !string.IsNullOrEmpty(method_name))
-		{
-			if (text != null)
-				GetSendObject.SendMessage(method_name, text, SendMessageOptions.DontRequireReceiver);
-			else
-				GetSendObject.SendMessage(method_name, SendMessageOptions.DontRequireReceiver);
-		}
+		System_Confirm.Close(this, ref is_closed, GetSendObject, method_name, se_id, text);
 	}
 
 	void ResetBackbutton()

@@ -52,7 +52,12 @@ public static partial class msystem
 		{
 			return null;
 		}
-		Dictionary<int, Dictionary<string, string>> rows = OwlDataAssetManager.Instance.FindData(table, "id", id);
+		return FirstRow(OwlDataAssetManager.Instance.FindData(table, "id", id));
+	}
+
+	// The first of the rows FindData found, or null.
+	static Dictionary<string, string> FirstRow(Dictionary<int, Dictionary<string, string>> rows)
+	{
 		if (rows.Count == 0)
 		{
 			return null;
@@ -226,12 +231,7 @@ public static partial class msystem
 	/// </summary>
 	public static Dictionary<string, string> LoadSeedDataTypeDictionary(string seedItemId)
 	{
-		Dictionary<int, Dictionary<string, string>> rows = LoadSeedDataTypeDictionaryAllLows(seedItemId);
-		if (rows.Count == 0)
-		{
-			return null;
-		}
-		return rows[0];
+		return FirstRow(LoadSeedDataTypeDictionaryAllLows(seedItemId));
 	}
 
 	/// <summary>
@@ -247,12 +247,7 @@ public static partial class msystem
 	/// </summary>
 	public static Dictionary<string, string> LoadSeedDataTypeDictionaryFromID(string id)
 	{
-		Dictionary<int, Dictionary<string, string>> rows = OwlDataAssetManager.Instance.FindData("db_seed_list", "id", id);
-		if (rows.Count == 0)
-		{
-			return null;
-		}
-		return rows[0];
+		return FirstRow(OwlDataAssetManager.Instance.FindData("db_seed_list", "id", id));
 	}
 
 	public static string LoadSeedDataString(string seedItemId, string column)
@@ -382,12 +377,8 @@ public static partial class msystem
 	/// </summary>
 	public static string GetUnityAdsDB(string key)
 	{
-		Dictionary<int, Dictionary<string, string>> rows = OwlDataAssetManager.Instance.FindData("db_unityads", "key", key);
-		if (rows.Count == 0)
-		{
-			return null;
-		}
-		return rows[0][toLocalizingExtension("value")];
+		Dictionary<string, string> row = FirstRow(OwlDataAssetManager.Instance.FindData("db_unityads", "key", key));
+		return row == null ? null : row[toLocalizingExtension("value")];
 	}
 
 	//============================================================================

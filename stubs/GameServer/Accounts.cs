@@ -246,10 +246,8 @@ public partial class GameServer
 	//====================================================================================
 	// Profile and user data (XML)
 	//====================================================================================
-	Reply GetUserProperties(Request req)
+	Reply GetUserProperties(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		if (req.Get("ContentsVersion") != null) a.ContentsVersion = req.Str("ContentsVersion");
 		if (req.Get("BuildNo") != null) a.BuildNo = req.Str("BuildNo");
 		if (!string.IsNullOrEmpty(req.Get("PushToken"))) a.PushToken = req.Str("PushToken");
@@ -271,10 +269,8 @@ public partial class GameServer
 			new XElement("badge_slot_3", a.BadgeSlot3)));
 	}
 
-	Reply GetUserData(Request req)
+	Reply GetUserData(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Xml(new XElement("userdata", UserDataNodes(a)));
 	}
 
@@ -315,10 +311,8 @@ public partial class GameServer
 		return Reply.Json(Result(0));
 	}
 
-	Reply SetOption(Request req)
+	Reply SetOption(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		string push = req.Str("Push");
 		if (push != "Enable" && push != "Disable") return Reply.Status(400, "bad option");
 		a.Push = push == "Enable";

@@ -38,10 +38,8 @@ public partial class GameServer
 	//====================================================================================
 	// Material gacha: free when cool-time 4 is over, or for coins/stars, or for a ticket
 	//====================================================================================
-	Reply GainMaterialForCooltime(Request req)
+	Reply GainMaterialForCooltime(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("material_id"), count = req.Int("material_count"), length = req.Int("endtime");
 		CoolTime c;
 		int result = 0;
@@ -58,10 +56,8 @@ public partial class GameServer
 	}
 
 	// The price must be one of the two gachas in the settings (combine_gacha1/2_type and _price).
-	Reply AcquireMaterialForCurrency(Request req)
+	Reply AcquireMaterialForCurrency(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("material_id"), count = req.Int("material_count");
 		int money = req.Int("money"), star = req.Int("star");
 		bool priced = false;
@@ -71,7 +67,7 @@ public partial class GameServer
 			if ((type == 1 && money == price && star == 0) || (type == 2 && star == price && money == 0)) priced = true;
 		}
 		int result = 0;
-		if (a.Money != req.Int("current_money") || a.Star != req.Int("current_star")) result = 511;
+		if (BalancesDiffer(a, req)) result = 511;
 		else if (!priced || !MaterialFits(a, id, count)) result = 2;
 		else if (!Pay(a, money, star)) result = 532;
 		if (result == 0) Account.Inc(a.Materials, id, count);
@@ -79,10 +75,8 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = result, ["material_id"] = id, ["material_count"] = count, ["money"] = money, ["star"] = star });
 	}
 
-	Reply AcquireMaterialForItem(Request req)
+	Reply AcquireMaterialForItem(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("material_id"), count = req.Int("material_count");
 		int item = req.Int("item_id"), itemCount = req.Int("item_count");
 		int result = 0;
@@ -99,16 +93,14 @@ public partial class GameServer
 	}
 
 	// Turns combine_cnt of one material into another (drawn by the client) for coins/stars.
-	Reply AcquireMaterialForMaterial(Request req)
+	Reply AcquireMaterialForMaterial(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int useId = req.Int("use_material_id"), useCount = req.Int("use_material_count");
 		int id = req.Int("material_id"), count = req.Int("material_count");
 		int money = req.Int("money"), star = req.Int("star");
 		Dictionary<string, string> used = Material(useId);
 		int result = 0;
-		if (Account.Get(a.Materials, useId) != req.Int("current_use_material_count") || a.Money != req.Int("current_money") || a.Star != req.Int("current_star")) result = 511;
+		if (Account.Get(a.Materials, useId) != req.Int("current_use_material_count") || BalancesDiffer(a, req)) result = 511;
 		else if (used == null || useCount != ServerTables.ToInt(used["combine_cnt"]) || useCount <= 0) result = 2;
 		else if (Account.Get(a.Materials, useId) < useCount) result = 533;
 		else if (Material(id) == null || count <= 0) result = 2;
@@ -126,10 +118,8 @@ public partial class GameServer
 	}
 
 	// money out: the coins gained (count x sell_price).
-	Reply SellMaterial(Request req)
+	Reply SellMaterial(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("use_material_id"), count = req.Int("use_material_count");
 		Dictionary<string, string> row = Material(id);
 		int result = 0;
@@ -150,10 +140,8 @@ public partial class GameServer
 	//====================================================================================
 	// Mix mandrake from db_combine_mand_list (by result_id)
 	//====================================================================================
-	Reply CompositeMandrake(Request req)
+	Reply CompositeMandrake(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int mixId = req.Int("mandrake_composite_id");
 		Dictionary<string, string> row = Tables.Row("db_combine_mand_list", "result_id", mixId.ToString(CultureInfo.InvariantCulture));
 		JsonObject o = new JsonObject { ["mandrake_composite_id"] = mixId, ["money"] = 0, ["star"] = 0 };
@@ -174,10 +162,9 @@ public partial class GameServer
 				if (id > 0 && cnt > 0) uses.Add(new[] { i, id, cnt });
 			}
 			int type = ServerTables.ToInt(row["price_type"]), price = ServerTables.ToInt(row["price_value"]);
-			money = type == 1 ? price : 0;
-			star = type == 2 ? price : 0;
+			Price(type, price, out money, out star);
 			int kind = ServerTables.ToInt(row["mand_type"]), need = ServerTables.ToInt(row["mand_id"]);
-			if (a.Money != req.Int("current_money") || a.Star != req.Int("current_star")) result = 511;
+			if (BalancesDiffer(a, req)) result = 511;
 			else if (need > 0 && Account.Get(a.Book(kind), need) <= 0) result = 3;
 			else if (uses.Any(u => Account.Get(a.Materials, u[1]) < u[2])) result = 533;
 			else if (!Pay(a, money, star)) result = 532;
@@ -200,19 +187,15 @@ public partial class GameServer
 	//====================================================================================
 	// Collection rewards (db_collection_reward; the quest id is the row's save_slot)
 	//====================================================================================
-	Reply GetCompleteCollectQuestList(Request req)
+	Reply GetCompleteCollectQuestList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int max = Tables.Rows("db_collection_reward").Select(r => ServerTables.ToInt(r["save_slot"])).DefaultIfEmpty(0).Max();
 		return Reply.Json(new JsonObject { ["result"] = 0, ["complete_chunk"] = Pack(a.CollectQuestsDone, max) });
 	}
 
 	// 2 no such quest, 3 done already, 4 the mandrakes or seeds are not collected yet.
-	Reply CompleteCollectQuest(Request req)
+	Reply CompleteCollectQuest(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int quest = req.Int("collect_quest_id");
 		Dictionary<string, string> row = Tables.Row("db_collection_reward", "save_slot", quest.ToString(CultureInfo.InvariantCulture));
 		int result = 0;

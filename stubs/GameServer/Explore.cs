@@ -26,10 +26,8 @@ public partial class GameServer
 	// Expeditions (db_tamhum_list)
 	//====================================================================================
 	// 548 = none running.
-	Reply GetRunningExploreState(Request req)
+	Reply GetRunningExploreState(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ServerState.Expedition e = a.Exploring;
 		if (e == null) return Reply.Json(Result(548));
 		JsonArray helpers = new JsonArray();
@@ -53,10 +51,8 @@ public partial class GameServer
 
 	// The price from the table row (start_price_type 1 coins, else stars), as the client sent it
 	// (badges lower it); the reward from the row. 549 already exploring, 2 no such expedition, 532 short.
-	Reply StartExplore(Request req)
+	Reply StartExplore(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("explore_id");
 		Dictionary<string, string> row = Tables.RowById("db_tamhum_list", id);
 		int money = req.Int("use_money"), star = req.Int("use_star");
@@ -96,20 +92,16 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = 0, ["event_key"] = eventKey, ["use_money"] = money, ["use_star"] = star });
 	}
 
-	Reply CancelExplore(Request req)
+	Reply CancelExplore(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		if (a.Exploring == null || a.Exploring.ExploreId != req.Int("explore_id")) return Reply.Json(Result(548));
 		a.Exploring = null;
 		return Reply.Json(Result(0));
 	}
 
 	// Before the end it costs stars: per started 30 minutes left, tamhum_complete_price.
-	Reply CompleteExplore(Request req)
+	Reply CompleteExplore(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ServerState.Expedition e = a.Exploring;
 		int id = req.Int("explore_id");
 		JsonObject o = new JsonObject { ["explore_id"] = id, ["reward_item_type"] = 0, ["reward_item_id"] = 0, ["reward_item_count"] = 0, ["use_star"] = 0 };
@@ -144,10 +136,8 @@ public partial class GameServer
 	//====================================================================================
 	// Treasure hunt: six slots the client picks, a day to finish them
 	//====================================================================================
-	Reply GetTreasureHuntStateList(Request req)
+	Reply GetTreasureHuntStateList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		// A hunt never set up yet answers as one that has run out, so the client picks its six walkers.
 		if (a.TreasureHunt.Count == 0)
 		{
@@ -166,10 +156,8 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = 0, ["stete_list"] = list });
 	}
 
-	Reply ResetTreasureHunt(Request req)
+	Reply ResetTreasureHunt(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		List<ServerState.TreasureSlot> slots = new List<ServerState.TreasureSlot>();
 		for (int i = 1; i <= 6; i++)
 		{
@@ -184,10 +172,8 @@ public partial class GameServer
 
 	// The rewards are worked out by the client from its tables; the server checks the slot and pays.
 	// 2 wrong slot or reward, 3 walked already (and not paid for again), 4 the hunt ran out, 532 too few stars.
-	Reply CompleteTreasureHunt(Request req)
+	Reply CompleteTreasureHunt(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int idx = req.Int("treasure_hunt_slot_idx");
 		ServerState.TreasureSlot s = a.TreasureHunt.FirstOrDefault(x => x.SlotIdx == idx);
 		int useStar = req.Int("use_star");
@@ -217,17 +203,13 @@ public partial class GameServer
 	//====================================================================================
 	// Review prompt
 	//====================================================================================
-	Reply GetReviewState(Request req)
+	Reply GetReviewState(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(new JsonObject { ["result"] = 0, ["IsUpdated"] = a.ReviewUpdated || a.ReviewDoNotAsk });
 	}
 
-	Reply UpdateReviewState(Request req)
+	Reply UpdateReviewState(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		a.ReviewUpdated = req.Str("is_agree") == "1";
 		a.ReviewDoNotAsk = req.Str("is_do_not_ask") == "1";
 		return Reply.Json(Result(0));
@@ -236,10 +218,8 @@ public partial class GameServer
 	//====================================================================================
 	// Share rewards already given (per mandrake kind), packed 32 flags an int, index = id - 1
 	//====================================================================================
-	Reply GetRewardSystemAcquiredList(Request req)
+	Reply GetRewardSystemAcquiredList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		JsonArray list = new JsonArray();
 		for (int kind = 0; kind <= 2; kind++)
 		{

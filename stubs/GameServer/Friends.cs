@@ -67,10 +67,8 @@ public partial class GameServer
 	//====================================================================================
 	// Lists
 	//====================================================================================
-	Reply GetFriendList(Request req)
+	Reply GetFriendList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int cooldown = Tables.SettingInt("change_choochun_friend_time", 6) * 3600;
 		XElement root = new XElement("friendlist",
 			new XElement("friend_count", a.Friends.Count),
@@ -104,10 +102,8 @@ public partial class GameServer
 	}
 
 	// Root children: header, totalrequestedusers, then one requestedusers per request on the page.
-	Reply GetRequestedFriendList(Request req)
+	Reply GetRequestedFriendList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		List<Account> users = a.FriendRequests.Select(k => Other(k.ToString(CultureInfo.InvariantCulture))).Where(u => u != null).ToList();
 		int page = Math.Max(1, req.Int("CurrentPage", 1));
 		List<Account> shown = users.Skip((page - 1) * State.FoundUsersPageSize).Take(State.FoundUsersPageSize).ToList();
@@ -124,10 +120,8 @@ public partial class GameServer
 	}
 
 	// Root children: header, then one recommandeduser each.
-	Reply GetRecommandedUsers(Request req)
+	Reply GetRecommandedUsers(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int count = Math.Max(0, req.Int("count", 5));
 		XElement root = new XElement("recommandlist");
 		List<Account> users = Strangers(a).Take(count).ToList();
@@ -137,10 +131,8 @@ public partial class GameServer
 	}
 
 	// Root children: header, totalfoundeduser, then the page's recommandeduser entries.
-	Reply GetFoundedUsers(Request req)
+	Reply GetFoundedUsers(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		string nick = req.Unescaped("NickName") ?? "";
 		int page = Math.Max(1, req.Int("CurrentPage", 1));
 		List<Account> found = State.Accounts.Values.Where(u => !u.Deleted && u != a && nick.Length > 0
@@ -155,10 +147,8 @@ public partial class GameServer
 	// Requests
 	//====================================================================================
 	// //error/@code: 0 sent, 1 already friends, 2 already asked, 3 a friend list is full or no such player.
-	Reply RequestFriend(Request req)
+	Reply RequestFriend(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		Account to = Other(req.Str("uuid_receiver"));
 		int code;
 		if (to == null || to == a) code = 3;
@@ -184,10 +174,8 @@ public partial class GameServer
 	}
 
 	// The document's text: SUCCESS, FRIEND_FULL, FRIEND_TARGET_FULL (YES); DENIED / NO_REQUEST otherwise.
-	Reply ConfirmFriendRequest(Request req)
+	Reply ConfirmFriendRequest(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		Account from = Other(req.Str("UUID_Friend"));
 		string text;
 		if (from == null || !a.FriendRequests.Contains(from.UserKey)) text = "NO_REQUEST";
@@ -207,10 +195,8 @@ public partial class GameServer
 	}
 
 	// //return/@value: 0 removed, 1 not a friend.
-	Reply RemoveFriend(Request req)
+	Reply RemoveFriend(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		Account f = Other(req.Str("UUID_Friend"));
 		int value = 1;
 		if (f != null && a.Friends.Remove(f.UserKey))
@@ -232,18 +218,14 @@ public partial class GameServer
 		return true;
 	}
 
-	Reply SendAPresent(Request req)
+	Reply SendAPresent(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		bool sent = GivePresent(a, Other(req.Str("UUID_Friend")));
 		return Reply.Xml(new XElement("sendpresent", new XElement("return", new XAttribute("value", sent ? 0 : 1))));
 	}
 
-	Reply SendPresentsToAll(Request req)
+	Reply SendPresentsToAll(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int count = 0;
 		foreach (long key in a.Friends.ToList())
 			if (GivePresent(a, Other(key.ToString(CultureInfo.InvariantCulture)))) count++;
@@ -256,10 +238,8 @@ public partial class GameServer
 	}
 
 	// 2 nothing from that friend, 3 can limit reached.
-	Reply RecvPresentFromFriend(Request req)
+	Reply RecvPresentFromFriend(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		long key;
 		long.TryParse(req.Str("uuid_friend"), out key);
 		int result = 0;
@@ -273,10 +253,8 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = result, ["item_id"] = WateringCan });
 	}
 
-	Reply RecvPresentFromFriendAll(Request req)
+	Reply RecvPresentFromFriendAll(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int taken = 0;
 		while (a.PresentsWaiting.Count > 0 && PresentRoom(a) >= State.PresentWateringCans)
 		{
@@ -287,10 +265,8 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = 0, ["item_id"] = WateringCan, ["item_count"] = taken });
 	}
 
-	Reply RecvHelpExploreReward(Request req)
+	Reply RecvHelpExploreReward(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int count = a.ExploreHelpFrom.Count;
 		int money = count * State.ExploreHelpRewardMoney;
 		a.ExploreHelpFrom.Clear();
@@ -301,18 +277,14 @@ public partial class GameServer
 	//====================================================================================
 	// Recommending the player who brought you (once an account)
 	//====================================================================================
-	Reply CheckRecommand(Request req)
+	Reply CheckRecommand(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(new JsonObject { ["result"] = 0, ["IsRecommendable"] = !a.RecommendDone });
 	}
 
 	// 614 no such nick, 612 yourself, 613 already friends, 2 already answered. The referrer becomes a friend.
-	Reply Recommand(Request req)
+	Reply Recommand(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		bool agree = req.Str("is_agree") == "1";
 		int result = 0;
 		Account target = null;
@@ -344,17 +316,13 @@ public partial class GameServer
 		to.Mails.Add(new ServerState.MailItem { Key = State.NextMailKey++, Title = title, Message = message, ItemType = itemType, ItemId = itemId, ItemCount = itemCount });
 	}
 
-	Reply GetMailCount(Request req)
+	Reply GetMailCount(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(new JsonObject { ["count"] = a.Mails.Count, ["item_not_recv_count"] = a.Mails.Count(m => m.ItemType != 0 && !m.Received) });
 	}
 
-	Reply GetMailList(Request req)
+	Reply GetMailList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int page = Math.Max(1, req.Int("page", 1));
 		JsonArray list = new JsonArray();
 		foreach (ServerState.MailItem m in a.Mails.OrderByDescending(m => m.Sent).ThenByDescending(m => m.Key).Skip((page - 1) * State.MailPageSize).Take(State.MailPageSize))
@@ -367,10 +335,8 @@ public partial class GameServer
 	}
 
 	// 2 no such mail, 3 already taken or nothing to grant; a notice (type 0) is only marked read.
-	Reply RecvMail(Request req)
+	Reply RecvMail(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ServerState.MailItem m = a.Mails.FirstOrDefault(x => x.Key == req.Int("mail_key", -1));
 		int result = 0;
 		if (m == null) result = 2;
@@ -398,10 +364,8 @@ public partial class GameServer
 
 	// As the game reads them: 601 no serial sent, 602 no such coupon, 603 already used by this account,
 	// 604 used up, 605 expired. The reward arrives as mail.
-	Reply AcquireCouponReward(Request req)
+	Reply AcquireCouponReward(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ServerState.CouponReward c = null;
 		int result = 0;
 		string serial = req.Str("coupon_serial").Trim();

@@ -68,6 +68,16 @@ public partial class GameServer : IDisposable
 		ajax[name] = handler;
 	}
 
+	// A call of a signed-in player: the caller's account, or Denied().
+	void Handle(string name, Func<Request, Account, Reply> handler)
+	{
+		ajax[name] = req =>
+		{
+			Account a = Caller(req);
+			return a == null ? Denied() : handler(req, a);
+		};
+	}
+
 	void Listen(int port)
 	{
 		for (int attempt = 0; ; attempt++)

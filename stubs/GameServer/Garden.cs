@@ -23,8 +23,8 @@ public partial class GameServer
 		Handle("ajax_ReduceCoolTime.aspx", ReduceCoolTime);
 		Handle("ajax_ChangeCoolTimeForEvent.aspx", ChangeCoolTimeForEvent);
 		Handle("ajax_GetEventEnableList.aspx", GetEventEnableList);
-		Handle("ajax_GainMoneyForCoolTime.aspx", GainMoneyForCoolTime);
-		Handle("ajax_GainStarForCoolTime.aspx", GainStarForCoolTime);
+		Handle("ajax_GainMoneyForCoolTime.aspx", (req, a) => GainForLadybug(req, a, false));
+		Handle("ajax_GainStarForCoolTime.aspx", (req, a) => GainForLadybug(req, a, true));
 		Handle("ajax_IncMandrakeForCurrency.aspx", IncMandrakeForCurrency);
 		Handle("ajax_GetCurrency.aspx", GetCurrency);
 		Handle("ajax_GetIllust.aspx", GetIllust);
@@ -58,10 +58,8 @@ public partial class GameServer
 		return list;
 	}
 
-	Reply GetFlowerList(Request req)
+	Reply GetFlowerList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(new JsonObject { ["result"] = 0, ["flowerDatas"] = FlowerList(a) });
 	}
 
@@ -70,20 +68,16 @@ public partial class GameServer
 		return a.Flowers.Values.FirstOrDefault(f => f.PodKey == podKey);
 	}
 
-	Reply GetFlowerValue(Request req)
+	Reply GetFlowerValue(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		Flower f = FlowerByKey(a, req.Int("pod_key", -1));
 		if (f == null) return Reply.Status(404, "no such pod");
 		return Reply.Json(new JsonObject { ["flower"] = FlowerJson(f) });
 	}
 
 	// The client picks the next plant; the server checks the flower is grown and pays the harvest.
-	Reply Harvest(Request req)
+	Reply Harvest(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		Flower f;
 		if (!a.Flowers.TryGetValue(req.Int("pod_id"), out f)) return Reply.Status(404, "no such pod");
 
@@ -133,10 +127,8 @@ public partial class GameServer
 	}
 
 	// type 3 watering cans on one flower, 1 sprinkler (all), 4 rain after a new find (all).
-	Reply ReduceTime(Request req)
+	Reply ReduceTime(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int type = req.Int("type");
 		bool ok = false;
 		if (type == 3)
@@ -180,10 +172,8 @@ public partial class GameServer
 	//====================================================================================
 	// Cool-times
 	//====================================================================================
-	Reply GetCooltimeData(Request req)
+	Reply GetCooltimeData(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Xml(new XElement("cooltime", a.CoolTimes.Values.OrderBy(c => c.Id).Select(c => new XElement("row",
 			new XAttribute("id", c.Id),
 			new XAttribute("item_id", c.ItemId),
@@ -202,16 +192,22 @@ public partial class GameServer
 		return true;
 	}
 
-	static CoolTime SetCoolTime(Account a, int id, int itemId, int length)
+	// A price of type 1 (coins) or 2 (stars) as money and star.
+	static void Price(int type, int price, out int money, out int star)
 	{
-		return a.SetCoolTime(id, itemId, length);
+		money = type == 1 ? price : 0;
+		star = type == 2 ? price : 0;
+	}
+
+	// The client's coins/stars are not the server's (511, the client resyncs).
+	static bool BalancesDiffer(Account a, Request req)
+	{
+		return a.Money != req.Int("current_money") || a.Star != req.Int("current_star");
 	}
 
 	// A new slot: a pot (bought, opened in the tutorial), the material gacha, the ladybugs.
-	Reply AddNewCoolTime(Request req)
+	Reply AddNewCoolTime(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("id");
 		int money = req.Int("money"), star = req.Int("star");
 		JsonObject o = new JsonObject { ["id"] = id, ["item_id"] = req.Int("item_id"), ["endtime"] = req.Int("endtime"), ["money"] = 0, ["star"] = 0 };
@@ -223,7 +219,7 @@ public partial class GameServer
 			o["is_success"] = false;
 			return Reply.Json(o);
 		}
-		if (!open) SetCoolTime(a, id, req.Int("item_id"), req.Int("endtime"));
+		if (!open) a.SetCoolTime(id, req.Int("item_id"), req.Int("endtime"));
 		CoolTime c = a.CoolTimes[id];
 		o["is_success"] = true;
 		o["item_id"] = c.ItemId;
@@ -234,10 +230,8 @@ public partial class GameServer
 	}
 
 	// key_category 1 sprinkler upgrade, 2 random seed in a pot (item_id + 1000), 3 owned seed in a pot.
-	Reply ChangeCoolTimeInfo(Request req)
+	Reply ChangeCoolTimeInfo(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("id"), item = req.Int("item_id"), cat = req.Int("key_category");
 		int money = req.Int("money"), star = req.Int("star"), length = req.Int("endtime");
 		JsonObject o = new JsonObject { ["is_success"] = false, ["id"] = id, ["item_id"] = item, ["endtime"] = length, ["money"] = 0, ["star"] = 0 };
@@ -252,20 +246,13 @@ public partial class GameServer
 			ok = row != null;
 			if (ok)
 			{
-				int price;
 				Dictionary<string, string> prev = Tables.Rows("db_garden_items").FirstOrDefault(r => r["upgrade"] == item.ToString(CultureInfo.InvariantCulture));
-				if (prev != null)
-				{
-					price = ServerTables.ToInt(prev["up_price"]);
-					int type = ServerTables.ToInt(prev["up_price_type"]);
-					money = type == 1 ? price : 0;
-					star = type == 2 ? price : 0;
-				}
+				if (prev != null) Price(ServerTables.ToInt(prev["up_price_type"]), ServerTables.ToInt(prev["up_price"]), out money, out star);
 				ok = Pay(a, money, star);
 			}
 			if (ok)
 			{
-				if (c == null) c = SetCoolTime(a, id, item, 0);
+				if (c == null) c = a.SetCoolTime(id, item, 0);
 				c.ItemId = item;
 				// the new level starts charged
 				c.Length = Math.Max(0, (int)(DateTime.Now - c.Start).TotalSeconds);
@@ -275,7 +262,7 @@ public partial class GameServer
 		{
 			Dictionary<string, string> seed = Tables.Row("db_seed_list", "item_id", (item - RandomSeedPrefix).ToString(CultureInfo.InvariantCulture));
 			ok = item > RandomSeedPrefix && seed != null && (c == null || c.RestSeconds <= 0) && Pay(a, money, star);
-			if (ok) c = SetCoolTime(a, id, item, length);
+			if (ok) c = a.SetCoolTime(id, item, length);
 		}
 		else if (cat == 3)
 		{
@@ -298,23 +285,15 @@ public partial class GameServer
 	}
 
 	// Buys off a running cool-time (it ends now).
-	Reply ReduceCoolTime(Request req)
+	Reply ReduceCoolTime(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("id");
 		int money = req.Int("money"), star = req.Int("star");
 		CoolTime c;
 		JsonObject o = new JsonObject { ["is_success"] = false, ["id"] = id, ["item_id"] = req.Int("item_id"), ["money"] = 0, ["star"] = 0 };
 		if (!a.CoolTimes.TryGetValue(id, out c) || c.RestSeconds <= 0) return Reply.Json(o);
 		Dictionary<string, string> row = Tables.RowById("db_garden_items", c.ItemId);
-		if (row != null)
-		{
-			int price = ServerTables.ToInt(row["reduce_price"]);
-			int type = ServerTables.ToInt(row["reduce_price_type"]);
-			money = type == 1 ? price : 0;
-			star = type == 2 ? price : 0;
-		}
+		if (row != null) Price(ServerTables.ToInt(row["reduce_price_type"]), ServerTables.ToInt(row["reduce_price"]), out money, out star);
 		if (!Pay(a, money, star)) return Reply.Json(o);
 		c.Length = Math.Max(0, (int)(DateTime.Now - c.Start).TotalSeconds);
 		o["is_success"] = true;
@@ -327,10 +306,8 @@ public partial class GameServer
 	//====================================================================================
 	// Events
 	//====================================================================================
-	Reply GetEventEnableList(Request req)
+	Reply GetEventEnableList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		JsonArray list = new JsonArray();
 		foreach (ServerState.ServerEvent e in State.Events.Where(e => !a.UsedEventKeys.Contains(e.EventKey)))
 			list.Add(new JsonObject { ["event_type"] = e.EventType, ["excute_id"] = e.ExecuteId, ["event_key"] = e.EventKey });
@@ -338,10 +315,8 @@ public partial class GameServer
 	}
 
 	// A free event seed in a pot: use_money/use_star answer the new balances.
-	Reply ChangeCoolTimeForEvent(Request req)
+	Reply ChangeCoolTimeForEvent(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int key = req.Int("event_key"), id = req.Int("cooltime_id"), item = req.Int("cooltime_item_id");
 		ServerState.ServerEvent e = State.Events.FirstOrDefault(x => x.EventType == 1 && x.EventKey == key);
 		CoolTime c;
@@ -355,7 +330,7 @@ public partial class GameServer
 		if (result == 0)
 		{
 			a.UsedEventKeys.Add(key);
-			SetCoolTime(a, id, item, req.Int("cooltime_interval"));
+			a.SetCoolTime(id, item, req.Int("cooltime_interval"));
 		}
 		return Reply.Json(new JsonObject {
 			["result"] = result, ["event_key"] = key, ["cooltime_id"] = id, ["cooltime_item_id"] = item,
@@ -366,20 +341,8 @@ public partial class GameServer
 	//====================================================================================
 	// Ladybugs (cool-times 10 small, 11 big)
 	//====================================================================================
-	Reply GainMoneyForCoolTime(Request req)
+	Reply GainForLadybug(Request req, Account a, bool big)
 	{
-		return GainForLadybug(req, false);
-	}
-
-	Reply GainStarForCoolTime(Request req)
-	{
-		return GainForLadybug(req, true);
-	}
-
-	Reply GainForLadybug(Request req, bool big)
-	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("id");
 		int money = Math.Max(0, req.Int("gain_money")), star = big ? Math.Max(0, req.Int("gain_star")) : 0;
 		// The most any ladybug of the table gives.
@@ -394,7 +357,7 @@ public partial class GameServer
 		{
 			a.Money += money;
 			a.Star += star;
-			c = SetCoolTime(a, id, req.Int("item_id"), req.Int("endtime"));
+			c = a.SetCoolTime(id, req.Int("item_id"), req.Int("endtime"));
 		}
 		else
 		{
@@ -408,15 +371,13 @@ public partial class GameServer
 	//====================================================================================
 	// Rare mandrake for stars
 	//====================================================================================
-	Reply IncMandrakeForCurrency(Request req)
+	Reply IncMandrakeForCurrency(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int kind = req.Int("mandrake_type"), id = req.Int("mandrake_id");
 		int price = Tables.SettingInt("get_rare_system_price", req.Int("use_star"));
 		int result = 0;
 		if (Tables.RowById(ServerTables.MandTable(kind), id) == null) result = 2;
-		else if (a.Money != req.Int("current_money") || a.Star != req.Int("current_star")) result = 511;
+		else if (BalancesDiffer(a, req)) result = 511;
 		else if (!Pay(a, 0, price)) result = 532;
 		if (result == 0) Account.Inc(a.Book(kind), id, 1);
 		return Reply.Json(new JsonObject { ["result"] = result, ["mandrake_id"] = id, ["use_star"] = result == 0 ? price : 0 });
@@ -425,24 +386,18 @@ public partial class GameServer
 	//====================================================================================
 	// Resyncs
 	//====================================================================================
-	Reply GetCurrency(Request req)
+	Reply GetCurrency(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(new JsonObject { ["result"] = 0, ["money"] = a.Money, ["star"] = a.Star, ["heart"] = a.Heart });
 	}
 
-	Reply GetIllust(Request req)
+	Reply GetIllust(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(new JsonObject { ["result"] = 0, ["illust"] = IllustText(a) });
 	}
 
-	Reply GetInventoryValue(Request req)
+	Reply GetInventoryValue(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int item = req.Int("item_id");
 		return Reply.Json(new JsonObject { ["result"] = 0, ["item_id"] = item, ["item_count"] = Account.Get(a.Inventory, item) });
 	}
@@ -495,18 +450,14 @@ public partial class GameServer
 		};
 	}
 
-	Reply GetUnityAdsState(Request req)
+	Reply GetUnityAdsState(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		return Reply.Json(UnityAdsState(a, 0));
 	}
 
 	// The reward must be one of db_unityads "reward" rows (id=count).
-	Reply AcquireUnityAdsReward(Request req)
+	Reply AcquireUnityAdsReward(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		UnityAdsNewDay(a);
 		int id = req.Int("rewardItemID"), count = req.Int("rewardItemCount");
 		bool listed = Tables.Rows("db_unityads").Any(r => r["key"] == "reward" && r["value"] == id + "=" + count);
@@ -527,10 +478,8 @@ public partial class GameServer
 	}
 
 	// Once a day; the day counts up from the last claim.
-	Reply AcquireLoginReward(Request req)
+	Reply AcquireLoginReward(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int day = req.Int("rewardLoginDay");
 		int type = req.Int("rewardItemType"), id = req.Int("rewardItemID"), count = req.Int("rewardItemCount");
 		int result = 0;
@@ -557,10 +506,8 @@ public partial class GameServer
 		}
 	}
 
-	Reply GetShareLinkRewardState(Request req)
+	Reply GetShareLinkRewardState(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ShareLinkNewDay(a);
 		return Reply.Json(new JsonObject {
 			["result"] = 0,
@@ -575,10 +522,8 @@ public partial class GameServer
 	}
 
 	// acquire_count recommendations are turned into coins (ShareLinkRewardMoney each).
-	Reply AcquireShareLinkReward(Request req)
+	Reply AcquireShareLinkReward(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ShareLinkNewDay(a);
 		int count = req.Int("acquire_count");
 		int result = 0;

@@ -146,7 +146,6 @@ public class ServerState
 		public long ServiceSerial;
 		public bool Banned;
 		public bool Deleted;
-		public DateTime Created = DateTime.Now;
 		public DateTime LastLogin = DateTime.Now;
 
 		// type → login id (1 facebook id/email, 2 own id, 3 google token, 4 apple id); 0 guest has none.

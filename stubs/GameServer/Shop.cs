@@ -36,10 +36,8 @@ public partial class GameServer
 	}
 
 	// m_Result 0 ok, 2 unknown item or old list, 3 no receipt / receipt used / receipt of another product, 511 balances differ, 532 short.
-	Reply Purchase(Request req)
+	Reply Purchase(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		ServerState.ShopItem item = State.ShopItems.FirstOrDefault(s => s.IapId == req.Str("IAPID"));
 		int result = 0;
 		string receipt = req.Unescaped("ReceiptToken");
@@ -67,14 +65,12 @@ public partial class GameServer
 	//====================================================================================
 	// Seeds and skins: 511 balances differ (resync), 517 already owned
 	//====================================================================================
-	Reply BuyIllust(Request req)
+	Reply BuyIllust(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("illust_id");
 		int money = req.Int("money"), star = req.Int("star");
 		int result = 0;
-		if (a.Money != req.Int("current_money") || a.Star != req.Int("current_star")) result = 511;
+		if (BalancesDiffer(a, req)) result = 511;
 		else if (a.Illusts.Contains(id)) result = 517;
 		else if (id <= 0) result = 2;
 		else if (!Pay(a, money, star)) result = 532;
@@ -86,10 +82,8 @@ public partial class GameServer
 	//====================================================================================
 	// Badges (db_equip_item type 1, bought at the social badge price) and emoticons (type 2, own price)
 	//====================================================================================
-	Reply BuyBadge(Request req)
+	Reply BuyBadge(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("badge_id");
 		Dictionary<string, string> row = Tables.Row("db_equip_item", "item_id", id.ToString(CultureInfo.InvariantCulture));
 		int money = 0, star = 0, result = 0;
@@ -107,9 +101,8 @@ public partial class GameServer
 				type = ServerTables.ToInt(row["price_type"]);
 				price = ServerTables.ToInt(row["price"]);
 			}
-			money = type == 1 ? price : 0;
-			star = type == 2 ? price : 0;
-			if (a.Money != req.Int("current_money") || a.Star != req.Int("current_star")) result = 511;
+			Price(type, price, out money, out star);
+			if (BalancesDiffer(a, req)) result = 511;
 			else if (a.Badges.Contains(id)) result = 517;
 			else if (!Pay(a, money, star)) result = 532;
 		}
@@ -119,10 +112,8 @@ public partial class GameServer
 	}
 
 	// badge_slot_number 1 badge, 2 emoticon; badge_id 0 empties the slot.
-	Reply ChangeBadge(Request req)
+	Reply ChangeBadge(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		int id = req.Int("badge_id"), slot = req.Int("badge_slot_number");
 		int result = 0;
 		if (slot != 1 && slot != 2) result = 2;
@@ -135,10 +126,8 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["result"] = result, ["badgeSlotNumber"] = slot, ["badgeId"] = id });
 	}
 
-	Reply GetBadgeInventoryList(Request req)
+	Reply GetBadgeInventoryList(Request req, Account a)
 	{
-		Account a = Caller(req);
-		if (a == null) return Denied();
 		JsonArray list = new JsonArray();
 		foreach (int id in a.Badges.OrderBy(b => b)) list.Add(id);
 		return Reply.Json(new JsonObject { ["result"] = 0, ["badge_inventory"] = list });

@@ -1,7 +1,6 @@
 // Stand-in for the Unity scenes and prefabs: creates the objects, components and inspector values each scene holds.
-using System;
-using System.Reflection;
 using UnityEngine;
+using Syderex.OwlNGUIExtensions;
 
 public static partial class Scenes
 {
@@ -68,20 +67,57 @@ public static partial class Scenes
 		return Obj(name, parent, active).AddComponent<T>();
 	}
 
-	// An inspector value: a field of the component, public or [SerializeField] private.
-	public static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
 	public static PlayMakerFSM Fsm(GameObject go)
 	{
 		return go.AddComponent<PlayMakerFSM>();
+	}
+
+	// A button: a click sends functionName (with the button) to the target, or to itself.
+	public static GameObject Button(string name, GameObject parent, GameObject target, string functionName, bool active = true)
+	{
+		GameObject go = Obj(name, parent, active);
+		go.AddComponent<BoxCollider>();
+		UIButtonMessage msg = go.AddComponent<UIButtonMessage>();
+		msg.target = target;
+		msg.functionName = functionName;
+		return go;
+	}
+
+	// A window prefab with its show/close FSM; with close, its Button_Close sends it CloseWin.
+	public static GameObject Window(string name, bool close = false)
+	{
+		GameObject win = Prefab(name);
+		Fsm(win);
+		if (close) Button("Button_Close", win, win, "CloseWin");
+		return win;
+	}
+
+	// A text mesh child showing text.
+	public static tk2dTextMesh Text(GameObject parent, string name, string text)
+	{
+		tk2dTextMesh mesh = Child<tk2dTextMesh>(parent, name);
+		mesh.text = text;
+		return mesh;
+	}
+
+	// The recycling list under parent: rows are copies of the template.
+	public static OwlNGUIDynamicList DynamicList(GameObject parent, GameObject template, float item_height)
+	{
+		GameObject list = Obj("List", parent);
+		template.transform.SetParent(list.transform);
+		OwlNGUIDynamicList dl = list.AddComponent<OwlNGUIDynamicList>();
+		dl.ItemTemplate = template;
+		dl.ItemHeight = item_height;
+		return dl;
+	}
+
+	// A book icon: a sprite that opens its detail (or answers the picker) when tapped.
+	public static GameObject BookIcon(string name, GameObject parent)
+	{
+		GameObject icon = Button(name, parent, null, "ShowDetail");
+		icon.AddComponent<tk2dSprite>();
+		icon.AddComponent<CollectionBook_Icon>();
+		return icon;
 	}
 
 	//============================================================================
@@ -176,8 +212,7 @@ public static partial class Scenes
 
 	static GameObject AlertPanel(string name)
 	{
-		GameObject panel = Prefab(name);
-		Fsm(panel);
+		GameObject panel = Window(name);
 		alertWin alert = panel.AddComponent<alertWin>();
 		alert.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
 		alert.Label_Btn = Child<UILabel>(panel, "Label_Btn").gameObject;
@@ -186,8 +221,7 @@ public static partial class Scenes
 
 	static GameObject ConfirmPanel(string name)
 	{
-		GameObject panel = Prefab(name);
-		Fsm(panel);
+		GameObject panel = Window(name);
 		System_Confirm confirm = panel.AddComponent<System_Confirm>();
 		confirm.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
 		confirm.Label_Btn = Child<UILabel>(panel, "Label_Btn").gameObject;
@@ -200,8 +234,7 @@ public static partial class Scenes
 
 	static GameObject InputPanel()
 	{
-		GameObject panel = Prefab("panel_inputwin");
-		Fsm(panel);
+		GameObject panel = Window("panel_inputwin");
 		System_InputWindow input = panel.AddComponent<System_InputWindow>();
 		input.Label_Title = Child<UILabel>(panel, "Label_Title").gameObject;
 		input.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
@@ -212,8 +245,7 @@ public static partial class Scenes
 
 	static GameObject MiniAlertPanel(string name)
 	{
-		GameObject panel = Prefab(name);
-		Fsm(panel);
+		GameObject panel = Window(name);
 		panel.AddComponent<System_MiniAlert>().label_text = Child<UILabel>(panel, "label_text");
 		return panel;
 	}

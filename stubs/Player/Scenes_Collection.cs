@@ -1,6 +1,5 @@
 // Stand-in for the 4_main prefabs of the collection books, the story readers, the viewers and the collection rewards.
 using UnityEngine;
-using Syderex.OwlNGUIExtensions;
 
 public static partial class Scenes
 {
@@ -25,53 +24,12 @@ public static partial class Scenes
 	//============================================================================
 	// Shared pieces
 	//============================================================================
-	// A button: a click sends functionName (with the button) to the target.
-	static GameObject CollButton(string name, GameObject parent, GameObject target, string functionName, bool active = true)
-	{
-		GameObject go = Obj(name, parent, active);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage msg = go.AddComponent<UIButtonMessage>();
-		msg.target = target;
-		msg.functionName = functionName;
-		return go;
-	}
-
-	// A window with its show/close FSM and bundle loader.
-	static GameObject CollWindow(string name)
-	{
-		GameObject win = Prefab(name);
-		Fsm(win);
-		win.AddComponent<AssetBundleLoader>();
-		CollButton("Button_Close", win, win, "CloseWin");
-		return win;
-	}
-
-	// The recycling list under Object_Grid: rows are copies of the template.
-	static OwlNGUIDynamicList CollList(GameObject grid, GameObject template, float item_height)
-	{
-		GameObject list = Obj("List", grid);
-		template.transform.SetParent(list.transform);
-		OwlNGUIDynamicList dl = list.AddComponent<OwlNGUIDynamicList>();
-		dl.ItemTemplate = template;
-		dl.ItemHeight = item_height;
-		return dl;
-	}
-
-	// A book icon: a sprite that opens its detail (or answers the picker) when tapped.
-	static GameObject CollBookIcon(string name, GameObject parent)
-	{
-		GameObject icon = CollButton(name, parent, null, "ShowDetail");
-		icon.AddComponent<tk2dSprite>();
-		icon.AddComponent<CollectionBook_Icon>();
-		return icon;
-	}
-
 	static GameObject CollCategoryMenu(GameObject win, params string[] cates)
 	{
 		GameObject menu = Obj("CategoriMenu", win);
 		foreach (string c in cates)
 		{
-			CollButton("Button_" + c, menu, win, "ViewCate").AddComponent<UIToggle>();
+			Button("Button_" + c, menu, win, "ViewCate").AddComponent<UIToggle>();
 		}
 		return menu;
 	}
@@ -88,7 +46,8 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollMandrakeBook()
 	{
-		GameObject win = CollWindow("CollectionBook_Mandrake");
+		GameObject win = Window("CollectionBook_Mandrake", true);
+		win.AddComponent<AssetBundleLoader>();
 		CollectionBook_Mandrake book = win.AddComponent<CollectionBook_Mandrake>();
 		book.Object_Title_Label = Child<UILabel>(win, "Label_Title");
 		book.Object_Count_Label = Child<tk2dTextMesh>(win, "Label_Count");
@@ -97,8 +56,8 @@ public static partial class Scenes
 
 		GameObject row = Obj("row");
 		row.AddComponent<UIGrid>();
-		for (int i = 1; i <= 6; i++) CollBookIcon(i.ToString(), row);
-		book.ListController = CollList(book.Object_Grid, row, 160f);
+		for (int i = 1; i <= 6; i++) BookIcon(i.ToString(), row);
+		book.ListController = DynamicList(book.Object_Grid, row, 160f);
 		return win;
 	}
 
@@ -107,7 +66,8 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollIllustBook()
 	{
-		GameObject win = CollWindow("CollectionBook_Illust");
+		GameObject win = Window("CollectionBook_Illust", true);
+		win.AddComponent<AssetBundleLoader>();
 		CollectionBook_Illust book = win.AddComponent<CollectionBook_Illust>();
 		book.Object_Title_Label = Child<UILabel>(win, "Label_Title");
 		book.Object_Count_Label = Child<tk2dTextMesh>(win, "Label_Count");
@@ -115,8 +75,8 @@ public static partial class Scenes
 
 		GameObject row = Obj("row");
 		row.AddComponent<UIGrid>();
-		for (int i = 1; i <= 6; i++) CollBookIcon(i.ToString(), row);
-		book.ListController = CollList(book.Object_Grid, row, 160f);
+		for (int i = 1; i <= 6; i++) BookIcon(i.ToString(), row);
+		book.ListController = DynamicList(book.Object_Grid, row, 160f);
 		return win;
 	}
 
@@ -125,7 +85,8 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollStoryBook()
 	{
-		GameObject win = CollWindow("CollectionBook_Story");
+		GameObject win = Window("CollectionBook_Story", true);
+		win.AddComponent<AssetBundleLoader>();
 		CollectionBook_Story book = win.AddComponent<CollectionBook_Story>();
 		book.Object_Title_Label = Child<UILabel>(win, "Label_Title");
 		book.Object_Count_Label = Child<tk2dTextMesh>(win, "Label_Count");
@@ -136,8 +97,8 @@ public static partial class Scenes
 		Child<UILabel>(row, "title");
 		GameObject grid = Obj("grid", row);
 		grid.AddComponent<UIGrid>();
-		for (int i = 1; i <= 8; i++) Child<tk2dTextMesh>(CollBookIcon(i.ToString(), grid), "cnt");
-		book.ListController = CollList(book.Object_Grid, row, 120f);
+		for (int i = 1; i <= 8; i++) Child<tk2dTextMesh>(BookIcon(i.ToString(), grid), "cnt");
+		book.ListController = DynamicList(book.Object_Grid, row, 120f);
 		return win;
 	}
 
@@ -146,7 +107,8 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollRewardPanel()
 	{
-		GameObject win = CollWindow("CollectionReward_Panel");
+		GameObject win = Window("CollectionReward_Panel", true);
+		win.AddComponent<AssetBundleLoader>();
 		CollectionReward_Panel panel = win.AddComponent<CollectionReward_Panel>();
 		panel.Object_Title_Label = Child<UILabel>(win, "Label_Title");
 		panel.Object_Count_Label = Child<tk2dTextMesh>(win, "Label_Count");
@@ -158,7 +120,7 @@ public static partial class Scenes
 		Child<UILabel>(row, "title");
 		for (int i = 1; i <= 3; i++)
 		{
-			GameObject slot = CollButton(i.ToString(), row, null, "ShowDetail");
+			GameObject slot = Button(i.ToString(), row, null, "ShowDetail");
 			slot.AddComponent<tk2dSprite>();
 			slot.AddComponent<CollectionReward_Slot>();
 			GameObject gauge = Obj("gauge", slot);
@@ -166,15 +128,15 @@ public static partial class Scenes
 			Child<tk2dClippedSprite>(gauge, "bar");
 			Obj("cv", slot);
 		}
-		GameObject reward = CollButton("reward", row, null, "GetReward");
+		GameObject reward = Button("reward", row, null, "GetReward");
 		reward.AddComponent<CollectionReward_Reward>();
 		Child<tk2dTextMesh>(reward, "count");
 		Child<UILabel>(reward, "type");
 		Child<tk2dSprite>(reward, "icon");
 		Obj("complete", row);
-		GameObject play = CollButton("Button_SubStory", row, row, "OnClick_PlaySubStory");
+		GameObject play = Button("Button_SubStory", row, row, "OnClick_PlaySubStory");
 		sub.Sprite_PlayButton = play.AddComponent<tk2dSprite>();
-		panel.ListController = CollList(panel.Object_Grid, row, 220f);
+		panel.ListController = DynamicList(panel.Object_Grid, row, 220f);
 		return win;
 	}
 
@@ -183,19 +145,20 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollIllustScene()
 	{
-		GameObject win = CollWindow("IllustScene");
+		GameObject win = Window("IllustScene", true);
+		win.AddComponent<AssetBundleLoader>();
 		win.AddComponent<WebImageDownLoader>();
 		illustscene view = win.AddComponent<illustscene>();
 		GameObject image = Obj("Sprite_illust", win);
 		view.Sprite_illust = image.AddComponent<SpriteRenderer>();
 		win.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmGameObject("Texture").Value = image;
-		CollButton("Button_Illust", win, win, "showInterface");
+		Button("Button_Illust", win, win, "showInterface");
 		view.info_text1 = Child<UILabel>(win, "info_text1");
 		view.info_text2 = Child<UILabel>(win, "info_text2");
-		view.VoiceActor = CollButton("VoiceActor", win, win, "VoicePlayNow");
+		view.VoiceActor = Button("VoiceActor", win, win, "VoicePlayNow");
 		view.VoiceActorName = Child<UILabel>(view.VoiceActor, "VoiceActorName");
-		CollButton("Button_ReDownload", win, win, "Illust_ReDownload");
-		CollButton("Button_Save", win, win, "takeIllust");
+		Button("Button_ReDownload", win, win, "Illust_ReDownload");
+		Button("Button_Save", win, win, "takeIllust");
 		view.Panel_Voice_Check = CollVoiceCheck(win, out view.Object_Voice_Check_bar);
 		return win;
 	}
@@ -205,7 +168,8 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollMandrakeDetail()
 	{
-		GameObject win = CollWindow("MandrakeDetail");
+		GameObject win = Window("MandrakeDetail", true);
+		win.AddComponent<AssetBundleLoader>();
 		win.AddComponent<WebImageDownLoader>();
 		mandrakeDetail d = win.AddComponent<mandrakeDetail>();
 		d.background = Child<tk2dSprite>(win, "background");
@@ -226,22 +190,22 @@ public static partial class Scenes
 		d.label_name = Child<UILabel>(win, "label_name");
 		d.label_info1 = Child<UILabel>(win, "label_info1");
 		d.label_info2 = Child<UILabel>(win, "label_info2");
-		d.obj_voice_actor = CollButton("obj_voice_actor", win, win, "VoicePlay");
+		d.obj_voice_actor = Button("obj_voice_actor", win, win, "VoicePlay");
 		d.label_voice_actor = Child<UILabel>(d.obj_voice_actor, "label_voice_actor");
-		CollButton("Button_VoiceHarvest", win, win, "VoiceHarvest");
-		d.logo_image = CollButton("logo_image", win, win, "OpenLogoLink");
+		Button("Button_VoiceHarvest", win, win, "VoiceHarvest");
+		d.logo_image = Button("logo_image", win, win, "OpenLogoLink");
 		Fsm(d.logo_image);
 		d.m_UI_PostToSNSButtonGroup = new mandrakeDetail.PostTwitterButtonUIGroup();
-		GameObject sns = CollButton("Button_SNS", win, win, "OnTouchPostSNS");
+		GameObject sns = Button("Button_SNS", win, win, "OnTouchPostSNS");
 		d.m_UI_PostToSNSButtonGroup.m_Collider = sns.GetComponent<BoxCollider>();
 		d.m_UI_PostToSNSButtonGroup.m_Sprite = sns.AddComponent<tk2dSlicedSprite>();
 		d.sprite_twitter_check = Obj("sprite_twitter_check", sns);
-		d.btn_play_animation = CollButton("btn_play_animation", win, win, "PlayAnimation");
-		GameObject ani = CollButton("obj_play_animation", win, win, "TouchedChara");
+		d.btn_play_animation = Button("btn_play_animation", win, win, "PlayAnimation");
+		GameObject ani = Button("obj_play_animation", win, win, "TouchedChara");
 		ani.AddComponent<tk2dSprite>();
 		ani.AddComponent<tk2dSpriteAnimator>();
 		d.obj_play_animation = Fsm(ani);
-		CollButton("Button_CloseClip", ani, win, "CloseAniClip");
+		Button("Button_CloseClip", ani, win, "CloseAniClip");
 		d.Panel_Voice_Check = CollVoiceCheck(win, out d.Object_Voice_Check_bar);
 		return win;
 	}
@@ -251,15 +215,14 @@ public static partial class Scenes
 	//============================================================================
 	public static GameObject StoryPanel()
 	{
-		GameObject win = Prefab("Story_Panel");
-		Fsm(win);
+		GameObject win = Window("Story_Panel");
 		win.AddComponent<CheckLocalFile>();
 		win.AddComponent<AssetBundleLoader>();
 		Story_Panel story = win.AddComponent<Story_Panel>();
 		story.Object_Title_title = Child<UILabel>(win, "Object_Title_title");
-		story.Object_Button_Start_AleadyDownAsset = CollButton("Button_Start", win, win, "StartStory_AleadyDownAsset");
-		story.Object_Button_Start_DownAsset = CollButton("Button_Start_Voice", win, win, "StartStory_DownAsset");
-		story.Object_Button_Start_NotDownAsset = CollButton("Button_Start_NoVoice", win, win, "StartStory_NotDownAsset");
+		story.Object_Button_Start_AleadyDownAsset = Button("Button_Start", win, win, "StartStory_AleadyDownAsset");
+		story.Object_Button_Start_DownAsset = Button("Button_Start_Voice", win, win, "StartStory_DownAsset");
+		story.Object_Button_Start_NotDownAsset = Button("Button_Start_NoVoice", win, win, "StartStory_NotDownAsset");
 
 		story.Object_Story_BG = Child<tk2dSprite>(win, "Object_Story_BG");
 		story.Object_Story_Mandrake_1 = Child<tk2dSprite>(win, "Object_Story_Mandrake_1");
@@ -268,20 +231,20 @@ public static partial class Scenes
 		Fsm(story.Object_Story_Mandrake_1.gameObject);
 		Fsm(story.Object_Story_Mandrake_2.gameObject);
 		Fsm(story.Object_Story_Mandrake_3.gameObject);
-		story.Object_Story_Panel = CollButton("Object_Story_Panel", win, win, "StoryNext");
+		story.Object_Story_Panel = Button("Object_Story_Panel", win, win, "StoryNext");
 		Fsm(story.Object_Story_Panel);
 		story.Object_Story_Title = Child<UILabel>(story.Object_Story_Panel, "Object_Story_Title");
 		story.Object_Story_Name = Child<UILabel>(story.Object_Story_Panel, "Object_Story_Name");
 		story.Object_Story_Talk = Child<UILabel>(story.Object_Story_Panel, "Object_Story_Talk");
-		CollButton("Button_Skip", win, win, "StorySkip");
-		CollButton("Button_Close", win, win, "StoryClose");
+		Button("Button_Skip", win, win, "StorySkip");
+		Button("Button_Close", win, win, "StoryClose");
 
 		story.Object_Finish_Panel = Obj("Object_Finish_Panel", win);
 		Fsm(story.Object_Finish_Panel);
-		CollButton("Button_Finish", story.Object_Finish_Panel, win, "CloseWin");
+		Button("Button_Finish", story.Object_Finish_Panel, win, "CloseWin");
 
 		story.Panel_Voice_Check = CollVoiceCheck(win, out story.Object_Voice_Check_bar);
-		CollButton("Button_Retry", story.Panel_Voice_Check, win, "UpdateForce_VoiceFiles");
+		Button("Button_Retry", story.Panel_Voice_Check, win, "UpdateForce_VoiceFiles");
 		return win;
 	}
 
@@ -294,10 +257,10 @@ public static partial class Scenes
 		Story_SubStory sub = win.AddComponent<Story_SubStory>();
 		sub.obj_Title = Obj("obj_Title", win);
 		sub.lbl_Title = Child<UILabel>(sub.obj_Title, "lbl_Title");
-		sub.btn_Start = CollButton("btn_Start", win, win, "OnClickStartStory");
-		sub.btn_ContentPlay = CollButton("btn_ContentPlay", win, win, "OnClick_NextLine");
-		sub.btn_ContentEnd = CollButton("btn_ContentEnd", win, win, "CloseWindow");
-		CollButton("btn_Skip", win, win, "OnClick_Skip");
+		sub.btn_Start = Button("btn_Start", win, win, "OnClickStartStory");
+		sub.btn_ContentPlay = Button("btn_ContentPlay", win, win, "OnClick_NextLine");
+		sub.btn_ContentEnd = Button("btn_ContentEnd", win, win, "CloseWindow");
+		Button("btn_Skip", win, win, "OnClick_Skip");
 		GameObject panel = Obj("Content_Panel", win);
 		sub.Content_Panel = panel.AddComponent<SpringPanel>();
 		sub.GridContent = Obj("GridContent", panel).AddComponent<UIGrid>();
@@ -322,7 +285,8 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CollNewFindMandrake()
 	{
-		GameObject win = CollWindow("NewFind_Mandrake");
+		GameObject win = Window("NewFind_Mandrake", true);
+		win.AddComponent<AssetBundleLoader>();
 		NewFind_Mandrake find = win.AddComponent<NewFind_Mandrake>();
 		find.Object_type_title = Obj("Object_type_title", win).AddComponent<LocalizingImage>();
 		find.Object_type_title.gameObject.AddComponent<tk2dSprite>();
@@ -333,7 +297,7 @@ public static partial class Scenes
 		find.Object_info_title = Child<UILabel>(win, "Object_info_title").gameObject;
 		find.Object_info_name = Child<UILabel>(win, "Object_info_name").gameObject;
 		find.TwitterCommitCheck = Obj("TwitterCommitCheck", win);
-		find.TwitterCommitButton = CollButton("TwitterCommitButton", win, win, "OnTouchPostSNS");
+		find.TwitterCommitButton = Button("TwitterCommitButton", win, win, "OnTouchPostSNS");
 		find.TwitterCommitButtonText = Child<UILabel>(win, "TwitterCommitButtonText").gameObject;
 		find.Panel_Voice_Check = CollVoiceCheck(win, out find.Object_Voice_Check_bar);
 		return win;

@@ -25,35 +25,24 @@ public static partial class Scenes
 		GameObject.Find("mainControl").GetComponent<Main_Control>().panel_selectfriend = SelectFriendPanel();
 	}
 
-	static UIButtonMessage TamhumButton(GameObject button, GameObject target, string function)
-	{
-		UIButtonMessage msg = button.AddComponent<UIButtonMessage>();
-		msg.target = target;
-		msg.functionName = function;
-		return msg;
-	}
-
 	//============================================================================
 	// The map
 	//============================================================================
 	static GameObject TamhumMainPanel()
 	{
-		GameObject panel = Prefab("Tamhum_Main");
-		Fsm(panel);
+		GameObject panel = Window("Tamhum_Main");
 		Tamhum_Main main = panel.AddComponent<Tamhum_Main>();
 		main.area_list = Obj("area_list", panel);
 		for (int i = 0; i < TamhumAreaMarkers; i++)
 		{
-			GameObject marker = Obj("area_" + i, main.area_list);
+			GameObject marker = Button("area_" + i, main.area_list, panel, "TouchedArea");
 			marker.AddComponent<tk2dSprite>();
-			TamhumButton(marker, panel, "TouchedArea");
 			Child<tk2dTextMesh>(marker, "count");
 			Child<UILabel>(Obj("Area_Name", marker), "Name");
 		}
 
 		Tamhum_goguma goguma = panel.AddComponent<Tamhum_goguma>();
-		GameObject island = Obj("goguma", panel);
-		TamhumButton(island, panel, "OpenGoguma");
+		GameObject island = Button("goguma", panel, panel, "OpenGoguma");
 		goguma.obj_NewLabel = Obj("obj_NewLabel", island);
 		goguma.panel_goguma_main = GogumaMainPanel();
 		return panel;
@@ -64,8 +53,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject TamhumListPanel()
 	{
-		GameObject panel = Prefab("Tamhum_List");
-		Fsm(panel);
+		GameObject panel = Window("Tamhum_List");
 		panel.AddComponent<AssetBundleLoader>();
 		Tamhum_List list = panel.AddComponent<Tamhum_List>();
 		list.Label_AreaTitle = Child<UILabel>(panel, "Label_AreaTitle");
@@ -74,29 +62,8 @@ public static partial class Scenes
 		list.ListController = list.List_Grid.AddComponent<Syderex.OwlNGUIExtensions.OwlNGUIDynamicList>();
 		list.ListController.ListItems = new GameObject[TamhumListRows];
 		for (int i = 0; i < TamhumListRows; i++)
-			list.ListController.ListItems[i] = TamhumListRow(list.List_Grid, i.ToString());
+			list.ListController.ListItems[i] = TamhumSlot(list.List_Grid, i.ToString(), "TamhumStart").AddComponent<Tamhum_Slot>().gameObject;
 		return panel;
-	}
-
-	static GameObject TamhumListRow(GameObject grid, string name)
-	{
-		GameObject row = Obj(name, grid);
-		row.AddComponent<Tamhum_Slot>();
-		Child<UILabel>(row, "Label_title");
-		Child<UILabel>(row, "Label_reward");
-		Child<UILabel>(row, "Label_text");
-		Child<tk2dSprite>(row, "Sprite_Mandrake");
-		Child<tk2dSprite>(row, "Sprite_BG");
-		GameObject start = Obj("Button_Start", row);
-		TamhumButton(start, row, "TamhumStart");
-		Child<UILabel>(start, "Label");
-		GameObject frame = Child<tk2dSlicedSprite>(row, "Condition_Frame").gameObject;
-		Child<tk2dSprite>(frame, "Icon_price");
-		Child<tk2dTextMesh>(frame, "Label_price");
-		Child<tk2dTextMesh>(frame, "Label_friend");
-		Child<tk2dTextMesh>(frame, "Label_time");
-		Child<tk2dSprite>(frame, "Icon_time").gameObject.AddComponent<LocalizingImage>();
-		return row;
 	}
 
 	//============================================================================
@@ -104,12 +71,11 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject SelectFriendPanel()
 	{
-		GameObject panel = Prefab("Select_Friend");
-		Fsm(panel);
+		GameObject panel = Window("Select_Friend");
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<AssetBundleLoader>();
 		System_SelectFriend select = panel.AddComponent<System_SelectFriend>();
-		TamhumButton(Obj("Button_Confirm", panel), panel, "ConfirmSelect");
+		Button("Button_Confirm", panel, panel, "ConfirmSelect");
 		select.Friend_Count_Max = Child<UILabel>(panel, "Friend_Count_Max");
 		select.obj_NoList = Obj("obj_NoList", panel);
 		select.my_Info_Slot = Obj("my_Info_Slot", panel);
@@ -131,9 +97,7 @@ public static partial class Scenes
 			Child<tk2dTextMesh>(slot, "value_time");
 			Obj("icon_time_bonus", slot);
 			BadgeAnimators(slot);
-			GameObject check = Obj("check", slot);
-			check.AddComponent<UIToggle>();
-			TamhumButton(check, slot, "Select_Slot");
+			Button("check", slot, slot, "Select_Slot").AddComponent<UIToggle>();
 		}
 		return panel;
 	}
@@ -149,8 +113,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject TamhumGogoPanel()
 	{
-		GameObject panel = Prefab("Tamhum_Gogo");
-		Fsm(panel);
+		GameObject panel = Window("Tamhum_Gogo");
 		panel.AddComponent<AssetBundleLoader>();
 		panel.AddComponent<HttpRequester>();
 		Tamhum_Gogo gogo = panel.AddComponent<Tamhum_Gogo>();
@@ -162,12 +125,11 @@ public static partial class Scenes
 		GameObject party = Obj("party", walk);
 		for (int i = 0; i < gogo.CharaList.Length; i++)
 		{
-			GameObject chara = Obj((i + 1).ToString(), party);
+			GameObject chara = Button((i + 1).ToString(), party, panel, "TouchedChara");
 			chara.AddComponent<tk2dSprite>();
 			chara.AddComponent<tk2dSpriteAnimator>();
 			chara.AddComponent<Tamhum_Gogo_cha>();
 			Fsm(chara);
-			TamhumButton(chara, panel, "TouchedChara");
 			gogo.CharaList[i] = chara;
 			gogo.CharaFocus[i] = Obj("focus", chara);
 		}
@@ -175,26 +137,21 @@ public static partial class Scenes
 		gogo.Main_Label_TitleText = Child<UILabel>(panel, "Main_Label_TitleText");
 		gogo.Main_Label_RewardText = Child<UILabel>(panel, "Main_Label_RewardText");
 		gogo.Main_Label_DisableCanceling = Child<UILabel>(panel, "Main_Label_DisableCanceling");
-		gogo.Main_Button_Cancel = Obj("Main_Button_Cancel", panel);
-		TamhumButton(gogo.Main_Button_Cancel, panel, "TamhumCancel");
-		gogo.Main_Button_Instance = Obj("Main_Button_Instance", panel);
-		TamhumButton(gogo.Main_Button_Instance, panel, "TamhumNowComplete");
-		gogo.Main_Button_Complete = Obj("Main_Button_Complete", panel);
-		TamhumButton(gogo.Main_Button_Complete, panel, "TamhumCompleteTouched");
+		gogo.Main_Button_Cancel = Button("Main_Button_Cancel", panel, panel, "TamhumCancel");
+		gogo.Main_Button_Instance = Button("Main_Button_Instance", panel, panel, "TamhumNowComplete");
+		gogo.Main_Button_Complete = Button("Main_Button_Complete", panel, panel, "TamhumCompleteTouched");
 
 		GameObject info = Obj("FriendInfo", panel);
-		gogo.FriendInfo_AvataIcon = Child<tk2dSprite>(info, "FriendInfo_AvataIcon");
-		TamhumButton(gogo.FriendInfo_AvataIcon.gameObject, panel, "ShowFriendAvataInfo");
+		gogo.FriendInfo_AvataIcon = Button("FriendInfo_AvataIcon", info, panel, "ShowFriendAvataInfo").AddComponent<tk2dSprite>();
 		gogo.FriendInfo_MandCount = Child<tk2dTextMesh>(info, "FriendInfo_MandCount");
 		gogo.FriendInfo_IllustCount = Child<tk2dTextMesh>(info, "FriendInfo_IllustCount");
 		gogo.FriendInfo_UserName = Child<UILabel>(info, "FriendInfo_UserName");
 		gogo.FriendInfo_UserComment = Child<UILabel>(info, "FriendInfo_UserComment");
 		gogo.FriendInfo_InfoIcon = Child<tk2dSprite>(info, "FriendInfo_InfoIcon").gameObject.AddComponent<LocalizingImage>();
-		gogo.FriendInfo_RequestButton = Obj("FriendInfo_RequestButton", info);
+		gogo.FriendInfo_RequestButton = Button("FriendInfo_RequestButton", info, null, "RequestFriend");
 		Tamhum_FriendYoChung request = gogo.FriendInfo_RequestButton.AddComponent<Tamhum_FriendYoChung>();
 		request.main_panel = gogo;
-		TamhumButton(gogo.FriendInfo_RequestButton, gogo.FriendInfo_RequestButton, "RequestFriend");
-		TamhumButton(Obj("Button_CloseFriend", info), panel, "CloseFriend");
+		Button("Button_CloseFriend", info, panel, "CloseFriend");
 		return panel;
 	}
 
@@ -203,8 +160,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject GogumaMainPanel()
 	{
-		GameObject panel = Prefab("Tamhum_goguma_main");
-		Fsm(panel);
+		GameObject panel = Window("Tamhum_goguma_main");
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<WebImageDownLoader>();
 		panel.AddComponent<AssetBundleLoader>();
@@ -217,8 +173,8 @@ public static partial class Scenes
 		{
 			GameObject slot = Obj("slot_" + i, main.MandrakeGrid);
 			// The buttons send themselves; the walker is the grandparent's name.
-			TamhumButton(Obj("button", Obj("button_use", slot)), panel, "TouchStartSelect");
-			TamhumButton(Obj("button", Obj("button_reuse", slot)), panel, "TouchReStartSelect");
+			Button("button", Obj("button_use", slot), panel, "TouchStartSelect");
+			Button("button", Obj("button_reuse", slot), panel, "TouchReStartSelect");
 			Obj("Label_aleady_use", slot);
 			Obj("Label_no_have", slot);
 			Child<tk2dSprite>(slot, "icon_mandrake");
@@ -230,8 +186,7 @@ public static partial class Scenes
 
 	static GameObject GogumaResultPanel()
 	{
-		GameObject panel = Prefab("Tamhum_Goguma_Result");
-		Fsm(panel);
+		GameObject panel = Window("Tamhum_Goguma_Result");
 		panel.AddComponent<AssetBundleLoader>();
 		Tamhum_goguma_result result = panel.AddComponent<Tamhum_goguma_result>();
 		result.EventBanner = Fsm(Obj("EventBanner", panel));
@@ -251,12 +206,11 @@ public static partial class Scenes
 		Fsm(result.Fx_Box);
 		result.Fx_Coin = Prefab("Fx_Coin");
 		Fsm(result.Fx_Coin);
-		result.ResultViewButton = Obj("ResultViewButton", panel);
-		TamhumButton(result.ResultViewButton, panel, "ShowResult");
+		result.ResultViewButton = Button("ResultViewButton", panel, panel, "ShowResult");
 
 		result.ResultWindow = Obj("ResultWindow", panel);
 		result.ResultWindow.transform.localScale = Vector3.zero;
-		TamhumButton(Obj("Button_Close", result.ResultWindow), panel, "CloseWin");
+		Button("Button_Close", result.ResultWindow, panel, "CloseWin");
 		result.ResultGrid = Obj("ResultGrid", result.ResultWindow);
 		result.ResultGrid.AddComponent<UIGrid>();
 		for (int i = 0; i < GogumaRewardRows; i++)

@@ -36,8 +36,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject FriendListPanel()
 	{
-		GameObject panel = Prefab("Friend_List");
-		Fsm(panel);
+		GameObject panel = Window("Friend_List");
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<AssetBundleLoader>();
 		panel.AddComponent<Friend_Present>();
@@ -93,8 +92,7 @@ public static partial class Scenes
 		Child<UILabel>(slot, "user_name");
 		Child<UILabel>(slot, "user_comment");
 		Child<tk2dTextMesh>(slot, "user_mand_count");
-		foreach (string anim in new[] { "user_badge", "user_effect", "user_emoticon" })
-			Child<tk2dSprite>(slot, anim).gameObject.AddComponent<tk2dSpriteAnimator>();
+		BadgeAnimators(slot);
 		return slot;
 	}
 
@@ -113,8 +111,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject FriendFindPanel()
 	{
-		GameObject panel = Prefab("Friend_Find");
-		Fsm(panel);
+		GameObject panel = Window("Friend_Find");
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<AssetBundleLoader>();
 		Friend_Find find = panel.AddComponent<Friend_Find>();
@@ -128,8 +125,7 @@ public static partial class Scenes
 
 	static GameObject FriendRequestPanel()
 	{
-		GameObject panel = Prefab("Friend_Request");
-		Fsm(panel);
+		GameObject panel = Window("Friend_Request");
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<AssetBundleLoader>();
 		Friend_Request request = panel.AddComponent<Friend_Request>();
@@ -163,8 +159,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject FriendEditPanel()
 	{
-		GameObject panel = Prefab("Friend_Edit");
-		Fsm(panel);
+		GameObject panel = Window("Friend_Edit");
 		panel.AddComponent<HttpRequester>();
 		panel.AddComponent<AssetBundleLoader>();
 		Friend_Edit edit = panel.AddComponent<Friend_Edit>();
@@ -184,8 +179,7 @@ public static partial class Scenes
 
 	static GameObject FriendChangeBadgePanel()
 	{
-		GameObject panel = Prefab("Friend_ChangeBadge");
-		Fsm(panel);
+		GameObject panel = Window("Friend_ChangeBadge");
 		Friend_ChangeBadge badge = panel.AddComponent<Friend_ChangeBadge>();
 		badge.obj_Grid = FriendItemGrid(panel, 6, true);
 		badge.m_btn_reset = Obj("btn_reset", panel);
@@ -196,8 +190,7 @@ public static partial class Scenes
 
 	static GameObject FriendChangeEmoticonPanel()
 	{
-		GameObject panel = Prefab("Friend_ChangeEmoticon");
-		Fsm(panel);
+		GameObject panel = Window("Friend_ChangeEmoticon");
 		Friend_ChangeEmoticon emoticon = panel.AddComponent<Friend_ChangeEmoticon>();
 		emoticon.obj_Grid = FriendItemGrid(panel, 5, false);
 		emoticon.m_btn_reset = Obj("btn_reset", panel);
@@ -228,8 +221,7 @@ public static partial class Scenes
 
 	static GameObject FriendAvataInfoPanel(string name)
 	{
-		GameObject panel = Prefab(name);
-		Fsm(panel);
+		GameObject panel = Window(name);
 		panel.AddComponent<AssetBundleLoader>();
 		Friend_AvataInfo info = panel.AddComponent<Friend_AvataInfo>();
 		info.Object_SeedIcon = Child<tk2dSprite>(panel, "SeedIcon");
@@ -247,8 +239,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject MailMainPanel()
 	{
-		GameObject panel = Prefab("Mail_Main");
-		Fsm(panel);
+		GameObject panel = Window("Mail_Main");
 		mail_main mail = panel.AddComponent<mail_main>();
 		GameObject scroll = Obj("Scroll", panel);
 		scroll.AddComponent<SpringPanel>();

@@ -60,9 +60,7 @@ public static partial class Scenes
 		bottom.AddComponent<Menu_Bottom>();
 		for (int i = 1; i <= 5; i++)
 		{
-			UIButtonMessage button = Obj("menu" + i, bottom).AddComponent<UIButtonMessage>();
-			button.target = bottom;
-			button.functionName = "TouchedBtn";
+			Button("menu" + i, bottom, bottom, "TouchedBtn");
 		}
 	}
 
@@ -126,11 +124,8 @@ public static partial class Scenes
 				gf._time_value = Child<tk2dTextMesh>(gf._time_bg.gameObject, "time_value");
 			}
 			panel.Pot_System_List[p - 1] = pot;
-			GameObject buy = Obj("PotBuy" + p, garden);
+			GameObject buy = Button("PotBuy" + p, garden, pot, "TouchedPotBuy");
 			buy.AddComponent<Garden_PotBuy>();
-			UIButtonMessage press = buy.AddComponent<UIButtonMessage>();
-			press.target = pot;
-			press.functionName = "TouchedPotBuy";
 			panel.Pot_System_List_Buy[p - 1] = buy;
 		}
 
@@ -188,8 +183,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject PotInfoPanel()
 	{
-		GameObject panel = Prefab("Garden_Pot_info");
-		Fsm(panel);
+		GameObject panel = Window("Garden_Pot_info");
 		panel.AddComponent<AssetBundleLoader>();
 		Garden_Pot_info info = panel.AddComponent<Garden_Pot_info>();
 		info.Object_Mand_Grid = IconGrid(panel, "Object_Mand_Grid", 6);
@@ -226,8 +220,7 @@ public static partial class Scenes
 
 	static GameObject PotSeedListPanel()
 	{
-		GameObject panel = Prefab("Shop_PotList");
-		Fsm(panel);
+		GameObject panel = Window("Shop_PotList");
 		panel.AddComponent<AssetBundleLoader>();
 		Shop_PotList_Main main = panel.AddComponent<Shop_PotList_Main>();
 		main.Panel_Drag = Child<UIScrollView>(panel, "Panel_Drag");
@@ -236,9 +229,7 @@ public static partial class Scenes
 		main.Object_Grid.AddComponent<UIGrid>();
 		for (int i = 0; i < 8; i++)
 		{
-			GameObject slot = Obj("seed" + i, main.Object_Grid);
-			UIButtonMessage press = slot.AddComponent<UIButtonMessage>();
-			press.functionName = "TouchedItem";
+			GameObject slot = Button("seed" + i, main.Object_Grid, null, "TouchedItem");
 			slot.AddComponent<Shop_PotList_Item>();
 			GameObject toggle = Obj("ngui_slot", slot);
 			toggle.AddComponent<UIButton>();
@@ -286,11 +277,8 @@ public static partial class Scenes
 		GameObject grid = Obj(name, parent);
 		for (int i = 0; i < count; i++)
 		{
-			GameObject slot = Obj("slot" + i, grid);
+			GameObject slot = Button("slot" + i, grid, window, "TouchedItem");
 			slot.AddComponent<tk2dSlicedSprite>();
-			UIButtonMessage press = slot.AddComponent<UIButtonMessage>();
-			press.target = window;
-			press.functionName = "TouchedItem";
 			Child<tk2dSprite>(slot, "item");
 			Child<UILabel>(slot, "item_name");
 			GameObject locked = Obj("lock", slot);
@@ -305,16 +293,14 @@ public static partial class Scenes
 
 	static GameObject PotSkinPanel()
 	{
-		GameObject panel = Prefab("Garden_Pot_List");
-		Fsm(panel);
+		GameObject panel = Window("Garden_Pot_List");
 		panel.AddComponent<Garden_Pot_List>().m_grid = SkinGrid(panel, "m_grid", panel, 5);
 		return panel;
 	}
 
 	static GameObject ItemInfoPanel()
 	{
-		GameObject panel = Prefab("Garden_item_info");
-		Fsm(panel);
+		GameObject panel = Window("Garden_item_info");
 		Garden_item_skin skin = panel.AddComponent<Garden_item_skin>();
 		skin.m_grid = SkinGrid(panel, "m_grid", panel, 3);
 		Fill(skin, panel);
@@ -331,8 +317,7 @@ public static partial class Scenes
 
 	static GameObject GardenBgPanel()
 	{
-		GameObject panel = Prefab("GardenBG_List");
-		Fsm(panel);
+		GameObject panel = Window("GardenBG_List");
 		panel.AddComponent<AssetBundleLoader>();
 		GardenBG_List list = panel.AddComponent<GardenBG_List>();
 		list.m_grid_bg = SkinGrid(panel, "m_grid_bg", panel, 3);
@@ -342,8 +327,7 @@ public static partial class Scenes
 
 	static GameObject GardenBgPrevPanel()
 	{
-		GameObject panel = Prefab("GardenBG_Prev");
-		Fsm(panel);
+		GameObject panel = Window("GardenBG_Prev");
 		panel.AddComponent<AssetBundleLoader>();
 		Fill(panel.AddComponent<GardenBG_Prev>(), panel);
 		return panel;
@@ -354,8 +338,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject DailyRewardPanel()
 	{
-		GameObject panel = Prefab("daily_reward");
-		Fsm(panel);
+		GameObject panel = Window("daily_reward");
 		daily_reward_main reward = panel.AddComponent<daily_reward_main>();
 		reward.grid = Obj("grid", panel);
 		for (int i = 0; i < 7; i++)
@@ -378,8 +361,7 @@ public static partial class Scenes
 	// empty gets a child of the field's name (with the field's component).
 	static GameObject Window<T>(string name) where T : Component
 	{
-		GameObject panel = Prefab(name);
-		Fsm(panel);
+		GameObject panel = Window(name);
 		Fill(panel.AddComponent<T>(), panel);
 		return panel;
 	}
@@ -410,8 +392,7 @@ public static partial class Scenes
 
 	static GameObject PotOpenPanel()
 	{
-		GameObject panel = Prefab("panel_open_pot");
-		Fsm(panel);
+		GameObject panel = Window("panel_open_pot");
 		Garden_Pot_Open open = panel.AddComponent<Garden_Pot_Open>();
 		open.label_title = Child<UILabel>(panel, "label_title");
 		open.label_condition = Child<UILabel>(panel, "label_condition");

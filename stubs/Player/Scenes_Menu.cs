@@ -19,19 +19,7 @@ public static partial class Scenes
 
 		// The bottom bar's menu button (Menu_Bottom.TouchedBtn with the button, "menu6").
 		GameObject bottom = GameObject.Find("main_bottom");
-		UIButtonMessage menu6 = Obj("menu6", bottom).AddComponent<UIButtonMessage>();
-		menu6.target = bottom;
-		menu6.functionName = "TouchedBtn";
-	}
-
-	// A menu entry: a press sends TouchedMenu(entry) to the panel.
-	static GameObject MenuButton(string name, GameObject parent, GameObject panel)
-	{
-		GameObject button = Obj(name, parent);
-		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
-		message.target = panel;
-		message.functionName = "TouchedMenu";
-		return button;
+		Button("menu6", bottom, bottom, "TouchedBtn");
 	}
 
 	// A count badge on an entry; the panel hides and shows the badge (the label's parent).
@@ -45,27 +33,25 @@ public static partial class Scenes
 	// Menu_Panel: the entries in MenuGrid, the coupon and offer-wall entries beside it.
 	static GameObject MenuPanel()
 	{
-		GameObject panel = Prefab("Menu_Panel");
-		Fsm(panel);
+		GameObject panel = Window("Menu_Panel");
 		Menu_Panel menu = panel.AddComponent<Menu_Panel>();
 		menu.MenuGrid = Obj("MenuGrid", panel).AddComponent<UIGrid>();
 		GameObject grid = menu.MenuGrid.gameObject;
 		foreach (string name in new[] { "Menu_Icon_1", "Menu_Icon_2", "Menu_Icon_3", "Menu_notice", "Menu_shop", "Menu_option", "Menu_collection_reward", "Menu_game_achievement", "Menu_game_leaderboard", "Menu_more_games" })
-			MenuButton(name, grid, panel);
-		menu.label_mail_count = MenuBadge(MenuButton("Menu_mail", grid, panel));
-		menu.label_help_count = MenuBadge(MenuButton("Menu_help", grid, panel));
-		menu.obj_menu_account = MenuButton("Menu_account", grid, panel);
+			Button(name, grid, panel, "TouchedMenu");
+		menu.label_mail_count = MenuBadge(Button("Menu_mail", grid, panel, "TouchedMenu"));
+		menu.label_help_count = MenuBadge(Button("Menu_help", grid, panel, "TouchedMenu"));
+		menu.obj_menu_account = Button("Menu_account", grid, panel, "TouchedMenu");
 		Child<UILabel>(menu.obj_menu_account, "Menu_Label");
-		MenuButton("Menu_Coupon", panel, panel);
-		MenuButton("Menu_Adpopcorn", panel, panel);
+		Button("Menu_Coupon", panel, panel, "TouchedMenu");
+		Button("Menu_Adpopcorn", panel, panel, "TouchedMenu");
 		return panel;
 	}
 
 	// Menu_Config: the toggles and sliders; their presses go to the panel (Config_*).
 	static GameObject MenuConfigPanel()
 	{
-		GameObject panel = Prefab("Menu_Config");
-		Fsm(panel);
+		GameObject panel = Window("Menu_Config");
 		panel.AddComponent<HttpRequester>();
 		Menu_Config config = panel.AddComponent<Menu_Config>();
 		config.Version_Label = Child<UILabel>(panel, "Version_Label");
@@ -84,8 +70,7 @@ public static partial class Scenes
 	// Menu_ChangePass: the question, the answer with its check icon, the new password twice.
 	static GameObject MenuChangePassPanel()
 	{
-		GameObject panel = Prefab("Menu_ChangePass");
-		Fsm(panel);
+		GameObject panel = Window("Menu_ChangePass");
 		Menu_ChangePass change = panel.AddComponent<Menu_ChangePass>();
 		change.Question_Text = Child<UILabel>(panel, "Question_Text");
 		change.input_answer = Input(panel, "input_answer");
@@ -98,8 +83,7 @@ public static partial class Scenes
 	// Menu_Help: the title and the topic rows (row_N: "new" mark, title, Menu_Help_Slot).
 	static GameObject MenuHelpPanel()
 	{
-		GameObject panel = Prefab("Menu_Help");
-		Fsm(panel);
+		GameObject panel = Window("Menu_Help");
 		Menu_Help help = panel.AddComponent<Menu_Help>();
 		help.Obj_Title_Text = Child<UILabel>(panel, "Obj_Title_Text");
 		help.Obj_List_Grid = Obj("Obj_List_Grid", panel).AddComponent<UIGrid>();
@@ -116,8 +100,7 @@ public static partial class Scenes
 	// Menu_Staff: the credits label, its collider sized to the text for scrolling.
 	static GameObject MenuStaffPanel()
 	{
-		GameObject panel = Prefab("Menu_Staff");
-		Fsm(panel);
+		GameObject panel = Window("Menu_Staff");
 		Menu_Staff staff = panel.AddComponent<Menu_Staff>();
 		UILabel text = Child<UILabel>(panel, "Object_Text");
 		text.overflowMethod = UILabel.Overflow.ResizeHeight;

@@ -16,36 +16,25 @@ public static partial class Scenes
 		Dorong();
 	}
 
-	// A button: a tap sends function_name to target with the button itself.
-	static GameObject ShopButton(string name, GameObject parent, GameObject target, string function_name)
-	{
-		GameObject btn = Obj(name, parent);
-		UIButtonMessage msg = btn.AddComponent<UIButtonMessage>();
-		msg.target = target;
-		msg.functionName = function_name;
-		return btn;
-	}
-
 	//============================================================================
 	// Star store (Shop_Store_Main); PurchaseResult and the store listener take the store's answers
 	//============================================================================
 	static GameObject ShopStorePanel()
 	{
-		GameObject panel = Prefab("Shop_Store");
-		Fsm(panel);
+		GameObject panel = Window("Shop_Store");
 		Shop_Store_Main store = panel.AddComponent<Shop_Store_Main>();
 		panel.AddComponent<PurchaseResult>();
 		panel.AddComponent<IAP_StoreListener>();
-		ShopButton("Button_Close", panel, panel, "CloseWin");
+		Button("Button_Close", panel, panel, "CloseWin");
 
 		GameObject cate = Obj("Categori_Group", panel);
 		store.Categori_Group = cate;
 		for (int i = 0; i <= 2; i++)
 		{
-			ShopButton("Button_" + i, cate, panel, "ViewCate").AddComponent<UIToggle>();
+			Button("Button_" + i, cate, panel, "ViewCate").AddComponent<UIToggle>();
 		}
-		ShopButton("Button_FreeStar", cate, panel, "OpenStarShop");
-		ShopButton("Button_PointPark", cate, panel, "OpenPointPark");
+		Button("Button_FreeStar", cate, panel, "OpenStarShop");
+		Button("Button_PointPark", cate, panel, "OpenPointPark");
 
 		GameObject grid = Obj("ItemListGrid", panel);
 		grid.AddComponent<UIGrid>();
@@ -54,7 +43,7 @@ public static partial class Scenes
 		{
 			GameObject item = Obj("item" + i, grid);
 			item.AddComponent<Shop_Store_List>();
-			ShopButton("btn_buy", item, item, "BuyItem");
+			Button("btn_buy", item, item, "BuyItem");
 			Child<tk2dSprite>(item, "get_icon");
 			Child<tk2dTextMesh>(item, "get_count");
 			Child<UILabel>(item, "item_text");
@@ -72,22 +61,21 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject MoonbangooPanel()
 	{
-		GameObject panel = Prefab("Shop_Moonbangoo");
-		Fsm(panel);
+		GameObject panel = Window("Shop_Moonbangoo");
 		Shop_Moonbangoo shop = panel.AddComponent<Shop_Moonbangoo>();
 		panel.AddComponent<Shop_Moonbangoo_buybadge>();
 		panel.AddComponent<Shop_Moonbangoo_buyemoticon>();
 		panel.AddComponent<Shop_Moonbangoo_changebadge>();
-		ShopButton("Button_Close", panel, panel, "CloseWin");
+		Button("Button_Close", panel, panel, "CloseWin");
 
 		GameObject menu = Obj("SubMenu", panel);
-		ShopButton("badge", menu, panel, "ChangeSubMenu");
-		ShopButton("emoticon", menu, panel, "ChangeSubMenu");
+		Button("badge", menu, panel, "ChangeSubMenu");
+		Button("emoticon", menu, panel, "ChangeSubMenu");
 
 		GameObject badge = Obj("panel_BadgeItem", panel);
 		shop.panel_BadgeItem = badge;
 		shop.obj_GachaMachine = Child<tk2dSprite>(badge, "obj_GachaMachine");
-		ShopButton("btn_machine", badge, panel, "BuyBadgeItem");
+		Button("btn_machine", badge, panel, "BuyBadgeItem");
 		shop.lbl_BadgeItemCount = Child<tk2dTextMesh>(badge, "lbl_BadgeItemCount");
 		shop.obj_BadgePriceIcon = Child<tk2dSprite>(badge, "obj_BadgePriceIcon");
 		shop.lbl_BadgePriceValue = Child<tk2dTextMesh>(badge, "lbl_BadgePriceValue");
@@ -104,7 +92,7 @@ public static partial class Scenes
 			Child<UILabel>(slot, "name");
 			Child<UILabel>(slot, "skill");
 			Child<tk2dSpriteAnimator>(slot, "effect");
-			GameObject apply = ShopButton("apply", slot, panel, "ApplyBadgeItem");
+			GameObject apply = Button("apply", slot, panel, "ApplyBadgeItem");
 			Obj("price_icon", apply);
 		}
 
@@ -119,11 +107,11 @@ public static partial class Scenes
 			s.obj_item = Child<tk2dSpriteAnimator>(slot, "item");
 			s.state_icon = Child<tk2dSprite>(slot, "state_icon");
 			s.haveCheck = Child<tk2dSlicedSprite>(slot, "haveCheck");
-			s.buyButton = ShopButton("buyButton", slot, panel, "BuyEmotionItem");
+			s.buyButton = Button("buyButton", slot, panel, "BuyEmotionItem");
 			s.PriceIcon = Child<tk2dSprite>(s.buyButton, "PriceIcon");
 			s.PriceValue = Child<tk2dTextMesh>(s.buyButton, "PriceValue");
 			s.getCheck = Obj("getCheck", slot);
-			ShopButton("apply", slot, panel, "ApplyEmotionItem");
+			Button("apply", slot, panel, "ApplyEmotionItem");
 			s.UseIcon = Obj("UseIcon", slot);
 			s.setItem = Obj("setItem", slot);
 			s.setItemCount = Child<UILabel>(s.setItem, "setItemCount");
@@ -139,18 +127,16 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject ShareUrlPanel()
 	{
-		GameObject panel = Prefab("Share_Url");
-		Fsm(panel);
+		GameObject panel = Window("Share_Url");
 		Share_Url share = panel.AddComponent<Share_Url>();
-		share.CurrentAmount = Child<tk2dTextMesh>(panel, "CurrentAmount");
-		share.CurrentAmount.text = "1";
+		share.CurrentAmount = Text(panel, "CurrentAmount", "1");
 		share.ToDayAmount = Child<tk2dTextMesh>(panel, "ToDayAmount");
 		share.Label_Infomation = Child<UILabel>(panel, "Label_Infomation");
 		share.Label_UserUrl = Child<UILabel>(panel, "Label_UserUrl");
-		share.Button_GetReward = ShopButton("Button_GetReward", panel, panel, "OnClick_GetReward");
+		share.Button_GetReward = Button("Button_GetReward", panel, panel, "OnClick_GetReward");
 		share.Button_GetReward.AddComponent<tk2dSlicedSprite>();
-		ShopButton("Button_ShareUrl", panel, panel, "OnClick_ShareUrl");
-		ShopButton("Button_Close", panel, panel, "CloseWin");
+		Button("Button_ShareUrl", panel, panel, "OnClick_ShareUrl");
+		Button("Button_Close", panel, panel, "CloseWin");
 		return panel;
 	}
 
@@ -159,13 +145,12 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject DorongInfoPanel()
 	{
-		GameObject panel = Prefab("GardenDorongInfo");
-		Fsm(panel);
+		GameObject panel = Window("GardenDorongInfo");
 		Garden_DorongInfo info = panel.AddComponent<Garden_DorongInfo>();
 		info.m_lbl_DorongTalk = Child<UILabel>(panel, "m_lbl_DorongTalk");
-		info.m_btn_ShowAds = ShopButton("m_btn_ShowAds", panel, panel, "OnClick_Ads");
+		info.m_btn_ShowAds = Button("m_btn_ShowAds", panel, panel, "OnClick_Ads");
 		info.m_lbl_Timer = Child<UILabel>(panel, "m_lbl_Timer");
-		ShopButton("Button_Close", panel, panel, "CloseWin");
+		Button("Button_Close", panel, panel, "CloseWin");
 		return panel;
 	}
 
@@ -175,6 +160,6 @@ public static partial class Scenes
 		Fsm(dorong);
 		dorong.AddComponent<tk2dSprite>();
 		dorong.AddComponent<Garden_Dorong>();
-		ShopButton("btn_dorong", dorong, dorong, "OnClick_Dorong");
+		Button("btn_dorong", dorong, dorong, "OnClick_Dorong");
 	}
 }

@@ -40,8 +40,7 @@ public static partial class Scenes
 	// Account_CreateAccount: new own ID (from the nickname panel) or linking the current account (from the menu).
 	static GameObject CreateAccountPanel(bool newStart)
 	{
-		GameObject panel = Prefab("Account_CreateAccount");
-		Fsm(panel);
+		GameObject panel = Window("Account_CreateAccount");
 		Account_CreateAccount create = panel.AddComponent<Account_CreateAccount>();
 		create.New_Start = newStart;
 		create.input_userid = Input(panel, "input_userid");
@@ -56,8 +55,7 @@ public static partial class Scenes
 	// Account_Main: the log-in route picker with its own-ID log-in / password reset and own-ID creation windows.
 	static GameObject AccountMainPanel()
 	{
-		GameObject panel = Prefab("Account_Main");
-		Fsm(panel);
+		GameObject panel = Window("Account_Main");
 		Account_Main account = panel.AddComponent<Account_Main>();
 		account.label_alert = Child<UILabel>(panel, "label_alert");
 		account.Obj_GameServices = GameServicesButton(panel);

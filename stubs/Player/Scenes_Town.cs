@@ -1,6 +1,5 @@
 // Stand-in for the 4_main prefabs of the town (houses, house info, mix blocks, the house editor) and of combining (hub, recipes, materials).
 using UnityEngine;
-using Syderex.OwlNGUIExtensions;
 
 public static partial class Scenes
 {
@@ -30,48 +29,16 @@ public static partial class Scenes
 	//============================================================================
 	// Shared pieces
 	//============================================================================
-	// A button: a click sends functionName (with the button) to the target, or to itself.
-	static GameObject TownButton(string name, GameObject parent, GameObject target, string functionName, bool active = true)
-	{
-		GameObject go = Obj(name, parent, active);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage msg = go.AddComponent<UIButtonMessage>();
-		msg.target = target;
-		msg.functionName = functionName;
-		return go;
-	}
-
-	static GameObject TownWindow(string name)
-	{
-		GameObject win = Prefab(name);
-		Fsm(win);
-		TownButton("Button_Close", win, win, "CloseWin");
-		return win;
-	}
-
 	// A grid of book icons (sprite, CollectionBook_Icon; a click shows its details).
 	static UIGrid TownIconGrid(string name, GameObject parent, bool titled)
 	{
 		GameObject grid = Obj(name, parent);
 		for (int i = 1; i <= TownInfoIcons; i++)
 		{
-			GameObject icon = TownButton(i.ToString(), grid, null, "ShowDetail");
-			icon.AddComponent<tk2dSprite>();
-			icon.AddComponent<CollectionBook_Icon>();
+			GameObject icon = BookIcon(i.ToString(), grid);
 			if (titled) Child<tk2dTextMesh>(icon, "title");
 		}
 		return grid.AddComponent<UIGrid>();
-	}
-
-	// The recycling list under parent: rows are copies of the template.
-	static OwlNGUIDynamicList TownList(GameObject parent, GameObject template, float item_height)
-	{
-		GameObject list = Obj("List", parent);
-		template.transform.SetParent(list.transform);
-		OwlNGUIDynamicList dl = list.AddComponent<OwlNGUIDynamicList>();
-		dl.ItemTemplate = template;
-		dl.ItemHeight = item_height;
-		return dl;
 	}
 
 	//============================================================================
@@ -79,14 +46,13 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject HousePanel()
 	{
-		GameObject win = Prefab("House_Panel");
-		Fsm(win);
+		GameObject win = Window("House_Panel");
 		win.AddComponent<AssetBundleLoader>();
 		House_Panel panel = win.AddComponent<House_Panel>();
 
 		panel.obj_Menu = Obj("obj_Menu", win);
 		panel.obj_Menu.AddComponent<UIGrid>();
-		for (int i = 1; i <= 4; i++) TownButton("Menu_Icon_" + i, panel.obj_Menu, win, "TouchedMenu");
+		for (int i = 1; i <= 4; i++) Button("Menu_Icon_" + i, panel.obj_Menu, win, "TouchedMenu");
 
 		panel.obj_map = Child<tk2dTiledSprite>(win, "obj_map");
 		panel.obj_drag_area = Child<UIWidget>(win, "obj_drag_area");
@@ -97,7 +63,7 @@ public static partial class Scenes
 		GameObject build = Obj("obj_build", win);
 		for (int i = 0; i < TownHouses; i++)
 		{
-			GameObject house = TownButton("house", build, null, "TouchedHouse");
+			GameObject house = Button("house", build, null, "TouchedHouse");
 			house.AddComponent<tk2dSprite>();
 			House_House h = house.AddComponent<House_House>();
 			h.obj_Focus = Obj("focus", house, false);
@@ -105,7 +71,7 @@ public static partial class Scenes
 			h.label_group = Child<UILabel>(sign, "Label_group");
 			h.label_chr_name = Child<UILabel>(sign, "Label_names");
 		}
-		GameObject edit = TownButton("EditMenu", build, null, "TouchedHouseEdit");
+		GameObject edit = Button("EditMenu", build, null, "TouchedHouseEdit");
 		edit.AddComponent<House_HouseEditButton>();
 		panel.obj_build = build.AddComponent<UIGrid>();
 
@@ -113,7 +79,7 @@ public static partial class Scenes
 		panel.obj_chara = Obj("obj_chara", win);
 		for (int i = 0; i < TownCharas; i++)
 		{
-			GameObject chara = TownButton("chara" + i, panel.obj_chara, null, "TouchedChara");
+			GameObject chara = Button("chara" + i, panel.obj_chara, null, "TouchedChara");
 			chara.AddComponent<tk2dAnimatedSprite>();
 			chara.AddComponent<tk2dSpriteAnimator>();
 			chara.AddComponent<UIWidget>();
@@ -125,7 +91,7 @@ public static partial class Scenes
 
 	static GameObject HouseInfo()
 	{
-		GameObject win = TownWindow("House_Info");
+		GameObject win = Window("House_Info", true);
 		win.AddComponent<AssetBundleLoader>();
 		House_Info info = win.AddComponent<House_Info>();
 		info.Object_titleTxt = Child<UILabel>(win, "Object_titleTxt");
@@ -138,14 +104,14 @@ public static partial class Scenes
 	// The mix town: a block per db_house_block row.
 	static GameObject HousePanelMix()
 	{
-		GameObject win = TownWindow("House_Panel_Mix");
+		GameObject win = Window("House_Panel_Mix", true);
 		House_Panel_Mix panel = win.AddComponent<House_Panel_Mix>();
 		panel.obj_block = Obj("obj_block", win);
 		int count = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDBDataCount("db_house_block");
 		for (int i = 0; i < count; i++)
 		{
 			string id = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringData("db_house_block", "id", i);
-			GameObject block = TownButton("block_" + id, panel.obj_block, null, "TouchedBlock");
+			GameObject block = Button("block_" + id, panel.obj_block, null, "TouchedBlock");
 			block.AddComponent<tk2dSprite>();
 			House_Mix_Block b = block.AddComponent<House_Mix_Block>();
 			b.block_id = id;
@@ -156,7 +122,7 @@ public static partial class Scenes
 
 	static GameObject HouseInfoMix()
 	{
-		GameObject win = TownWindow("House_Info_Mix");
+		GameObject win = Window("House_Info_Mix", true);
 		House_Info_Mix info = win.AddComponent<House_Info_Mix>();
 		info.Object_titleTxt = Child<UILabel>(win, "Object_titleTxt");
 		info.Object_CountTxt = Child<UILabel>(win, "Object_CountTxt");
@@ -172,13 +138,13 @@ public static partial class Scenes
 		Child<UILabel>(row, "seed_name");
 		Child<UILabel>(row, "seed_group");
 		Child<UISprite>(row, "select");
-		TownButton("button", row, win, functionName);
+		Button("button", row, win, functionName);
 		return row;
 	}
 
 	static GameObject HouseEditPanel()
 	{
-		GameObject win = TownWindow("House_EditPanel");
+		GameObject win = Window("House_EditPanel", true);
 		House_EditPanel edit = win.AddComponent<House_EditPanel>();
 		edit.Label_Subtitle_Seed = Child<UILabel>(win, "Label_Subtitle_Seed");
 		edit.Label_Subtitle_House = Child<UILabel>(win, "Label_Subtitle_House");
@@ -186,7 +152,7 @@ public static partial class Scenes
 		// The owned seeds (rows named by seed id) and the town's list (slots named by position).
 		GameObject row = HouseSeedRow("row", null, win, "SeedListTouch");
 		Obj("disable", row, false);
-		edit.ListController = TownList(Obj("SeedList", win), row, 100f);
+		edit.ListController = DynamicList(Obj("SeedList", win), row, 100f);
 		edit.SeedListGrid = edit.ListController.gameObject;
 
 		GameObject grid = Obj("GridSetHouse", win);
@@ -194,11 +160,11 @@ public static partial class Scenes
 		edit.GridSetHouse = grid.AddComponent<UIGrid>();
 		edit.HouseListText = Child<UILabel>(win, "HouseListText").gameObject;
 
-		edit.Button_House_In = TownButton("Button_House_In", win, win, "HouseIn");
-		edit.Button_House_Out = TownButton("Button_House_Out", win, win, "HouseOut");
-		edit.Button_House_Up = TownButton("Button_House_Up", win, win, "HouseMoveUp");
-		edit.Button_House_Down = TownButton("Button_House_Down", win, win, "HouseMoveDown");
-		TownButton("Button_Save", win, win, "HouseConfigConfirm");
+		edit.Button_House_In = Button("Button_House_In", win, win, "HouseIn");
+		edit.Button_House_Out = Button("Button_House_Out", win, win, "HouseOut");
+		edit.Button_House_Up = Button("Button_House_Up", win, win, "HouseMoveUp");
+		edit.Button_House_Down = Button("Button_House_Down", win, win, "HouseMoveDown");
+		Button("Button_Save", win, win, "HouseConfigConfirm");
 		return win;
 	}
 
@@ -207,8 +173,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CombineMain()
 	{
-		GameObject win = Prefab("Combine_Main");
-		Fsm(win);
+		GameObject win = Window("Combine_Main");
 		win.AddComponent<HttpRequester>();
 		win.AddComponent<AssetBundleLoader>();
 		combine_main main = win.AddComponent<combine_main>();
@@ -216,34 +181,34 @@ public static partial class Scenes
 		combine_list list = win.AddComponent<combine_list>();
 
 		main.Panel_Unlock = Obj("Panel_Unlock", win);
-		open.Btn_OpenBtn = TownButton("Btn_OpenBtn", main.Panel_Unlock, win, "OpenCombineSystem");
+		open.Btn_OpenBtn = Button("Btn_OpenBtn", main.Panel_Unlock, win, "OpenCombineSystem");
 		open.Open_Price_Type = Child<tk2dSprite>(open.Btn_OpenBtn, "Open_Price_Type");
 		open.Open_Price_Value = Child<tk2dTextMesh>(open.Btn_OpenBtn, "Open_Price_Value");
 
 		main.Panel_Main = Obj("Panel_Main", win);
-		GameObject gacha1 = TownButton("Gacha_1", main.Panel_Main, win, "GetMaterialItem");
+		GameObject gacha1 = Button("Gacha_1", main.Panel_Main, win, "GetMaterialItem");
 		main.Label_gacha1_time = Child<UILabel>(gacha1, "Label_gacha1_time");
 		main.Gacha1_Price_Icon = Child<tk2dSprite>(gacha1, "Price_Icon");
 		main.Gacha1_Price_Text = Child<tk2dTextMesh>(gacha1, "Price_Text");
-		GameObject gacha2 = TownButton("Gacha_2", main.Panel_Main, win, "GetMaterialItem");
+		GameObject gacha2 = Button("Gacha_2", main.Panel_Main, win, "GetMaterialItem");
 		main.Gacha2_Price_Icon = Child<tk2dSprite>(gacha2, "Price_Icon");
 		main.Gacha2_Price_Text = Child<tk2dTextMesh>(gacha2, "Price_Text");
-		GameObject ticketB = TownButton("Ticket_B", main.Panel_Main, win, "GetMaterialItemTicket");
+		GameObject ticketB = Button("Ticket_B", main.Panel_Main, win, "GetMaterialItemTicket");
 		main.Ticket_B_Icon_Sprite = Child<tk2dSprite>(ticketB, "Ticket_Sprite");
 		main.Ticket_B_Icon = Obj("Ticket_B_Icon", ticketB);
 		main.Ticket_B_Count = Child<tk2dTextMesh>(main.Ticket_B_Icon, "Ticket_B_Count");
-		GameObject ticketS = TownButton("Ticket_S", main.Panel_Main, win, "GetMaterialItemTicket");
+		GameObject ticketS = Button("Ticket_S", main.Panel_Main, win, "GetMaterialItemTicket");
 		main.Ticket_S_Icon_Sprite = Child<tk2dSprite>(ticketS, "Ticket_Sprite");
 		main.Ticket_S_Icon = Obj("Ticket_S_Icon", ticketS);
 		main.Ticket_S_Count = Child<tk2dTextMesh>(main.Ticket_S_Icon, "Ticket_S_Count");
-		TownButton("Button_Inven", main.Panel_Main, win, "OpenMaterialInven");
+		Button("Button_Inven", main.Panel_Main, win, "OpenMaterialInven");
 
 		// The recipe tabs and list, also under the unlock panel (the list's start shows the window): rows of three recipe slots.
 		list.CategoriMenu = Obj("CategoriMenu", win);
 		list.CategoriMenu.AddComponent<UIGrid>();
-		list.CateButton_Mix = TownButton("Button_mix", list.CategoriMenu, win, "OnClick_Categori_mix").AddComponent<tk2dSlicedSprite>();
-		list.CateButton_Event = TownButton("Button_event", list.CategoriMenu, win, "OnClick_Categori_event").AddComponent<tk2dSlicedSprite>();
-		list.CateButton_Special = TownButton("Button_special", list.CategoriMenu, win, "OnClick_Categori_special").AddComponent<tk2dSlicedSprite>();
+		list.CateButton_Mix = Button("Button_mix", list.CategoriMenu, win, "OnClick_Categori_mix").AddComponent<tk2dSlicedSprite>();
+		list.CateButton_Event = Button("Button_event", list.CategoriMenu, win, "OnClick_Categori_event").AddComponent<tk2dSlicedSprite>();
+		list.CateButton_Special = Button("Button_special", list.CategoriMenu, win, "OnClick_Categori_special").AddComponent<tk2dSlicedSprite>();
 		main.Category_menu_event = list.CateButton_Event.gameObject;
 		main.Category_menu_special = list.CateButton_Special.gameObject;
 		list.List_Count = Child<UILabel>(win, "List_Count");
@@ -254,20 +219,20 @@ public static partial class Scenes
 		GameObject row = Obj("row");
 		for (int i = 1; i <= 3; i++)
 		{
-			GameObject slot = TownButton("slot" + i, row, null, "TouchedItem");
+			GameObject slot = Button("slot" + i, row, null, "TouchedItem");
 			slot.AddComponent<combine_list_slot>();
 			Child<tk2dSprite>(slot, "0_icon");
 			GameObject state = Obj("state", slot, false);
 			Child<tk2dSprite>(state, "icon").gameObject.AddComponent<LocalizingImage>();
 		}
-		list.ListController = TownList(list.List_Grid.gameObject, row, 160f);
+		list.ListController = DynamicList(list.List_Grid.gameObject, row, 160f);
 		return win;
 	}
 
 	// A recipe: the mandrake it needs, up to three materials and the price.
 	static GameObject CombineInfo()
 	{
-		GameObject win = TownWindow("Combine_Info");
+		GameObject win = Window("Combine_Info", true);
 		win.AddComponent<AssetBundleLoader>();
 		combine_info info = win.AddComponent<combine_info>();
 		info.Result_Mand_title = Child<UILabel>(win, "Result_Mand_title");
@@ -282,7 +247,7 @@ public static partial class Scenes
 			Child<UILabel>(slot, "need_item_name");
 			info.Slot_Mate[i] = slot;
 		}
-		info.Button_Combine = TownButton("Button_Combine", win, win, "CombineMandrake");
+		info.Button_Combine = Button("Button_Combine", win, win, "CombineMandrake");
 		info.Price_Icon = Child<tk2dSprite>(info.Button_Combine, "Price_Icon");
 		info.Price_Value = Child<tk2dTextMesh>(info.Button_Combine, "Price_Value");
 		return win;
@@ -293,7 +258,7 @@ public static partial class Scenes
 	//============================================================================
 	static GameObject CombineInven()
 	{
-		GameObject win = TownWindow("Combine_Inven");
+		GameObject win = Window("Combine_Inven", true);
 		combine_inven inven = win.AddComponent<combine_inven>();
 		GameObject grid = Obj("Object_Grid", win);
 		for (int i = 0; i < CombineInvenSlots; i++)
@@ -304,8 +269,8 @@ public static partial class Scenes
 			Child<tk2dTextMesh>(slot, "count");
 			Child<UILabel>(slot, "title");
 			Child<UILabel>(slot, "dis");
-			TownButton("Button_Combine", slot, slot, "CombineMaterial");
-			TownButton("Button_Sell", slot, slot, "SellingMaterial");
+			Button("Button_Combine", slot, slot, "CombineMaterial");
+			Button("Button_Sell", slot, slot, "SellingMaterial");
 		}
 		inven.Object_Grid = grid.AddComponent<UIGrid>();
 		return win;
@@ -313,7 +278,7 @@ public static partial class Scenes
 
 	static GameObject CombineMateCombine()
 	{
-		GameObject win = TownWindow("Combine_Mate_Combine");
+		GameObject win = Window("Combine_Mate_Combine", true);
 		combine_mate_combine mate = win.AddComponent<combine_mate_combine>();
 		mate.Sprite_Icon = Child<tk2dSprite>(win, "Sprite_Icon");
 		mate.Text_Name = Child<UILabel>(win, "Text_Name");
@@ -328,7 +293,7 @@ public static partial class Scenes
 			Child<tk2dSprite>(item, "icon");
 		}
 		mate.Grid_Result = grid.AddComponent<UIGrid>();
-		GameObject confirm = TownButton("Button_Combine", win, win, "ConfirmCombineItem");
+		GameObject confirm = Button("Button_Combine", win, win, "ConfirmCombineItem");
 		mate.Sprite_Price_Type = Child<tk2dSprite>(confirm, "Sprite_Price_Type");
 		mate.Text_Price = Child<tk2dTextMesh>(confirm, "Text_Price");
 		return win;
@@ -336,14 +301,14 @@ public static partial class Scenes
 
 	static GameObject CombineMateSell()
 	{
-		GameObject win = TownWindow("Combine_Mate_Sell");
+		GameObject win = Window("Combine_Mate_Sell", true);
 		combine_mate_sell sell = win.AddComponent<combine_mate_sell>();
 		sell.Sprite_Icon = Child<tk2dSprite>(win, "Sprite_Icon");
 		sell.Text_Name = Child<UILabel>(win, "Text_Name");
 		sell.Text_Have_Count = Child<tk2dTextMesh>(win, "Text_Have_Count");
-		TownButton("Button_Add", win, win, "ITEM_SELL_ADD");
-		TownButton("Button_Remove", win, win, "ITEM_SELL_REMOVE");
-		GameObject confirm = TownButton("Button_Sell", win, win, "ConfirmSellItem");
+		Button("Button_Add", win, win, "ITEM_SELL_ADD");
+		Button("Button_Remove", win, win, "ITEM_SELL_REMOVE");
+		GameObject confirm = Button("Button_Sell", win, win, "ConfirmSellItem");
 		sell.Text_Price = Child<tk2dTextMesh>(confirm, "Text_Price");
 		return win;
 	}

@@ -22,9 +22,9 @@ public static partial class Scenes
 
 		// The top bar: mandrakes, coins, stars
 		GameObject top = Obj("Menu_Top");
-		tuto.label_mandrake_count = TutoText(top, "label_mandrake_count", "0");
-		tuto.label_have_coin = TutoText(top, "label_have_coin", "100");
-		tuto.label_have_star = TutoText(top, "label_have_star", "0");
+		tuto.label_mandrake_count = Text(top, "label_mandrake_count", "0");
+		tuto.label_have_coin = Text(top, "label_have_coin", "100");
+		tuto.label_have_star = Text(top, "label_have_star", "0");
 		tuto.menu_bottom = Obj("Menu_Bottom");
 		Fsm(tuto.menu_bottom);
 
@@ -89,7 +89,8 @@ public static partial class Scenes
 		main.label_text = Child<UILabel>(panel, "label_text");
 		main.obj_chara_sprite = Child<tk2dSprite>(panel, "chara");
 		Fsm(main.obj_chara_sprite.gameObject);
-		main.btn_close = TutoButton(panel, "btn_close", panel, "CloseWin");
+		main.btn_close = Button("btn_close", panel, panel, "CloseWin");
+		main.btn_close.AddComponent<UIButton>();
 		return panel;
 	}
 
@@ -105,24 +106,10 @@ public static partial class Scenes
 		return go;
 	}
 
-	static tk2dTextMesh TutoText(GameObject parent, string name, string text)
-	{
-		tk2dTextMesh mesh = Child<tk2dTextMesh>(parent, name);
-		mesh.text = text;
-		return mesh;
-	}
 
-	static GameObject TutoButton(GameObject parent, string name, GameObject target, string function)
-	{
-		GameObject btn = Obj(name, parent);
-		btn.AddComponent<UIButton>();
-		UIButtonMessage msg = btn.AddComponent<UIButtonMessage>();
-		msg.target = target;
-		msg.functionName = function;
-		return btn;
-	}
 
-	static void TamhumSlot(GameObject grid, string name)
+	// An expedition row (also the area list's); with start, its Button_Start sends that to the row.
+	static GameObject TamhumSlot(GameObject grid, string name, string start = null)
 	{
 		GameObject slot = Obj(name, grid);
 		Child<UILabel>(slot, "Label_title");
@@ -130,13 +117,14 @@ public static partial class Scenes
 		Child<UILabel>(slot, "Label_text");
 		Child<tk2dSprite>(slot, "Sprite_Mandrake");
 		Child<tk2dSprite>(slot, "Sprite_BG");
-		Child<UILabel>(Obj("Button_Start", slot), "Label");
+		Child<UILabel>(start == null ? Obj("Button_Start", slot) : Button("Button_Start", slot, slot, start), "Label");
 		GameObject frame = Child<tk2dSlicedSprite>(slot, "Condition_Frame").gameObject;
 		Child<tk2dSprite>(frame, "Icon_price");
 		Child<tk2dTextMesh>(frame, "Label_price");
 		Child<tk2dTextMesh>(frame, "Label_friend");
 		Child<tk2dSprite>(frame, "Icon_time").gameObject.AddComponent<LocalizingImage>();
 		Child<tk2dTextMesh>(frame, "Label_time");
+		return slot;
 	}
 
 	static GameObject FocusPrefab()
@@ -149,8 +137,7 @@ public static partial class Scenes
 	// The seed list of the tutorial shop (Tutorial_SeedList).
 	static GameObject SeedListPanel()
 	{
-		GameObject panel = Prefab("Tutorial_SeedList");
-		Fsm(panel);
+		GameObject panel = Window("Tutorial_SeedList");
 		Tutorial_SeedList list = panel.AddComponent<Tutorial_SeedList>();
 		list.Object_Grid = Obj("grid", panel);
 		for (int i = 0; i < 5; i++)

@@ -58,8 +58,6 @@ namespace UnityEngine
 		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Default<T>(); }
 		public void SetStatic<T>(string fieldName, T val) { }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 	}
 
@@ -77,11 +75,5 @@ namespace UnityEngine
 	public class AndroidJavaException : Exception
 	{
 		public AndroidJavaException(string message) : base(message) { }
-	}
-
-	public static class AndroidJNI
-	{
-		public static int AttachCurrentThread() { return 0; }
-		public static int DetachCurrentThread() { return 0; }
 	}
 }

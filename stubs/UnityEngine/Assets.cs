@@ -7,7 +7,6 @@ using System.Text;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
 
 	public class Texture : Object
@@ -15,25 +14,18 @@ namespace UnityEngine
 		internal int m_Width = 8, m_Height = 8;
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
-		public float mipMapBias { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
 		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-		public int mipmapCount { get { return 1; } }
 
 		Texture2D() { }
 
 		public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height) { format = textureFormat; }
-
-		public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
 
 		// Reads the size from a PNG or JPEG header; the pixels are not kept.
 		public bool LoadImage(byte[] data)
@@ -84,10 +76,6 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int width, int height) { m_Width = width; m_Height = height; return true; }
-		public void SetPixel(int x, int y, Color color) { }
-		public Color GetPixel(int x, int y) { return Color.clear; }
-		public void SetPixels(Color[] colors) { }
-		public Color[] GetPixels() { return new Color[m_Width * m_Height]; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 	}
@@ -104,10 +92,8 @@ namespace UnityEngine
 
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
-		public Vector4 border { get; private set; }
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
@@ -138,8 +124,6 @@ namespace UnityEngine
 		}
 
 		public int renderQueue { get { return 2000; } }
-		public bool isSupported { get { return true; } }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	public class Material : Object
@@ -158,8 +142,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 
 		public void SetColor(string name, Color value) { m_Values[name] = value; }
 		public Color GetColor(string name) { object v; return m_Values.TryGetValue(name, out v) ? (Color)v : Color.white; }
@@ -169,11 +151,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { object v; return m_Values.TryGetValue(name, out v) ? (float)v : 0f; }
 		public void SetInt(string name, int value) { m_Values[name] = (float)value; }
 		public int GetInt(string name) { return (int)GetFloat(name); }
-		public void SetVector(string name, Vector4 value) { m_Values[name] = value; }
-		public Vector4 GetVector(string name) { object v; return m_Values.TryGetValue(name, out v) ? (Vector4)v : Vector4.zero; }
-		public bool HasProperty(string name) { return true; }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
 	}
 
 	public class Font : Object
@@ -181,7 +158,6 @@ namespace UnityEngine
 		public Font() { }
 		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
-		public bool dynamic { get { return true; } }
 		public int fontSize { get; set; } = 16;
 	}
 
@@ -189,11 +165,8 @@ namespace UnityEngine
 	{
 		AudioClip() { }
 		public float length { get; set; } = 1f;
-		public int samples { get { return (int)(length * frequency); } }
 		public int channels { get { return 1; } }
 		public int frequency { get { return 44100; } }
-		public bool LoadAudioData() { return true; }
-		public bool UnloadAudioData() { return true; }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
@@ -293,31 +266,8 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
 		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
 
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-		{
-			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
-			r.assetBundle = LoadFromFile(path);
-			r.Complete();
-			return r;
-		}
-
 		public static AssetBundle LoadFromMemory(byte[] binary) { return Parse(binary, ""); }
 		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return Parse(binary, ""); }
-
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-		{
-			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
-			r.assetBundle = LoadFromMemory(binary);
-			r.Complete();
-			return r;
-		}
-
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return LoadFromMemory(binary); }
-		public static AssetBundle CreateFromFile(string path) { return LoadFromFile(path); }
-
-		public bool isStreamedSceneAssetBundle { get { return false; } }
-		public Object mainAsset { get { return m_Entries.Count > 0 ? LoadAsset(m_Entries[0].name) : null; } }
 
 		Entry FindEntry(string assetName)
 		{
@@ -331,13 +281,6 @@ namespace UnityEngine
 		}
 
 		public bool Contains(string name) { return FindEntry(name) != null; }
-
-		public string[] GetAllAssetNames()
-		{
-			List<string> names = new List<string>();
-			foreach (Entry e in m_Entries) names.Add(e.name.ToLowerInvariant());
-			return names.ToArray();
-		}
 
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
@@ -397,8 +340,6 @@ namespace UnityEngine
 				foreach (Object o in m_Loaded) Engine.DestroyNow(o is Component ? ((Component)o).gameObject : o);
 			m_Loaded.Clear();
 		}
-
-		public static void UnloadAllAssetBundles(bool unloadAllObjects) { }
 	}
 
 	//============================================================ Resources
@@ -444,13 +385,6 @@ namespace UnityEngine
 			r.asset = Load(path, type);
 			r.Complete();
 			return r;
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			op.Complete();
-			return op;
 		}
 
 		public static void UnloadAsset(Object assetToUnload) { }

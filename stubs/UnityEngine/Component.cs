@@ -77,10 +77,5 @@ namespace UnityEngine
 				if (this is MonoBehaviour) Engine.OnEnabledChanged((MonoBehaviour)this);
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; }
-		}
 	}
 }

@@ -286,16 +286,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (mb.m_Destroyed || !mb.gameObject.IsLive) continue;
-				if (!mb.m_Awoken)
-				{
-					mb.m_Awoken = true;
-					CallLifecycle(mb, "Awake");
-				}
-				if (mb.m_Enabled && !mb.m_OnEnabled && !mb.m_Destroyed && mb.gameObject.IsLive)
-				{
-					mb.m_OnEnabled = true;
-					CallLifecycle(mb, "OnEnable");
-				}
+				WakeBehaviour(mb);
 			}
 		}
 

@@ -36,7 +36,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_ActiveSelf; } }
-		public bool isStatic { get; set; }
 
 		public bool activeInHierarchy
 		{
@@ -59,19 +58,6 @@ namespace UnityEngine
 					GameObject g = t.gameObject;
 					if (!g.m_ActiveSelf || g.m_Building) return false;
 					if (t.m_Parent == null) return !g.m_Template;
-				}
-			}
-		}
-
-		internal bool InScene
-		{
-			get
-			{
-				if (m_Destroyed) return false;
-				for (Transform t = m_Transform; ; t = t.m_Parent)
-				{
-					if (t.gameObject.m_Building) return false;
-					if (t.m_Parent == null) return !t.gameObject.m_Template;
 				}
 			}
 		}
@@ -334,15 +320,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Engine.LiveObjects())
-				if (go.tag == tag) return go;
-			return null;
-		}
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
@@ -350,15 +327,5 @@ namespace UnityEngine
 				if (go.tag == tag) list.Add(go);
 			return list.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshRenderer>();
-			go.AddComponent<BoxCollider>();
-			return go;
-		}
 	}
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

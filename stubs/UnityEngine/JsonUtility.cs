@@ -82,21 +82,5 @@ namespace UnityEngine
 			if (string.IsNullOrEmpty(json)) return null;
 			return JsonSerializer.Deserialize(json, type, Options(false));
 		}
-
-		// Only the fields present in the JSON change.
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-			Type t = objectToOverwrite.GetType();
-			using (JsonDocument doc = JsonDocument.Parse(json))
-			{
-				foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-				{
-					FieldInfo f = t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public);
-					if (f == null) continue;
-					f.SetValue(objectToOverwrite, JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType, Options(false)));
-				}
-			}
-		}
 	}
 }

@@ -7,12 +7,8 @@ namespace UnityEngine
 {
 	//============================================================ Debug
 
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(string kind, object message)
 		{
 			Console.Out.WriteLine("[" + kind + "] " + (message == null ? "Null" : message.ToString()));
@@ -24,9 +20,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write("Warning", message); }
 		public static void LogError(object message) { Write("Error", message); }
 		public static void LogError(object message, Object context) { Write("Error", message); }
-		public static void LogFormat(string format, params object[] args) { Write("Log", string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { Write("Warning", string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error", string.Format(format, args)); }
 		public static void LogException(Exception exception) { Engine.LogException(exception); }
 		public static void LogException(Exception exception, Object context) { Engine.LogException(exception); }
 		public static void Assert(bool condition) { if (!condition) Write("Assert", "Assertion failed"); }
@@ -34,7 +27,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void Break() { }
 	}
 
 	//============================================================ Time
@@ -46,17 +38,10 @@ namespace UnityEngine
 
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
-		public static float fixedTime { get { return s_Time; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static int captureFramerate { get; set; }
 
 		internal static void Advance(float dt)
 		{
@@ -85,10 +70,8 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -119,26 +102,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKeyDown(k); }
 		public static bool GetKey(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKey(k); }
 		public static bool GetKeyUp(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKeyUp(k); }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static bool anyKey { get { return s_Down.Count > 0; } }
-		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; } = true;
-
-		public static Vector3 mousePosition { get; set; }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
-		public static string inputString { get { return ""; } }
 	}
 
 	public enum KeyCode
@@ -162,51 +126,21 @@ namespace UnityEngine
 		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
 	}
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-	}
-
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
 	public static class Application
 	{
 		public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
 		public static RuntimePlatform platform { get { return Engine.Platform; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return Engine.Platform == RuntimePlatform.Android || Engine.Platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isFocused { get { return true; } }
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "2018.4.0f1"; } }
 		public static string identifier { get { return "com.stand-in.game"; } }
-		public static string bundleIdentifier { get { return identifier; } }
 		public static string productName { get { return "Game"; } }
-		public static string companyName { get { return "Stand-in"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Korean; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		public static string persistentDataPath
 		{
 			get
 			{
 				string p = Engine.PersistentRoot;
-				Directory.CreateDirectory(p);
-				return p;
-			}
-		}
-
-		public static string temporaryCachePath
-		{
-			get
-			{
-				string p = Path.Combine(Engine.PersistentRoot, "Cache");
 				Directory.CreateDirectory(p);
 				return p;
 			}
@@ -241,45 +175,16 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return SceneManagement.SceneManager.LoadSceneAsync(levelName); }
-		public static string loadedLevelName { get { return Engine.ActiveSceneName; } }
 		public static void CaptureScreenshot(string filename) { ScreenCapture.CaptureScreenshot(filename); }
 	}
 
 	//============================================================ Screen
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
-	public struct Resolution
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-		public int refreshRate { get; set; }
-	}
-
 	public static class Screen
 	{
 		public static int width { get; set; } = 720;
 		public static int height { get; set; } = 1280;
-		public static float dpi { get { return 320f; } }
-		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
-
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	//============================================================ ScreenCapture

@@ -13,8 +13,6 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal int m_Order;
 
-		public bool useGUILayout = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		//============================================================ Coroutines
@@ -43,8 +41,6 @@ namespace UnityEngine
 			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		Coroutine StartRoutine(IEnumerator routine, string methodName)
 		{
@@ -76,22 +72,11 @@ namespace UnityEngine
 				if (co.m_Owner == this && co.m_MethodName == methodName) co.Stop();
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine co in Engine.s_Coroutines.ToArray())
-				if (co.m_Owner == this) co.Stop();
-		}
-
 		//============================================================ Invoke
 
 		public void Invoke(string methodName, float time)
 		{
 			Engine.s_Invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, due = Time.time + time, rate = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.s_Invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
 		}
 
 		public void CancelInvoke()
@@ -184,23 +169,14 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
-		Action<AsyncOperation> m_Completed;
 
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
-
-		public event Action<AsyncOperation> completed
-		{
-			add { if (m_IsDone) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
 
 		internal void Complete()
 		{
 			m_IsDone = true;
-			if (m_Completed != null) m_Completed(this);
 		}
 	}
 }

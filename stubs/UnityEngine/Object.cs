@@ -7,8 +7,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public class Object
 	{
 		internal bool m_Destroyed;
@@ -16,15 +14,11 @@ namespace UnityEngine
 		static int s_NextId = 1;
 		int m_InstanceId = s_NextId++;
 
-		public HideFlags hideFlags;
-
 		public virtual string name
 		{
 			get { return m_Name; }
 			set { m_Name = value; }
 		}
-
-		public int GetInstanceID() { return m_InstanceId; }
 
 		public override string ToString()
 		{

@@ -5,20 +5,8 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-	public struct Scene
-	{
-		public string name { get; internal set; }
-		public bool isLoaded { get { return true; } }
-		public int buildIndex { get { return -1; } }
-		public bool IsValid() { return !string.IsNullOrEmpty(name); }
-		public GameObject[] GetRootGameObjects() { return Engine.RootObjects.ToArray(); }
-		public int rootCount { get { return Engine.RootObjects.Count; } }
-	}
-
 	public static class SceneManager
 	{
-		public static int sceneCount { get { return 1; } }
-
 		public static void LoadScene(string sceneName)
 		{
 			Engine.RequestScene(sceneName, null);
@@ -34,12 +22,5 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
-
-		public static Scene GetActiveScene()
-		{
-			Scene s = new Scene();
-			s.name = Engine.ActiveSceneName;
-			return s;
-		}
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal Quaternion m_LocalRotation = Quaternion.identity;
 		internal Vector3 m_LocalScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		//============================================================ Hierarchy
 
 		public Transform parent
@@ -71,11 +69,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
-		}
-
 		public Transform Find(string n)
 		{
 			if (n == null) return null;
@@ -90,15 +83,6 @@ namespace UnityEngine
 				cur = next;
 			}
 			return cur;
-		}
-
-		public Transform FindChild(string n) { return Find(n); }
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-				if (t == p) return true;
-			return false;
 		}
 
 		public int GetSiblingIndex()
@@ -116,9 +100,6 @@ namespace UnityEngine
 			list.Insert(index, this);
 		}
 
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_Children.ToArray().GetEnumerator();
@@ -132,22 +113,10 @@ namespace UnityEngine
 			set { m_LocalPosition = value; }
 		}
 
-		public Quaternion localRotation
-		{
-			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; }
-		}
-
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
 			set { m_LocalScale = value; }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 position
@@ -192,7 +161,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 

@@ -51,8 +51,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public float uploadProgress { get { return 1f; } }
-		public int bytesDownloaded { get { return m_Bytes.Length; } }
 		public int size { get { return m_Bytes.Length; } }
 		public string error { get { return m_Error; } }
 		public byte[] bytes { get { return m_Bytes; } }
@@ -69,9 +67,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(m_Bytes); }
 
 		public AssetBundle assetBundle
 		{

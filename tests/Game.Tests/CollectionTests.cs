@@ -7,53 +7,9 @@ using Xunit;
 // Jobs 53-57: the collection books, the story readers, the viewers and the collection rewards in 4_main.
 public class CollectionTests
 {
-	// 4_main with an account that finished the tutorial and holds the given records.
-	static Player Enter(Action<ServerState.Account> records)
-	{
-		GameServer server = GameServer.Start();
-		string data = Path.Combine(Path.GetTempPath(), "collection-" + Guid.NewGuid().ToString("N"));
-		string uuid;
-		using (Player first = new Player(server.BaseUrl, RuntimePlatform.Android, data))
-		{
-			Kit.NewGuest(first, "collector");
-			uuid = Memory.Instance.uuid;
-			Kit.FinishTutorial(server, uuid);
-		}
-		lock (server.State) records(server.State.Accounts.Values.Single(a => a.Uuid == uuid));
-		Player p = new Player(server, data);
-		Kit.ToTitle(p);
-		Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
-		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main", 30f), "no main scene");
-		return p;
-	}
-
-	static ServerState.Account Account(GameServer server)
-	{
-		return server.State.Accounts.Values.Single(a => a.Uuid == Memory.Instance.uuid);
-	}
-
-	// A press on a scene button (its UIButtonMessage), then the frames until the window shows.
-	static void Tap(Player p, GameObject button)
-	{
-		Kit.Press(p, button, "OnClick");
-	}
-
-	static GameObject Opened(Player p, string name, string state = "show_win")
-	{
-		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last(name)) == state, 10f), name + " not " + state);
-		return Kit.Last(name);
-	}
-
 	static GameObject Item(GameObject win, string path)
 	{
 		return win.transform.Find("Object_Grid/List/" + path).gameObject;
-	}
-
-	static string Text(GameObject go, string path)
-	{
-		Transform t = go.transform.Find(path);
-		UILabel label = t.GetComponent<UILabel>();
-		return label != null ? label.text : t.GetComponent<tk2dTextMesh>().text;
 	}
 
 	// The top bar's book counters (Menu_Top.OpenCollectionBool with the pressed counter).
@@ -61,14 +17,14 @@ public class CollectionTests
 	{
 		GameObject top = GameObject.Find("main_top");
 		top.SendMessage("OpenCollectionBool", top.transform.Find(counter).gameObject);
-		return Opened(p, book);
+		return Kit.Opened(p, book);
 	}
 
 	static GameObject OpenFromMenu(Player p, string entry, string window)
 	{
 		p.Send("sceneControl", "Open_Menu_Panel");
-		Tap(p, Kit.Last("Menu_Panel").transform.Find("MenuGrid/" + entry).gameObject);
-		return Opened(p, window);
+		Kit.Tap(p, Kit.Last("Menu_Panel").transform.Find("MenuGrid/" + entry).gameObject);
+		return Kit.Opened(p, window);
 	}
 
 	//============================================================================
@@ -77,10 +33,10 @@ public class CollectionTests
 	[Fact]
 	public void MandrakeBook_ShowsFoundMandrakesByCategoryAndPicksAnAvatar()
 	{
-		using (Player p = Enter(a => { a.BookNormal.AddRange(new[] { 0, 2, 1 }); a.BookRare.AddRange(new[] { 0, 1 }); a.BookMix.AddRange(new[] { 0, 1 }); }))
+		using (Player p = Kit.EnterMain("collector", a => { a.BookNormal.AddRange(new[] { 0, 2, 1 }); a.BookRare.AddRange(new[] { 0, 1 }); a.BookMix.AddRange(new[] { 0, 1 }); }))
 		{
 			GameObject book = OpenFromTop(p, "Label_1_MandrakeCount", "CollectionBook_Mandrake");
-			Assert.Equal("4/" + msystem.GetAllMandrakeTotalCount(), Text(book, "Label_Count"));
+			Assert.Equal("4/" + msystem.GetAllMandrakeTotalCount(), Kit.Text(book, "Label_Count"));
 			Assert.Equal(3, book.GetComponent<CollectionBook_Mandrake>().ListController.Capacity);
 			Assert.True(Item(book, "0/1").GetComponent<CollectionBook_Icon>().touched);
 			Assert.False(Item(book, "0/3").GetComponent<CollectionBook_Icon>().touched);
@@ -88,8 +44,8 @@ public class CollectionTests
 			Assert.True(Item(book, "0/4").activeSelf);		// rare 1, found
 			Assert.False(Item(book, "1/4").activeSelf);		// rare 2, hidden until found
 
-			Tap(p, book.transform.Find("CategoriMenu/Button_2").gameObject);
-			GameObject mix = Opened(p, "CollectionBook_Mandrake");
+			Kit.Tap(p, book.transform.Find("CategoriMenu/Button_2").gameObject);
+			GameObject mix = Kit.Opened(p, "CollectionBook_Mandrake");
 			Assert.NotSame(book, mix);
 			Assert.True(mix.transform.Find("CategoriMenu/Button_2").GetComponent<UIToggle>().value);
 			Assert.Equal(1, mix.GetComponent<CollectionBook_Mandrake>().ListController.Capacity);
@@ -99,11 +55,11 @@ public class CollectionTests
 			// The profile's avatar picker: the chosen icon goes back to Friend_Edit and the book closes.
 			p.Send("sceneControl", "Open_FriendEdit_Panel");
 			Kit.Press(p, Kit.Last("Friend_Edit"), "OpenAvataList");
-			GameObject picker = Opened(p, "CollectionBook_Mandrake");
-			Tap(p, Item(picker, "0/2"));
+			GameObject picker = Kit.Opened(p, "CollectionBook_Mandrake");
+			Kit.Tap(p, Item(picker, "0/2"));
 			Assert.Equal("close_win", Kit.State(picker));
 			Assert.True(p.WaitUntil(() => Memory.Instance.user_avataid == "2", 10f));
-			lock (p.Server.State) Assert.Equal("2", Account(p.Server).Avata);
+			lock (p.Server.State) Assert.Equal("2", Kit.Me(p).Avata);
 		}
 	}
 
@@ -113,30 +69,30 @@ public class CollectionTests
 	[Fact]
 	public void IllustrationBook_OpensAnUnlockedIllustrationWithItsVoice()
 	{
-		using (Player p = Enter(a => a.Explored.AddRange(new[] { 0, 1, 0, 0, 0, 1 })))
+		using (Player p = Kit.EnterMain("collector", a => a.Explored.AddRange(new[] { 0, 1, 0, 0, 0, 1 })))
 		{
 			GameObject book = OpenFromTop(p, "Label_2_IllustCount", "CollectionBook_Illust");
-			Assert.Equal("2/4", Text(book, "Label_Count"));
+			Assert.Equal("2/4", Kit.Text(book, "Label_Count"));
 			Assert.True(Item(book, "0/1").GetComponent<CollectionBook_Icon>().touched);
 			Assert.False(Item(book, "0/2").GetComponent<CollectionBook_Icon>().touched);
 			Assert.False(Item(book, "0/4").activeSelf);		// shown only once unlocked
 
-			Tap(p, Item(book, "0/3"));
-			GameObject view = Opened(p, "IllustScene");
-			Assert.Equal("Illustration 3", Text(view, "info_text1"));
-			Assert.Equal("Voice Actor 1", Text(view, "VoiceActor/VoiceActorName"));
+			Kit.Tap(p, Item(book, "0/3"));
+			GameObject view = Kit.Opened(p, "IllustScene");
+			Assert.Equal("Illustration 3", Kit.Text(view, "info_text1"));
+			Assert.Equal("Voice Actor 1", Kit.Text(view, "VoiceActor/VoiceActorName"));
 			Assert.True(File.Exists(Path.Combine(p.PersistentDataPath, "illust_3.png")));
 			Assert.Equal("1", Load.LoadString("DOWNLOADILLUSTVER3"));
 			Assert.Equal("voice_illust_3", Memory.Instance.get_AssetBundle_VoiceDetail.name);
 
-			Tap(p, view.transform.Find("Button_Illust").gameObject);
+			Kit.Tap(p, view.transform.Find("Button_Illust").gameObject);
 			Assert.Equal("ui_on", Kit.State(view));
-			Tap(p, view.transform.Find("Button_Close").gameObject);
+			Kit.Tap(p, view.transform.Find("Button_Close").gameObject);
 			Assert.Equal("close_win", Kit.State(view));
 
 			// Opened again: the picture comes from the cache.
-			Tap(p, Item(book, "0/1"));
-			Assert.Equal("Illustration 1", Text(Opened(p, "IllustScene"), "info_text1"));
+			Kit.Tap(p, Item(book, "0/1"));
+			Assert.Equal("Illustration 1", Kit.Text(Kit.Opened(p, "IllustScene"), "info_text1"));
 		}
 	}
 
@@ -146,54 +102,54 @@ public class CollectionTests
 	[Fact]
 	public void StoryBook_ReadsAStoryToItsEndAndASubStory()
 	{
-		using (Player p = Enter(a => { a.Explored.AddRange(new[] { 0, 1, 0, 0, 1 }); a.CollectQuestsDone.Add(1); }))
+		using (Player p = Kit.EnterMain("collector", a => { a.Explored.AddRange(new[] { 0, 1, 0, 0, 1 }); a.CollectQuestsDone.Add(1); }))
 		{
 			GameObject book = OpenFromMenu(p, "Menu_Icon_3", "CollectionBook_Story");
-			Assert.Equal("2/6", Text(book, "Label_Count"));
-			Assert.Equal("Group 1 Stories", Text(Item(book, "0"), "title"));
-			Assert.Equal("story_title_1", Text(Item(book, "1"), "grid/1/cnt"));
+			Assert.Equal("2/6", Kit.Text(book, "Label_Count"));
+			Assert.Equal("Group 1 Stories", Kit.Text(Item(book, "0"), "title"));
+			Assert.Equal("story_title_1", Kit.Text(Item(book, "1"), "grid/1/cnt"));
 			Assert.False(Item(book, "1/grid/2/cnt").activeSelf);
 
-			Tap(p, Item(book, "1/grid/1"));
-			GameObject story = Opened(p, "Story_Panel");
-			Assert.Equal("Story 1", Text(story, "Object_Title_title"));
-			Tap(p, story.transform.Find("Button_Start").gameObject);
+			Kit.Tap(p, Item(book, "1/grid/1"));
+			GameObject story = Kit.Opened(p, "Story_Panel");
+			Assert.Equal("Story 1", Kit.Text(story, "Object_Title_title"));
+			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
 			Assert.True(p.WaitUntil(() => Kit.State(story) == "start_story", 10f));
 			Kit.Press(p, story, "ShowStoryDetail");		// the FSM, once the story has faded in
-			Assert.Equal("Story 1, page 1." + Environment.NewLine + "Hello, collector.", Text(story, "Object_Story_Panel/Object_Story_Talk"));
-			Tap(p, story.transform.Find("Object_Story_Panel").gameObject);
-			Assert.Equal("collector", Text(story, "Object_Story_Panel/Object_Story_Name"));
-			Tap(p, story.transform.Find("Object_Story_Panel").gameObject);
+			Assert.Equal("Story 1, page 1." + Environment.NewLine + "Hello, collector.", Kit.Text(story, "Object_Story_Panel/Object_Story_Talk"));
+			Kit.Tap(p, story.transform.Find("Object_Story_Panel").gameObject);
+			Assert.Equal("collector", Kit.Text(story, "Object_Story_Panel/Object_Story_Name"));
+			Kit.Tap(p, story.transform.Find("Object_Story_Panel").gameObject);
 			Assert.True(story.transform.Find("Object_Finish_Panel").gameObject.activeSelf);
-			Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
+			Kit.Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
 			Assert.Equal("close_win", Kit.State(story));
 
 			// An expedition's story skipped, then its illustration.
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_StoryPanel(4, 2, true);
-			story = Opened(p, "Story_Panel");
-			Tap(p, story.transform.Find("Button_Start").gameObject);
+			story = Kit.Opened(p, "Story_Panel");
+			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
 			Kit.Press(p, story, "ShowStoryDetail");
-			Tap(p, story.transform.Find("Button_Skip").gameObject);
-			Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
-			Assert.Equal("Illustration 2", Text(Opened(p, "IllustScene"), "info_text1"));
+			Kit.Tap(p, story.transform.Find("Button_Skip").gameObject);
+			Kit.Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
+			Assert.Equal("Illustration 2", Kit.Text(Kit.Opened(p, "IllustScene"), "info_text1"));
 
 			// The sub-story of a claimed collection reward.
 			GameObject rewards = OpenFromMenu(p, "Menu_collection_reward", "CollectionReward_Panel");
-			Tap(p, Item(rewards, "0/Button_SubStory"));
+			Kit.Tap(p, Item(rewards, "0/Button_SubStory"));
 			GameObject sub = Kit.Last("Story_SubStory");
-			Assert.Equal("Side Story 1", Text(sub, "obj_Title/lbl_Title"));
+			Assert.Equal("Side Story 1", Kit.Text(sub, "obj_Title/lbl_Title"));
 			Assert.True(p.WaitUntil(() => sub.transform.Find("btn_Start").gameObject.activeSelf, 5f));
-			Tap(p, sub.transform.Find("btn_Start").gameObject);
+			Kit.Tap(p, sub.transform.Find("btn_Start").gameObject);
 			Transform lines = sub.transform.Find("Content_Panel/GridContent");
 			Assert.True(p.WaitUntil(() => lines.childCount == 2, 5f));		// the narration goes on by itself
-			Tap(p, sub.transform.Find("btn_ContentPlay").gameObject);
-			Tap(p, sub.transform.Find("btn_ContentPlay").gameObject);
+			Kit.Tap(p, sub.transform.Find("btn_ContentPlay").gameObject);
+			Kit.Tap(p, sub.transform.Find("btn_ContentPlay").gameObject);
 			Assert.True(sub.transform.Find("btn_ContentEnd").gameObject.activeSelf);
 			Assert.Equal(new[] { "SubStoryContent(Clone)", "SubStoryContent(Clone)", "SubStoryContent(Clone)", "SubStoryContentEnd(Clone)" },
 				lines.Cast<Transform>().Select(t => t.name).ToArray());
-			Assert.Equal("The garden is quiet today.", Text(lines.GetChild(0).gameObject, "TypeMsg/MsgText"));
-			Assert.Equal("Water, please.", Text(lines.GetChild(2).gameObject, "TypeTalk/MandTalk"));
-			Tap(p, sub.transform.Find("btn_ContentEnd").gameObject);
+			Assert.Equal("The garden is quiet today.", Kit.Text(lines.GetChild(0).gameObject, "TypeMsg/MsgText"));
+			Assert.Equal("Water, please.", Kit.Text(lines.GetChild(2).gameObject, "TypeTalk/MandTalk"));
+			Kit.Tap(p, sub.transform.Find("btn_ContentEnd").gameObject);
 			p.Wait(0.1f);
 			Assert.True(sub == null);
 		}
@@ -205,26 +161,26 @@ public class CollectionTests
 	[Fact]
 	public void MandrakeDetail_ShowsStatsPlaysTheVoiceAndShares()
 	{
-		using (Player p = Enter(a => { a.BookNormal.AddRange(new[] { 0, 4 }); a.BookRare.AddRange(new[] { 0, 1 }); }))
+		using (Player p = Kit.EnterMain("collector", a => { a.BookNormal.AddRange(new[] { 0, 4 }); a.BookRare.AddRange(new[] { 0, 1 }); }))
 		{
 			GameObject book = OpenFromTop(p, "Label_1_MandrakeCount", "CollectionBook_Mandrake");
-			Tap(p, Item(book, "0/1"));
-			GameObject detail = Opened(p, "MandrakeDetail");
-			Assert.Equal("Mandrake 1", Text(detail, "label_name"));
-			Assert.Equal(string.Format(msystem.TextLoad(151), 4, 10f), Text(detail, "normal_only/label_master"));
+			Kit.Tap(p, Item(book, "0/1"));
+			GameObject detail = Kit.Opened(p, "MandrakeDetail");
+			Assert.Equal("Mandrake 1", Kit.Text(detail, "label_name"));
+			Assert.Equal(string.Format(msystem.TextLoad(151), 4, 10f), Kit.Text(detail, "normal_only/label_master"));
 			Assert.False(detail.transform.Find("obj_voice_actor").gameObject.activeSelf);
 			Assert.False(detail.transform.Find("grid_panel/star2").gameObject.activeSelf);
-			Tap(p, detail.transform.Find("Button_Close").gameObject);
+			Kit.Tap(p, detail.transform.Find("Button_Close").gameObject);
 
-			Tap(p, Item(book, "0/4"));
-			detail = Opened(p, "MandrakeDetail");
-			Assert.Equal("Rare Mandrake 1", Text(detail, "label_name"));
+			Kit.Tap(p, Item(book, "0/4"));
+			detail = Kit.Opened(p, "MandrakeDetail");
+			Assert.Equal("Rare Mandrake 1", Kit.Text(detail, "label_name"));
 			Assert.False(detail.transform.Find("normal_only").gameObject.activeSelf);
-			Assert.Equal("Voice Actor 1", Text(detail, "obj_voice_actor/label_voice_actor"));
-			Tap(p, detail.transform.Find("obj_voice_actor").gameObject);
+			Assert.Equal("Voice Actor 1", Kit.Text(detail, "obj_voice_actor/label_voice_actor"));
+			Kit.Tap(p, detail.transform.Find("obj_voice_actor").gameObject);
 			Assert.True(p.WaitUntil(() => Memory.Instance.get_AssetBundle_VoiceDetail != null && Memory.Instance.get_AssetBundle_VoiceDetail.name == "voice_detail_r_1", 10f));
 
-			Tap(p, detail.transform.Find("btn_play_animation").gameObject);
+			Kit.Tap(p, detail.transform.Find("btn_play_animation").gameObject);
 			Assert.True(p.WaitUntil(() => Kit.State(detail) == "show_clip", 10f));
 			Assert.Equal("rare_1_3", detail.transform.Find("obj_play_animation").GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value);
 
@@ -234,7 +190,7 @@ public class CollectionTests
 			Console.SetOut(log);
 			try
 			{
-				Tap(p, detail.transform.Find("Button_SNS").gameObject);
+				Kit.Tap(p, detail.transform.Find("Button_SNS").gameObject);
 				Kit.Press(p, GameObject.Find("AndroidNative_Manager"), "Result_Check_Permission", "PERMISSION_GRANTED");	// the system's permission prompt
 			}
 			finally { Console.SetOut(console); }
@@ -250,33 +206,33 @@ public class CollectionTests
 	[Fact]
 	public void CollectionRewards_ShowTheGaugesAndAClaimRedrawsItsRow()
 	{
-		using (Player p = Enter(a => { a.BookNormal.AddRange(new[] { 0, 3, 3, 3 }); a.BookRare.AddRange(new[] { 0, 1 }); }))
+		using (Player p = Kit.EnterMain("collector", a => { a.BookNormal.AddRange(new[] { 0, 3, 3, 3 }); a.BookRare.AddRange(new[] { 0, 1 }); }))
 		{
 			int money = msystem.LoadUserData()[1];
 			GameObject panel = OpenFromMenu(p, "Menu_collection_reward", "CollectionReward_Panel");
-			Assert.Equal("0/3", Text(panel, "Label_Count"));
-			Assert.Equal("100%", Text(Item(panel, "0"), "3/gauge/cnt"));
-			Assert.Equal("100%", Text(Item(panel, "1"), "1/gauge/cnt"));
-			Assert.Equal("0%", Text(Item(panel, "1"), "2/gauge/cnt"));
+			Assert.Equal("0/3", Kit.Text(panel, "Label_Count"));
+			Assert.Equal("100%", Kit.Text(Item(panel, "0"), "3/gauge/cnt"));
+			Assert.Equal("100%", Kit.Text(Item(panel, "1"), "1/gauge/cnt"));
+			Assert.Equal("0%", Kit.Text(Item(panel, "1"), "2/gauge/cnt"));
 			Assert.True(Item(panel, "1/2/cv").activeSelf);
 
-			Tap(p, Item(panel, "1/reward"));
+			Kit.Tap(p, Item(panel, "1/reward"));
 			Assert.Equal(msystem.TextLoad(471), Kit.AlertText(p));
 			Kit.CloseAlert(p);
 
-			Tap(p, Item(panel, "0/Button_SubStory"));
+			Kit.Tap(p, Item(panel, "0/Button_SubStory"));
 			Assert.Equal(msystem.TextLoad(536), Kit.AlertText(p));
 			Kit.CloseAlert(p);
 
-			Tap(p, Item(panel, "0/reward"));
-			Opened(p, "NewFind_Mandrake");
+			Kit.Tap(p, Item(panel, "0/reward"));
+			Kit.Opened(p, "NewFind_Mandrake");
 			Assert.Equal(money + 500, msystem.LoadUserData()[1]);
 			Assert.True(Item(panel, "0/complete").activeSelf);
 			Assert.True(Memory.Instance.LoadCollectionReward[0]);
-			lock (p.Server.State) Assert.Contains(1, Account(p.Server).CollectQuestsDone);
+			lock (p.Server.State) Assert.Contains(1, Kit.Me(p).CollectQuestsDone);
 			Assert.Equal(1f, Item(panel, "0/Button_SubStory").GetComponent<tk2dBaseSprite>().color.a);
 
-			Tap(p, Item(panel, "0/reward"));
+			Kit.Tap(p, Item(panel, "0/reward"));
 			Assert.Equal(msystem.TextLoad(469), Kit.AlertText(p));
 		}
 	}
@@ -285,11 +241,11 @@ public class CollectionTests
 	[Fact]
 	public void CollectionRewards_AnUnmetSeedGoalKeepsTheRewardClosed()
 	{
-		using (Player p = Enter(a => a.Illusts.Add(3)))
+		using (Player p = Kit.EnterMain("collector", a => a.Illusts.Add(3)))
 		{
 			GameObject panel = OpenFromMenu(p, "Menu_collection_reward", "CollectionReward_Panel");
-			Assert.Equal("0%", Text(Item(panel, "2"), "1/gauge/cnt"));
-			Assert.Equal("100%", Text(Item(panel, "2"), "2/gauge/cnt"));
+			Assert.Equal("0%", Kit.Text(Item(panel, "2"), "1/gauge/cnt"));
+			Assert.Equal("100%", Kit.Text(Item(panel, "2"), "2/gauge/cnt"));
 			Assert.False(Item(panel, "2/reward").GetComponent<CollectionReward_Reward>().collectionTake);
 
 			CollectionReward_Reward reward = Item(panel, "2/reward").GetComponent<CollectionReward_Reward>();
@@ -301,7 +257,7 @@ public class CollectionTests
 			reward.collectionTake = true;
 			Kit.Press(p, reward.gameObject, "GetReward");
 			Assert.True(p.WaitUntil(() => Kit.State(panel) == "close_win", 10f));
-			lock (p.Server.State) Assert.DoesNotContain(3, Account(p.Server).CollectQuestsDone);
+			lock (p.Server.State) Assert.DoesNotContain(3, Kit.Me(p).CollectQuestsDone);
 		}
 	}
 }

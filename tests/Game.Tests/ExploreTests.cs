@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -15,95 +12,12 @@ public class ExploreTests
 	// 4_main with an account that finished the tutorial, changed on the server before it logs in.
 	static Player Enter(Action<ServerState.Account> records = null)
 	{
-		GameServer server = GameServer.Start();
-		string data = Path.Combine(Path.GetTempPath(), "explore-" + Guid.NewGuid().ToString("N"));
-		string uuid;
-		using (Player first = new Player(server.BaseUrl, RuntimePlatform.Android, data))
-		{
-			Kit.NewGuest(first, "explorer");
-			uuid = Memory.Instance.uuid;
-			Kit.FinishTutorial(server, uuid);
-		}
-		lock (server.State)
-		{
-			ServerState.Account me = server.State.Accounts.Values.Single(a => a.Uuid == uuid);
-			me.RecommendDone = true;
-			if (records != null) records(me);
-		}
-		Player p = new Player(server, data);
-		Kit.ToTitle(p);
-		Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
-		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main", 30f), "no main scene");
-		p.Wait(1f);
-		return p;
-	}
-
-	static ServerState.Account Me(Player p)
-	{
-		lock (p.Server.State) return p.Server.State.FindByUuid(Memory.Instance.uuid);
-	}
-
-	static string Post(Player p, string call, string form)
-	{
-		using (HttpClient http = new HttpClient())
-			return http.PostAsync(p.Server.BaseUrl + "game/" + call, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
-	}
-
-	// Another guest on the server; with befriend, it asks and the player's account accepts.
-	static ServerState.Account Other(Player p, string nick, bool befriend)
-	{
-		Post(p, "ajax_CreateAccount.aspx", "type=0&nick=" + nick);
-		ServerState.Account other;
-		lock (p.Server.State) other = p.Server.State.FindByNick(nick);
-		if (befriend)
-		{
-			Post(p, "ajax_RequestFriend.aspx", "user_key=" + other.UserKey + "&uuid=" + other.Uuid + "&uuid_receiver=" + Me(p).UserKey);
-			Post(p, "ajax_ConfirmFriendRequest.aspx", "user_key=" + Me(p).UserKey + "&uuid=" + Me(p).Uuid + "&UUID_Friend=" + other.UserKey + "&Confirm=YES");
-		}
-		return other;
-	}
-
-	static int Calls(Player p, string call)
-	{
-		lock (p.Server.State) return p.Server.State.RequestLog.Count(c => c == call);
+		return Kit.EnterMain("explorer", a => { a.RecommendDone = true; if (records != null) records(a); }, 1f);
 	}
 
 	//============================================================================
 	// Screens
 	//============================================================================
-	static GameObject Opened(Player p, string name, string state = "show_win")
-	{
-		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last(name)) == state, 20f), name + " not " + state + "\n" + p.Show());
-		return Kit.Last(name);
-	}
-
-	// A scene button (its UIButtonMessage).
-	static void Tap(Player p, GameObject window, string path)
-	{
-		Kit.Press(p, window.transform.Find(path).gameObject, "OnClick");
-	}
-
-	static string Text(GameObject window, string path)
-	{
-		Transform t = window.transform.Find(path);
-		UILabel label = t.GetComponent<UILabel>();
-		return label != null ? label.text : t.GetComponent<tk2dTextMesh>().text;
-	}
-
-	static bool Shown(GameObject window, string path)
-	{
-		return window.transform.Find(path).gameObject.activeInHierarchy;
-	}
-
-	// The message that follows a press, then closed.
-	static string Answer(Player p)
-	{
-		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("panel_alert")) == "show_win", 20f), "no message\n" + p.Show());
-		string text = Kit.AlertText(p);
-		Kit.CloseAlert(p);
-		return text;
-	}
-
 	// Bottom menu "menu3": the map, or the running expedition.
 	static GameObject OpenMap(Player p)
 	{
@@ -113,13 +27,13 @@ public class ExploreTests
 
 	static GameObject OpenArea(Player p, GameObject map, string area)
 	{
-		Tap(p, map, "area_list/" + area);
-		return Opened(p, "Tamhum_List");
+		Kit.Tap(p, map, "area_list/" + area);
+		return Kit.Opened(p, "Tamhum_List");
 	}
 
 	static GameObject Row(GameObject list, string title)
 	{
-		return list.transform.Find("List").Cast<Transform>().First(r => r.gameObject.activeSelf && Text(r.gameObject, "Label_title") == title).gameObject;
+		return list.transform.Find("List").Cast<Transform>().First(r => r.gameObject.activeSelf && Kit.Text(r.gameObject, "Label_title") == title).gameObject;
 	}
 
 	//============================================================================
@@ -131,28 +45,28 @@ public class ExploreTests
 		using (Player p = Enter())
 		{
 			GameObject map = OpenMap(p);
-			Opened(p, "Tamhum_Main");
-			Assert.Equal("Meadow", Text(map, "area_list/1/Area_Name/Name"));
-			Assert.Equal("2", Text(map, "area_list/1/count"));
-			Assert.Equal("0", Text(map, "area_list/3/count"));
+			Kit.Opened(p, "Tamhum_Main");
+			Assert.Equal("Meadow", Kit.Text(map, "area_list/1/Area_Name/Name"));
+			Assert.Equal("2", Kit.Text(map, "area_list/1/count"));
+			Assert.Equal("0", Kit.Text(map, "area_list/3/count"));
 			Assert.Equal("UI_Point_Gray", map.transform.Find("area_list/3").GetComponent<tk2dBaseSprite>().CurrentSprite.name);
-			Assert.False(Shown(map, "area_list/area_4"));
+			Assert.False(Kit.Shown(map, "area_list/area_4"));
 
 			GameObject list = OpenArea(p, map, "1");
-			Assert.Equal("Meadow", Text(list, "Label_AreaTitle"));
-			Assert.Equal(string.Format(Kit.T(221), 2, 2), Text(list, "Label_AreaCount"));
+			Assert.Equal("Meadow", Kit.Text(list, "Label_AreaTitle"));
+			Assert.Equal(string.Format(Kit.T(221), 2, 2), Kit.Text(list, "Label_AreaCount"));
 			GameObject row = Row(list, "Expedition 1");
-			Assert.Equal("50", Text(row, "Condition_Frame/Label_price"));
-			Assert.Equal(Kit.T(219), Text(row, "Button_Start/Label"));
-			Assert.False(Shown(list, "List/2"));
+			Assert.Equal("50", Kit.Text(row, "Condition_Frame/Label_price"));
+			Assert.Equal(Kit.T(219), Kit.Text(row, "Button_Start/Label"));
+			Assert.False(Kit.Shown(list, "List/2"));
 
 			list = OpenArea(p, map, "3");
-			Assert.Equal(string.Format(Kit.T(221), 0, 1), Text(list, "Label_AreaCount"));
+			Assert.Equal(string.Format(Kit.T(221), 0, 1), Kit.Text(list, "Label_AreaCount"));
 			row = Row(list, "Expedition 7");
-			Assert.Equal(Kit.T(220), Text(row, "Button_Start/Label"));
-			Tap(p, row, "Button_Start");
+			Assert.Equal(Kit.T(220), Kit.Text(row, "Button_Start/Label"));
+			Kit.Tap(p, row, "Button_Start");
 			string nl = Environment.NewLine;
-			Assert.Equal(string.Format(Kit.T(256), "Rare Title 3", "Rare Mandrake 3", "R3") + nl + nl + string.Format(Kit.T(228), 1) + nl + "Expedition 6", Answer(p));
+			Assert.Equal(string.Format(Kit.T(256), "Rare Title 3", "Rare Mandrake 3", "R3") + nl + nl + string.Format(Kit.T(228), 1) + nl + "Expedition 6", Kit.Answer(p));
 		}
 	}
 
@@ -172,44 +86,44 @@ public class ExploreTests
 	{
 		using (Player p = Enter(a => a.Star = 1))
 		{
-			ServerState.Account buddy = Other(p, "buddy", true);
-			Other(p, "stranger", false);
+			ServerState.Account buddy = Kit.Other(p, "buddy", true);
+			Kit.Other(p, "stranger", false);
 			GameObject list = OpenArea(p, OpenMap(p), "1");
-			Tap(p, Row(list, "Expedition 3"), "Button_Start");
-			Assert.Equal(Kit.T(32), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Tap(p, Row(list, "Expedition 3"), "Button_Start");
+			Assert.Equal(Kit.T(32), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Press(p, Kit.Last("panel_confirm"), "ConfirmNo");
 
-			Tap(p, Row(list, "Expedition 1"), "Button_Start");
-			GameObject picker = Opened(p, "Select_Friend");
-			Assert.Equal(string.Format(Kit.T(229), 1, "5"), Text(picker, "Friend_Count_Max"));
-			Assert.Equal("-5", Text(picker, "my_Info_Slot/my_reducetime"));
-			Assert.Equal("stranger", Text(picker, "Grid/slot_0/user_name"));
-			Assert.Equal("-3", Text(picker, "Grid/slot_0/value_time"));
+			Kit.Tap(p, Row(list, "Expedition 1"), "Button_Start");
+			GameObject picker = Kit.Opened(p, "Select_Friend");
+			Assert.Equal(string.Format(Kit.T(229), 1, "5"), Kit.Text(picker, "Friend_Count_Max"));
+			Assert.Equal("-5", Kit.Text(picker, "my_Info_Slot/my_reducetime"));
+			Assert.Equal("stranger", Kit.Text(picker, "Grid/slot_0/user_name"));
+			Assert.Equal("-3", Kit.Text(picker, "Grid/slot_0/value_time"));
 			// A friend with a mandrake of the expedition's group saves twice its time.
-			Assert.Equal("buddy", Text(picker, "Grid/slot_1/user_name"));
-			Assert.Equal("-10", Text(picker, "Grid/slot_1/value_time"));
-			Assert.False(Shown(picker, "Grid/slot_2"));
+			Assert.Equal("buddy", Kit.Text(picker, "Grid/slot_1/user_name"));
+			Assert.Equal("-10", Kit.Text(picker, "Grid/slot_1/value_time"));
+			Assert.False(Kit.Shown(picker, "Grid/slot_2"));
 
 			Pick(p, picker, 0, true);
 			Pick(p, picker, 1, true);
-			Tap(p, picker, "Button_Confirm");
-			Assert.Equal(Kit.T(233), Answer(p));
+			Kit.Tap(p, picker, "Button_Confirm");
+			Assert.Equal(Kit.T(233), Kit.Answer(p));
 			Pick(p, picker, 0, false);
-			Tap(p, picker, "Button_Confirm");
-			Assert.Equal(string.Format(Kit.T(232), 1, 15), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Tap(p, picker, "Button_Confirm");
+			Assert.Equal(string.Format(Kit.T(232), 1, 15), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 
-			Assert.Equal(Kit.T(235), Answer(p));
+			Assert.Equal(Kit.T(235), Kit.Answer(p));
 			Assert.Equal("close_win", Kit.State(list));
-			Assert.Equal(950, Me(p).Money);
-			Assert.Equal("950", Text(GameObject.Find("main_top"), "label_coins"));
+			Assert.Equal(950, Kit.Me(p).Money);
+			Assert.Equal("950", Kit.Text(GameObject.Find("main_top"), "label_coins"));
 			lock (p.Server.State)
 			{
-				Assert.Equal(1, Me(p).Exploring.ExploreId);
-				Assert.Equal(new[] { buddy.UserKey }, Me(p).Exploring.Helpers);
+				Assert.Equal(1, Kit.Me(p).Exploring.ExploreId);
+				Assert.Equal(new[] { buddy.UserKey }, Kit.Me(p).Exploring.Helpers);
 			}
-			GameObject gogo = Opened(p, "Tamhum_Gogo");
-			Assert.Equal("Expedition 1", Text(gogo, "Main_Label_TitleText"));
+			GameObject gogo = Kit.Opened(p, "Tamhum_Gogo");
+			Assert.Equal("Expedition 1", Kit.Text(gogo, "Main_Label_TitleText"));
 		}
 	}
 
@@ -219,16 +133,16 @@ public class ExploreTests
 	// An expedition of the given row started from its list, through the picker when the row takes friends.
 	static GameObject Start(Player p, string area, string title, int pick = -1)
 	{
-		Tap(p, Row(OpenArea(p, OpenMap(p), area), title), "Button_Start");
+		Kit.Tap(p, Row(OpenArea(p, OpenMap(p), area), title), "Button_Start");
 		if (pick >= 0)
 		{
-			GameObject picker = Opened(p, "Select_Friend");
+			GameObject picker = Kit.Opened(p, "Select_Friend");
 			Pick(p, picker, pick, true);
-			Tap(p, picker, "Button_Confirm");
+			Kit.Tap(p, picker, "Button_Confirm");
 			Kit.Confirm(p);
 		}
-		Assert.Equal(Kit.T(235), Answer(p));
-		return Opened(p, "Tamhum_Gogo");
+		Assert.Equal(Kit.T(235), Kit.Answer(p));
+		return Kit.Opened(p, "Tamhum_Gogo");
 	}
 
 	[Fact]
@@ -236,37 +150,37 @@ public class ExploreTests
 	{
 		using (Player p = Enter())
 		{
-			ServerState.Account stranger = Other(p, "stranger", false);
+			ServerState.Account stranger = Kit.Other(p, "stranger", false);
 			GameObject gogo = Start(p, "1", "Expedition 1", 0);
-			Assert.Equal(string.Format(Kit.T(266), "Title 1 Mandrake 1", "Meadow"), Text(gogo, "Main_Label_RewardText"));
+			Assert.Equal(string.Format(Kit.T(266), "Title 1 Mandrake 1", "Meadow"), Kit.Text(gogo, "Main_Label_RewardText"));
 			// Its 5 minutes are taken off by the mandrake's own time.
-			Assert.True(p.WaitUntil(() => Shown(gogo, "Main_Button_Complete"), 5f));
-			Assert.False(Shown(gogo, "Main_Button_Cancel"));
+			Assert.True(p.WaitUntil(() => Kit.Shown(gogo, "Main_Button_Complete"), 5f));
+			Assert.False(Kit.Shown(gogo, "Main_Button_Cancel"));
 
-			Tap(p, gogo, "walk/party/2");
+			Kit.Tap(p, gogo, "walk/party/2");
 			Assert.Equal("show_friend", Kit.State(gogo));
-			Assert.Equal("stranger", Text(gogo, "FriendInfo/FriendInfo_UserName"));
-			Assert.True(Shown(gogo, "FriendInfo/FriendInfo_RequestButton"));
-			Tap(p, gogo, "FriendInfo/FriendInfo_RequestButton");
-			Assert.Equal(Kit.T(131), Answer(p));
-			lock (p.Server.State) Assert.Contains(Me(p).UserKey, stranger.FriendRequests);
-			Tap(p, gogo, "walk/party/1");
-			Assert.False(Shown(gogo, "FriendInfo/FriendInfo_RequestButton"));
+			Assert.Equal("stranger", Kit.Text(gogo, "FriendInfo/FriendInfo_UserName"));
+			Assert.True(Kit.Shown(gogo, "FriendInfo/FriendInfo_RequestButton"));
+			Kit.Tap(p, gogo, "FriendInfo/FriendInfo_RequestButton");
+			Assert.Equal(Kit.T(131), Kit.Answer(p));
+			lock (p.Server.State) Assert.Contains(Kit.Me(p).UserKey, stranger.FriendRequests);
+			Kit.Tap(p, gogo, "walk/party/1");
+			Assert.False(Kit.Shown(gogo, "FriendInfo/FriendInfo_RequestButton"));
 
 			// The picker's recommended player is kept until an expedition is collected.
 			string cache = new SimpleAES().Encrypt("LFDFL");
 			Assert.True(PlayerPrefs.HasKey(cache));
-			Tap(p, gogo, "Main_Button_Complete");
+			Kit.Tap(p, gogo, "Main_Button_Complete");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("panel_confirm")) == "show_win", 10f));
 			Assert.Equal(string.Format(Kit.T(245), Environment.NewLine + string.Format(Kit.T(246), 100) + Environment.NewLine + Kit.T(250) + Environment.NewLine + Kit.T(251)),
-				Text(Kit.Last("panel_confirm"), "Label_Content"));
-			Assert.Equal(1000 - 50 + 100, Me(p).Money);
+				Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(1000 - 50 + 100, Kit.Me(p).Money);
 			Assert.Equal(1, msystem.LoadTamhumData(1));
-			Assert.Null(Me(p).Exploring);
+			Assert.Null(Kit.Me(p).Exploring);
 			Assert.False(PlayerPrefs.HasKey(cache));
 			Kit.Press(p, Kit.Last("panel_confirm"), "ConfirmYes");
 			Assert.Null(Kit.Last("Tamhum_Gogo"));
-			Opened(p, "Tamhum_Main");
+			Kit.Opened(p, "Tamhum_Main");
 		}
 	}
 
@@ -276,26 +190,26 @@ public class ExploreTests
 		using (Player p = Enter())
 		{
 			GameObject gogo = Start(p, "1", "Expedition 3");
-			Assert.Equal(18, Me(p).Star);
+			Assert.Equal(18, Kit.Me(p).Star);
 			// 30 minutes less the avatar's 5.
-			Assert.True(p.WaitUntil(() => Text(gogo, "Main_Label_RestTime").StartsWith("00:24:"), 5f), Text(gogo, "Main_Label_RestTime"));
-			Assert.True(Shown(gogo, "Main_Button_Cancel"));
+			Assert.True(p.WaitUntil(() => Kit.Text(gogo, "Main_Label_RestTime").StartsWith("00:24:"), 5f), Kit.Text(gogo, "Main_Label_RestTime"));
+			Assert.True(Kit.Shown(gogo, "Main_Button_Cancel"));
 
-			Tap(p, gogo, "Main_Button_Cancel");
+			Kit.Tap(p, gogo, "Main_Button_Cancel");
 			Kit.Confirm(p);
-			Assert.Equal(Kit.T(240), Answer(p));
-			Assert.Null(Me(p).Exploring);
-			Opened(p, "Tamhum_Main");
+			Assert.Equal(Kit.T(240), Kit.Answer(p));
+			Assert.Null(Kit.Me(p).Exploring);
+			Kit.Opened(p, "Tamhum_Main");
 
 			gogo = Start(p, "1", "Expedition 3");
-			Tap(p, gogo, "Main_Button_Instance");
+			Kit.Tap(p, gogo, "Main_Button_Instance");
 			GameObject money = Kit.Last("panel_confirm_money");
-			Assert.Equal("1", Text(money, "Price_Value"));
+			Assert.Equal("1", Kit.Text(money, "Price_Value"));
 			Kit.Press(p, money, "ConfirmYes");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("panel_confirm")) == "show_win", 10f));
-			Assert.Equal(18 - 2 - 1, Me(p).Star);
+			Assert.Equal(18 - 2 - 1, Kit.Me(p).Star);
 			Assert.Equal(1, msystem.GetItemHaveCount(141));
-			lock (p.Server.State) Assert.Equal(1, ServerState.Account.Get(Me(p).Inventory, 141));
+			lock (p.Server.State) Assert.Equal(1, ServerState.Account.Get(Kit.Me(p).Inventory, 141));
 		}
 	}
 
@@ -308,20 +222,20 @@ public class ExploreTests
 		using (Player p = Enter(a => { for (int id = 1; id <= 20; id++) ServerState.Account.Inc(a.BookNormal, id, 1); }))
 		{
 			OpenMap(p);
-			Opened(p, "Tamhum_Main");
-			Assert.True(p.WaitUntil(() => Calls(p, "ajax_GetReviewState_V2.aspx") == 1, 10f));
+			Kit.Opened(p, "Tamhum_Main");
+			Assert.True(p.WaitUntil(() => Kit.Calls(p, "ajax_GetReviewState_V2.aspx") == 1, 10f));
 
 			// The answer of the prompt (its window is not in the project): rated, ask again.
 			typeof(Tamhum_Main).GetMethod("Result_RequestReview", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(Kit.Last("Tamhum_Main").GetComponent<Tamhum_Main>(), new object[] { true, false });
-			Assert.True(p.WaitUntil(() => Me(p).ReviewUpdated, 10f));
-			Assert.False(Me(p).ReviewDoNotAsk);
+			Assert.True(p.WaitUntil(() => Kit.Me(p).ReviewUpdated, 10f));
+			Assert.False(Kit.Me(p).ReviewDoNotAsk);
 			Assert.True(Load.LoadBool("IsResponseReview"));
 
 			OpenMap(p);
-			Opened(p, "Tamhum_Main");
+			Kit.Opened(p, "Tamhum_Main");
 			p.Wait(1f);
-			Assert.Equal(1, Calls(p, "ajax_GetReviewState_V2.aspx"));
+			Assert.Equal(1, Kit.Calls(p, "ajax_GetReviewState_V2.aspx"));
 		}
 	}
 
@@ -339,15 +253,15 @@ public class ExploreTests
 	static GameObject OpenWalk(Player p)
 	{
 		OpenMap(p);
-		Tap(p, Opened(p, "Tamhum_Main"), "goguma");
-		return Opened(p, "Tamhum_goguma_main");
+		Kit.Tap(p, Kit.Opened(p, "Tamhum_Main"), "goguma");
+		return Kit.Opened(p, "Tamhum_goguma_main");
 	}
 
 	// The replay as its FSM plays it: a step, the tile under it, until the reward list shows.
 	static GameObject Replay(Player p, bool skip)
 	{
-		GameObject result = Opened(p, "Tamhum_Goguma_Result");
-		if (skip) Tap(p, result, "ResultViewButton");
+		GameObject result = Kit.Opened(p, "Tamhum_Goguma_Result");
+		if (skip) Kit.Tap(p, result, "ResultViewButton");
 		GameObject window = result.transform.Find("ResultWindow").gameObject;
 		for (int step = 0; step < 100 && Kit.State(result.transform.Find("board/player_chara").gameObject) != "play_end"; step++)
 		{
@@ -361,8 +275,8 @@ public class ExploreTests
 	// The sum of the reward list's rows named by the text (coins 87, stars 88 from the boxes).
 	static int Gained(GameObject result, int text)
 	{
-		return result.transform.Find("ResultWindow/ResultGrid").Cast<Transform>().Where(r => r.gameObject.activeSelf && Text(r.gameObject, "name_label") == Kit.T(text))
-			.Sum(r => int.Parse(Text(r.gameObject, "count_label")));
+		return result.transform.Find("ResultWindow/ResultGrid").Cast<Transform>().Where(r => r.gameObject.activeSelf && Kit.Text(r.gameObject, "name_label") == Kit.T(text))
+			.Sum(r => int.Parse(Kit.Text(r.gameObject, "count_label")));
 	}
 
 	[Fact]
@@ -371,39 +285,39 @@ public class ExploreTests
 		using (Player p = Enter(AllMandrakes))
 		{
 			GameObject walk = OpenWalk(p);
-			Assert.Equal(1, Calls(p, "ajax_ResetTreasureHunt.aspx"));
-			lock (p.Server.State) Assert.Equal(6, Me(p).TreasureHunt.Count(s => s.SlotIdx >= 1 && s.SlotIdx <= 6));
-			Assert.Equal("explorer", Text(walk, "MandrakeGrid/0/slot_name/label_mandname"));
-			Assert.Equal(string.Format(Kit.T(430), 10), Text(walk, "MandrakeGrid/0/slot_count/label_count"));
-			Assert.True(Shown(walk, "MandrakeGrid/1/button_use"));
+			Assert.Equal(1, Kit.Calls(p, "ajax_ResetTreasureHunt.aspx"));
+			lock (p.Server.State) Assert.Equal(6, Kit.Me(p).TreasureHunt.Count(s => s.SlotIdx >= 1 && s.SlotIdx <= 6));
+			Assert.Equal("explorer", Kit.Text(walk, "MandrakeGrid/0/slot_name/label_mandname"));
+			Assert.Equal(string.Format(Kit.T(430), 10), Kit.Text(walk, "MandrakeGrid/0/slot_count/label_count"));
+			Assert.True(Kit.Shown(walk, "MandrakeGrid/1/button_use"));
 
-			Tap(p, walk, "MandrakeGrid/1/button_use/button");
+			Kit.Tap(p, walk, "MandrakeGrid/1/button_use/button");
 			string grade = Memory.Instance.TreasureMandrakeList[1]["grade"];
 			int steps = int.Parse(msystem.SettingLoad("treasure_move_count_grade" + grade));
-			Assert.Equal(string.Format(Kit.T(432), steps), Text(Kit.Last("panel_confirm"), "Label_Content"));
-			int money = Me(p).Money;
+			Assert.Equal(string.Format(Kit.T(432), steps), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
+			int money = Kit.Me(p).Money;
 			Kit.Confirm(p);
 			GameObject result = Replay(p, true);
-			Assert.Equal(steps + " / " + steps, Text(result, "RestWalkCount"));
-			Assert.Equal((steps * 10).ToString(), Text(result, "GetCoinCount"));
-			GameObject coins = result.transform.Find("ResultWindow/ResultGrid").Cast<Transform>().Select(t => t.gameObject).First(r => Text(r, "name_label") == Kit.T(452));
-			Assert.Equal((steps * 10).ToString(), Text(coins, "count_label"));
-			Assert.Equal(money + steps * 10 + Gained(result, 87), Me(p).Money);
+			Assert.Equal(steps + " / " + steps, Kit.Text(result, "RestWalkCount"));
+			Assert.Equal((steps * 10).ToString(), Kit.Text(result, "GetCoinCount"));
+			GameObject coins = result.transform.Find("ResultWindow/ResultGrid").Cast<Transform>().Select(t => t.gameObject).First(r => Kit.Text(r, "name_label") == Kit.T(452));
+			Assert.Equal((steps * 10).ToString(), Kit.Text(coins, "count_label"));
+			Assert.Equal(money + steps * 10 + Gained(result, 87), Kit.Me(p).Money);
 			Kit.Press(p, result, "CloseWin");
-			Assert.Equal(Me(p).Money.ToString(), Text(GameObject.Find("main_top"), "label_coins"));
+			Assert.Equal(Kit.Me(p).Money.ToString(), Kit.Text(GameObject.Find("main_top"), "label_coins"));
 
 			walk = OpenWalk(p);
-			Assert.False(Shown(walk, "MandrakeGrid/1/button_use"));
-			Assert.True(Shown(walk, "MandrakeGrid/1/button_reuse"));
-			Tap(p, walk, "MandrakeGrid/1/button_reuse/button");
+			Assert.False(Kit.Shown(walk, "MandrakeGrid/1/button_use"));
+			Assert.True(Kit.Shown(walk, "MandrakeGrid/1/button_reuse"));
+			Kit.Tap(p, walk, "MandrakeGrid/1/button_reuse/button");
 			int price = int.Parse(msystem.SettingLoad("treasure_try_again_cost_grade" + grade));
 			GameObject confirm = Kit.Last("panel_confirm_money");
-			Assert.Equal(price.ToString(), Text(confirm, "Price_Value"));
-			int stars = Me(p).Star;
+			Assert.Equal(price.ToString(), Kit.Text(confirm, "Price_Value"));
+			int stars = Kit.Me(p).Star;
 			Kit.Press(p, confirm, "ConfirmYes");
 			result = Replay(p, false);
-			Assert.Equal(stars - price + Gained(result, 88), Me(p).Star);
-			lock (p.Server.State) Assert.True(Me(p).TreasureHunt.Single(s => s.SlotIdx == 2).Complete);
+			Assert.Equal(stars - price + Gained(result, 88), Kit.Me(p).Star);
+			lock (p.Server.State) Assert.True(Kit.Me(p).TreasureHunt.Single(s => s.SlotIdx == 2).Complete);
 		}
 	}
 }

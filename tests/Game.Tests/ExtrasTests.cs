@@ -62,26 +62,15 @@ public class ExtrasTests
 	[Fact]
 	public void Harvest_ShowsThePooledDustAndHidesItAgain()
 	{
-		GameServer server = GameServer.Start();
-		string data = Path.Combine(Path.GetTempPath(), "garden-extras-" + Guid.NewGuid().ToString("N"));
-		using (Player first = new Player(server.BaseUrl, RuntimePlatform.Android, data))
+		using (Player p = Kit.EnterMain("duster", a =>
 		{
-			Kit.NewGuest(first, "duster");
-			Kit.FinishTutorial(server, Memory.Instance.uuid);
-		}
-		lock (server.State)
-		{
-			ServerState.Flower f = server.State.Accounts.Values.Single().Flowers[1];
+			ServerState.Flower f = a.Flowers[1];
 			f.MandrakeId = 1;
 			f.Rare = 0;
 			f.Start = DateTime.Now.AddSeconds(-5);
 			f.GrowSeconds = f.OriginSeconds = 1;
-		}
-		using (Player p = new Player(server, data, RuntimePlatform.Android))
+		}))
 		{
-			Kit.ToTitle(p);
-			Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
-			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main" && GameObject.Find("main_top") != null, 30f), p.Show());
 			List<GameObject> dust = null;
 			Assert.True(p.WaitUntil(() => (dust = Engine.RootObjects.Where(o => o.name == "Fx_HarvestDust(Clone)").ToList()).Count == 16, 2f));
 			Assert.True(p.WaitUntil(() => dust.All(d => !d.activeSelf), 2f));

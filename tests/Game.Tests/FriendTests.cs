@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -10,51 +8,14 @@ public class FriendTests
 	//============================================================================
 	// Other players on the server
 	//============================================================================
-	static string Post(Player p, string call, string form)
-	{
-		using (HttpClient http = new HttpClient())
-			return http.PostAsync(p.Server.BaseUrl + "game/" + call, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
-	}
-
-	// A call of the game server made by that account.
-	static string As(Player p, ServerState.Account a, string call, string form)
-	{
-		return Post(p, call, "user_key=" + a.UserKey + "&uuid=" + a.Uuid + "&" + form);
-	}
-
-	// A second guest account, made as the title's guest start makes one.
-	static ServerState.Account Other(Player p, string nick)
-	{
-		Post(p, "ajax_CreateAccount.aspx", "type=0&nick=" + nick);
-		lock (p.Server.State) return p.Server.State.FindByNick(nick);
-	}
-
-	static ServerState.Account Me(Player p)
-	{
-		lock (p.Server.State) return p.Server.State.FindByUuid(Memory.Instance.uuid);
-	}
-
-	// other asks, the player's account accepts.
-	static void Befriend(Player p, ServerState.Account other)
-	{
-		As(p, other, "ajax_RequestFriend.aspx", "uuid_receiver=" + Me(p).UserKey);
-		As(p, Me(p), "ajax_ConfirmFriendRequest.aspx", "UUID_Friend=" + other.UserKey + "&Confirm=YES");
-	}
-
-	static int Calls(Player p, string call)
-	{
-		lock (p.Server.State) return p.Server.State.RequestLog.Count(c => c == call);
-	}
-
 	//============================================================================
 	// Screens
 	//============================================================================
 	static Player InMain(string nick = "gardener")
 	{
-		Player p = Kit.EnterMain(nick);
-		p.Wait(1f);
+		Player p = Kit.EnterMain(nick, null, 1f);
 		// The referral prompt has its own test.
-		lock (p.Server.State) Me(p).RecommendDone = true;
+		lock (p.Server.State) Kit.Me(p).RecommendDone = true;
 		return p;
 	}
 
@@ -64,27 +25,6 @@ public class FriendTests
 		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu5"));
 		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_List")) == "show_win", 20f), "no friend screen");
 		return Kit.Last("Friend_List");
-	}
-
-	static string Text(GameObject window, string path)
-	{
-		Transform t = window.transform.Find(path);
-		UILabel label = t.GetComponent<UILabel>();
-		return label != null ? label.text : t.GetComponent<tk2dTextMesh>().text;
-	}
-
-	static bool Shown(GameObject window, string path)
-	{
-		return window.transform.Find(path).gameObject.activeInHierarchy;
-	}
-
-	// The alert or message box that follows a press, then closed.
-	static string Answer(Player p)
-	{
-		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("panel_alert")) == "show_win", 20f), "no message");
-		string text = Kit.AlertText(p);
-		Kit.CloseAlert(p);
-		return text;
 	}
 
 	static void Menu(Player p, GameObject list, string button)
@@ -100,30 +40,30 @@ public class FriendTests
 	{
 		using (Player p = InMain())
 		{
-			ServerState.Account buddy = Other(p, "buddy");
-			Befriend(p, buddy);
-			As(p, Other(p, "asker"), "ajax_RequestFriend.aspx", "uuid_receiver=" + Me(p).UserKey);
+			ServerState.Account buddy = Kit.Other(p, "buddy");
+			Kit.Befriend(p, buddy);
+			Kit.As(p, Kit.Other(p, "asker"), "ajax_RequestFriend.aspx", "uuid_receiver=" + Kit.Me(p).UserKey);
 			int money;
 			lock (p.Server.State)
 			{
-				Me(p).ExploreHelpFrom.Add(buddy.UserKey);
-				money = Me(p).Money;
+				Kit.Me(p).ExploreHelpFrom.Add(buddy.UserKey);
+				money = Kit.Me(p).Money;
 			}
 
 			GameObject list = OpenFriends(p);
-			Assert.Equal("gardener", Text(list, "Grid/0_user/user_name"));
-			Assert.Equal("buddy", Text(list, "Grid/1_user/user_name"));
-			Assert.Equal(Kit.T(116), Text(list, "Grid/1_user/user_time"));
-			Assert.False(Shown(list, "Grid/2_user"));
-			Assert.Equal("1 / 50", Text(list, "Friend_Count"));
-			Assert.Equal("5 / 10", Text(list, "Water_Count"));
-			Assert.Equal("1", Text(list, "Request_Badge/Request_Count"));
-			Assert.Equal(string.Format(Kit.T(238), 1, 50), Answer(p));
-			Assert.Equal(money + 50, Me(p).Money);
+			Assert.Equal("gardener", Kit.Text(list, "Grid/0_user/user_name"));
+			Assert.Equal("buddy", Kit.Text(list, "Grid/1_user/user_name"));
+			Assert.Equal(Kit.T(116), Kit.Text(list, "Grid/1_user/user_time"));
+			Assert.False(Kit.Shown(list, "Grid/2_user"));
+			Assert.Equal("1 / 50", Kit.Text(list, "Friend_Count"));
+			Assert.Equal("5 / 10", Kit.Text(list, "Water_Count"));
+			Assert.Equal("1", Kit.Text(list, "Request_Badge/Request_Count"));
+			Assert.Equal(string.Format(Kit.T(238), 1, 50), Kit.Answer(p));
+			Assert.Equal(money + 50, Kit.Me(p).Money);
 
 			list.GetComponent<Friend_GetList>().ShowFriendList();
 			p.Wait(1f);
-			Assert.Equal(1, Calls(p, "ajax_RecvHelpExploreReward.aspx"));
+			Assert.Equal(1, Kit.Calls(p, "ajax_RecvHelpExploreReward.aspx"));
 		}
 	}
 
@@ -132,32 +72,32 @@ public class FriendTests
 	{
 		using (Player p = InMain())
 		{
-			for (int i = 1; i <= 7; i++) Other(p, "pal" + i);
+			for (int i = 1; i <= 7; i++) Kit.Other(p, "pal" + i);
 			GameObject list = OpenFriends(p);
 			Menu(p, list, "Button_0");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_Find")) == "show_win", 20f));
 			GameObject find = Kit.Last("Friend_Find");
-			Assert.Equal(Kit.T(128), Text(find, "InfoLabel"));
-			Assert.True(Shown(find, "ListGrid/user_4"));
+			Assert.Equal(Kit.T(128), Kit.Text(find, "InfoLabel"));
+			Assert.True(Kit.Shown(find, "ListGrid/user_4"));
 
 			Kit.Press(p, find, "FindFriend");
-			Assert.Equal(Kit.T(17), Answer(p));
+			Assert.Equal(Kit.T(17), Kit.Answer(p));
 			Kit.Type(p, find, "inputnickPanel", "nobody");
 			Kit.Press(p, find, "TypeNickName");
 			Kit.Press(p, find, "FindFriend");
-			Assert.Equal(Kit.T(130), Answer(p));
+			Assert.Equal(Kit.T(130), Kit.Answer(p));
 
 			Assert.Equal("", p.Type("Friend_Find(Clone)/inputnickPanel", "pal"));
 			Kit.Press(p, find, "TypeNickName");
 			Kit.Press(p, find, "FindFriend");
-			Assert.True(p.WaitUntil(() => Text(find, "InfoLabel") == string.Format(Kit.T(129), 7), 20f));
-			Assert.Equal("1 / 2", Text(find, "PagePanel/friend_page"));
-			Assert.Equal("pal1", Text(find, "ListGrid/user_0/user_name"));
+			Assert.True(p.WaitUntil(() => Kit.Text(find, "InfoLabel") == string.Format(Kit.T(129), 7), 20f));
+			Assert.Equal("1 / 2", Kit.Text(find, "PagePanel/friend_page"));
+			Assert.Equal("pal1", Kit.Text(find, "ListGrid/user_0/user_name"));
 			Kit.Press(p, find, "PageNext");
-			Assert.True(p.WaitUntil(() => Text(find, "PagePanel/friend_page") == "2 / 2", 20f));
-			Assert.Equal("pal6", Text(find, "ListGrid/user_0/user_name"));
-			Assert.False(Shown(find, "ListGrid/user_2"));
-			Assert.False(Shown(find, "PagePanel/friend_page_next"));
+			Assert.True(p.WaitUntil(() => Kit.Text(find, "PagePanel/friend_page") == "2 / 2", 20f));
+			Assert.Equal("pal6", Kit.Text(find, "ListGrid/user_0/user_name"));
+			Assert.False(Kit.Shown(find, "ListGrid/user_2"));
+			Assert.False(Kit.Shown(find, "PagePanel/friend_page_next"));
 		}
 	}
 
@@ -166,21 +106,21 @@ public class FriendTests
 	{
 		using (Player p = InMain())
 		{
-			ServerState.Account buddy = Other(p, "buddy");
+			ServerState.Account buddy = Kit.Other(p, "buddy");
 			GameObject list = OpenFriends(p);
 			Menu(p, list, "Button_0");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_Find")) == "show_win", 20f));
 			GameObject find = Kit.Last("Friend_Find");
-			Assert.Equal("buddy", Text(find, "ListGrid/user_0/user_name"));
+			Assert.Equal("buddy", Kit.Text(find, "ListGrid/user_0/user_name"));
 
 			Kit.Press(p, find.transform.Find("ListGrid/user_0").gameObject, "FriendKudasai");
-			Assert.Equal(Kit.T(131), Answer(p));
-			lock (p.Server.State) Assert.Contains(Me(p).UserKey, buddy.FriendRequests);
+			Assert.Equal(Kit.T(131), Kit.Answer(p));
+			lock (p.Server.State) Assert.Contains(Kit.Me(p).UserKey, buddy.FriendRequests);
 			// The recommendations reload without the one asked.
-			Assert.True(p.WaitUntil(() => !Shown(find, "ListGrid/user_0"), 20f));
+			Assert.True(p.WaitUntil(() => !Kit.Shown(find, "ListGrid/user_0"), 20f));
 
 			find.GetComponent<Friend_Find>().FriendKudasai(buddy.UserKey.ToString());
-			Assert.Equal(Kit.T(159), Answer(p));
+			Assert.Equal(Kit.T(159), Kit.Answer(p));
 		}
 	}
 
@@ -191,30 +131,30 @@ public class FriendTests
 		{
 			GameObject list = OpenFriends(p);
 			Menu(p, list, "Button_1");
-			Assert.Equal(Kit.T(133), Answer(p));
+			Assert.Equal(Kit.T(133), Kit.Answer(p));
 
-			ServerState.Account ann = Other(p, "ann"), bob = Other(p, "bob");
-			As(p, ann, "ajax_RequestFriend.aspx", "uuid_receiver=" + Me(p).UserKey);
-			As(p, bob, "ajax_RequestFriend.aspx", "uuid_receiver=" + Me(p).UserKey);
+			ServerState.Account ann = Kit.Other(p, "ann"), bob = Kit.Other(p, "bob");
+			Kit.As(p, ann, "ajax_RequestFriend.aspx", "uuid_receiver=" + Kit.Me(p).UserKey);
+			Kit.As(p, bob, "ajax_RequestFriend.aspx", "uuid_receiver=" + Kit.Me(p).UserKey);
 			list.GetComponent<Friend_GetList>().ShowRequestFriendCount();
-			Assert.True(p.WaitUntil(() => Text(list, "Request_Badge/Request_Count") == "2", 20f));
+			Assert.True(p.WaitUntil(() => Kit.Text(list, "Request_Badge/Request_Count") == "2", 20f));
 			Menu(p, list, "Button_1");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_Request")) == "show_win", 20f));
 			GameObject req = Kit.Last("Friend_Request");
-			Assert.Equal(string.Format(Kit.T(134), 2), Text(req, "Label_Request_Count"));
-			Assert.Equal("ann", Text(req, "ListGrid/user_0/user_name"));
+			Assert.Equal(string.Format(Kit.T(134), 2), Kit.Text(req, "Label_Request_Count"));
+			Assert.Equal("ann", Kit.Text(req, "ListGrid/user_0/user_name"));
 
 			Kit.Press(p, req.transform.Find("ListGrid/user_0").gameObject, "RequestAccept");
-			Assert.Equal(Kit.T(136), Answer(p));
-			Assert.True(p.WaitUntil(() => Text(req, "ListGrid/user_0/user_name") == "bob", 20f));
-			Assert.True(p.WaitUntil(() => Text(list, "Grid/1_user/user_name") == "ann", 20f));
+			Assert.Equal(Kit.T(136), Kit.Answer(p));
+			Assert.True(p.WaitUntil(() => Kit.Text(req, "ListGrid/user_0/user_name") == "bob", 20f));
+			Assert.True(p.WaitUntil(() => Kit.Text(list, "Grid/1_user/user_name") == "ann", 20f));
 
 			Kit.Press(p, req.transform.Find("ListGrid/user_0").gameObject, "RequestRemove");
 			Assert.True(p.WaitUntil(() => Kit.State(req) == "close_win", 20f));
 			lock (p.Server.State)
 			{
-				Assert.Empty(Me(p).FriendRequests);
-				Assert.Equal(new[] { ann.UserKey }, Me(p).Friends.ToArray());
+				Assert.Empty(Kit.Me(p).FriendRequests);
+				Assert.Equal(new[] { ann.UserKey }, Kit.Me(p).Friends.ToArray());
 			}
 		}
 	}
@@ -224,19 +164,19 @@ public class FriendTests
 	{
 		using (Player p = InMain())
 		{
-			Befriend(p, Other(p, "buddy"));
+			Kit.Befriend(p, Kit.Other(p, "buddy"));
 			GameObject list = OpenFriends(p);
-			Assert.False(Shown(list, "Grid/1_user/user_del"));
+			Assert.False(Kit.Shown(list, "Grid/1_user/user_del"));
 			Menu(p, list, "Button_2");
-			Assert.True(p.WaitUntil(() => Shown(list, "Grid/1_user/user_del"), 20f));
-			Assert.False(Shown(list, "Grid/1_user/present_send"));
+			Assert.True(p.WaitUntil(() => Kit.Shown(list, "Grid/1_user/user_del"), 20f));
+			Assert.False(Kit.Shown(list, "Grid/1_user/present_send"));
 
 			Kit.Press(p, list.transform.Find("Grid/1_user").gameObject, "DeleteFriend");
 			Kit.Confirm(p);
-			Assert.Equal(Kit.T(124), Answer(p));
-			Assert.True(p.WaitUntil(() => !Shown(list, "Grid/1_user"), 20f));
-			Assert.Equal("0 / 50", Text(list, "Friend_Count"));
-			lock (p.Server.State) Assert.Empty(Me(p).Friends);
+			Assert.Equal(Kit.T(124), Kit.Answer(p));
+			Assert.True(p.WaitUntil(() => !Kit.Shown(list, "Grid/1_user"), 20f));
+			Assert.Equal("0 / 50", Kit.Text(list, "Friend_Count"));
+			lock (p.Server.State) Assert.Empty(Kit.Me(p).Friends);
 		}
 	}
 
@@ -245,39 +185,39 @@ public class FriendTests
 	{
 		using (Player p = InMain())
 		{
-			ServerState.Account ann = Other(p, "ann"), bob = Other(p, "bob");
-			Befriend(p, ann);
-			Befriend(p, bob);
-			As(p, ann, "ajax_SendAPresent.aspx", "UUID_Friend=" + Me(p).UserKey);
-			As(p, bob, "ajax_SendAPresent.aspx", "UUID_Friend=" + Me(p).UserKey);
+			ServerState.Account ann = Kit.Other(p, "ann"), bob = Kit.Other(p, "bob");
+			Kit.Befriend(p, ann);
+			Kit.Befriend(p, bob);
+			Kit.As(p, ann, "ajax_SendAPresent.aspx", "UUID_Friend=" + Kit.Me(p).UserKey);
+			Kit.As(p, bob, "ajax_SendAPresent.aspx", "UUID_Friend=" + Kit.Me(p).UserKey);
 			GameObject list = OpenFriends(p);
 			GameObject annSlot = list.transform.Find("Grid/1_user").gameObject;
-			Assert.Equal("ann", Text(list, "Grid/1_user/user_name"));
-			Assert.True(Shown(list, "Grid/1_user/present_take"));
+			Assert.Equal("ann", Kit.Text(list, "Grid/1_user/user_name"));
+			Assert.True(Kit.Shown(list, "Grid/1_user/present_take"));
 
 			Kit.Press(p, annSlot, "PresentSend");
-			Assert.Equal(Kit.T(140), Answer(p));
-			lock (p.Server.State) Assert.Contains(Me(p).UserKey, ann.PresentsWaiting);
+			Assert.Equal(Kit.T(140), Kit.Answer(p));
+			lock (p.Server.State) Assert.Contains(Kit.Me(p).UserKey, ann.PresentsWaiting);
 			Menu(p, list, "Button_3");
-			Assert.Equal(string.Format(Kit.T(142), 1), Answer(p));
+			Assert.Equal(string.Format(Kit.T(142), 1), Kit.Answer(p));
 
 			Kit.Press(p, annSlot, "PresentTake");
-			Assert.Equal(Kit.T(139), Answer(p));
-			Assert.True(p.WaitUntil(() => Text(list, "Water_Count") == "6 / 10", 20f));
+			Assert.Equal(Kit.T(139), Kit.Answer(p));
+			Assert.True(p.WaitUntil(() => Kit.Text(list, "Water_Count") == "6 / 10", 20f));
 
 			// Ten cans held: neither bob's gift nor all the gifts fit under the limit of 10.
 			msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, true, 4);
 			Menu(p, list, "Button_4");
-			Assert.Equal(Kit.T(145), Answer(p));
+			Assert.Equal(Kit.T(145), Kit.Answer(p));
 			Kit.Press(p, list.transform.Find("Grid/2_user").gameObject, "PresentTake");
-			Assert.Equal(Kit.T(145), Answer(p));
+			Assert.Equal(Kit.T(145), Kit.Answer(p));
 			// Nine: the one gift waiting fits.
 			msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, false, 1);
-			lock (p.Server.State) Cans(Me(p), 9);
+			lock (p.Server.State) Cans(Kit.Me(p), 9);
 			Menu(p, list, "Button_4");
-			Assert.Equal(string.Format(Kit.T(143), 1), Answer(p));
+			Assert.Equal(string.Format(Kit.T(143), 1), Kit.Answer(p));
 			Assert.Equal(10, msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID));
-			lock (p.Server.State) Assert.Empty(Me(p).PresentsWaiting);
+			lock (p.Server.State) Assert.Empty(Kit.Me(p).PresentsWaiting);
 		}
 	}
 
@@ -296,43 +236,43 @@ public class FriendTests
 			Kit.Press(p, list.transform.Find("Grid/0_user").gameObject, "EditMyInfo");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_Edit")) == "show_win", 20f));
 			GameObject edit = Kit.Last("Friend_Edit");
-			Assert.Equal("gardener", Text(edit, "default_nickname"));
-			Assert.Equal("10", Text(edit, "price_value"));
+			Assert.Equal("gardener", Kit.Text(edit, "default_nickname"));
+			Assert.Equal("10", Kit.Text(edit, "price_value"));
 
 			Kit.Press(p, edit, "ConfirmNickName");
-			Assert.Equal(Kit.T(17), Answer(p));
+			Assert.Equal(Kit.T(17), Kit.Answer(p));
 			Kit.Type(p, edit, "input_nickname", "rosie");
 			Kit.Press(p, edit, "TypeNickName");
 			Kit.Press(p, edit, "ConfirmNickName");
 			Kit.Confirm(p);
-			Assert.Equal(Kit.T(171), Answer(p));
-			Assert.Equal("rosie", Me(p).Nick);
-			Assert.Equal(10, Me(p).Star);
+			Assert.Equal(Kit.T(171), Kit.Answer(p));
+			Assert.Equal("rosie", Kit.Me(p).Nick);
+			Assert.Equal(10, Kit.Me(p).Star);
 			Assert.Equal(10, msystem.LoadUserData()[2]);
 
 			Kit.Type(p, edit, "input_comment", "hello there");
 			Kit.Press(p, edit, "TypeComment");
 			Kit.Press(p, edit, "ConfirmComment");
-			Assert.Equal(Kit.T(171), Answer(p));
+			Assert.Equal(Kit.T(171), Kit.Answer(p));
 			Kit.Press(p, edit, "SelectedAvataID", "2");
-			Assert.Equal(Kit.T(171), Answer(p));
+			Assert.Equal(Kit.T(171), Kit.Answer(p));
 			Kit.Press(p, edit, "SelectedIllustID", "3");
-			Assert.Equal(Kit.T(171), Answer(p));
-			Assert.Equal("hello there", Me(p).Comment);
+			Assert.Equal(Kit.T(171), Kit.Answer(p));
+			Assert.Equal("hello there", Kit.Me(p).Comment);
 			Assert.Equal("2", Memory.Instance.user_avataid);
-			Assert.Equal("3", Me(p).AvataIllust);
+			Assert.Equal("3", Kit.Me(p).AvataIllust);
 			Memory.Instance.garden_bg_id = "7";
 			Kit.Press(p, edit, "ResetIllust");
-			Assert.Equal(Kit.T(171), Answer(p));
-			Assert.Equal("1007", Me(p).AvataIllust);
+			Assert.Equal(Kit.T(171), Kit.Answer(p));
+			Assert.Equal("1007", Kit.Me(p).AvataIllust);
 
 			// 10 stars left, 10 more: then none, and the next change leads to the star shop.
 			Kit.Press(p, edit, "ConfirmNickName");
 			Kit.Confirm(p);
-			Assert.Equal(Kit.T(171), Answer(p));
+			Assert.Equal(Kit.T(171), Kit.Answer(p));
 			Kit.Press(p, edit, "TypeNickName");
 			Kit.Press(p, edit, "ConfirmNickName");
-			Assert.Equal(Kit.T(32), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(Kit.T(32), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 		}
 	}
 
@@ -341,20 +281,20 @@ public class FriendTests
 	{
 		using (Player p = InMain())
 		{
-			Befriend(p, Other(p, "buddy"));
-			lock (p.Server.State) Me(p).Badges.Add(1);
+			Kit.Befriend(p, Kit.Other(p, "buddy"));
+			lock (p.Server.State) Kit.Me(p).Badges.Add(1);
 			msystem.SaveEquipInven("1");
 			GameObject list = OpenFriends(p);
 
 			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_badge"));
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_ChangeBadge")) == "show_win", 20f));
 			GameObject badge = Kit.Last("Friend_ChangeBadge");
-			Assert.Equal("Coin Badge", Text(badge, "Grid/1/name"));
-			Assert.False(Shown(badge, "btn_reset"));
+			Assert.Equal("Coin Badge", Kit.Text(badge, "Grid/1/name"));
+			Assert.False(Kit.Shown(badge, "btn_reset"));
 			Assert.Equal("", p.Send("Friend_ChangeBadge(Clone)", "TouchedItem", "Friend_ChangeBadge(Clone)/Grid/1/btn"));
-			Assert.Equal(Kit.T(531), Answer(p));
+			Assert.Equal(Kit.T(531), Kit.Answer(p));
 			Assert.Equal("close_win", Kit.State(badge));
-			Assert.Equal("1", Me(p).BadgeSlot1);
+			Assert.Equal("1", Kit.Me(p).BadgeSlot1);
 			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
 
 			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_emoticon"));
@@ -365,7 +305,7 @@ public class FriendTests
 
 			Kit.Press(p, list.transform.Find("Grid/1_user").gameObject, "ShowFriendAvataInfo");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_AvataInfo")) == "show_win", 20f));
-			Assert.NotEqual("", Text(Kit.Last("Friend_AvataInfo"), "MandName"));
+			Assert.NotEqual("", Kit.Text(Kit.Last("Friend_AvataInfo"), "MandName"));
 		}
 	}
 
@@ -375,41 +315,41 @@ public class FriendTests
 		using (Player p = Kit.EnterMain("gardener"))
 		{
 			p.Wait(1f);
-			ServerState.Account buddy = Other(p, "buddy");
+			ServerState.Account buddy = Kit.Other(p, "buddy");
 			GameObject list = OpenFriends(p);
 			Assert.True(p.WaitUntil(() => Kit.Last("Panel_RecommendFriendInput") != null, 20f));
 			Kit.Press(p, Kit.Last("Panel_RecommendFriendInput"), "OnClick_Ignore");
 			Assert.True(p.WaitUntil(() => Kit.Last("Panel_RecommendFriendInput") == null, 5f));
-			Assert.True(Me(p).RecommendDone);
+			Assert.True(Kit.Me(p).RecommendDone);
 
 			// Asked again (as for an account that never answered).
-			lock (p.Server.State) Me(p).RecommendDone = false;
+			lock (p.Server.State) Kit.Me(p).RecommendDone = false;
 			list.GetComponent<Friend_GetList>().ShowList();
 			Assert.True(p.WaitUntil(() => Kit.Last("Panel_RecommendFriendInput") != null, 20f));
 			GameObject input = Kit.Last("Panel_RecommendFriendInput");
 
 			Kit.Press(p, input, "OnClick_Confirm");
-			Assert.Equal(Kit.T(595), Answer(p));
+			Assert.Equal(Kit.T(595), Kit.Answer(p));
 			foreach (string nick in new[] { "nobody", "gardener" })
 			{
 				Kit.Type(p, input, "Panel/InputText", nick);
 				Kit.Press(p, input, "OnClick_Confirm");
-				Assert.Equal(Kit.T(nick == "nobody" ? 605 : 606), Answer(p));
+				Assert.Equal(Kit.T(nick == "nobody" ? 605 : 606), Kit.Answer(p));
 			}
 			Kit.Type(p, input, "Panel/InputText", "buddy");
 			Kit.Press(p, input, "OnClick_Confirm");
-			Assert.Equal(Kit.T(607), Answer(p));
+			Assert.Equal(Kit.T(607), Kit.Answer(p));
 			Assert.True(p.WaitUntil(() => input == null, 5f));
 			lock (p.Server.State)
 			{
 				Assert.Equal(1, buddy.Recommended);
-				Assert.Contains(buddy.UserKey, Me(p).Friends);
+				Assert.Contains(buddy.UserKey, Kit.Me(p).Friends);
 			}
 
 			// A newcomer names this player: the invite screen counts it.
-			As(p, Other(p, "newbie"), "ajax_RecommandV2_Recommand.aspx", "is_agree=1&target_nick=gardener");
+			Kit.As(p, Kit.Other(p, "newbie"), "ajax_RecommandV2_Recommand.aspx", "is_agree=1&target_nick=gardener");
 			Menu(p, list, "Button_6");
-			Assert.True(p.WaitUntil(() => Kit.Last("Share_Url") != null && Text(Kit.Last("Share_Url"), "Label_RemainCount") == "1", 20f));
+			Assert.True(p.WaitUntil(() => Kit.Last("Share_Url") != null && Kit.Text(Kit.Last("Share_Url"), "Label_RemainCount") == "1", 20f));
 		}
 	}
 
@@ -420,35 +360,35 @@ public class FriendTests
 		{
 			lock (p.Server.State)
 			{
-				for (int i = 0; i < 10; i++) p.Server.SendMail(Me(p), "Notice " + i, "read me", 0, 0, 0);
-				p.Server.SendMail(Me(p), "Cans", "for you", 2, 140, 3);
-				p.Server.SendMail(Me(p), "Coins", "for you", 1, 1, 100);
+				for (int i = 0; i < 10; i++) p.Server.SendMail(Kit.Me(p), "Notice " + i, "read me", 0, 0, 0);
+				p.Server.SendMail(Kit.Me(p), "Cans", "for you", 2, 140, 3);
+				p.Server.SendMail(Kit.Me(p), "Coins", "for you", 1, 1, 100);
 			}
 			GameObject top = GameObject.Find("main_top");
 			top.GetComponent<Menu_Top>().MainCheckMail();
-			Assert.True(p.WaitUntil(() => Text(top, "mail_btn/label_mail_count") == "2", 20f));
+			Assert.True(p.WaitUntil(() => Kit.Text(top, "mail_btn/label_mail_count") == "2", 20f));
 
 			Kit.Press(p, top, "TouchedMail");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Mail_Main")) == "show_win", 20f));
 			GameObject mail = Kit.Last("Mail_Main");
-			Assert.Equal(string.Format(Kit.T(101), 12, 2), Text(mail, "label_new_mail"));
-			Assert.Equal("1 / 5", Text(mail, "listPage/friend_page"));
-			Assert.Equal("Coins", Text(mail, "Scroll/List/mail_0/true/title"));
-			Assert.Equal("100", Text(mail, "Scroll/List/mail_0/true/count"));
-			Assert.True(Shown(mail, "Scroll/List/mail_2/notice"));
+			Assert.Equal(string.Format(Kit.T(101), 12, 2), Kit.Text(mail, "label_new_mail"));
+			Assert.Equal("1 / 5", Kit.Text(mail, "listPage/friend_page"));
+			Assert.Equal("Coins", Kit.Text(mail, "Scroll/List/mail_0/true/title"));
+			Assert.Equal("100", Kit.Text(mail, "Scroll/List/mail_0/true/count"));
+			Assert.True(Kit.Shown(mail, "Scroll/List/mail_2/notice"));
 
 			int money = msystem.LoadUserData()[1];
 			Kit.Press(p, mail.transform.Find("Scroll/List/mail_0").gameObject, "GetMailBtn");
-			Assert.True(p.WaitUntil(() => Text(mail, "label_new_mail") == string.Format(Kit.T(101), 12, 1), 20f));
+			Assert.True(p.WaitUntil(() => Kit.Text(mail, "label_new_mail") == string.Format(Kit.T(101), 12, 1), 20f));
 			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
-			Assert.False(Shown(mail, "Scroll/List/mail_0/true/Button"));
+			Assert.False(Kit.Shown(mail, "Scroll/List/mail_0/true/Button"));
 
 			Kit.Press(p, mail, "PageNext");
-			Assert.True(p.WaitUntil(() => Text(mail, "Scroll/List/mail_0/notice/title") == "Notice 1", 20f));
-			Assert.Equal("2 / 5", Text(mail, "listPage/friend_page"));
-			Assert.False(Shown(mail, "Scroll/List/mail_2/notice"));
+			Assert.True(p.WaitUntil(() => Kit.Text(mail, "Scroll/List/mail_0/notice/title") == "Notice 1", 20f));
+			Assert.Equal("2 / 5", Kit.Text(mail, "listPage/friend_page"));
+			Assert.False(Kit.Shown(mail, "Scroll/List/mail_2/notice"));
 			Kit.Press(p, mail.transform.Find("Scroll/List/mail_2").gameObject, "GetMailBtn");
-			Assert.Equal(Kit.T(98), Answer(p));
+			Assert.Equal(Kit.T(98), Kit.Answer(p));
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Syderex.CodeExtensions;
 using Account = ServerState.Account;
@@ -10,31 +9,6 @@ using Xunit;
 // Jobs 13-27: the main screen and the garden (4_main), from the Player's start.
 public class GardenTests
 {
-	// A guest that finished the tutorial, its server account changed by setup, started again
-	// with its stored uuid into 4_main.
-	static Player Enter(Action<ServerState.Account> setup = null, Action<ServerState> world = null, Action atTitle = null)
-	{
-		GameServer server = GameServer.Start();
-		string data = Path.Combine(Path.GetTempPath(), "garden-" + Guid.NewGuid().ToString("N"));
-		using (Player first = new Player(server.BaseUrl, RuntimePlatform.Android, data))
-		{
-			Kit.NewGuest(first, "gardener");
-			Kit.FinishTutorial(server, Memory.Instance.uuid);
-		}
-		lock (server.State)
-		{
-			if (setup != null) setup(server.State.Accounts.Values.Single());
-			if (world != null) world(server.State);
-		}
-		Player p = new Player(server, data, RuntimePlatform.Android);
-		Kit.ToTitle(p);
-		if (atTitle != null) atTitle();
-		Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
-		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main" && GameObject.Find("main_top") != null, 30f), p.Show());
-		p.Wait(0.5f);
-		return p;
-	}
-
 	// A flower growing a normal mandrake for the given seconds.
 	static void Growing(ServerState.Account a, int pod, int mandrake, int seconds)
 	{
@@ -52,18 +26,11 @@ public class GardenTests
 		return mesh != null ? mesh.text : go.GetComponent<UILabel>().text;
 	}
 
-	static string Text(GameObject window, string child)
-	{
-		GameObject go = window.transform.Find(child).gameObject;
-		tk2dTextMesh mesh = go.GetComponent<tk2dTextMesh>();
-		return mesh != null ? mesh.text : go.GetComponent<UILabel>().text;
-	}
-
 	// Job 13
 	[Fact]
 	public void MainScreen_ShowsCountsAndRechecksTheContentVersion()
 	{
-		using (Player p = Enter(a => { a.Money = 1234; a.Star = 56; Account.Inc(a.BookNormal, 1, 1); Account.Inc(a.BookNormal, 2, 1); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 1234; a.Star = 56; Account.Inc(a.BookNormal, 1, 1); Account.Inc(a.BookNormal, 2, 1); }, 0.5f))
 		{
 			Assert.Equal("1234", Text("main_top/label_coins"));
 			Assert.Equal("56", Text("main_top/label_stars"));
@@ -87,16 +54,16 @@ public class GardenTests
 	[Fact]
 	public void GrowingFlower_ShowsTimeAndCansAndWateringShortensIt()
 	{
-		using (Player p = Enter(a => Growing(a, 1, 1, 3600)))
+		using (Player p = Kit.EnterMain("gardener", a => Growing(a, 1, 1, 3600), 0.5f))
 		{
 			p.Send("Garden_Pot/Pot1/Flower1", "TouchedFlower");
 			GameObject info = Kit.Last("Garden_Flower_info");
 			Assert.Equal("show_win", Kit.State(info));
 			p.Wait(0.2f);
-			Assert.Matches(@"^0day 00:59:[0-9]{2}$", Text(info, "Object_timeTxt"));
-			Assert.Equal("2", Text(info, "Object_need_watercount"));
-			Assert.Equal("5", Text(info, "Object_have_watercount"));
-			Assert.Equal(msystem.LoadSeedDataString(msystem.GetMandrakeData("0", "1")["group"], "name".toLocalizingExtension()), Text(info, "Object_titleTxt"));
+			Assert.Matches(@"^0day 00:59:[0-9]{2}$", Kit.Text(info, "Object_timeTxt"));
+			Assert.Equal("2", Kit.Text(info, "Object_need_watercount"));
+			Assert.Equal("5", Kit.Text(info, "Object_have_watercount"));
+			Assert.Equal(msystem.LoadSeedDataString(msystem.GetMandrakeData("0", "1")["group"], "name".toLocalizingExtension()), Kit.Text(info, "Object_titleTxt"));
 
 			p.Send("Garden_Flower_info(Clone)", "UseWaterItem");
 			Assert.True(p.WaitUntil(() => Kit.State(info) == "close_win", 5f));
@@ -112,7 +79,7 @@ public class GardenTests
 	[Fact]
 	public void Harvest_PaysCoinsShowsTheNewFindAndRainsOnClosing()
 	{
-		using (Player p = Enter(a => { a.Money = 100; Growing(a, 1, 1, 1); a.Flowers[1].Start = DateTime.Now.AddSeconds(-5); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 100; Growing(a, 1, 1, 1); a.Flowers[1].Start = DateTime.Now.AddSeconds(-5); }, 0.5f))
 		{
 			int coin = Equip_Skill.GetHarvestCoin(msystem.GetMandrakeData("0", "1")["coin"].ToInt(), "0");
 			p.Send("Garden_Pot/Pot1/Flower1", "TouchedFlower");
@@ -121,7 +88,7 @@ public class GardenTests
 			Assert.Equal(1, msystem.GetMandCount(0, 1));
 			Assert.Equal("1", Text("main_top/Label_1_MandrakeCount/count"));
 			GameObject find = Kit.Last("NewFind_Mandrake");
-			Assert.Equal(msystem.GetMandrakeData("0", "1")["character_name".toLocalizingExtension()], Text(find, "Object_info_name"));
+			Assert.Equal(msystem.GetMandrakeData("0", "1")["character_name".toLocalizingExtension()], Kit.Text(find, "Object_info_name"));
 			lock (p.Server.State)
 			{
 				ServerState.Account a = p.Server.State.Accounts.Values.Single();
@@ -144,7 +111,7 @@ public class GardenTests
 	[Fact]
 	public void HarvestAll_HarvestsTheReadyFlowersOfAPot()
 	{
-		using (Player p = Enter(a => { a.Money = 0; Growing(a, 2, 1, 3600); Growing(a, 3, 2, 1); a.Flowers[3].Start = DateTime.Now.AddSeconds(-5); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; Growing(a, 2, 1, 3600); Growing(a, 3, 2, 1); a.Flowers[3].Start = DateTime.Now.AddSeconds(-5); }, 0.5f))
 		{
 			GameObject pot = GameObject.Find("Pot1");
 			p.Send("Garden_Pot/Pot1", "TouchedPot");
@@ -170,15 +137,15 @@ public class GardenTests
 	[Fact]
 	public void OpenPot_BuysPotFourForStarsWithoutTheIllustrations()
 	{
-		using (Player p = Enter(a => a.Star = 100))
+		using (Player p = Kit.EnterMain("gardener", a => a.Star = 100, 0.5f))
 		{
 			p.Send("Garden_Pot/PotBuy4", "OnClick");
 			GameObject open = Kit.Last("panel_open_pot");
 			Assert.Equal("show_win", Kit.State(open));
 			// Three illustrations are asked for, none owned: the buy-now price in stars.
-			Assert.Equal(string.Format(Kit.T(275), 3), Text(open, "label_condition"));
+			Assert.Equal(string.Format(Kit.T(275), 3), Kit.Text(open, "label_condition"));
 			Assert.False(open.transform.Find("button_buy_coin").gameObject.activeSelf);
-			Assert.Equal("80", Text(open, "button_buy_star/price"));
+			Assert.Equal("80", Kit.Text(open, "button_buy_star/price"));
 			p.Send("panel_open_pot(Clone)", "OpenStar");
 			Kit.Confirm(p);
 			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[4]) != null, 5f));
@@ -198,7 +165,7 @@ public class GardenTests
 	[Fact]
 	public void Sprinkler_RainsWhenChargedAndStartsCharging()
 	{
-		using (Player p = Enter(a => Growing(a, 1, 1, 3600)))
+		using (Player p = Kit.EnterMain("gardener", a => Growing(a, 1, 1, 3600), 0.5f))
 		{
 			Assert.Equal("start_ani", GameObject.Find("0_Sprinkler").GetComponent<PlayMakerFSM>().ActiveStateName);
 			p.Send("Garden_Items/0_Sprinkler", "RainBtnTouch");
@@ -220,29 +187,17 @@ public class GardenTests
 		a.CoolTimes[Memory.Instance.pot_id[pot]].Start = DateTime.Now.AddSeconds(-10);
 	}
 
-	// The newest window of that prefab, once shown.
-	static GameObject Shown(Player p, string name)
-	{
-		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last(name)) == "show_win", 5f), p.Show());
-		return Kit.Last(name);
-	}
-
-	static Account Acc(Player p)
-	{
-		return p.Server.State.Accounts.Values.Single();
-	}
-
 	// Yes on the newest confirm window of that kind (panel_confirm_money, panel_confirm_2); second: its second button.
 	static void Yes(Player p, string panel, bool second = false)
 	{
-		Kit.Press(p, Shown(p, panel), second ? "ConfirmYes2" : "ConfirmYes");
+		Kit.Press(p, Kit.Opened(p, panel), second ? "ConfirmYes2" : "ConfirmYes");
 	}
 
 	// The seed list of a pot whose seed has run out (Garden_Pot.TouchedPot), a seed slot tapped.
 	static GameObject SeedDetail(Player p, int pot, int slot)
 	{
 		p.Send("Garden_Pot/Pot" + pot, "TouchedPot");
-		Shown(p, "Shop_PotList");
+		Kit.Opened(p, "Shop_PotList");
 		p.Send("Shop_PotList(Clone)/Panel_Drag/Object_Grid/seed" + slot, "OnClick");
 		p.Wait(0.2f);
 		return Player.Find("Shop_PotList(Clone)/Object_Detail_view");
@@ -252,12 +207,12 @@ public class GardenTests
 	[Fact]
 	public void Plant_AnOwnedSeedFreeAndAGroupSeedForStars()
 	{
-		using (Player p = Enter(a => { a.Illusts.Add(2); a.Star = 10; Ended(a, 2); Ended(a, 3); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Illusts.Add(2); a.Star = 10; Ended(a, 2); Ended(a, 3); }, 0.5f))
 		{
 			// Pot 2's seed has run out; slot 3 is seed 2 (after the two random seeds).
 			GameObject detail = SeedDetail(p, 2, 3);
-			Assert.Equal(msystem.LoadSeedDataString("2", "name".toLocalizingExtension()), Text(detail, "name"));
-			Assert.Equal(Kit.T(34), Text(detail, "have_label_1"));
+			Assert.Equal(msystem.LoadSeedDataString("2", "name".toLocalizingExtension()), Kit.Text(detail, "name"));
+			Assert.Equal(Kit.T(34), Kit.Text(detail, "have_label_1"));
 			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
 			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2])[3] == "2", 5f));
 			Assert.Equal("0", msystem.LoadCoolTime(Memory.Instance.pot_id[2])[4]);
@@ -275,9 +230,9 @@ public class GardenTests
 			Assert.InRange((DateTime.Parse(pot[2]) - DateTime.Now).TotalSeconds, 3590, 3601);
 			lock (p.Server.State)
 			{
-				Assert.Equal(5, Acc(p).Star);
-				Assert.Equal(2, Acc(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
-				Assert.Equal(1000 + int.Parse(pot[3]), Acc(p).CoolTimes[Memory.Instance.pot_id[3]].ItemId);
+				Assert.Equal(5, Kit.Me(p).Star);
+				Assert.Equal(2, Kit.Me(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+				Assert.Equal(1000 + int.Parse(pot[3]), Kit.Me(p).CoolTimes[Memory.Instance.pot_id[3]].ItemId);
 			}
 		}
 	}
@@ -286,13 +241,13 @@ public class GardenTests
 	[Fact]
 	public void Plant_TheEventSeedOnceForFree()
 	{
-		using (Player p = Enter(a => Ended(a, 2), s => s.Events.Add(new ServerState.ServerEvent { EventType = 1, ExecuteId = 4, EventKey = 77 })))
+		using (Player p = Kit.EnterMain("gardener", a => Ended(a, 2), 0.5f, s => s.Events.Add(new ServerState.ServerEvent { EventType = 1, ExecuteId = 4, EventKey = 77 })))
 		{
 			Assert.True(p.WaitUntil(() => UnDisposableObjectsManager.m_EventManager.m_list_evtstate_Seed.Count == 1, 5f));
 			// After the two random seeds, slot 2 is the event seed.
 			GameObject detail = SeedDetail(p, 2, 2);
-			Assert.Equal(msystem.LoadSeedDataString("4", "name".toLocalizingExtension()), Text(detail, "name"));
-			Assert.Equal(Kit.T(374), Text(detail, "have_label_1"));
+			Assert.Equal(msystem.LoadSeedDataString("4", "name".toLocalizingExtension()), Kit.Text(detail, "name"));
+			Assert.Equal(Kit.T(374), Kit.Text(detail, "have_label_1"));
 			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
 			Assert.True(p.WaitUntil(() => UnDisposableObjectsManager.m_EventManager.m_list_evtstate_Seed.Count == 0, 5f));
 			string[] pot = msystem.LoadCoolTime(Memory.Instance.pot_id[2]);
@@ -300,8 +255,8 @@ public class GardenTests
 			Assert.Contains(pot[3], new[] { "1", "2", "3" });
 			lock (p.Server.State)
 			{
-				Assert.Contains(77, Acc(p).UsedEventKeys);
-				Assert.Equal(2000 + int.Parse(pot[3]), Acc(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+				Assert.Contains(77, Kit.Me(p).UsedEventKeys);
+				Assert.Equal(2000 + int.Parse(pot[3]), Kit.Me(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
 			}
 		}
 	}
@@ -310,24 +265,24 @@ public class GardenTests
 	[Fact]
 	public void BuySeed_UnlocksItForCoinsThenPlantsIt()
 	{
-		using (Player p = Enter(a => { a.Money = 1000; Ended(a, 2); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 1000; Ended(a, 2); }, 0.5f))
 		{
 			GameObject detail = SeedDetail(p, 2, 3);
 			Assert.True(detail.transform.Find("buy_seed_btn").gameObject.activeSelf);
-			Assert.Equal("300", Text(detail, "buy_seed_price_value"));
+			Assert.Equal("300", Kit.Text(detail, "buy_seed_price_value"));
 			p.Send("Shop_PotList(Clone)/Object_Detail_view", "BuyItem");
 			Yes(p, "panel_confirm");
 			// Owned now; "plant it now?"
-			GameObject ask = Shown(p, "panel_confirm_2");
+			GameObject ask = Kit.Opened(p, "panel_confirm_2");
 			Assert.Equal("700", Text("main_top/label_coins"));
 			Assert.True(msystem.CheckSeedItem("2"));
 			Kit.Press(p, ask, "ConfirmYes");
 			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[2])[3] == "2", 5f));
 			lock (p.Server.State)
 			{
-				Assert.Contains(2, Acc(p).Illusts);
-				Assert.Equal(700, Acc(p).Money);
-				Assert.Equal(2, Acc(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
+				Assert.Contains(2, Kit.Me(p).Illusts);
+				Assert.Equal(700, Kit.Me(p).Money);
+				Assert.Equal(2, Kit.Me(p).CoolTimes[Memory.Instance.pot_id[2]].ItemId);
 			}
 		}
 	}
@@ -336,7 +291,7 @@ public class GardenTests
 	static GameObject PotInfo(Player p)
 	{
 		p.Send("Garden_Pot/Pot1", "TouchedPot");
-		return Shown(p, "Garden_Pot_info");
+		return Kit.Opened(p, "Garden_Pot_info");
 	}
 
 	static void PotGrowing(Account a)
@@ -348,7 +303,7 @@ public class GardenTests
 	[Fact]
 	public void RareMandrake_BoughtForStarsOnceTheGroupIsMastered()
 	{
-		using (Player p = Enter(a => { a.Star = 30; PotGrowing(a); for (int i = 1; i <= 3; i++) Account.Inc(a.BookNormal, i, 10); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Star = 30; PotGrowing(a); for (int i = 1; i <= 3; i++) Account.Inc(a.BookNormal, i, 10); }, 0.5f))
 		{
 			GameObject info = PotInfo(p);
 			Assert.Equal("UI_Btn_normal", info.transform.Find("Object_Button_BG").GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -359,8 +314,8 @@ public class GardenTests
 			Assert.Equal("close_win", Kit.State(info));
 			lock (p.Server.State)
 			{
-				Assert.Equal(10, Acc(p).Star);
-				Assert.Equal(1, Account.Get(Acc(p).Book(1), 1));
+				Assert.Equal(10, Kit.Me(p).Star);
+				Assert.Equal(1, Account.Get(Kit.Me(p).Book(1), 1));
 			}
 		}
 	}
@@ -369,18 +324,18 @@ public class GardenTests
 	{
 		PotInfo(p);
 		p.Send("Garden_Pot_info(Clone)", "ChangePotImage");
-		return Shown(p, "Garden_Pot_List");
+		return Kit.Opened(p, "Garden_Pot_List");
 	}
 
 	// Job 22
 	[Fact]
 	public void PotSkin_BuysTheGoldPotAndPutsItOn()
 	{
-		using (Player p = Enter(a => { a.Money = 600; PotGrowing(a); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 600; PotGrowing(a); }, 0.5f))
 		{
 			GameObject list = PotSkins(p);
 			// Skin 5, the gold pot, is for sale.
-			Assert.Equal("500", Text(list, "m_grid/5/lock/buy_item/price"));
+			Assert.Equal("500", Kit.Text(list, "m_grid/5/lock/buy_item/price"));
 			p.Send("Garden_Pot_List(Clone)/m_grid/5", "OnClick");
 			Yes(p, "panel_confirm_money");
 			Assert.True(p.WaitUntil(() => !list.transform.Find("m_grid/5/lock").gameObject.activeSelf, 5f));
@@ -391,8 +346,8 @@ public class GardenTests
 			Assert.Equal("close_win", Kit.State(list));
 			lock (p.Server.State)
 			{
-				Assert.Contains(12, Acc(p).Illusts);
-				Assert.Equal(100, Acc(p).Money);
+				Assert.Contains(12, Kit.Me(p).Illusts);
+				Assert.Equal(100, Kit.Me(p).Money);
 			}
 		}
 	}
@@ -401,25 +356,25 @@ public class GardenTests
 	[Fact]
 	public void PotSkin_ResyncsTheBalanceTheServerDisagreesWith()
 	{
-		using (Player p = Enter(a => { a.Money = 600; PotGrowing(a); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 600; PotGrowing(a); }, 0.5f))
 		{
 			GameObject list = PotSkins(p);
 			lock (p.Server.State)
-				Acc(p).Money = 900;
+				Kit.Me(p).Money = 900;
 			p.Send("Garden_Pot_List(Clone)/m_grid/5", "OnClick");
 			Yes(p, "panel_confirm_money");
 			Assert.True(p.WaitUntil(() => Kit.State(list) == "close_win", 5f));
 			Assert.Equal(Kit.T(105), Kit.AlertText(p));
 			Assert.Equal("900", Text("main_top/label_coins"));
 			lock (p.Server.State)
-				Assert.DoesNotContain(12, Acc(p).Illusts);
+				Assert.DoesNotContain(12, Kit.Me(p).Illusts);
 		}
 	}
 
 	static GameObject SprinklerInfo(Player p)
 	{
 		p.Send("Garden_Items/0_Sprinkler", "RainBtnTouch");
-		return Shown(p, "Garden_item_info");
+		return Kit.Opened(p, "Garden_item_info");
 	}
 
 	static string SprinklerState()
@@ -431,11 +386,11 @@ public class GardenTests
 	[Fact]
 	public void Sprinkler_UpgradesWhileChargingAndComesBackCharged()
 	{
-		using (Player p = Enter(a => { a.Money = 600; a.SetCoolTime(1, 1, 3600); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 600; a.SetCoolTime(1, 1, 3600); }, 0.5f))
 		{
 			Assert.NotEqual("start_ani", SprinklerState());
 			GameObject info = SprinklerInfo(p);
-			Assert.Equal("500", Text(info, "btn_upgrade_price_value"));
+			Assert.Equal("500", Kit.Text(info, "btn_upgrade_price_value"));
 			p.Send("Garden_item_info(Clone)", "TouchedUpgradeBtn");
 			Yes(p, "panel_confirm");
 			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(1)[3] == "2", 5f));
@@ -445,9 +400,9 @@ public class GardenTests
 			Assert.Equal("sprinkler_2", GameObject.Find("0_Sprinkler").GetComponent<tk2dSprite>().CurrentSprite.name);
 			lock (p.Server.State)
 			{
-				Assert.Equal(2, Acc(p).CoolTimes[1].ItemId);
-				Assert.True(Acc(p).CoolTimes[1].RestSeconds <= 0);
-				Assert.Equal(100, Acc(p).Money);
+				Assert.Equal(2, Kit.Me(p).CoolTimes[1].ItemId);
+				Assert.True(Kit.Me(p).CoolTimes[1].RestSeconds <= 0);
+				Assert.Equal(100, Kit.Me(p).Money);
 			}
 		}
 	}
@@ -456,7 +411,7 @@ public class GardenTests
 	[Fact]
 	public void Sprinkler_RechargesNowForAStar()
 	{
-		using (Player p = Enter(a => { a.Star = 5; a.SetCoolTime(1, 3, 3600); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Star = 5; a.SetCoolTime(1, 3, 3600); }, 0.5f))
 		{
 			GameObject info = SprinklerInfo(p);
 			Assert.True(info.transform.Find("btn_use_eru").gameObject.activeSelf);
@@ -467,8 +422,8 @@ public class GardenTests
 			Assert.Equal("4", Text("main_top/label_stars"));
 			lock (p.Server.State)
 			{
-				Assert.True(Acc(p).CoolTimes[1].RestSeconds <= 0);
-				Assert.Equal(4, Acc(p).Star);
+				Assert.True(Kit.Me(p).CoolTimes[1].RestSeconds <= 0);
+				Assert.Equal(4, Kit.Me(p).Star);
 			}
 		}
 	}
@@ -477,7 +432,7 @@ public class GardenTests
 	[Fact]
 	public void SprinklerSkin_IsBoughtAndPutOn()
 	{
-		using (Player p = Enter(a => { a.Star = 15; a.SetCoolTime(1, 3, 3600); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Star = 15; a.SetCoolTime(1, 3, 3600); }, 0.5f))
 		{
 			GameObject info = SprinklerInfo(p);
 			p.Send("Garden_item_info(Clone)/m_grid/2", "OnClick");
@@ -489,7 +444,7 @@ public class GardenTests
 			Assert.Equal("sprinkler_skin_2", GameObject.Find("0_Sprinkler").GetComponent<tk2dSprite>().CurrentSprite.name);
 			Assert.Equal("close_win", Kit.State(info));
 			lock (p.Server.State)
-				Assert.Contains(11, Acc(p).Illusts);
+				Assert.Contains(11, Kit.Me(p).Illusts);
 		}
 	}
 
@@ -497,10 +452,10 @@ public class GardenTests
 	[Fact]
 	public void GardenBackground_IsBoughtPreviewedAndInstalled()
 	{
-		using (Player p = Enter(a => a.Star = 25))
+		using (Player p = Kit.EnterMain("gardener", a => a.Star = 25, 0.5f))
 		{
 			p.Send("Garden_MainBg/GardenBG_EditBtn", "ChangeGardenBG");
-			GameObject list = Shown(p, "GardenBG_List");
+			GameObject list = Kit.Opened(p, "GardenBG_List");
 			p.Send("GardenBG_List(Clone)/m_grid_bg/8", "OnClick");
 			Yes(p, "panel_confirm_money");
 			Assert.True(p.WaitUntil(() => !list.transform.Find("m_grid_bg/8/lock").gameObject.activeSelf, 5f));
@@ -509,15 +464,15 @@ public class GardenTests
 			// The second button previews it, the first installs it.
 			p.Send("GardenBG_List(Clone)/m_grid_bg/8", "OnClick");
 			Yes(p, "panel_confirm_2", true);
-			GameObject prev = Shown(p, "GardenBG_Prev");
-			Assert.Equal(OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_item_skins", "id", "8")[0]["name".toLocalizingExtension()], Text(prev, "m_item_name"));
+			GameObject prev = Kit.Opened(p, "GardenBG_Prev");
+			Assert.Equal(OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_item_skins", "id", "8")[0]["name".toLocalizingExtension()], Kit.Text(prev, "m_item_name"));
 			p.Send("GardenBG_List(Clone)/m_grid_bg/8", "OnClick");
 			Yes(p, "panel_confirm_2");
 			Assert.True(p.WaitUntil(() => Kit.State(list) == "close_win", 5f));
 			Assert.Equal("1", Memory.Instance.garden_bg_id);
 			Assert.Same(Memory.Instance.Asset_garden_bg_col, GameObject.Find("Garden_MainBg").GetComponent<Garden_Background>().obj_bg.Collection);
 			lock (p.Server.State)
-				Assert.Contains(13, Acc(p).Illusts);
+				Assert.Contains(13, Kit.Me(p).Illusts);
 		}
 	}
 
@@ -529,10 +484,10 @@ public class GardenTests
 		Dictionary<int, Dictionary<string, string>> days = new Dictionary<int, Dictionary<string, string>>();
 		for (int i = 0; i < 3; i++)
 			days[i] = new Dictionary<string, string> { { "item_type", "1" }, { "item_id", "1" }, { "item_count", ((i + 1) * 100).ToString() } };
-		using (Player p = Enter(a => a.Money = 0, null, () => { Memory.Instance.DailyRewardResult = days; Memory.Instance.DDayCount = 2; }))
+		using (Player p = Kit.EnterMain("gardener", a => a.Money = 0, 0.5f, null, () => { Memory.Instance.DailyRewardResult = days; Memory.Instance.DDayCount = 2; }))
 		{
 			GameObject win = Kit.Last("daily_reward");
-			Assert.Equal(Kit.T(84).Replace("/d", "2"), Text(win, "msg"));
+			Assert.Equal(Kit.T(84).Replace("/d", "2"), Kit.Text(win, "msg"));
 			Assert.Equal("aready", Kit.State(win.transform.Find("grid/day1/check").gameObject));
 			p.Send("daily_reward(Clone)", "CloseWin");
 			Assert.Equal("get", Kit.State(win.transform.Find("grid/day2/check").gameObject));
@@ -543,8 +498,8 @@ public class GardenTests
 			Assert.Equal("200", Text("main_top/label_coins"));
 			lock (p.Server.State)
 			{
-				Assert.Equal(200, Acc(p).Money);
-				Assert.Equal(2, Acc(p).LoginRewardDay);
+				Assert.Equal(200, Kit.Me(p).Money);
+				Assert.Equal(2, Kit.Me(p).LoginRewardDay);
 			}
 		}
 	}
@@ -553,7 +508,7 @@ public class GardenTests
 	[Fact]
 	public void Ladybug_GivesItsCoinsWhenTapped()
 	{
-		using (Player p = Enter(a => { a.Money = 0; a.SetCoolTime(10, 1, 0); }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; a.SetCoolTime(10, 1, 0); }, 0.5f))
 		{
 			GameObject bug = GameObject.Find("Garden_Ladybug");
 			PlayMakerFSM fsm = bug.GetComponent<PlayMakerFSM>();
@@ -582,7 +537,7 @@ public class GardenTests
 	[Fact]
 	public void Garden_ShowsDayOrNightByTheHour()
 	{
-		using (Player p = Enter())
+		using (Player p = Kit.EnterMain(wait: 0.5f))
 		{
 			int hour = DateTime.Now.Hour;
 			bool day = msystem.SettingLoad("day_start_time").ToInt() <= hour && hour < msystem.SettingLoad("night_start_time").ToInt();

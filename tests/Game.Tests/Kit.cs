@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -28,9 +31,40 @@ public static class Kit
 		p.Wait(Player.FrameTime);
 	}
 
+	// A scene button (its UIButtonMessage), or the one at path below a window.
+	public static void Tap(Player p, GameObject button)
+	{
+		Press(p, button, "OnClick");
+	}
+
+	public static void Tap(Player p, GameObject window, string path)
+	{
+		Tap(p, window.transform.Find(path).gameObject);
+	}
+
 	public static string State(GameObject window)
 	{
 		return window == null ? null : window.GetComponent<PlayMakerFSM>().ActiveStateName;
+	}
+
+	// The newest window of that prefab, once in that state.
+	public static GameObject Opened(Player p, string name, string state = "show_win")
+	{
+		Assert.True(p.WaitUntil(() => State(Last(name)) == state, 20f), name + " not " + state + "\n" + p.Show());
+		return Last(name);
+	}
+
+	// The text of a label or text mesh below a window.
+	public static string Text(GameObject window, string path)
+	{
+		Transform t = window.transform.Find(path);
+		UILabel label = t.GetComponent<UILabel>();
+		return label != null ? label.text : t.GetComponent<tk2dTextMesh>().text;
+	}
+
+	public static bool Shown(GameObject window, string path)
+	{
+		return window.transform.Find(path).gameObject.activeInHierarchy;
 	}
 
 	// The text of the alert on screen (Alert, MsgBox), or null.
@@ -45,6 +79,15 @@ public static class Kit
 	public static void CloseAlert(Player p)
 	{
 		Press(p, Last("panel_alert"), "CloseWin");
+	}
+
+	// The alert or message box that follows a press, then closed.
+	public static string Answer(Player p)
+	{
+		Assert.True(p.WaitUntil(() => State(Last("panel_alert")) == "show_win", 20f), "no message\n" + p.Show());
+		string text = AlertText(p);
+		CloseAlert(p);
+		return text;
 	}
 
 	// Yes on the newest confirm window.
@@ -115,12 +158,13 @@ public static class Kit
 		}
 	}
 
-	// A player in 4_main with a guest that finished the tutorial, started again with its stored uuid.
+	// A player in 4_main with a guest that finished the tutorial, its server account changed by setup (the
+	// server by world, the title by atTitle), started again with its stored uuid; then wait seconds pass.
 	// The returned player owns the server.
-	public static Player EnterMain(string nick = "gardener", RuntimePlatform platform = RuntimePlatform.Android)
+	public static Player EnterMain(string nick = "gardener", Action<ServerState.Account> setup = null, float wait = 0f, Action<ServerState> world = null, Action atTitle = null, RuntimePlatform platform = RuntimePlatform.Android)
 	{
 		GameServer server = GameServer.Start();
-		string data = Path.Combine(Path.GetTempPath(), "garden-main-" + System.Guid.NewGuid().ToString("N"));
+		string data = Path.Combine(Path.GetTempPath(), "garden-main-" + Guid.NewGuid().ToString("N"));
 		string uuid;
 		using (Player first = new Player(server.BaseUrl, platform, data))
 		{
@@ -128,11 +172,62 @@ public static class Kit
 			uuid = Memory.Instance.uuid;
 			FinishTutorial(server, uuid);
 		}
+		lock (server.State)
+		{
+			if (setup != null) setup(server.State.FindByUuid(uuid));
+			if (world != null) world(server.State);
+		}
 		Player p = new Player(server, data, platform);
 		ToTitle(p);
+		if (atTitle != null) atTitle();
 		Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
-		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main", 30f), "no main scene\n" + p.Show());
+		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main" && GameObject.Find("main_top") != null, 30f), "no main scene\n" + p.Show());
 		Assert.Equal(uuid, Memory.Instance.uuid);
+		if (wait > 0f) p.Wait(wait);
 		return p;
+	}
+
+	//============================================================================
+	// The server's side
+	//============================================================================
+	// The player's account.
+	public static ServerState.Account Me(Player p)
+	{
+		lock (p.Server.State) return p.Server.State.FindByUuid(Memory.Instance.uuid);
+	}
+
+	public static string Post(Player p, string call, string form)
+	{
+		using (HttpClient http = new HttpClient())
+			return http.PostAsync(p.Server.BaseUrl + "game/" + call, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	// A call of the game server made by that account.
+	public static string As(Player p, ServerState.Account a, string call, string form)
+	{
+		return Post(p, call, "user_key=" + a.UserKey + "&uuid=" + a.Uuid + "&" + form);
+	}
+
+	// A second guest account, made as the title's guest start makes one; with befriend, also the player's friend.
+	public static ServerState.Account Other(Player p, string nick, bool befriend = false)
+	{
+		Post(p, "ajax_CreateAccount.aspx", "type=0&nick=" + nick);
+		ServerState.Account other;
+		lock (p.Server.State) other = p.Server.State.FindByNick(nick);
+		if (befriend) Befriend(p, other);
+		return other;
+	}
+
+	// other asks, the player's account accepts.
+	public static void Befriend(Player p, ServerState.Account other)
+	{
+		As(p, other, "ajax_RequestFriend.aspx", "uuid_receiver=" + Me(p).UserKey);
+		As(p, Me(p), "ajax_ConfirmFriendRequest.aspx", "UUID_Friend=" + other.UserKey + "&Confirm=YES");
+	}
+
+	// How often the game called the server's page.
+	public static int Calls(Player p, string call)
+	{
+		lock (p.Server.State) return p.Server.State.RequestLog.Count(c => c == call);
 	}
 }

@@ -6,11 +6,6 @@ using Xunit;
 // Jobs 45-52: the menu panel, coupon, settings, password, account deletion, help, linking, game services.
 public class MenuTests
 {
-	static ServerState.Account Me(Player p)
-	{
-		return p.Server.State.FindByUuid(Memory.Instance.uuid);
-	}
-
 	// The bottom bar's menu button, with the panel's mail check answered.
 	static GameObject OpenMenu(Player p)
 	{
@@ -28,11 +23,6 @@ public class MenuTests
 		Transform t = menu.transform.Find("MenuGrid/" + entry) ?? menu.transform.Find(entry);
 		Kit.Press(p, t.gameObject, "OnClick");
 		p.Wait(0.3f);
-	}
-
-	static string Text(GameObject window, string path)
-	{
-		return window.transform.Find(path).GetComponent<UILabel>().text;
 	}
 
 	// The input window: the text typed, then its confirm button.
@@ -58,12 +48,12 @@ public class MenuTests
 		using (Player p = Kit.EnterMain())
 		{
 			lock (p.Server.State)
-				Me(p).Mails.Add(new ServerState.MailItem { Key = 90, Title = "gift", ItemType = 1, ItemId = 1, ItemCount = 10 });
+				Kit.Me(p).Mails.Add(new ServerState.MailItem { Key = 90, Title = "gift", ItemType = 1, ItemId = 1, ItemCount = 10 });
 			GameObject menu = OpenMenu(p);
 			Assert.Equal("1", menu.transform.Find("MenuGrid/Menu_mail/badge/count").GetComponent<tk2dTextMesh>().text);
 			Assert.True(menu.transform.Find("MenuGrid/Menu_mail/badge").gameObject.activeSelf);
-			Assert.Equal(Kit.T(310), Text(Kit.Last("Notification_Win"), "label_text"));
-			Assert.Equal(Kit.T(66), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+			Assert.Equal(Kit.T(310), Kit.Text(Kit.Last("Notification_Win"), "label_text"));
+			Assert.Equal(Kit.T(66), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
 
 			sceneControl sc = GameObject.Find("sceneControl").GetComponent<sceneControl>();
 			var routes = new[] {
@@ -96,13 +86,13 @@ public class MenuTests
 			foreach (var (code, text) in new[] { ("GIFT", 298), ("GIFT", 303), ("", 300), ("NOPE", 299), ("ONCE", 301), ("OLD", 302) })
 			{
 				Tap(p, menu, "Menu_Coupon");
-				Assert.Equal(Kit.T(296), Text(Kit.Last("panel_inputwin"), "Label_Title"));
+				Assert.Equal(Kit.T(296), Kit.Text(Kit.Last("panel_inputwin"), "Label_Title"));
 				Input(p, code);
 				Assert.True(p.WaitUntil(() => Kit.AlertText(p) != null, 10f));
 				Assert.Equal(Kit.T(text), Kit.AlertText(p));
 				Kit.CloseAlert(p);
 			}
-			ServerState.MailItem mail = Me(p).Mails.Single();
+			ServerState.MailItem mail = Kit.Me(p).Mails.Single();
 			Assert.Equal((1, 2, 5, false), (mail.ItemType, mail.ItemId, mail.ItemCount, mail.Received));
 		}
 	}
@@ -136,20 +126,20 @@ public class MenuTests
 			Kit.Press(p, Kit.Last("panel_confirm"), "ConfirmNo");
 			Assert.False(Memory.Instance.VoicePlayState);
 			Kit.Press(p, config, "Config_VOICE_Confirm");
-			Assert.Equal(Kit.T(307), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(Kit.T(307), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			Assert.True(Memory.Instance.VoicePlayState && (bool)Storage.Load("VOICE_PLAY_STATE") && c.Toggle_VOICE.value);
 
 			bool push = Load.LoadBool("SET_PUSH");
 			Kit.Press(p, config, "Config_PUSH");
 			Assert.True(p.WaitUntil(() => Load.LoadBool("SET_PUSH") != push, 10f));
-			Assert.Equal(!push, Me(p).Push);
+			Assert.Equal(!push, Kit.Me(p).Push);
 			Kit.Press(p, config, "Config_PUSH");
 			Assert.True(p.WaitUntil(() => Load.LoadBool("SET_PUSH") == push, 10f));
-			Assert.Equal(push, Me(p).Push);
+			Assert.Equal(push, Kit.Me(p).Push);
 
 			// The server refuses (the account is gone): the alert, and the toggle takes no more presses.
-			lock (p.Server.State) Me(p).Deleted = true;
+			lock (p.Server.State) Kit.Me(p).Deleted = true;
 			Kit.Press(p, config, "Config_PUSH");
 			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(161), 10f));
 			Assert.False(c.Toggle_PUSH.enabled);
@@ -164,7 +154,7 @@ public class MenuTests
 		{
 			lock (p.Server.State)
 			{
-				ServerState.Account a = Me(p);
+				ServerState.Account a = Kit.Me(p);
 				a.Logins[2] = "gardener1";
 				a.PasswordHash = scr_PasswordEnc.GetEncPassword("oldpw");
 				a.Question = "First pet?";
@@ -174,11 +164,11 @@ public class MenuTests
 			Memory.Instance.Account = 2;
 			Memory.Instance.userid = "gardener1";
 			GameObject menu = OpenMenu(p);
-			Assert.Equal(Kit.T(343), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+			Assert.Equal(Kit.T(343), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
 			Tap(p, menu, "Menu_account");
 			Assert.True(p.WaitUntil(() => Kit.Last("Menu_ChangePass") != null, 10f));
 			GameObject win = Kit.Last("Menu_ChangePass");
-			Assert.Equal("First pet?", Text(win, "Question_Text"));
+			Assert.Equal("First pet?", Kit.Text(win, "Question_Text"));
 			tk2dBaseSprite icon = win.transform.Find("Icon_Check").GetComponent<tk2dBaseSprite>();
 
 			Action<string, int> refused = (method, text) => {
@@ -204,11 +194,11 @@ public class MenuTests
 			}
 			Kit.Type(p, win, "input_resetpw2", "newpw1!");
 			Kit.Press(p, win, "ResetPassword");
-			Assert.Equal(string.Format(Kit.T(344), "gardener1", 7), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(string.Format(Kit.T(344), "gardener1", 7), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(341), 10f));
 			Assert.Equal("close_win", Kit.State(win));
-			Assert.Equal(scr_PasswordEnc.GetEncPassword("newpw1!"), Me(p).PasswordHash);
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("newpw1!"), Kit.Me(p).PasswordHash);
 		}
 	}
 
@@ -217,10 +207,10 @@ public class MenuTests
 	{
 		using (Player p = Kit.EnterMain())
 		{
-			ServerState.Account me = Me(p);
+			ServerState.Account me = Kit.Me(p);
 			GameObject config = OpenConfig(p);
 			Kit.Press(p, config, "DeleteAccount");
-			Assert.Equal(Kit.T(252), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(Kit.T(252), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			Input(p, "0000");
 			Assert.Equal(Kit.T(293), Kit.AlertText(p));
@@ -229,7 +219,7 @@ public class MenuTests
 
 			Kit.Press(p, config, "DeleteAccount");
 			Kit.Confirm(p);
-			string shown = Text(Kit.Last("panel_inputwin"), "Label_Content");
+			string shown = Kit.Text(Kit.Last("panel_inputwin"), "Label_Content");
 			string code = shown.Substring(shown.Length - 4);
 			Assert.Equal(string.Format(Kit.T(253), code), shown);
 			Input(p, code);
@@ -250,15 +240,15 @@ public class MenuTests
 			Tap(p, menu, "Menu_help");
 			GameObject help = Kit.Last("Menu_Help");
 			Assert.Equal("show_win", Kit.State(help));
-			Assert.Equal(string.Format(Kit.T(162), 4), Text(help, "Obj_Title_Text"));
-			Assert.Equal("Harvesting", Text(help, "Obj_List_Grid/row_1/title"));
+			Assert.Equal(string.Format(Kit.T(162), 4), Kit.Text(help, "Obj_Title_Text"));
+			Assert.Equal("Harvesting", Kit.Text(help, "Obj_List_Grid/row_1/title"));
 			Assert.False(help.transform.Find("Obj_List_Grid/row_4").gameObject.activeSelf);
 
 			Kit.Press(p, help.transform.Find("Obj_List_Grid/row_1").gameObject, "ShowDetail");
-			Assert.Equal("Tap a ripe flower to get its mandrake.", Text(Kit.Last("panel_textwin"), "Label_Content"));
+			Assert.Equal("Tap a ripe flower to get its mandrake.", Kit.Text(Kit.Last("panel_textwin"), "Label_Content"));
 			Assert.False(help.transform.Find("Obj_List_Grid/row_1/new").gameObject.activeSelf);
 			Assert.True(help.transform.Find("Obj_List_Grid/row_0/new").gameObject.activeSelf);
-			Assert.Equal(string.Format(Kit.T(162), 3), Text(help, "Obj_Title_Text"));
+			Assert.Equal(string.Format(Kit.T(162), 3), Kit.Text(help, "Obj_Title_Text"));
 			Assert.Equal("3", menu.transform.Find("MenuGrid/Menu_help/badge/count").GetComponent<tk2dTextMesh>().text);
 			Kit.Press(p, Kit.Last("panel_textwin"), "CloseWin");
 
@@ -271,7 +261,7 @@ public class MenuTests
 			Assert.Equal(credits.height, (int)staff.transform.Find("Object_Text").GetComponent<BoxCollider>().size.y);
 
 			Kit.Press(p, help, "RevivalTutorial");
-			Assert.Equal(Kit.T(312), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(Kit.T(312), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "3_tutorial", 10f));
 		}
@@ -285,9 +275,9 @@ public class MenuTests
 			GameObject menu = OpenMenu(p);
 			Tap(p, menu, "Menu_account");
 			GameObject account = Kit.Last("Account_Main");
-			Assert.Equal(Kit.T(566), Text(account, "label_alert"));
+			Assert.Equal(Kit.T(566), Kit.Text(account, "label_alert"));
 			Kit.Press(p, account, "Login_Syderex");
-			Assert.Equal(Kit.T(205), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(Kit.T(205), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			GameObject create = Kit.Last("Account_CreateAccount");
 			Assert.Equal("show_win", Kit.State(create));
@@ -297,9 +287,9 @@ public class MenuTests
 			Kit.Confirm(p);
 			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(212), 10f));
 			Assert.Equal((2, "gardener1"), (Memory.Instance.Account, Memory.Instance.userid));
-			Assert.Equal(Kit.T(343), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
-			Assert.Equal("gardener1", Me(p).Logins[2]);
-			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Me(p).AnswerHash);
+			Assert.Equal(Kit.T(343), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+			Assert.Equal("gardener1", Kit.Me(p).Logins[2]);
+			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Kit.Me(p).AnswerHash);
 			Kit.CloseAlert(p);
 
 			GameObject config = OpenConfig(p);
@@ -321,12 +311,12 @@ public class MenuTests
 			GameObject menu = OpenMenu(p);
 			Tap(p, menu, "Menu_account");
 			Kit.Press(p, Kit.Last("Account_Main"), route);
-			Assert.Equal(Kit.T(ask), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Assert.Equal(Kit.T(ask), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(done), 10f));
 			Assert.Equal(type, Memory.Instance.Account);
-			Assert.True(Me(p).Logins.ContainsKey(type));
-			Assert.Equal(Kit.T(216), Text(menu, "MenuGrid/Menu_account/Menu_Label"));
+			Assert.True(Kit.Me(p).Logins.ContainsKey(type));
+			Assert.Equal(Kit.T(216), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
 		}
 	}
 

@@ -6,11 +6,6 @@ using Xunit;
 // the share-link reward and the Dorong ad reward, from the Player's start.
 public class ShopTests
 {
-	static ServerState.Account Me(Player p)
-	{
-		lock (p.Server.State) return p.Server.State.Accounts.Values.Single(x => x.Uuid == Memory.Instance.uuid);
-	}
-
 	static string Top(string label)
 	{
 		return GameObject.Find("main_top/" + label).GetComponent<tk2dTextMesh>().text;
@@ -41,17 +36,17 @@ public class ShopTests
 			Transform item = store.transform.Find("ItemListGrid/item0");
 			Assert.Equal("10", item.Find("get_count").GetComponent<tk2dTextMesh>().text);
 			Assert.False(store.transform.Find("ItemListGrid/item2").gameObject.activeSelf);
-			int stars = Me(p).Star;
+			int stars = Kit.Me(p).Star;
 
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(114), Kit.AlertText(p));
-			Assert.Equal(stars, Me(p).Star);
+			Assert.Equal(stars, Kit.Me(p).Star);
 			Kit.CloseAlert(p);
 
 			IAP_Manager.StandIn_NextPurchasePaid = true;
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(111), Kit.AlertText(p));
-			Assert.Equal(stars + 10, Me(p).Star);
+			Assert.Equal(stars + 10, Kit.Me(p).Star);
 			Assert.Equal((stars + 10).ToString(), Top("label_stars"));
 			Assert.Equal("4_main", Engine.ActiveSceneName);
 		}
@@ -60,7 +55,7 @@ public class ShopTests
 	// Balances on both sides, as a player who earned them would have.
 	static void Give(Player p, int money, int star)
 	{
-		ServerState.Account a = Me(p);
+		ServerState.Account a = Kit.Me(p);
 		lock (p.Server.State) { a.Money = money; a.Star = star; }
 		msystem.ChangeUserData(1, money);
 		msystem.ChangeUserData(2, star);
@@ -87,8 +82,8 @@ public class ShopTests
 			store = OpenStore(p, "OpenStoreCoin");
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(111), Kit.AlertText(p));
-			Assert.Equal(1000, Me(p).Money);
-			Assert.Equal(5, Me(p).Star);
+			Assert.Equal(1000, Kit.Me(p).Money);
+			Assert.Equal(5, Kit.Me(p).Star);
 			Assert.Equal("1000", Top("label_coins"));
 		}
 	}
@@ -105,9 +100,9 @@ public class ShopTests
 			Kit.Press(p, store.transform.Find("Categori_Group/Button_2").gameObject, "OnClick");
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(111), Kit.AlertText(p));
-			Assert.Equal(7, Me(p).Star);
+			Assert.Equal(7, Kit.Me(p).Star);
 			Assert.Equal((cans + 5).ToString(), store.transform.Find("Object_Water_Count").GetComponent<UILabel>().text);
-			lock (p.Server.State) Assert.Equal(cans + 5, Me(p).Inventory[Memory.Instance.WateringPotSlotID]);
+			lock (p.Server.State) Assert.Equal(cans + 5, Kit.Me(p).Inventory[Memory.Instance.WateringPotSlotID]);
 		}
 	}
 
@@ -118,7 +113,7 @@ public class ShopTests
 		using (Player p = Kit.EnterMain("shopper"))
 		{
 			GameObject store = OpenStore(p, "OpenStoreStar");
-			lock (p.Server.State) Me(p).Banned = true;
+			lock (p.Server.State) Kit.Me(p).Banned = true;
 			IAP_Manager.StandIn_NextPurchasePaid = true;
 			Buy(p, store, 1);
 			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
@@ -142,7 +137,7 @@ public class ShopTests
 	// The friend screen's menu button (Button_5 Moonbangoo, Button_6 share link) and the window it opens.
 	static GameObject FromFriendMenu(Player p, string button, string window)
 	{
-		lock (p.Server.State) Me(p).RecommendDone = true;
+		lock (p.Server.State) Kit.Me(p).RecommendDone = true;
 		p.Wait(1f);
 		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu5"));
 		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_List")) == "show_win", 20f), "no friend screen");
@@ -166,8 +161,8 @@ public class ShopTests
 			Kit.Press(p, Kit.Last("panel_confirm_money"), "ConfirmYes");
 			Assert.True(p.WaitUntil(() => Kit.State(shop) == "show_result", 10f));
 			int badge;
-			lock (p.Server.State) badge = Me(p).Badges.Single();
-			Assert.Equal(70, Me(p).Star);
+			lock (p.Server.State) badge = Kit.Me(p).Badges.Single();
+			Assert.Equal(70, Kit.Me(p).Star);
 			Assert.Equal("70", Top("label_stars"));
 			Assert.Equal("1/6", shop.transform.Find("panel_BadgeItem/lbl_BadgeItemCount").GetComponent<tk2dTextMesh>().text);
 			Assert.True(shop.transform.Find("panel_BadgeItem/obj_HaveListPanel/grid_BadgeItemList/" + badge).gameObject.activeSelf);
@@ -177,8 +172,8 @@ public class ShopTests
 			Kit.Press(p, slot.transform.Find("buyButton").gameObject, "OnClick");
 			Kit.Press(p, Kit.Last("panel_confirm_money"), "ConfirmYes");
 			Assert.True(p.WaitUntil(() => !slot.transform.Find("buyButton").gameObject.activeSelf, 10f));
-			lock (p.Server.State) Assert.Contains(1001, Me(p).Badges);
-			Assert.Equal(65, Me(p).Star);
+			lock (p.Server.State) Assert.Contains(1001, Kit.Me(p).Badges);
+			Assert.Equal(65, Kit.Me(p).Star);
 			Assert.Equal("65", Top("label_stars"));
 		}
 	}
@@ -189,7 +184,7 @@ public class ShopTests
 	{
 		using (Player p = Kit.EnterMain("shopper"))
 		{
-			lock (p.Server.State) Me(p).Badges.Add(1);
+			lock (p.Server.State) Kit.Me(p).Badges.Add(1);
 			msystem.SaveEquipInven("1");
 			Assert.Equal(100, Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge));
 			GameObject shop = FromFriendMenu(p, "Button_5", "Shop_Moonbangoo");
@@ -197,7 +192,7 @@ public class ShopTests
 			Kit.Press(p, shop.transform.Find("panel_BadgeItem/obj_HaveListPanel/grid_BadgeItemList/1/apply").gameObject, "OnClick");
 			Assert.Equal(Kit.T(531), Kit.AlertText(p));
 			Assert.Equal("close_win", Kit.State(shop));
-			lock (p.Server.State) Assert.Equal("1", Me(p).BadgeSlot1);
+			lock (p.Server.State) Assert.Equal("1", Kit.Me(p).BadgeSlot1);
 			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
 			// Badge 1: harvest coins +10% (the game's float percent floors 100 * 0.0999.. to 9).
 			Assert.InRange(Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge), 109, 110);
@@ -207,7 +202,7 @@ public class ShopTests
 			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_badge"));
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_ChangeBadge")) == "show_win", 20f));
 			Assert.Equal("", p.Send("Friend_ChangeBadge(Clone)", "ResetItem"));
-			Assert.True(p.WaitUntil(() => Me(p).BadgeSlot1 == "0", 10f));
+			Assert.True(p.WaitUntil(() => Kit.Me(p).BadgeSlot1 == "0", 10f));
 			Assert.True(p.WaitUntil(() => Memory.Instance.user_Equip_slot_1_badge == "0", 10f));
 			Assert.Equal(100, Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge));
 		}
@@ -220,13 +215,13 @@ public class ShopTests
 		using (Player p = Kit.EnterMain("shopper"))
 		{
 			Give(p, 0, 0);
-			lock (p.Server.State) Me(p).Recommended = 2;
+			lock (p.Server.State) Kit.Me(p).Recommended = 2;
 			GameObject share = FromFriendMenu(p, "Button_6", "Share_Url");
 			Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
-			Assert.True(p.WaitUntil(() => Me(p).Money == 100, 10f));
+			Assert.True(p.WaitUntil(() => Kit.Me(p).Money == 100, 10f));
 			Assert.Equal("100", Top("label_coins"));
 			Assert.Equal("show_win", Kit.State(Kit.Last("NewFind_Mandrake")));
-			lock (p.Server.State) Assert.Equal(1, Me(p).Recommended);
+			lock (p.Server.State) Assert.Equal(1, Kit.Me(p).Recommended);
 		}
 	}
 
@@ -244,7 +239,7 @@ public class ShopTests
 
 			Kit.Press(p, info.transform.Find("m_btn_ShowAds").gameObject, "OnClick");
 			Assert.True(p.WaitUntil(() => Kit.Last("NewFind_Mandrake") != null, 10f));
-			ServerState.Account a = Me(p);
+			ServerState.Account a = Kit.Me(p);
 			lock (p.Server.State)
 			{
 				Assert.Equal(1, a.UnityAdsPlays);

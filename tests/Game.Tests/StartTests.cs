@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,16 +7,6 @@ using Xunit;
 // Jobs 1-4: the logo, the version gate, the bundle update and the notices, from the Player's start.
 public class StartTests
 {
-	static GameObject Clone(string name)
-	{
-		return Engine.RootObjects.LastOrDefault(o => o.name == name + "(Clone)");
-	}
-
-	static string Label(GameObject panel, string child)
-	{
-		return panel.transform.Find(child).GetComponent<UILabel>().text;
-	}
-
 	[Fact]
 	public void Launch_FadesTheLogoAndLoadsTheUpdateScene()
 	{
@@ -40,8 +29,8 @@ public class StartTests
 		{
 			player.Server.State.ServerValue = "2";
 			player.Start();
-			Assert.True(player.WaitUntil(() => Clone("panel_serverstate") != null, 15f));
-			PlayMakerFSM fsm = Clone("panel_serverstate").GetComponent<PlayMakerFSM>();
+			Assert.True(player.WaitUntil(() => Kit.Last("panel_serverstate") != null, 15f));
+			PlayMakerFSM fsm = Kit.Last("panel_serverstate").GetComponent<PlayMakerFSM>();
 			Assert.True(player.WaitUntil(() => fsm.ActiveStateName == "show_win", 5f));
 			Assert.Null(GameObject.Find("TitlePanel"));
 			player.Send("panel_serverstate(Clone)", "CloseWin");
@@ -56,8 +45,8 @@ public class StartTests
 		{
 			player.Server.State.ListedAppVersions.Clear();
 			player.Start();
-			Assert.True(player.WaitUntil(() => Clone("panel_alert") != null, 15f));
-			Assert.Equal(msystem.TextLoad(611), Label(Clone("panel_alert"), "Label_Content"));
+			Assert.True(player.WaitUntil(() => Kit.Last("panel_alert") != null, 15f));
+			Assert.Equal(msystem.TextLoad(611), Kit.Text(Kit.Last("panel_alert"), "Label_Content"));
 			player.Send("panel_alert(Clone)", "CloseWin");
 			Assert.Contains(msystem.SettingLoad("store_link"), Engine.OpenedUrls);
 			Assert.Null(GameObject.Find("TitlePanel"));
@@ -71,8 +60,8 @@ public class StartTests
 		{
 			player.Server.State.FailingBundles.Add("icon_mix.unity3d");
 			player.Start();
-			Assert.True(player.WaitUntil(() => Clone("panel_alert") != null, 15f));
-			Assert.Equal(msystem.TextLoad(612), Label(Clone("panel_alert"), "Label_Content"));
+			Assert.True(player.WaitUntil(() => Kit.Last("panel_alert") != null, 15f));
+			Assert.Equal(msystem.TextLoad(612), Kit.Text(Kit.Last("panel_alert"), "Label_Content"));
 
 			player.Server.State.FailingBundles.Clear();
 			player.Send("panel_alert(Clone)", "CloseWin");
@@ -91,7 +80,7 @@ public class StartTests
 		{
 			player.Server.State.Notices[0].Link = "https://example.invalid/event";
 			player.Start();
-			Assert.True(player.WaitUntil(() => Clone("panel_notice") != null && Clone("panel_notice").GetComponent<PlayMakerFSM>().ActiveStateName == "show_win", 20f));
+			Assert.True(player.WaitUntil(() => Kit.Last("panel_notice") != null && Kit.Last("panel_notice").GetComponent<PlayMakerFSM>().ActiveStateName == "show_win", 20f));
 			player.Send("panel_notice(Clone)", "LinkNoticeBtn");
 			Assert.Contains("https://example.invalid/event", Engine.OpenedUrls);
 			player.Send("panel_notice(Clone)", "notToday");
@@ -102,7 +91,7 @@ public class StartTests
 			player.Start();
 			Assert.True(player.WaitUntil(() => GameObject.Find("TitlePanel") != null, 20f));
 			player.Wait(1f);
-			Assert.Null(Clone("panel_notice"));
+			Assert.Null(Kit.Last("panel_notice"));
 		}
 	}
 }

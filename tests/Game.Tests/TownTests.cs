@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,55 +5,10 @@ using Xunit;
 // Jobs 63-67 (and the town characters of job 27): the town, its editor, and combining in 4_main.
 public class TownTests
 {
-	// 4_main with an account that finished the tutorial and holds the given records.
-	static Player Enter(Action<ServerState.Account> records)
-	{
-		GameServer server = GameServer.Start();
-		string data = Path.Combine(Path.GetTempPath(), "town-" + Guid.NewGuid().ToString("N"));
-		string uuid;
-		using (Player first = new Player(server.BaseUrl, RuntimePlatform.Android, data))
-		{
-			Kit.NewGuest(first, "mayor");
-			uuid = Memory.Instance.uuid;
-			Kit.FinishTutorial(server, uuid);
-		}
-		lock (server.State) records(Account(server, uuid));
-		Player p = new Player(server, data);
-		Kit.ToTitle(p);
-		Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
-		Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "4_main", 30f), "no main scene");
-		// Menu_Bottom finds the camera in its Start.
-		p.Wait(1f);
-		return p;
-	}
-
-	static ServerState.Account Account(GameServer server, string uuid = null)
-	{
-		return server.State.Accounts.Values.Single(a => a.Uuid == (uuid ?? Memory.Instance.uuid));
-	}
-
-	static GameObject Opened(Player p, string name, string state = "show_win")
-	{
-		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last(name)) == state, 10f), name + " not " + state + "\n" + p.Show());
-		return Kit.Last(name);
-	}
-
-	static string Text(GameObject go, string path)
-	{
-		Transform t = go.transform.Find(path);
-		UILabel label = t.GetComponent<UILabel>();
-		return label != null ? label.text : t.GetComponent<tk2dTextMesh>().text;
-	}
-
-	static void Tap(Player p, GameObject button)
-	{
-		Kit.Press(p, button, "OnClick");
-	}
-
 	static GameObject OpenTown(Player p)
 	{
 		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu4"));
-		return Opened(p, "House_Panel");
+		return Kit.Opened(p, "House_Panel");
 	}
 
 	//============================================================================
@@ -65,14 +18,14 @@ public class TownTests
 	public void Town_ShowsHousesOfOwnedGroupsAndTheirInfo()
 	{
 		// Mandrakes 1 and 2 of group 1, 4 of group 2; mix mandrake 1.
-		using (Player p = Enter(a => { a.BookNormal.AddRange(new[] { 0, 1, 1, 0, 1 }); a.BookMix.AddRange(new[] { 0, 1 }); }))
+		using (Player p = Kit.EnterMain("mayor", a => { a.BookNormal.AddRange(new[] { 0, 1, 1, 0, 1 }); a.BookMix.AddRange(new[] { 0, 1 }); }, 1f))
 		{
 			GameObject town = OpenTown(p);
 			Transform build = town.transform.Find("obj_build");
-			Assert.Equal(string.Format(Kit.T(446), 2), Text(town, "lbl_set_house_count"));
-			Assert.Equal("Group 1", Text(build.GetChild(0).gameObject, "sign/Label_group"));
-			Assert.Equal("Mandrake 1\nMandrake 2\n" + string.Format(Kit.T(226), "3") + "\n", Text(build.GetChild(0).gameObject, "sign/Label_names").Replace("\r", ""));
-			Assert.Equal("Group 2", Text(build.GetChild(1).gameObject, "sign/Label_group"));
+			Assert.Equal(string.Format(Kit.T(446), 2), Kit.Text(town, "lbl_set_house_count"));
+			Assert.Equal("Group 1", Kit.Text(build.GetChild(0).gameObject, "sign/Label_group"));
+			Assert.Equal("Mandrake 1\nMandrake 2\n" + string.Format(Kit.T(226), "3") + "\n", Kit.Text(build.GetChild(0).gameObject, "sign/Label_names").Replace("\r", ""));
+			Assert.Equal("Group 2", Kit.Text(build.GetChild(1).gameObject, "sign/Label_group"));
 			Assert.False(build.GetChild(2).gameObject.activeSelf);
 			Assert.True(build.Find("EditMenu").gameObject.activeSelf);
 
@@ -81,26 +34,26 @@ public class TownTests
 			Assert.Equal("4", charas.GetChild(2).GetComponent<House_Chara>().mandrake_id);
 			Assert.Equal("set_action", Kit.State(charas.GetChild(0).gameObject));
 			Assert.False(charas.GetChild(3).gameObject.activeSelf);
-			Tap(p, charas.GetChild(0).gameObject);
+			Kit.Tap(p, charas.GetChild(0).gameObject);
 			Assert.Equal("touched_anime", Kit.State(charas.GetChild(0).gameObject));
 
 			// A house: its mandrakes (owned ones can be opened), focus on the house.
-			Tap(p, build.GetChild(0).gameObject);
-			GameObject info = Opened(p, "House_Info");
+			Kit.Tap(p, build.GetChild(0).gameObject);
+			GameObject info = Kit.Opened(p, "House_Info");
 			Assert.True(build.GetChild(0).Find("focus").gameObject.activeSelf);
-			Assert.Equal("Home of Mandrakes 1 to 3.", Text(info, "Object_titleTxt"));
+			Assert.Equal("Home of Mandrakes 1 to 3.", Kit.Text(info, "Object_titleTxt"));
 			Assert.True(info.transform.Find("Object_Mand_Grid/1").GetComponent<CollectionBook_Icon>().touched);
 			Assert.False(info.transform.Find("Object_Mand_Grid/3").GetComponent<CollectionBook_Icon>().touched);
 			Kit.Press(p, info, "CloseWin");
 			Assert.False(build.GetChild(0).Find("focus").gameObject.activeSelf);
 
 			// The mix town from the menu: a block's mix mandrakes, one of two owned.
-			Tap(p, town.transform.Find("obj_Menu/Menu_Icon_4").gameObject);
-			GameObject mix = Opened(p, "House_Panel_Mix");
-			Tap(p, mix.transform.Find("obj_block/block_1").gameObject);
-			GameObject block = Opened(p, "House_Info_Mix");
-			Assert.Equal("Mix House", Text(block, "Object_titleTxt"));
-			Assert.Equal(string.Format(Kit.T(376), 1, 2), Text(block, "Object_CountTxt"));
+			Kit.Tap(p, town.transform.Find("obj_Menu/Menu_Icon_4").gameObject);
+			GameObject mix = Kit.Opened(p, "House_Panel_Mix");
+			Kit.Tap(p, mix.transform.Find("obj_block/block_1").gameObject);
+			GameObject block = Kit.Opened(p, "House_Info_Mix");
+			Assert.Equal("Mix House", Kit.Text(block, "Object_titleTxt"));
+			Assert.Equal(string.Format(Kit.T(376), 1, 2), Kit.Text(block, "Object_CountTxt"));
 		}
 	}
 	//============================================================================
@@ -114,15 +67,10 @@ public class TownTests
 
 	static GameObject OpenEditor(Player p, GameObject town)
 	{
-		Tap(p, town.transform.Find("obj_build/EditMenu").gameObject);
-		GameObject edit = Opened(p, "House_EditPanel");
+		Kit.Tap(p, town.transform.Find("obj_build/EditMenu").gameObject);
+		GameObject edit = Kit.Opened(p, "House_EditPanel");
 		p.Wait(0.1f);
 		return edit;
-	}
-
-	static void Press(Player p, GameObject win, string path)
-	{
-		Tap(p, win.transform.Find(path).gameObject);
 	}
 
 	static string[] Houses(GameObject town)
@@ -134,58 +82,58 @@ public class TownTests
 	[Fact]
 	public void TownEditor_AddsReordersSavesRemovesAndResets()
 	{
-		using (Player p = Enter(a => ServerState.Account.Inc(a.BookNormal, 1, 1)))
+		using (Player p = Kit.EnterMain("mayor", a => ServerState.Account.Inc(a.BookNormal, 1, 1), 1f))
 		{
 			// Fewer than 20 seeds: the editor stays shut.
-			Tap(p, OpenTown(p).transform.Find("obj_build/EditMenu").gameObject);
+			Kit.Tap(p, OpenTown(p).transform.Find("obj_build/EditMenu").gameObject);
 			Assert.Equal(string.Format(Kit.T(417), 1), Kit.AlertText(p));
 		}
-		using (Player p = Enter(TwentyGroups))
+		using (Player p = Kit.EnterMain("mayor", TwentyGroups, 1f))
 		{
 			GameObject town = OpenTown(p);
 			Assert.Equal(20, Houses(town).Length);
 			GameObject edit = OpenEditor(p, town);
-			Assert.Equal(string.Format(Kit.T(428), 20), Text(edit, "Label_Subtitle_Seed"));
+			Assert.Equal(string.Format(Kit.T(428), 20), Kit.Text(edit, "Label_Subtitle_Seed"));
 			Assert.True(edit.transform.Find("HouseListText").gameObject.activeSelf);
 
 			// Seeds 1, 2, 3, 5, 6 in; a seed in the list is greyed out.
 			foreach (string seed in new[] { "1", "2", "3", "5", "6" })
 			{
-				Press(p, edit, "SeedList/List/" + seed + "/button");
-				Press(p, edit, "Button_House_In");
+				Kit.Tap(p, edit, "SeedList/List/" + seed + "/button");
+				Kit.Tap(p, edit, "Button_House_In");
 			}
 			Assert.True(edit.transform.Find("SeedList/List/1/disable").gameObject.activeSelf);
-			Assert.Equal(string.Format(Kit.T(429), 5), Text(edit, "Label_Subtitle_House"));
-			Assert.Equal("Seed 2", Text(edit, "GridSetHouse/1/seed_name"));
+			Assert.Equal(string.Format(Kit.T(429), 5), Kit.Text(edit, "Label_Subtitle_House"));
+			Assert.Equal("Seed 2", Kit.Text(edit, "GridSetHouse/1/seed_name"));
 
 			// The second house moves up; saved, the town shows the five in that order.
-			Press(p, edit, "GridSetHouse/1/button");
-			Press(p, edit, "Button_House_Up");
-			Press(p, edit, "Button_Save");
+			Kit.Tap(p, edit, "GridSetHouse/1/button");
+			Kit.Tap(p, edit, "Button_House_Up");
+			Kit.Tap(p, edit, "Button_Save");
 			Assert.Equal(Kit.T(422), Kit.AlertText(p));
 			Kit.CloseAlert(p);
-			town = Opened(p, "House_Panel");
+			town = Kit.Opened(p, "House_Panel");
 			Assert.Equal(new[] { "2", "1", "3", "5", "6" }, Houses(town));
 			Assert.Equal("2,1,3,5,6", string.Join(",", Load.LoadStringArray("HOUSELIST")));
 
 			// One out leaves four: not saved.
 			edit = OpenEditor(p, town);
-			Press(p, edit, "GridSetHouse/4/button");
-			Press(p, edit, "Button_House_Out");
-			Press(p, edit, "Button_Save");
+			Kit.Tap(p, edit, "GridSetHouse/4/button");
+			Kit.Tap(p, edit, "Button_House_Out");
+			Kit.Tap(p, edit, "Button_Save");
 			Assert.Equal(Kit.T(427), Kit.AlertText(p));
 			Kit.CloseAlert(p);
 
 			// All out: saving asks to reset, and the town goes back to every owned group.
 			for (int i = 3; i >= 0; i--)
 			{
-				Press(p, edit, "GridSetHouse/" + i + "/button");
-				Press(p, edit, "Button_House_Out");
+				Kit.Tap(p, edit, "GridSetHouse/" + i + "/button");
+				Kit.Tap(p, edit, "Button_House_Out");
 			}
-			Press(p, edit, "Button_Save");
-			Assert.Equal(Kit.T(426), Text(Kit.Last("panel_confirm"), "Label_Content"));
+			Kit.Tap(p, edit, "Button_Save");
+			Assert.Equal(Kit.T(426), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
-			town = Opened(p, "House_Panel");
+			town = Kit.Opened(p, "House_Panel");
 			Assert.Null(Load.LoadStringArray("HOUSELIST"));
 			Assert.Equal(20, Houses(town).Length);
 		}
@@ -196,7 +144,7 @@ public class TownTests
 	static GameObject OpenCombine(Player p)
 	{
 		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu2"));
-		return Opened(p, "Combine_Main");
+		return Kit.Opened(p, "Combine_Main");
 	}
 
 	// Yes on the newest price confirm window.
@@ -204,17 +152,17 @@ public class TownTests
 	{
 		GameObject confirm = Kit.Last("panel_confirm_money");
 		Assert.Equal("show_win", Kit.State(confirm));
-		Assert.Equal(caption, Text(confirm, "Label_Content"));
+		Assert.Equal(caption, Kit.Text(confirm, "Label_Content"));
 		Kit.Press(p, confirm, "ConfirmYes");
 	}
 
 	// The draw plays its wait effect; at its end the find window and the hub come up again.
 	static void EndGacha(Player p)
 	{
-		GameObject fx = Opened(p, "Fx_GachaWait");
+		GameObject fx = Kit.Opened(p, "Fx_GachaWait");
 		Kit.Press(p, fx, "EndPlayEffect");
-		Opened(p, "NewFind_Mandrake");
-		Opened(p, "Combine_Main");
+		Kit.Opened(p, "NewFind_Mandrake");
+		Kit.Opened(p, "Combine_Main");
 	}
 
 	static int Mate(int id)
@@ -226,51 +174,51 @@ public class TownTests
 	public void Combine_UnlocksAndDrawsMaterialsFreePaidAndByTicket()
 	{
 		// Three illustrations (their expeditions done), coins, stars and a bronze ticket.
-		using (Player p = Enter(a => {
+		using (Player p = Kit.EnterMain("mayor", a => {
 			foreach (int e in new[] { 1, 4, 5 }) ServerState.Account.Inc(a.Explored, e, 1);
 			a.Money = 1500; a.Star = 20; ServerState.Account.Inc(a.Inventory, 141, 1);
-		}))
+		}, 1f))
 		{
 			GameObject hub = OpenCombine(p);
 			Assert.True(hub.transform.Find("Panel_Unlock/Btn_OpenBtn").gameObject.activeSelf);
-			Assert.Equal("1000", Text(hub, "Panel_Unlock/Btn_OpenBtn/Open_Price_Value"));
+			Assert.Equal("1000", Kit.Text(hub, "Panel_Unlock/Btn_OpenBtn/Open_Price_Value"));
 			Assert.False(hub.transform.Find("Panel_Main").gameObject.activeSelf);
 
 			// Unlock for 1000 coins: cool-time 4 opens.
-			Press(p, hub, "Panel_Unlock/Btn_OpenBtn");
+			Kit.Tap(p, hub, "Panel_Unlock/Btn_OpenBtn");
 			ConfirmPrice(p, Kit.T(353));
 			Assert.Equal(Kit.T(354), Kit.AlertText(p));
 			Kit.CloseAlert(p);
-			hub = Opened(p, "Combine_Main");
+			hub = Kit.Opened(p, "Combine_Main");
 			Assert.True(hub.transform.Find("Panel_Main").gameObject.activeSelf);
-			Assert.Equal(Kit.T(358), Text(hub, "Panel_Main/Gacha_1/Label_gacha1_time"));
-			Assert.Equal("1", Text(hub, "Panel_Main/Ticket_B/Ticket_B_Icon/Ticket_B_Count"));
-			lock (p.Server.State) Assert.Equal(500, Account(p.Server).Money);
+			Assert.Equal(Kit.T(358), Kit.Text(hub, "Panel_Main/Gacha_1/Label_gacha1_time"));
+			Assert.Equal("1", Kit.Text(hub, "Panel_Main/Ticket_B/Ticket_B_Icon/Ticket_B_Count"));
+			lock (p.Server.State) Assert.Equal(500, Kit.Me(p).Money);
 
 			// Free draw: a material, and the cool-time runs.
-			Press(p, hub, "Panel_Main/Gacha_1");
+			Kit.Tap(p, hub, "Panel_Main/Gacha_1");
 			ConfirmPrice(p, Kit.T(360));
 			EndGacha(p);
 			int drawn = Mate(1) + Mate(2) + Mate(3);
 			Assert.True(drawn >= 1);
 			hub = Kit.Last("Combine_Main");
-			Assert.Equal("100", Text(hub, "Panel_Main/Gacha_1/Price_Text"));
+			Assert.Equal("100", Kit.Text(hub, "Panel_Main/Gacha_1/Price_Text"));
 
 			// Paid draw for 100 coins while the cool-time runs.
-			Press(p, hub, "Panel_Main/Gacha_1");
+			Kit.Tap(p, hub, "Panel_Main/Gacha_1");
 			ConfirmPrice(p, Kit.T(361));
 			EndGacha(p);
 			Assert.Equal(400, msystem.LoadUserData()[1]);
 			Assert.True(Mate(1) + Mate(2) + Mate(3) > drawn);
 
 			// Ticket draw: the ticket is used up.
-			Press(p, Kit.Last("Combine_Main"), "Panel_Main/Ticket_B");
+			Kit.Tap(p, Kit.Last("Combine_Main"), "Panel_Main/Ticket_B");
 			Kit.Confirm(p);
 			EndGacha(p);
 			Assert.Equal(0, msystem.GetItemHaveCount(141));
 			lock (p.Server.State)
 			{
-				ServerState.Account a = Account(p.Server);
+				ServerState.Account a = Kit.Me(p);
 				Assert.Equal(0, ServerState.Account.Get(a.Inventory, 141));
 				Assert.Equal(Enumerable.Range(0, 7).Sum(Mate), a.Materials.Sum());
 			}
@@ -288,44 +236,44 @@ public class TownTests
 	public void Combine_ListsRecipesByTabAndCombinesAMixMandrake()
 	{
 		// Combining open; mandrake 1 and the materials of recipe 1 (3 leaves, 2 flowers, 500 coins).
-		using (Player p = Enter(a => {
+		using (Player p = Kit.EnterMain("mayor", a => {
 			a.SetCoolTime(4, 0, 0); ServerState.Account.Inc(a.BookNormal, 1, 1);
 			ServerState.Account.Inc(a.Materials, 1, 3); ServerState.Account.Inc(a.Materials, 2, 2); a.Money = 700;
-		}))
+		}, 1f))
 		{
 			GameObject hub = OpenCombine(p);
-			Assert.Equal(string.Format(Kit.T(376), 0, 2), Text(hub, "List_Count"));
+			Assert.Equal(string.Format(Kit.T(376), 0, 2), Kit.Text(hub, "List_Count"));
 			Transform ready = RecipeSlot(hub, 0), locked = RecipeSlot(hub, 1);
 			Assert.Equal("UI_mate_icon_2", ready.Find("state/icon").GetComponent<LocalizingImage>().ImageName);
 			Assert.False(locked.Find("state").gameObject.activeSelf);
 			Assert.False(RecipeSlot(hub, 2).gameObject.activeSelf);
 
 			// The event tab has none; back to the mix tab.
-			Press(p, hub, "CategoriMenu/Button_event");
+			Kit.Tap(p, hub, "CategoriMenu/Button_event");
 			Assert.False(RecipeSlot(hub, 0).gameObject.activeSelf);
-			Press(p, hub, "CategoriMenu/Button_mix");
+			Kit.Tap(p, hub, "CategoriMenu/Button_mix");
 
 			// A recipe whose mandrake is missing only tells what it needs.
-			Tap(p, locked.gameObject);
+			Kit.Tap(p, locked.gameObject);
 			Assert.Equal("Needs Rare Mandrake 2.\nMakes Mix Mandrake 2.", Kit.AlertText(p).Replace("\r", ""));
 			Kit.CloseAlert(p);
 
-			Tap(p, ready.gameObject);
-			GameObject info = Opened(p, "Combine_Info");
-			Assert.Equal("Mix Title 1 Mix Mandrake 1", Text(info, "Result_Mand_name"));
-			Assert.Equal("3 / 3", Text(info, "Slot_Mate1/need_cnt"));
-			Assert.Equal("Flower", Text(info, "Slot_Mate2/need_item_name"));
+			Kit.Tap(p, ready.gameObject);
+			GameObject info = Kit.Opened(p, "Combine_Info");
+			Assert.Equal("Mix Title 1 Mix Mandrake 1", Kit.Text(info, "Result_Mand_name"));
+			Assert.Equal("3 / 3", Kit.Text(info, "Slot_Mate1/need_cnt"));
+			Assert.Equal("Flower", Kit.Text(info, "Slot_Mate2/need_item_name"));
 			Assert.False(info.transform.Find("Slot_Mate3").gameObject.activeSelf);
-			Assert.Equal("500", Text(info, "Button_Combine/Price_Value"));
+			Assert.Equal("500", Kit.Text(info, "Button_Combine/Price_Value"));
 
-			Press(p, info, "Button_Combine");
-			Opened(p, "NewFind_Mandrake");
-			hub = Opened(p, "Combine_Main");
+			Kit.Tap(p, info, "Button_Combine");
+			Kit.Opened(p, "NewFind_Mandrake");
+			hub = Kit.Opened(p, "Combine_Main");
 			Assert.Equal(1, msystem.GetMandCount(2, 1));
 			Assert.Equal(0, Memory.Instance.MaterialData.Get(1) + Memory.Instance.MaterialData.Get(2));
-			Assert.Equal("200", Text(GameObject.Find("main_top"), "label_coins"));
+			Assert.Equal("200", Kit.Text(GameObject.Find("main_top"), "label_coins"));
 			Assert.True(RecipeSlot(hub, 0).GetComponent<combine_list_slot>().have_check);
-			lock (p.Server.State) Assert.Equal(1, ServerState.Account.Get(Account(p.Server).BookMix, 1));
+			lock (p.Server.State) Assert.Equal(1, ServerState.Account.Get(Kit.Me(p).BookMix, 1));
 		}
 	}
 	//============================================================================
@@ -334,63 +282,63 @@ public class TownTests
 	[Fact]
 	public void Materials_ShowCombineIntoAnotherAndSell()
 	{
-		using (Player p = Enter(a => {
+		using (Player p = Kit.EnterMain("mayor", a => {
 			a.SetCoolTime(4, 0, 0); a.Money = 100;
 			ServerState.Account.Inc(a.Materials, 1, 6); ServerState.Account.Inc(a.Materials, 2, 3);
-		}))
+		}, 1f))
 		{
-			Press(p, OpenCombine(p), "Panel_Main/Button_Inven");
-			GameObject inven = Opened(p, "Combine_Inven");
-			Assert.Equal("Leaf", Text(inven, "Object_Grid/slot0/title"));
-			Assert.Equal("6", Text(inven, "Object_Grid/slot0/count"));
-			Assert.Equal("3", Text(inven, "Object_Grid/slot1/count"));
+			Kit.Tap(p, OpenCombine(p), "Panel_Main/Button_Inven");
+			GameObject inven = Kit.Opened(p, "Combine_Inven");
+			Assert.Equal("Leaf", Kit.Text(inven, "Object_Grid/slot0/title"));
+			Assert.Equal("6", Kit.Text(inven, "Object_Grid/slot0/count"));
+			Assert.Equal("3", Kit.Text(inven, "Object_Grid/slot1/count"));
 
 			// Five leaves and 50 coins become another material (drawn by the game's odds).
-			Press(p, inven, "Object_Grid/slot0/Button_Combine");
-			GameObject combine = Opened(p, "Combine_Mate_Combine");
-			Assert.Equal("6 / 5", Text(combine, "Text_Have_Count"));
-			Assert.Equal("Flower chance: 10%", Text(combine, "Text_Info2"));
-			Press(p, combine, "Button_Combine");
-			Opened(p, "NewFind_Mandrake");
+			Kit.Tap(p, inven, "Object_Grid/slot0/Button_Combine");
+			GameObject combine = Kit.Opened(p, "Combine_Mate_Combine");
+			Assert.Equal("6 / 5", Kit.Text(combine, "Text_Have_Count"));
+			Assert.Equal("Flower chance: 10%", Kit.Text(combine, "Text_Info2"));
+			Kit.Tap(p, combine, "Button_Combine");
+			Kit.Opened(p, "NewFind_Mandrake");
 			Assert.Equal("close_win", Kit.State(combine));
 			Assert.Equal(1, Mate(1));
 			Assert.Equal(4, Mate(2) + Mate(3));
-			Assert.Equal("1", Text(inven, "Object_Grid/slot0/count"));
+			Assert.Equal("1", Kit.Text(inven, "Object_Grid/slot0/count"));
 			Assert.Equal(50, msystem.LoadUserData()[1]);
 
 			// Two flowers sold for 10 coins each (the count stops at what is held).
 			int flowers = Mate(2);
-			Press(p, inven, "Object_Grid/slot1/Button_Sell");
-			GameObject sell = Opened(p, "Combine_Mate_Sell");
-			for (int i = 0; i < flowers + 1; i++) Press(p, sell, "Button_Add");
-			Press(p, sell, "Button_Remove");
-			Assert.Equal((flowers - 1) + " / " + flowers, Text(sell, "Text_Have_Count"));
-			Assert.Equal(((flowers - 1) * 10).ToString(), Text(sell, "Button_Sell/Text_Price"));
-			Press(p, sell, "Button_Sell");
+			Kit.Tap(p, inven, "Object_Grid/slot1/Button_Sell");
+			GameObject sell = Kit.Opened(p, "Combine_Mate_Sell");
+			for (int i = 0; i < flowers + 1; i++) Kit.Tap(p, sell, "Button_Add");
+			Kit.Tap(p, sell, "Button_Remove");
+			Assert.Equal((flowers - 1) + " / " + flowers, Kit.Text(sell, "Text_Have_Count"));
+			Assert.Equal(((flowers - 1) * 10).ToString(), Kit.Text(sell, "Button_Sell/Text_Price"));
+			Kit.Tap(p, sell, "Button_Sell");
 			Assert.Equal(string.Format(Kit.T(373), flowers - 1), Kit.AlertText(p));
 			Assert.Equal(1, Mate(2));
-			Assert.Equal("1", Text(inven, "Object_Grid/slot1/count"));
-			Assert.Equal((50 + (flowers - 1) * 10).ToString(), Text(GameObject.Find("main_top"), "label_coins"));
+			Assert.Equal("1", Kit.Text(inven, "Object_Grid/slot1/count"));
+			Assert.Equal((50 + (flowers - 1) * 10).ToString(), Kit.Text(GameObject.Find("main_top"), "label_coins"));
 			lock (p.Server.State)
 			{
-				ServerState.Account a = Account(p.Server);
+				ServerState.Account a = Kit.Me(p);
 				Assert.Equal(1, ServerState.Account.Get(a.Materials, 2));
 				Assert.Equal(50 + (flowers - 1) * 10, a.Money);
 			}
 
 			// Closing the inventory goes back to the hub.
 			Kit.Press(p, inven, "CloseWin");
-			Opened(p, "Combine_Main");
+			Kit.Opened(p, "Combine_Main");
 		}
 	}
 	// A material at the holding limit stops every draw.
 	[Fact]
 	public void Combine_DrawRefusedAtTheHoldingLimit()
 	{
-		using (Player p = Enter(a => { a.SetCoolTime(4, 0, 0); ServerState.Account.Inc(a.Materials, 3, 99); }))
+		using (Player p = Kit.EnterMain("mayor", a => { a.SetCoolTime(4, 0, 0); ServerState.Account.Inc(a.Materials, 3, 99); }, 1f))
 		{
 			GameObject hub = OpenCombine(p);
-			Press(p, hub, "Panel_Main/Gacha_2");
+			Kit.Tap(p, hub, "Panel_Main/Gacha_2");
 			Assert.Equal(Kit.T(395), Kit.AlertText(p));
 			Assert.Null(Kit.Last("panel_confirm_money"));
 		}

@@ -150,11 +150,6 @@ namespace Facebook.Unity
 			if (onInitComplete != null) onInitComplete();
 		}
 
-		public static void ActivateApp()
-		{
-			Log("app activated");
-		}
-
 		// The user accepts: the token belongs to the local identity.
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{

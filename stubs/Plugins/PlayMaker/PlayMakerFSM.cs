@@ -19,18 +19,7 @@ public class PlayMakerFSM : MonoBehaviour
 
 	public FsmVariables FsmVariables { get { return Fsm.Variables; } }
 
-	public string FsmName
-	{
-		get { return fsm.Name; }
-		set { fsm.Name = value; }
-	}
-
 	public string ActiveStateName { get { return fsm.ActiveStateName; } }
-
-	public void SendEvent(string eventName)
-	{
-		Fsm.Event(eventName);
-	}
 }
 
 namespace HutongGames.PlayMaker
@@ -49,7 +38,6 @@ namespace HutongGames.PlayMaker
 		bool stopped;
 
 		public string ActiveStateName { get { return activeStateName; } }
-		public bool Finished { get { return stopped; } }
 
 		// An event moves the FSM to the state of that name. A stopped FSM takes no events.
 		public void Event(string fsmEventName)

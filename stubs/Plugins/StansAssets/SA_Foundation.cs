@@ -20,7 +20,6 @@ namespace SA.Foundation.Templates
 	public class SA_Result
 	{
 		public SA_Error Error { get; protected set; }
-		public bool HasError { get { return Error != null; } }
 		public bool IsSucceeded { get { return Error == null; } }
 		public bool IsFailed { get { return Error != null; } }
 

@@ -63,9 +63,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		}
 	}
 
-	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
-	public bool Playing { get { return playing; } }
-
 	// A clip the (placeholder) library lacks still plays by name, with no frames.
 	public void Play(string name)
 	{

@@ -94,14 +94,5 @@ namespace Syderex.OwlNGUIExtensions
 				}
 			}
 		}
-
-		/// <summary>
-		/// Scrolls so that row index is the first one shown (what dragging the list does).
-		/// </summary>
-		public void ScrollToIndex(int index)
-		{
-			FirstIndex = Mathf.Max(0, index);
-			RefreshListItems();
-		}
 	}
 }
