@@ -28,7 +28,6 @@ public static partial class Scenes
 	static partial void MainCollection(GameObject sceneControl);
 	static partial void MainExplore(GameObject sceneControl);
 	static partial void MainTown(GameObject sceneControl);
-	static partial void MainExtras(GameObject sceneControl);
 
 	// 4_main: the garden part builds the scene, then each part adds its panels.
 	static void MainParts()
@@ -42,7 +41,6 @@ public static partial class Scenes
 		MainCollection(sc);
 		MainExplore(sc);
 		MainTown(sc);
-		MainExtras(sc);
 	}
 
 	//============================================================================
@@ -161,6 +159,8 @@ public static partial class Scenes
 		LoadingTip(download, "1");
 		title_gamestart start = title.AddComponent<title_gamestart>();
 		start.nicknamePanel = Prefab("titl_nickname");
+		Button("btn_start", title, title, "Click_GameStart");
+		Button("btn_login", title, title, "Click_Login");
 		TitlePanels(title, main);
 
 		GameObject app = Obj("app_start");

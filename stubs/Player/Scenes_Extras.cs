@@ -24,14 +24,6 @@ public static partial class Scenes
 		Obj("ConsoleProRemoteServer").AddComponent<FlyingWormConsole3.ConsoleProRemoteServer>();
 	}
 
-	//============================================================================
-	// 4_main
-	//============================================================================
-	static partial void MainExtras(GameObject sceneControl)
-	{
-		EffectTimers(GameObject.Find("effectControl").GetComponent<effectControl>());
-	}
-
 	// The one-shot effects effectControl instantiates go away after their time; the pooled
 	// harvest dust only hides, to be shown again by the next harvest.
 	public static void EffectTimers(effectControl effects)

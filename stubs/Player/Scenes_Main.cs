@@ -82,6 +82,7 @@ public static partial class Scenes
 		effects.Fx_GachaWait = Prefab("Fx_GachaWait");
 		Fsm(effects.Fx_GachaWait);
 		effects.Fx_GachaWait.AddComponent<fx_gacha_wait>().handle = Child<tk2dSprite>(effects.Fx_GachaWait, "handle");
+		EffectTimers(effects);
 	}
 
 	//============================================================================
