@@ -1,13 +1,13 @@
 /// <summary>
-/// Receives purchase callbacks by method name and forwards each to a sibling component on this same
-/// GameObject, so Shop_Store_Main or app_start must sit here or GetComponent yields null.
+/// Receives purchase callbacks by method name; the paid receipt goes to IAP_Manager, the rest to a
+/// sibling component, so Shop_Store_Main or app_start must sit here or GetComponent yields null.
 /// </summary>
 [global::System.Serializable]
 public class PurchaseResult : global::UnityEngine.MonoBehaviour
 {
     public virtual void PurchasingEventHandler(object Data)
     {
-        GetComponent("Shop_Store_Main").SendMessage("EndIAP", Data);
+        IAP_Manager.PurchaseCompleted(Data.ToString());
     }
 
     public virtual void PurchasingCancelHandler(object Data)

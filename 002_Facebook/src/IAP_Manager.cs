@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// In-app purchase wrapper of the shop. The products and their prices come from the game server's
 /// shop list; a purchase goes to the store through script_TStore, which answers the store window
-/// (PurchaseResult → IAP_StoreListener / Shop_Store_Main). The store here is the billing stand-in:
+/// (PurchaseResult → PurchaseCompleted / Shop_Store_Main). The store here is the billing stand-in:
 /// it answers "cancelled" unless a test sets StandIn_NextPurchasePaid for its next purchase.
 /// </summary>
 public static class IAP_Manager

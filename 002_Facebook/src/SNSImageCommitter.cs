@@ -29,8 +29,6 @@ public class SNSImageCommitter : MonoBehaviour
 	public UILabel Label_Category;
 	public UILabel Label_Name;
 
-	public SettingGroup Setting;
-
 	Action on_end;
 
 	//============================================================================
@@ -38,7 +36,6 @@ public class SNSImageCommitter : MonoBehaviour
 	//============================================================================
 	public void Do(SettingGroup setting, Action end_callback = null, Action cancel_callback = null)
 	{
-		Setting = setting;
 		on_end = end_callback;
 
 		Image_Background.SetSprite(setting.BackgroundImageName);

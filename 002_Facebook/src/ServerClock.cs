@@ -1,9 +1,9 @@
 using System;
 
 /// <summary>
-/// The clock for time checks that should not trust the device. Nothing in the game feeds it the
-/// server time (ajax_GetServerTime only serves the friend screen), so it runs on the local clock
-/// and is always synced.
+/// The clock for time checks that should not trust the device. Stand-in: nothing in the game
+/// feeds it the server time (ajax_GetServerTime only serves the friend screen), so it runs on the
+/// local clock and is always synced.
 /// </summary>
 public class ServerClock {
 

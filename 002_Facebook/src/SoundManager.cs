@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Low-level audio channels. Each PlayClip opens a channel and returns its id; the channel keeps
-/// the clip, the loop flag and the volume until it is stopped.
+/// the clip, the loop flag and the volume until it is stopped. Stand-in: no sound is output.
 /// </summary>
 public class SoundManager
 {

@@ -127,9 +127,4 @@ public class System_Confirm : MonoBehaviour
 				send_obj.SendMessage(method_name, SendMessageOptions.DontRequireReceiver);
 		}
 	}
-
-	void ResetBackbutton()
-	{
-		Memory.Instance.BackButton = false;
-	}
 }

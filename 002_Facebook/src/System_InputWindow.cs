@@ -57,9 +57,4 @@ public class System_InputWindow : MonoBehaviour
 	{
 		System_Confirm.Close(this, ref is_closed, GetSendObject, method_name, se_id, text);
 	}
-
-	void ResetBackbutton()
-	{
-		Memory.Instance.BackButton = false;
-	}
 }

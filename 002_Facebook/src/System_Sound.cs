@@ -14,8 +14,6 @@ public class System_Sound : MonoBehaviour
 	public AudioClip[] SE_List;		// by se id (se_list)
 	public AudioClip[] BGM_List;	// by bgm id (bgm_list)
 
-	public int Current_BGM_ID = -1;
-	public int Last_SE_ID = -1;
 	public string Last_Voice = string.Empty;
 
 	int se_channel = -1;
@@ -50,7 +48,6 @@ public class System_Sound : MonoBehaviour
 	//============================================================================
 	public void PlaySE_ID(int se_id)
 	{
-		Last_SE_ID = se_id;
 		if (Memory.Instance.VolumeSE <= 0f)
 			return;
 
@@ -127,7 +124,6 @@ public class System_Sound : MonoBehaviour
 		Memory.Instance.MainBGM_Chanel = SoundManager.GetSingleton().PlayClip(GetClip(BGM_List, bgm_id), true);
 		SoundManager.GetSingleton().SetVolume(Memory.Instance.MainBGM_Chanel, Memory.Instance.VolumeBGM);
 		Memory.Instance.MainBGM_Prev = bgm_id;
-		Current_BGM_ID = bgm_id;
 	}
 
 	/// <summary>
@@ -138,13 +134,11 @@ public class System_Sound : MonoBehaviour
 		StopSubBGM();
 		sub_bgm_channel = SoundManager.GetSingleton().PlayClip(GetClip(BGM_List, bgm_id), true);
 		SoundManager.GetSingleton().SetVolume(sub_bgm_channel, Memory.Instance.VolumeBGM);
-		Current_BGM_ID = bgm_id;
 	}
 
 	public void PlayBGM_Stop()
 	{
 		StopSubBGM();
-		Current_BGM_ID = -1;
 	}
 
 	/// <summary>
@@ -159,7 +153,6 @@ public class System_Sound : MonoBehaviour
 			return;
 		}
 		SoundManager.GetSingleton().SetVolume(Memory.Instance.MainBGM_Chanel, Memory.Instance.VolumeBGM);
-		Current_BGM_ID = Memory.Instance.MainBGM_Prev;
 	}
 
 	/// <summary>

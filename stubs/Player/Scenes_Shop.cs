@@ -17,14 +17,13 @@ public static partial class Scenes
 	}
 
 	//============================================================================
-	// Star store (Shop_Store_Main); PurchaseResult and the store listener take the store's answers
+	// Star store (Shop_Store_Main); PurchaseResult takes the store's answers
 	//============================================================================
 	static GameObject ShopStorePanel()
 	{
 		GameObject panel = Window("Shop_Store");
 		Shop_Store_Main store = panel.AddComponent<Shop_Store_Main>();
 		panel.AddComponent<PurchaseResult>();
-		panel.AddComponent<IAP_StoreListener>();
 		Button("Button_Close", panel, panel, "CloseWin");
 
 		GameObject cate = Obj("Categori_Group", panel);

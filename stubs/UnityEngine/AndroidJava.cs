@@ -54,26 +54,12 @@ namespace UnityEngine
 			return Default<T>();
 		}
 
-		public T Get<T>(string fieldName) { return Default<T>(); }
-		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Default<T>(); }
-		public void SetStatic<T>(string fieldName, T val) { }
 		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
 		public AndroidJavaClass(string className) : base(className) { }
-	}
-
-	public class AndroidJavaProxy
-	{
-		public readonly string javaInterfaceName;
-		public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
-	}
-
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
 	}
 }

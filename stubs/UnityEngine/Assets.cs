@@ -70,20 +70,7 @@ namespace UnityEngine
 		}
 
 		public byte[] EncodeToPNG() { return (byte[])ScreenCapture.BlankPng.Clone(); }
-		public byte[] EncodeToJPG() { return EncodeToPNG(); }
-		public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
-		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int width, int height) { m_Width = width; m_Height = height; return true; }
-		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-	}
-
-	public class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
-		public static RenderTexture active { get; set; }
 	}
 
 	public sealed class Sprite : Object
@@ -123,7 +110,6 @@ namespace UnityEngine
 			return s;
 		}
 
-		public int renderQueue { get { return 2000; } }
 	}
 
 	public class Material : Object
@@ -139,7 +125,6 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; } = 2000;
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
@@ -209,11 +194,6 @@ namespace UnityEngine
 		public Object[] allAssets { get; internal set; }
 	}
 
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		public AssetBundle assetBundle { get; internal set; }
-	}
-
 	// A bundle file is plain text, one asset a line: <name>\t<TypeName>[\t<ComponentType>...]. A GameObject-like asset
 	// (TypeName GameObject or a component type) loads as a blank template GameObject carrying the named components.
 	public class AssetBundle : Object
@@ -266,8 +246,6 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
 		public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return LoadFromFile(path); }
 
-		public static AssetBundle LoadFromMemory(byte[] binary) { return Parse(binary, ""); }
-		public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return Parse(binary, ""); }
 
 		Entry FindEntry(string assetName)
 		{

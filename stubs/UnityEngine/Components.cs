@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering, audio, animation and physics components: they keep their values and draw, play or collide nothing.
+// Stand-in for Unity's camera, rendering, animation, particle and physics components: they keep their values and draw, animate or collide nothing.
 using System;
 using System.Collections.Generic;
 
@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public float depth;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public RenderTexture targetTexture;
 	}
 
 	//============================================================ Physics (nothing collides)
@@ -33,7 +32,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
@@ -42,28 +40,6 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-	}
-
-	public class MeshCollider : Collider { }
-
-	public class Collider2D : Behaviour
-	{
-		public bool isTrigger;
-		public Vector2 offset;
-	}
-
-	public class BoxCollider2D : Collider2D
-	{
-		public Vector2 size = Vector2.one;
-	}
-
-	public class Rigidbody : Component
-	{
 	}
 
 	//============================================================ Rendering
@@ -109,29 +85,6 @@ namespace UnityEngine
 		public Vector2 size = Vector2.one;
 	}
 
-	public class Mesh : Object
-	{
-		public Vector3[] vertices = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public int[] triangles = new int[0];
-		public Bounds bounds;
-		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-	}
-
-	public class MeshFilter : Component
-	{
-		public Mesh mesh;
-	}
-
-	public class TextMesh : Component
-	{
-		public string text = "";
-		public Color color = Color.white;
-		public Font font;
-		public int fontSize;
-	}
-
 	//============================================================ Animation
 
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
@@ -156,7 +109,6 @@ namespace UnityEngine
 			get { return m_Playing != null && (m_Playing.wrapMode == WrapMode.Loop || wrapMode == WrapMode.Loop || Time.time < m_StartTime + m_Playing.length); }
 		}
 
-		public bool IsPlaying(string name) { return isPlaying && m_Playing.name == name; }
 		public AnimationClip GetClip(string name) { AnimationClip c; return m_Clips.TryGetValue(name, out c) ? c : null; }
 
 		public bool Play()
@@ -177,100 +129,16 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void Stop() { m_Playing = null; }
 		public void Stop(string name) { if (m_Playing != null && m_Playing.name == name) m_Playing = null; }
 		public System.Collections.IEnumerator GetEnumerator() { return new List<AnimationClip>(m_Clips.Values).GetEnumerator(); }
-	}
-
-	public class Animator : Behaviour
-	{
-		Dictionary<string, object> m_Params = new Dictionary<string, object>();
-		public float speed = 1f;
-		public string CurrentState { get; private set; }
-
-		public void SetFloat(string name, float value) { m_Params[name] = value; }
-		public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) ? (float)v : 0f; }
-		public void Play(string stateName) { CurrentState = stateName; }
-		public void Play(string stateName, int layer) { CurrentState = stateName; }
-		public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
 	}
 
 	//============================================================ Particles
 
 	public class ParticleSystem : Component
 	{
-		bool m_Playing;
-		bool m_Emission = true;
-		public bool playOnAwake = true;
-		public bool loop = true;
-		public float time;
-		public Color startColor = Color.white;
-		public float duration = 5f;
-		public float playbackSpeed = 1f;
-
-		public bool enableEmission
-		{
-			get { return m_Emission; }
-			set { m_Emission = value; }
-		}
-
-		public bool isPlaying { get { return m_Playing; } }
-		public bool isPaused { get { return false; } }
-
-		public void Play() { m_Playing = true; }
-		public void Play(bool withChildren) { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Stop(bool withChildren) { m_Playing = false; }
-		public void Pause() { m_Playing = false; }
-		public void Pause(bool withChildren) { m_Playing = false; }
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
-		public void Simulate(float t) { }
-		public void Simulate(float t, bool withChildren) { }
-		public bool IsAlive() { return m_Playing; }
-		public bool IsAlive(bool withChildren) { return m_Playing; }
-	}
-
-	//============================================================ Audio
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-	}
-
-	// Playing only keeps track of time: a clip counts as playing for its length (always, when looping).
-	public class AudioSource : Behaviour
-	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop;
-		public bool playOnAwake = true;
-		public int priority = 128;
-		bool m_Playing;
-		bool m_Paused;
-		float m_StartTime;
-
-		public bool isPlaying
-		{
-			get { return m_Playing && !m_Paused && clip != null && (loop || Time.time < m_StartTime + clip.length); }
-		}
-
-		public float time
-		{
-			get { return m_Playing ? Time.time - m_StartTime : 0f; }
-			set { m_StartTime = Time.time - value; }
-		}
-
-		public void Play() { m_Playing = true; m_Paused = false; m_StartTime = Time.time; }
-		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public void Stop() { m_Playing = false; m_Paused = false; }
-		public void Pause() { m_Paused = true; }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+		public bool enableEmission = true;
 	}
 }
 
@@ -296,15 +164,11 @@ namespace UnityEngine.Video
 		public VideoClip clip;
 		public string url;
 		public VideoSource source;
-		public RenderTexture targetTexture;
-		public bool playOnAwake = true;
-		public float playbackSpeed = 1f;
 		public double time;
 		public long frame;
 
 		public bool PlayRequested { get; private set; }
 		public bool isPlaying { get { return false; } }
-		public bool isPaused { get { return !PlayRequested; } }
 		public ulong frameCount { get { return 0; } }
 		public double length { get { return 0.0; } }
 
@@ -340,8 +204,4 @@ namespace UnityEngine.UI
 		public Type type;
 	}
 
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture;
-	}
 }

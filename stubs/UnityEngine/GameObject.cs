@@ -74,7 +74,6 @@ namespace UnityEngine
 			set { SetActive(value); }
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		//============================================================ Components
 

@@ -88,16 +88,6 @@ namespace UnityEngine
 		{
 			Engine.s_Invokes.RemoveAll(e => e.owner == this && e.method == methodName);
 		}
-
-		public bool IsInvoking()
-		{
-			return Engine.s_Invokes.Exists(e => e.owner == this);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.s_Invokes.Exists(e => e.owner == this && e.method == methodName);
-		}
 	}
 
 	public class YieldInstruction { }
@@ -142,7 +132,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -157,13 +146,6 @@ namespace UnityEngine
 		Func<bool> m_Predicate;
 		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
 		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
 	}
 
 	public class AsyncOperation : YieldInstruction

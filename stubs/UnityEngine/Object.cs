@@ -71,9 +71,6 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -94,19 +91,6 @@ namespace UnityEngine
 			foreach (Object o in Engine.FindLiveObjects(type, true))
 				return o;
 			return null;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in Engine.FindLiveObjects(typeof(T), false))
-				list.Add((T)o);
-			return list.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(Engine.FindLiveObjects(type, false)).ToArray();
 		}
 
 		//============================================================ Instantiate

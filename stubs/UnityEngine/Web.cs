@@ -39,7 +39,6 @@ namespace UnityEngine
 	{
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		AssetBundle m_AssetBundle;
 		bool m_Disposed;
 
@@ -55,7 +54,6 @@ namespace UnityEngine
 		public string error { get { return m_Error; } }
 		public byte[] bytes { get { return m_Bytes; } }
 		public string text { get { return Web.DecodeText(m_Bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 		public override bool keepWaiting { get { return !isDone; } }
 
 		public Texture2D texture
@@ -78,12 +76,7 @@ namespace UnityEngine
 			}
 		}
 
-		public AudioClip GetAudioClip() { return (AudioClip)Assets.Create(Path.GetFileNameWithoutExtension(url), new string[] { "AudioClip" }, typeof(AudioClip)); }
-		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(); }
-		public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(); }
 
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
 
 		public void Dispose() { m_Disposed = true; }
 
@@ -118,9 +111,6 @@ namespace UnityEngine
 						resp.Content.ReadAsStream().CopyTo(ms);
 						m_Bytes = ms.ToArray();
 					}
-					m_ResponseHeaders["STATUS"] = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-					foreach (var h in resp.Headers) m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (var h in resp.Content.Headers) m_ResponseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
 			}

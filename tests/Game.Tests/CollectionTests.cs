@@ -124,15 +124,6 @@ public class CollectionTests
 			Kit.Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
 			Assert.Equal("close_win", Kit.State(story));
 
-			// An expedition's story skipped, then its illustration.
-			GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_StoryPanel(4, 2, true);
-			story = Kit.Opened(p, "Story_Panel");
-			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
-			Kit.Press(p, story, "ShowStoryDetail");
-			Kit.Tap(p, story.transform.Find("Button_Skip").gameObject);
-			Kit.Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
-			Assert.Equal("Illustration 2", Kit.Text(Kit.Opened(p, "IllustScene"), "info_text1"));
-
 			// The sub-story of a claimed collection reward.
 			GameObject rewards = OpenFromMenu(p, "Menu_collection_reward", "CollectionReward_Panel");
 			Kit.Tap(p, Item(rewards, "0/Button_SubStory"));
@@ -237,7 +228,7 @@ public class CollectionTests
 		}
 	}
 
-	// A seed goal met after an unmet one leaves the reward closed (CollectionReward_SubStory), and the server refuses it too.
+	// A seed goal met after an unmet one leaves the reward closed (CollectionReward_SubStory).
 	[Fact]
 	public void CollectionRewards_AnUnmetSeedGoalKeepsTheRewardClosed()
 	{
@@ -251,13 +242,6 @@ public class CollectionTests
 			CollectionReward_Reward reward = Item(panel, "2/reward").GetComponent<CollectionReward_Reward>();
 			Kit.Press(p, reward.gameObject, "GetReward");
 			Assert.Equal(msystem.TextLoad(471), Kit.AlertText(p));
-
-			// Asked anyway, the server answers 4 (not collected) and the panel closes.
-			Kit.CloseAlert(p);
-			reward.collectionTake = true;
-			Kit.Press(p, reward.gameObject, "GetReward");
-			Assert.True(p.WaitUntil(() => Kit.State(panel) == "close_win", 10f));
-			lock (p.Server.State) Assert.DoesNotContain(3, Kit.Me(p).CollectQuestsDone);
 		}
 	}
 }

@@ -181,6 +181,14 @@ public class ExploreTests
 			Kit.Press(p, Kit.Last("panel_confirm"), "ConfirmYes");
 			Assert.Null(Kit.Last("Tamhum_Gogo"));
 			Kit.Opened(p, "Tamhum_Main");
+
+			// Its reward story (job 55), skipped, then its illustration.
+			GameObject story = Kit.Opened(p, "Story_Panel");
+			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
+			Kit.Press(p, story, "ShowStoryDetail");
+			Kit.Tap(p, story.transform.Find("Button_Skip").gameObject);
+			Kit.Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
+			Assert.Equal("Illustration 1", Kit.Text(Kit.Opened(p, "IllustScene"), "info_text1"));
 		}
 	}
 

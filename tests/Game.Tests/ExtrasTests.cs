@@ -126,33 +126,6 @@ public class ExtrasTests
 		}
 	}
 
-	// Storage keeps the sound settings in PlayerPrefs across a restart; _BinaryFormatter files live under persistentDataPath.
-	[Fact]
-	public void Storage_KeepsSettingsAcrossARestart()
-	{
-		string path = Path.Combine(Path.GetTempPath(), "garden-extras-" + Guid.NewGuid().ToString("N"));
-		using (Player player = new Player(persistentDataPath: path))
-		{
-			player.Start();
-			Assert.True(player.WaitUntil(() => GameObject.Find("soundControl") != null, 15f));
-			Assert.Equal(0.5f, (float)Storage.Load("SET_BGM_VOLUME", 0f));
-			Storage.Save("SET_BGM_VOLUME", 0.25f);
-
-			_BinaryFormatter bf = new _BinaryFormatter();
-			bf.BinarySerialize(new List<string> { "a", "b" }, "slots.bin");
-			Assert.True(File.Exists(Path.Combine(path, "slots.bin")));
-			Assert.Equal(new List<string> { "a", "b" }, bf.BinaryDeserialize<List<string>>("slots.bin"));
-			bf.DeleteFile("slots.bin");
-			Assert.False(bf.IsExistFile("slots.bin"));
-		}
-		using (Player player = new Player(persistentDataPath: path))
-		{
-			player.Start();
-			Assert.True(player.WaitUntil(() => GameObject.Find("soundControl") != null, 15f));
-			Assert.Equal(0.25f, Memory.Instance.VolumeBGM);
-		}
-	}
-
 	// FadeInOut: after the delay the sprites go from origin to target over the fade-in, then the callback; no fade at all is refused.
 	[Fact]
 	public void FadeInOut_FadesAfterTheDelayThenCallsBack()

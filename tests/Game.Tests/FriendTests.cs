@@ -5,18 +5,10 @@ using Xunit;
 // Jobs 35-44: the friend screen, profile, referral and mail, with other accounts made on the same server.
 public class FriendTests
 {
-	//============================================================================
-	// Other players on the server
-	//============================================================================
-	//============================================================================
-	// Screens
-	//============================================================================
-	static Player InMain(string nick = "gardener")
+	// The referral prompt has its own test.
+	static Player InMain(System.Action<ServerState.Account> setup = null)
 	{
-		Player p = Kit.EnterMain(nick, null, 1f);
-		// The referral prompt has its own test.
-		lock (p.Server.State) Kit.Me(p).RecommendDone = true;
-		return p;
+		return Kit.EnterMain("gardener", a => { a.RecommendDone = true; if (setup != null) setup(a); }, 1f);
 	}
 
 	// Bottom menu "menu5" → the friend screen shown.
@@ -25,6 +17,18 @@ public class FriendTests
 		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu5"));
 		Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_List")) == "show_win", 20f), "no friend screen");
 		return Kit.Last("Friend_List");
+	}
+
+	// Home, then the friend screen again: a new list from the server.
+	static GameObject Reopen(Player p)
+	{
+		Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu1"));
+		return OpenFriends(p);
+	}
+
+	static GameObject Slot(GameObject list, string nick)
+	{
+		return list.transform.Find("Grid").Cast<Transform>().First(t => t.gameObject.activeSelf && Kit.Text(t.gameObject, "user_name") == nick).gameObject;
 	}
 
 	static void Menu(Player p, GameObject list, string button)
@@ -61,7 +65,7 @@ public class FriendTests
 			Assert.Equal(string.Format(Kit.T(238), 1, 50), Kit.Answer(p));
 			Assert.Equal(money + 50, Kit.Me(p).Money);
 
-			list.GetComponent<Friend_GetList>().ShowFriendList();
+			Reopen(p);
 			p.Wait(1f);
 			Assert.Equal(1, Kit.Calls(p, "ajax_RecvHelpExploreReward.aspx"));
 		}
@@ -119,7 +123,12 @@ public class FriendTests
 			// The recommendations reload without the one asked.
 			Assert.True(p.WaitUntil(() => !Kit.Shown(find, "ListGrid/user_0"), 20f));
 
-			find.GetComponent<Friend_Find>().FriendKudasai(buddy.UserKey.ToString());
+			// Found by name and asked again.
+			Kit.Type(p, find, "inputnickPanel", "buddy");
+			Kit.Press(p, find, "TypeNickName");
+			Kit.Press(p, find, "FindFriend");
+			Assert.True(p.WaitUntil(() => Kit.Shown(find, "ListGrid/user_0"), 20f));
+			Kit.Press(p, find.transform.Find("ListGrid/user_0").gameObject, "FriendKudasai");
 			Assert.Equal(Kit.T(159), Kit.Answer(p));
 		}
 	}
@@ -136,7 +145,7 @@ public class FriendTests
 			ServerState.Account ann = Kit.Other(p, "ann"), bob = Kit.Other(p, "bob");
 			Kit.As(p, ann, "ajax_RequestFriend.aspx", "uuid_receiver=" + Kit.Me(p).UserKey);
 			Kit.As(p, bob, "ajax_RequestFriend.aspx", "uuid_receiver=" + Kit.Me(p).UserKey);
-			list.GetComponent<Friend_GetList>().ShowRequestFriendCount();
+			list = Reopen(p);
 			Assert.True(p.WaitUntil(() => Kit.Text(list, "Request_Badge/Request_Count") == "2", 20f));
 			Menu(p, list, "Button_1");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_Request")) == "show_win", 20f));
@@ -183,41 +192,37 @@ public class FriendTests
 	[Fact]
 	public void Gifts_SendToOneAndAll_TakeWithinTheWaterLimit()
 	{
-		using (Player p = InMain())
+		using (Player p = InMain(a => Cans(a, 8)))
 		{
-			ServerState.Account ann = Kit.Other(p, "ann"), bob = Kit.Other(p, "bob");
-			Kit.Befriend(p, ann);
-			Kit.Befriend(p, bob);
+			ServerState.Account ann = Kit.Other(p, "ann", true), bob = Kit.Other(p, "bob", true), carl = Kit.Other(p, "carl", true);
 			Kit.As(p, ann, "ajax_SendAPresent.aspx", "UUID_Friend=" + Kit.Me(p).UserKey);
-			Kit.As(p, bob, "ajax_SendAPresent.aspx", "UUID_Friend=" + Kit.Me(p).UserKey);
 			GameObject list = OpenFriends(p);
-			GameObject annSlot = list.transform.Find("Grid/1_user").gameObject;
-			Assert.Equal("ann", Kit.Text(list, "Grid/1_user/user_name"));
-			Assert.True(Kit.Shown(list, "Grid/1_user/present_take"));
+			Assert.True(Kit.Shown(Slot(list, "ann"), "present_take"));
 
-			Kit.Press(p, annSlot, "PresentSend");
+			Kit.Press(p, Slot(list, "ann"), "PresentSend");
 			Assert.Equal(Kit.T(140), Kit.Answer(p));
 			lock (p.Server.State) Assert.Contains(Kit.Me(p).UserKey, ann.PresentsWaiting);
 			Menu(p, list, "Button_3");
-			Assert.Equal(string.Format(Kit.T(142), 1), Kit.Answer(p));
+			Assert.Equal(string.Format(Kit.T(142), 2), Kit.Answer(p));
 
-			Kit.Press(p, annSlot, "PresentTake");
+			// One gift (a can) fits under the limit of 10 while the cans and the gifts waiting stay within it.
+			Kit.Press(p, Slot(list, "ann"), "PresentTake");
 			Assert.Equal(Kit.T(139), Kit.Answer(p));
-			Assert.True(p.WaitUntil(() => Kit.Text(list, "Water_Count") == "6 / 10", 20f));
-
-			// Ten cans held: neither bob's gift nor all the gifts fit under the limit of 10.
-			msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, true, 4);
-			Menu(p, list, "Button_4");
-			Assert.Equal(Kit.T(145), Kit.Answer(p));
-			Kit.Press(p, list.transform.Find("Grid/2_user").gameObject, "PresentTake");
-			Assert.Equal(Kit.T(145), Kit.Answer(p));
-			// Nine: the one gift waiting fits.
-			msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, false, 1);
-			lock (p.Server.State) Cans(Kit.Me(p), 9);
+			Assert.True(p.WaitUntil(() => Kit.Text(list, "Water_Count") == "9 / 10", 20f));
+			Kit.As(p, bob, "ajax_SendAPresent.aspx", "UUID_Friend=" + Kit.Me(p).UserKey);
+			list = Reopen(p);
 			Menu(p, list, "Button_4");
 			Assert.Equal(string.Format(Kit.T(143), 1), Kit.Answer(p));
 			Assert.Equal(10, msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID));
-			lock (p.Server.State) Assert.Empty(Kit.Me(p).PresentsWaiting);
+
+			// Ten held: neither carl's gift nor all the gifts fit.
+			Kit.As(p, carl, "ajax_SendAPresent.aspx", "UUID_Friend=" + Kit.Me(p).UserKey);
+			list = Reopen(p);
+			Menu(p, list, "Button_4");
+			Assert.Equal(Kit.T(145), Kit.Answer(p));
+			Kit.Press(p, Slot(list, "carl"), "PresentTake");
+			Assert.Equal(Kit.T(145), Kit.Answer(p));
+			lock (p.Server.State) Assert.Equal(new[] { carl.UserKey }, Kit.Me(p).PresentsWaiting.ToArray());
 		}
 	}
 
@@ -261,10 +266,10 @@ public class FriendTests
 			Assert.Equal("hello there", Kit.Me(p).Comment);
 			Assert.Equal("2", Memory.Instance.user_avataid);
 			Assert.Equal("3", Kit.Me(p).AvataIllust);
-			Memory.Instance.garden_bg_id = "7";
+			// Reset: the garden background's picture (the default garden, 0).
 			Kit.Press(p, edit, "ResetIllust");
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
-			Assert.Equal("1007", Kit.Me(p).AvataIllust);
+			Assert.Equal("0", Kit.Me(p).AvataIllust);
 
 			// 10 stars left, 10 more: then none, and the next change leads to the star shop.
 			Kit.Press(p, edit, "ConfirmNickName");
@@ -279,11 +284,9 @@ public class FriendTests
 	[Fact]
 	public void BadgeAndEmoticonSlots_AndAFriendsAvatarInfo()
 	{
-		using (Player p = InMain())
+		using (Player p = InMain(a => a.Badges.Add(1)))
 		{
 			Kit.Befriend(p, Kit.Other(p, "buddy"));
-			lock (p.Server.State) Kit.Me(p).Badges.Add(1);
-			msystem.SaveEquipInven("1");
 			GameObject list = OpenFriends(p);
 
 			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_badge"));
@@ -324,7 +327,7 @@ public class FriendTests
 
 			// Asked again (as for an account that never answered).
 			lock (p.Server.State) Kit.Me(p).RecommendDone = false;
-			list.GetComponent<Friend_GetList>().ShowList();
+			list = Reopen(p);
 			Assert.True(p.WaitUntil(() => Kit.Last("Panel_RecommendFriendInput") != null, 20f));
 			GameObject input = Kit.Last("Panel_RecommendFriendInput");
 
@@ -356,16 +359,13 @@ public class FriendTests
 	[Fact]
 	public void Mailbox_CountsPagesClaimAndUnreadBadge()
 	{
-		using (Player p = InMain())
+		using (Player p = InMain(a => {
+			for (int i = 0; i < 10; i++) a.Mails.Add(new ServerState.MailItem { Key = i + 1, Title = "Notice " + i });
+			a.Mails.Add(new ServerState.MailItem { Key = 11, Title = "Cans", ItemType = 2, ItemId = 140, ItemCount = 3 });
+			a.Mails.Add(new ServerState.MailItem { Key = 12, Title = "Coins", ItemType = 1, ItemId = 1, ItemCount = 100 });
+		}))
 		{
-			lock (p.Server.State)
-			{
-				for (int i = 0; i < 10; i++) p.Server.SendMail(Kit.Me(p), "Notice " + i, "read me", 0, 0, 0);
-				p.Server.SendMail(Kit.Me(p), "Cans", "for you", 2, 140, 3);
-				p.Server.SendMail(Kit.Me(p), "Coins", "for you", 1, 1, 100);
-			}
 			GameObject top = GameObject.Find("main_top");
-			top.GetComponent<Menu_Top>().MainCheckMail();
 			Assert.True(p.WaitUntil(() => Kit.Text(top, "mail_btn/label_mail_count") == "2", 20f));
 
 			Kit.Press(p, top, "TouchedMail");

@@ -42,6 +42,25 @@ public class MenuTests
 		return config;
 	}
 
+	// The menu's account entry: an own id (gardener1 / secret1, answer rex) linked to the account.
+	static void LinkOwnId(Player p, GameObject menu)
+	{
+		Tap(p, menu, "Menu_account");
+		GameObject account = Kit.Last("Account_Main");
+		Assert.Equal(Kit.T(566), Kit.Text(account, "label_alert"));
+		Kit.Press(p, account, "Login_Syderex");
+		Assert.Equal(Kit.T(205), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
+		Kit.Confirm(p);
+		GameObject create = Kit.Last("Account_CreateAccount");
+		Assert.Equal("show_win", Kit.State(create));
+		foreach (var (field, text) in new[] { ("input_userid", "gardener1"), ("input_resetpw1", "secret1"), ("input_resetpw2", "secret1"), ("input_question", "First pet?"), ("input_answer", "rex"), ("input_answer2", "rex") })
+			Kit.Type(p, create, field, text);
+		Kit.Press(p, create, "RegistAccount");
+		Kit.Confirm(p);
+		Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(212), 10f));
+		Kit.CloseAlert(p);
+	}
+
 	[Fact]
 	public void MenuPanel_RoutesEachEntryAndMarksUnreadMail()
 	{
@@ -100,13 +119,17 @@ public class MenuTests
 	[Fact]
 	public void Settings_AreKeptAndPushGoesToTheServer()
 	{
+		string data;
+		bool se, bgm;
 		using (Player p = Kit.EnterMain())
 		{
 			GameObject config = OpenConfig(p);
 			Menu_Config c = config.GetComponent<Menu_Config>();
 			Assert.Equal(string.Format(Kit.T(244), "1.0.0", "1", Memory.Instance.svkey), c.Version_Label.text);
 
-			bool se = Load.LoadBool("SET_SE"), bgm = Load.LoadBool("SET_BGM"), town = Load.LoadBool("SET_TOWN");
+			se = Load.LoadBool("SET_SE");
+			bgm = Load.LoadBool("SET_BGM");
+			bool town = Load.LoadBool("SET_TOWN");
 			bool voice = (bool)Storage.Load("SET_VOICE");
 			foreach (string m in new[] { "Config_SE", "Config_BGM", "Config_TOWN", "Config_VOICE" })
 				Kit.Press(p, config, m);
@@ -144,6 +167,15 @@ public class MenuTests
 			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(161), 10f));
 			Assert.False(c.Toggle_PUSH.enabled);
 			Assert.Equal(push, Load.LoadBool("SET_PUSH"));
+
+			data = p.PersistentDataPath;
+		}
+		// Kept across a restart of the app.
+		using (Player again = new Player(persistentDataPath: data))
+		{
+			again.Start();
+			Assert.True(again.WaitUntil(() => GameObject.Find("soundControl") != null, 15f));
+			Assert.Equal((bgm ? 0f : 0.0001f, se ? 0f : 1f), (Memory.Instance.VolumeBGM, Memory.Instance.VolumeSE));
 		}
 	}
 
@@ -152,18 +184,8 @@ public class MenuTests
 	{
 		using (Player p = Kit.EnterMain())
 		{
-			lock (p.Server.State)
-			{
-				ServerState.Account a = Kit.Me(p);
-				a.Logins[2] = "gardener1";
-				a.PasswordHash = scr_PasswordEnc.GetEncPassword("oldpw");
-				a.Question = "First pet?";
-				a.AnswerHash = scr_PasswordEnc.GetEncPassword("rex");
-			}
-			// As after a log-in with the own id.
-			Memory.Instance.Account = 2;
-			Memory.Instance.userid = "gardener1";
 			GameObject menu = OpenMenu(p);
+			LinkOwnId(p, menu);
 			Assert.Equal(Kit.T(343), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
 			Tap(p, menu, "Menu_account");
 			Assert.True(p.WaitUntil(() => Kit.Last("Menu_ChangePass") != null, 10f));
@@ -273,24 +295,11 @@ public class MenuTests
 		using (Player p = Kit.EnterMain())
 		{
 			GameObject menu = OpenMenu(p);
-			Tap(p, menu, "Menu_account");
-			GameObject account = Kit.Last("Account_Main");
-			Assert.Equal(Kit.T(566), Kit.Text(account, "label_alert"));
-			Kit.Press(p, account, "Login_Syderex");
-			Assert.Equal(Kit.T(205), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
-			Kit.Confirm(p);
-			GameObject create = Kit.Last("Account_CreateAccount");
-			Assert.Equal("show_win", Kit.State(create));
-			foreach (var (field, text) in new[] { ("input_userid", "gardener1"), ("input_resetpw1", "secret1"), ("input_resetpw2", "secret1"), ("input_question", "First pet?"), ("input_answer", "rex"), ("input_answer2", "rex") })
-				Kit.Type(p, create, field, text);
-			Kit.Press(p, create, "RegistAccount");
-			Kit.Confirm(p);
-			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(212), 10f));
+			LinkOwnId(p, menu);
 			Assert.Equal((2, "gardener1"), (Memory.Instance.Account, Memory.Instance.userid));
 			Assert.Equal(Kit.T(343), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
 			Assert.Equal("gardener1", Kit.Me(p).Logins[2]);
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Kit.Me(p).AnswerHash);
-			Kit.CloseAlert(p);
 
 			GameObject config = OpenConfig(p);
 			Kit.Press(p, config, "GoToExit");

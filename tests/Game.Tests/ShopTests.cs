@@ -52,57 +52,38 @@ public class ShopTests
 		}
 	}
 
-	// Balances on both sides, as a player who earned them would have.
-	static void Give(Player p, int money, int star)
-	{
-		ServerState.Account a = Kit.Me(p);
-		lock (p.Server.State) { a.Money = money; a.Star = star; }
-		msystem.ChangeUserData(1, money);
-		msystem.ChangeUserData(2, star);
-	}
-
-	// Job 29: coins for stars; without stars the player is sent to the store's star tab.
+	// Job 29: watering cans and coins for stars; without stars the player is sent to the store's star tab.
 	[Fact]
-	public void Coins_ForStars_ShortGoesToStore()
+	public void CansAndCoins_ForStars_ShortGoesToStore()
 	{
-		using (Player p = Kit.EnterMain("shopper"))
+		using (Player p = Kit.EnterMain("shopper", a => { a.Money = 0; a.Star = 8; }))
 		{
-			Give(p, 0, 0);
-			GameObject store = OpenStore(p, "OpenStoreCoin");
+			GameObject store = OpenStore(p, "OpenStoreStar");
+			int cans = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID);
+			Kit.Press(p, store.transform.Find("Categori_Group/Button_2").gameObject, "OnClick");
+			Buy(p, store, 0);
+			Assert.Equal(Kit.T(111), Kit.AlertText(p));
+			Kit.CloseAlert(p);
+			Assert.Equal(5, Kit.Me(p).Star);
+			Assert.Equal((cans + 5).ToString(), store.transform.Find("Object_Water_Count").GetComponent<UILabel>().text);
+			lock (p.Server.State) Assert.Equal(cans + 5, Kit.Me(p).Inventory[Memory.Instance.WateringPotSlotID]);
+
+			store = OpenStore(p, "OpenStoreCoin");
 			Assert.Equal("1000", store.transform.Find("ItemListGrid/item0/get_count").GetComponent<tk2dTextMesh>().text);
 			Buy(p, store, 0);
+			Assert.Equal(Kit.T(111), Kit.AlertText(p));
+			Kit.CloseAlert(p);
+			Assert.Equal(1000, Kit.Me(p).Money);
+			Assert.Equal(0, Kit.Me(p).Star);
+			Assert.Equal("1000", Top("label_coins"));
+
+			Buy(p, Kit.Last("Shop_Store"), 0);
 			GameObject go = Kit.Last("panel_confirm");
 			Assert.Equal(Kit.T(32), go.transform.Find("Label_Content").GetComponent<UILabel>().text);
 			Kit.Confirm(p);
 			GameObject again = Kit.Last("Shop_Store");
 			Assert.True(p.WaitUntil(() => Kit.State(again) == "show_win", 10f));
 			Assert.True(again.transform.Find("Categori_Group/Button_0").GetComponent<UIToggle>().value);
-
-			Give(p, 0, 10);
-			store = OpenStore(p, "OpenStoreCoin");
-			Buy(p, store, 0);
-			Assert.Equal(Kit.T(111), Kit.AlertText(p));
-			Assert.Equal(1000, Kit.Me(p).Money);
-			Assert.Equal(5, Kit.Me(p).Star);
-			Assert.Equal("1000", Top("label_coins"));
-		}
-	}
-
-	// Job 29: watering cans (the store's third tab) for stars.
-	[Fact]
-	public void WateringCans_ForStars()
-	{
-		using (Player p = Kit.EnterMain("shopper"))
-		{
-			Give(p, 0, 10);
-			GameObject store = OpenStore(p, "OpenStoreStar");
-			int cans = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID);
-			Kit.Press(p, store.transform.Find("Categori_Group/Button_2").gameObject, "OnClick");
-			Buy(p, store, 0);
-			Assert.Equal(Kit.T(111), Kit.AlertText(p));
-			Assert.Equal(7, Kit.Me(p).Star);
-			Assert.Equal((cans + 5).ToString(), store.transform.Find("Object_Water_Count").GetComponent<UILabel>().text);
-			lock (p.Server.State) Assert.Equal(cans + 5, Kit.Me(p).Inventory[Memory.Instance.WateringPotSlotID]);
 		}
 	}
 
@@ -151,9 +132,8 @@ public class ShopTests
 	[Fact]
 	public void Moonbangoo_DrawBadge_BuyEmoticon()
 	{
-		using (Player p = Kit.EnterMain("shopper"))
+		using (Player p = Kit.EnterMain("shopper", a => a.Star = 100))
 		{
-			Give(p, 0, 100);
 			GameObject shop = FromFriendMenu(p, "Button_5", "Shop_Moonbangoo");
 			Assert.Equal("0/6", shop.transform.Find("panel_BadgeItem/lbl_BadgeItemCount").GetComponent<tk2dTextMesh>().text);
 
@@ -182,10 +162,8 @@ public class ShopTests
 	[Fact]
 	public void Moonbangoo_EquipBadge_ChangesHarvestCoins()
 	{
-		using (Player p = Kit.EnterMain("shopper"))
+		using (Player p = Kit.EnterMain("shopper", a => a.Badges.Add(1)))
 		{
-			lock (p.Server.State) Kit.Me(p).Badges.Add(1);
-			msystem.SaveEquipInven("1");
 			Assert.Equal(100, Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge));
 			GameObject shop = FromFriendMenu(p, "Button_5", "Shop_Moonbangoo");
 
@@ -212,10 +190,8 @@ public class ShopTests
 	[Fact]
 	public void ShareLink_Reward()
 	{
-		using (Player p = Kit.EnterMain("shopper"))
+		using (Player p = Kit.EnterMain("shopper", a => { a.Money = 0; a.Recommended = 2; }))
 		{
-			Give(p, 0, 0);
-			lock (p.Server.State) Kit.Me(p).Recommended = 2;
 			GameObject share = FromFriendMenu(p, "Button_6", "Share_Url");
 			Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
 			Assert.True(p.WaitUntil(() => Kit.Me(p).Money == 100, 10f));
@@ -229,9 +205,8 @@ public class ShopTests
 	[Fact]
 	public void Dorong_AdReward()
 	{
-		using (Player p = Kit.EnterMain("shopper"))
+		using (Player p = Kit.EnterMain("shopper", a => { a.Money = 0; a.Star = 0; }))
 		{
-			Give(p, 0, 0);
 			Assert.Equal("", p.Send("Garden_Dorong/btn_dorong", "OnClick"));
 			GameObject info = Kit.Last("GardenDorongInfo");
 			Assert.True(p.WaitUntil(() => Kit.State(info) == "show_win", 10f));

@@ -6,20 +6,18 @@ namespace TapjoyUnity
 {
 	public static class Tapjoy
 	{
-		// The plug-in connects by itself when the app starts (its auto-connect setting), so the
-		// connect events have already gone by when the game subscribes.
-		public static bool IsConnected { get { return true; } }
+		public static bool IsConnected { get; private set; }
 
 		public static event Action OnConnectSuccess;
-#pragma warning disable CS0067
 		public static event Action OnConnectFailure;
-#pragma warning restore CS0067
 
-		// Connecting again (the plug-in is connected already) reports success.
+		// There is no network: a connect with a key succeeds.
 		public static void Connect(string sdkKey)
 		{
 			Log("connect");
-			if (OnConnectSuccess != null) OnConnectSuccess();
+			IsConnected = !string.IsNullOrEmpty(sdkKey);
+			if (IsConnected) { if (OnConnectSuccess != null) OnConnectSuccess(); }
+			else if (OnConnectFailure != null) OnConnectFailure();
 		}
 
 		public static void SetDebugEnabled(bool enabled)
@@ -46,7 +44,6 @@ namespace TapjoyUnity
 
 	public class TJPlacement
 	{
-#pragma warning disable CS0067
 		public static event Action<TJPlacement> OnRequestSuccess;
 		public static event Action<TJPlacement, string> OnRequestFailure;
 		public static event Action<TJPlacement> OnContentReady;
@@ -56,7 +53,6 @@ namespace TapjoyUnity
 		public static event Action<TJPlacement, string> OnVideoError;
 		public static event Action<TJPlacement> OnVideoComplete;
 		public static event Action<TJPlacement, TJActionRequest, string, int> OnRewardRequest;
-#pragma warning restore CS0067
 
 		string name;
 		bool requesting;

@@ -80,11 +80,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		playing = false;
 	}
 
-	public bool IsPlaying(string name)
-	{
-		return playing && currentClip != null && currentClip.name == name;
-	}
-
 	public virtual void LateUpdate()
 	{
 		UpdateAnimation(Time.deltaTime);
