@@ -53,11 +53,7 @@ public static partial class Scenes
 		book.Object_Count_Label = Child<tk2dTextMesh>(win, "Label_Count");
 		book.CategoriMenu = CollCategoryMenu(win, "0", "1", "2", "3", "4", "mix", "event");
 		book.Object_Grid = Obj("Object_Grid", win);
-
-		GameObject row = Obj("row");
-		row.AddComponent<UIGrid>();
-		for (int i = 1; i <= 6; i++) BookIcon(i.ToString(), row);
-		book.ListController = DynamicList(book.Object_Grid, row, 160f);
+		book.ListController = CollIconRows(book.Object_Grid);
 		return win;
 	}
 
@@ -72,12 +68,17 @@ public static partial class Scenes
 		book.Object_Title_Label = Child<UILabel>(win, "Label_Title");
 		book.Object_Count_Label = Child<tk2dTextMesh>(win, "Label_Count");
 		book.Object_Grid = Obj("Object_Grid", win);
+		book.ListController = CollIconRows(book.Object_Grid);
+		return win;
+	}
 
+	// The book's list: rows of six icons.
+	static Syderex.OwlNGUIExtensions.OwlNGUIDynamicList CollIconRows(GameObject grid)
+	{
 		GameObject row = Obj("row");
 		row.AddComponent<UIGrid>();
 		for (int i = 1; i <= 6; i++) BookIcon(i.ToString(), row);
-		book.ListController = DynamicList(book.Object_Grid, row, 160f);
-		return win;
+		return DynamicList(grid, row, 160f);
 	}
 
 	//============================================================================
