@@ -95,11 +95,31 @@ public class sceneControl : MonoBehaviour
 		}
 
 		// The login reward of the day, once per session.
-		if (prefab_Daily_Reward != null && Memory.Instance.DailyRewardResult != null && Memory.Instance.DRewardRecv == 0)
+		if (prefab_Daily_Reward != null && Memory.Instance.DRewardRecv == 0)
 		{
-			GameObject win = OpenWindow(prefab_Daily_Reward, Z_POPUP, false);
-			win.GetComponent<daily_reward_main>().StartWindow(Memory.Instance.DailyRewardResult);
+			Dictionary<string, string> parameter = new Dictionary<string, string>();
+			parameter.Add("user_key", Memory.Instance.userkey);
+			parameter.Add("uuid", Memory.Instance.uuid);
+			UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<LoginRewardStateResponse>(Memory.Instance.serverUrl + "/ajax_GetLoginRewardState.aspx", parameter, Open_DailyReward, (result, message) => Debug.Log("GetLoginRewardState : " + result + " / " + message));
 		}
+	}
+
+	/// <summary>
+	/// The rewards of db_login_reward by day, and the server's login day to claim.
+	/// </summary>
+	void Open_DailyReward(LoginRewardStateResponse result)
+	{
+		if (result.result != 0)
+			return;
+
+		Memory.Instance.DDayCount = result.rewardLoginDay;
+		Memory.Instance.DailyRewardResult = new Dictionary<int, Dictionary<string, string>>();
+		for (int i = 0; i < OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDBDataCount("db_login_reward"); i++)
+		{
+			Memory.Instance.DailyRewardResult.Add(i, OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_login_reward", i.ToString()));
+		}
+		GameObject win = OpenWindow(prefab_Daily_Reward, Z_POPUP, false);
+		win.GetComponent<daily_reward_main>().StartWindow(Memory.Instance.DailyRewardResult);
 	}
 
 	//============================================================================

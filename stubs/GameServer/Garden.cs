@@ -31,6 +31,7 @@ public partial class GameServer
 		Handle("ajax_GetInventoryValue.aspx", GetInventoryValue);
 		Handle("ajax_GetUnityAdsRewardSystemState.aspx", GetUnityAdsState);
 		Handle("ajax_AcquireUnityAdsReward.aspx", AcquireUnityAdsReward);
+		Handle("ajax_GetLoginRewardState.aspx", GetLoginRewardState);
 		Handle("ajax_AcquireLoginReward.aspx", AcquireLoginReward);
 		Handle("ajax_GetShareLinkRewardState.aspx", GetShareLinkRewardState);
 		Handle("ajax_AcquireShareLinkReward.aspx", AcquireShareLinkReward);
@@ -475,6 +476,14 @@ public partial class GameServer
 		o["rewardItemID"] = id;
 		o["rewardItemCount"] = result == 0 ? count : 0;
 		return Reply.Json(o);
+	}
+
+	// Today's login day follows the last claimed one, round the days of db_login_reward; result 2
+	// once today's reward is claimed.
+	Reply GetLoginRewardState(Request req, Account a)
+	{
+		if (a.LoginRewardLast.Date == DateTime.Today) return Reply.Json(Result(2));
+		return Reply.Json(new JsonObject { ["result"] = 0, ["rewardLoginDay"] = a.LoginRewardDay % Tables.Rows("db_login_reward").Count + 1 });
 	}
 
 	// Once a day; the day counts up from the last claim.

@@ -476,32 +476,37 @@ public class GardenTests
 		}
 	}
 
-	// Job 26. Nothing in the code fills Memory.DailyRewardResult and DDayCount (no reply of the
-	// start chain carries a login-reward list); the test gives them as that source would.
+	// Job 26: the server gives the login day after the last claimed one.
 	[Fact]
 	public void DailyReward_ClaimsTheDaysCoins()
 	{
-		Dictionary<int, Dictionary<string, string>> days = new Dictionary<int, Dictionary<string, string>>();
-		for (int i = 0; i < 3; i++)
-			days[i] = new Dictionary<string, string> { { "item_type", "1" }, { "item_id", "1" }, { "item_count", ((i + 1) * 100).ToString() } };
-		using (Player p = Kit.EnterMain("gardener", a => a.Money = 0, 0.5f, null, () => { Memory.Instance.DailyRewardResult = days; Memory.Instance.DDayCount = 2; }))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; a.LoginRewardDay = 2; }, 0.5f))
 		{
 			GameObject win = Kit.Last("daily_reward");
-			Assert.Equal(Kit.T(84).Replace("/d", "2"), Kit.Text(win, "msg"));
-			Assert.Equal("aready", Kit.State(win.transform.Find("grid/day1/check").gameObject));
+			Assert.Equal(Kit.T(84).Replace("/d", "3"), Kit.Text(win, "msg"));
+			Assert.Equal("aready", Kit.State(win.transform.Find("grid/day2/check").gameObject));
+			Assert.NotEqual("aready", Kit.State(win.transform.Find("grid/day3/check").gameObject));
 			p.Send("daily_reward(Clone)", "CloseWin");
-			Assert.Equal("get", Kit.State(win.transform.Find("grid/day2/check").gameObject));
+			Assert.Equal("get", Kit.State(win.transform.Find("grid/day3/check").gameObject));
 			// The check's "get" animation ends in SetDailyReward.
 			p.Send("daily_reward(Clone)", "SetDailyReward");
 			Assert.True(p.WaitUntil(() => Memory.Instance.DRewardRecv == 1, 5f));
-			Assert.Equal(Kit.T(85).Replace("/d", "2").Replace("/t", Kit.T(87)).Replace("/c", "200"), Kit.AlertText(p));
-			Assert.Equal("200", Text("main_top/label_coins"));
+			Assert.Equal(Kit.T(85).Replace("/d", "3").Replace("/t", Kit.T(87)).Replace("/c", "300"), Kit.AlertText(p));
+			Assert.Equal("300", Text("main_top/label_coins"));
 			lock (p.Server.State)
 			{
-				Assert.Equal(200, Kit.Me(p).Money);
-				Assert.Equal(2, Kit.Me(p).LoginRewardDay);
+				Assert.Equal(300, Kit.Me(p).Money);
+				Assert.Equal(3, Kit.Me(p).LoginRewardDay);
 			}
 		}
+	}
+
+	// Claimed today: no window.
+	[Fact]
+	public void DailyReward_OnlyOnceADay()
+	{
+		using (Player p = Kit.EnterMain("gardener", a => a.LoginRewardLast = DateTime.Now, 0.5f))
+			Assert.Null(Kit.Last("daily_reward"));
 	}
 
 	// Job 25
