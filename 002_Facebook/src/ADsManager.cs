@@ -268,6 +268,9 @@ public static ADsManager Instance
   public void Tapjoy_OnConnectSuccess()
   {
     SetUser();
+    // The placements are set up once connected (OnEnable comes before the connection).
+    if(placement_offer == null)
+      OnEnable();
     Debug.Log("Tapjoy Connect Success");
   }
 

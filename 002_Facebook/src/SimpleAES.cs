@@ -8,8 +8,8 @@ using System.Text;
 /// </summary>
 public class SimpleAES {
 
-	private static readonly byte[] s_Key = SHA256.HashData(Encoding.UTF8.GetBytes("MandrakeGarden/local-save/2f9c7e41-5b1d-4a8e-93d6-0c7ab2e5f813"));
-	private static readonly byte[] s_IV = MD5.HashData(Encoding.UTF8.GetBytes("MandrakeGarden/local-save/iv/6e0d2b97"));
+	private static readonly byte[] s_Key = SHA256.HashData(Encoding.UTF8.GetBytes("Garden game/local-save/2f9c7e41-5b1d-4a8e-93d6-0c7ab2e5f813"));
+	private static readonly byte[] s_IV = MD5.HashData(Encoding.UTF8.GetBytes("Garden game/local-save/iv/6e0d2b97"));
 
 	public string Encrypt(string text) {
 		using (Aes aes = CreateAes()) {

@@ -24,8 +24,8 @@ public class app_start : MonoBehaviour {
 		msystem.Font_Reset(gameObject);
 		TitlePanel.SetActive(false);
 
-		// The server address is a setting; the player may keep its own in PlayerPrefs.
-		string root = PlayerPrefs.GetString("ServerUrl", msystem.SettingDevLoad("ServerUrl")).TrimEnd('/');
+		// The server address is a build setting.
+		string root = msystem.SettingDevLoad("ServerUrl").TrimEnd('/');
 		Memory.Instance.serverUrl = root + "/game";
 		Memory.Instance.serverUrl_Resource_Global = root + "/res/global";
 		Memory.Instance.serverUrl_Resource_Localizing = root + "/res/local";

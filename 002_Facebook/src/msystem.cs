@@ -56,6 +56,10 @@ public static partial class msystem {
 	}
 
 	public static string SettingDevLoad(string key) {
+		string given;
+		if (Engine.BuildSettings.TryGetValue(key, out given)) {
+			return given;
+		}
 		if (s_DevSettings == null) {
 			s_DevSettings = ReadTable("setting_dev.tsv");
 		}
@@ -128,6 +132,8 @@ public static partial class msystem {
 		SimpleAES aes = new SimpleAES();
 		string uuid = Load.LoadString(aes.Encrypt(KEY_UUID));
 		if (string.IsNullOrEmpty(uuid)) {
+			// None stored (a new install, or the account deleted): none in Memory either.
+			Memory.Instance.uuid = null;
 			return;
 		}
 		Memory.Instance.uuid = aes.Decrypt(uuid);

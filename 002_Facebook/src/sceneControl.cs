@@ -7,7 +7,8 @@ using Syderex.CodeExtensions;
 /// Window controller of the main and tutorial scenes, on the "sceneControl" object. Each Open_*
 /// makes its window from the prefab field of the same name, registers it with the back key
 /// layers and calls the window's entry method. One window of a kind is open at a time; CloseAllWin
-/// closes every window opened here. It also keeps the garden's pots and cool-times in step.
+/// closes every window opened here but the new-find pop-up. It also keeps the garden's pots and
+/// cool-times in step.
 /// </summary>
 public class sceneControl : MonoBehaviour
 {
@@ -161,11 +162,14 @@ public class sceneControl : MonoBehaviour
 
 	public void CloseAllWin()
 	{
-		foreach (GameObject win in open_windows.Values)
+		// The new-find pop-up stays: its AcceptRain closes it.
+		foreach (GameObject prefab in new List<GameObject>(open_windows.Keys))
 		{
-			CloseWindow(win);
+			if (prefab == prefab_NewFind_Mandrake)
+				continue;
+			CloseWindow(open_windows[prefab]);
+			open_windows.Remove(prefab);
 		}
-		open_windows.Clear();
 	}
 
 	public void Close_DailyReward()

@@ -57,11 +57,11 @@ public class Player : IDisposable
 		}
 	}
 
-	// The first scene, as the player loads it, and a few frames of it.
+	// The build's server address, Tapjoy not yet connected, then the first scene as the player loads it, and a frame of it.
 	public void Start()
 	{
-		PlayerPrefs.SetString("ServerUrl", ServerUrl);
-		PlayerPrefs.Save();
+		Engine.BuildSettings["ServerUrl"] = ServerUrl;
+		TapjoyUnity.Tapjoy.Reset();
 		SceneManager.LoadScene("0_logo");
 		Engine.Step(FrameTime);
 	}

@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static bool QuitRequested;
 		public static List<string> OpenedUrls = new List<string>();
 		public static string ActiveSceneName = "";
+		// Build settings the Player gives over Data/setting_dev.tsv (ServerUrl): not PlayerPrefs, so deleting the player's data keeps them.
+		public static Dictionary<string, string> BuildSettings = new Dictionary<string, string>();
 
 		internal static GameObject s_Constructing;
 		internal static List<GameObject> s_Roots = new List<GameObject>();
@@ -51,7 +53,7 @@ namespace UnityEngine
 
 		//============================================================ Public API
 
-		// Forgets every object, coroutine, invoke, pending destroy/scene load and the PlayerPrefs cache; time back to 0.
+		// Forgets every object, coroutine, invoke, pending destroy/scene load, the PlayerPrefs cache and the given build settings; time back to 0.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Roots.ToArray()) MarkDestroyed(go);
@@ -72,6 +74,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			OpenedUrls.Clear();
 			ActiveSceneName = "";
+			BuildSettings.Clear();
 		}
 
 		// One frame: scene load asked for before this frame, Start, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, destroys, scene load.

@@ -83,6 +83,9 @@ public class GardenTests
 		{
 			int coin = Equip_Skill.GetHarvestCoin(msystem.GetMandrakeData("0", "1")["coin"].ToInt(), "0");
 			p.Send("Garden_Pot/Pot1/Flower1", "TouchedFlower");
+			// A garden tap while the pop-up's art loads leaves it.
+			Assert.True(p.WaitUntil(() => Kit.Last("NewFind_Mandrake") != null, 5f));
+			Assert.Equal("", p.Do("send Garden_Pot/Pot1/Flower1 TouchedFlower"));
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("NewFind_Mandrake")) == "show_win", 5f));
 			Assert.Equal((100 + coin).ToString(), Text("main_top/label_coins"));
 			Assert.Equal(1, msystem.GetMandCount(0, 1));
@@ -317,6 +320,12 @@ public class GardenTests
 				Assert.Equal(10, Kit.Me(p).Star);
 				Assert.Equal(1, Account.Get(Kit.Me(p).Book(1), 1));
 			}
+
+			// Its new-find pop-up stays through a garden tap, and its closing rains.
+			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("NewFind_Mandrake")) == "show_win", 5f));
+			Assert.Equal("", p.Do("send Garden_Pot/Pot1 TouchedPot"));
+			Assert.Equal("", p.Do("send NewFind_Mandrake(Clone) AcceptRain"));
+			Assert.False(GameObject.Find("mainControl").GetComponent<Main_Control>().Show_New_Info);
 		}
 	}
 

@@ -250,6 +250,13 @@ public class MenuTests
 			Assert.Null(Memory.Instance.userkey);
 			Assert.Equal(0, Load.LoadInt("TITLEILLUST"));
 			Assert.False(PlayerPrefs.HasKey("SET_BGM_VOLUME"));
+
+			// The server address is no player data: the update reaches the title, which asks a new player's nickname.
+			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
+			p.Wait(Player.FrameTime);
+			Assert.True(p.WaitUntil(() => GameObject.Find("TitlePanel") != null, 60f), "no title\n" + p.Show());
+			Assert.Equal("", p.Do("send TitlePanel Click_GameStart"));
+			Assert.Equal("show_win", Kit.State(Kit.Last("titl_nickname")));
 		}
 	}
 
@@ -279,7 +286,7 @@ public class MenuTests
 			p.Wait(0.1f);
 			Assert.Equal("show_win", Kit.State(staff));
 			UILabel credits = staff.transform.Find("Object_Text").GetComponent<UILabel>();
-			Assert.StartsWith("[ffcc66]Mandrake Garden[-]" + Environment.NewLine + Environment.NewLine + "[aaaaaa]Producer[-]", credits.text);
+			Assert.StartsWith("[ffcc66]Garden game[-]" + Environment.NewLine + Environment.NewLine + "[aaaaaa]Producer[-]", credits.text);
 			Assert.Equal(credits.height, (int)staff.transform.Find("Object_Text").GetComponent<BoxCollider>().size.y);
 
 			Kit.Press(p, help, "RevivalTutorial");

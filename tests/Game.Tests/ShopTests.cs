@@ -102,16 +102,21 @@ public class ShopTests
 		}
 	}
 
-	// Job 30: free stars: the offer wall (Tapjoy) is requested and shown; its answer closes the loading, no failure alert.
+	// Job 30: free stars: the offer wall (Tapjoy, connected in this run) is requested and shown; its answer
+	// closes the loading, no failure alert. The link button opens the point page. (The main scene's bundle loads,
+	// which close any loading too, are done first.)
 	[Fact]
-	public void FreeStars_OfferWall()
+	public void FreeStars_OfferWallAndLink()
 	{
-		using (Player p = Kit.EnterMain("shopper"))
+		using (Player p = Kit.EnterMain("shopper", wait: 2f))
 		{
-			GameObject store = OpenStore(p, "OpenStoreStar");
-			Kit.Press(p, store.transform.Find("Categori_Group/Button_FreeStar").gameObject, "OnClick");
+			OpenStore(p, "OpenStoreStar");
+			Assert.Equal("", p.Do("send Shop_Store(Clone)/Categori_Group/Button_FreeStar OnClick"));
 			Assert.Null(Kit.AlertText(p));
 			Assert.Null(GameObject.Find("panel_loading(Clone)"));
+
+			Assert.Equal("", p.Do("send Shop_Store(Clone)/Categori_Group/Button_PointPark OnClick"));
+			Assert.Equal(msystem.SettingLoad("pointpark_url_android"), Engine.OpenedUrls.Last());
 		}
 	}
 

@@ -30,6 +30,15 @@ namespace TapjoyUnity
 			Log("user id " + id);
 		}
 
+		// A new run of the player: not connected, and no listeners of the run before.
+		public static void Reset()
+		{
+			IsConnected = false;
+			OnConnectSuccess = null;
+			OnConnectFailure = null;
+			TJPlacement.ResetListeners();
+		}
+
 		internal static void Log(string message)
 		{
 			Debug.Log("[Tapjoy] " + message);
@@ -60,6 +69,19 @@ namespace TapjoyUnity
 		bool contentReady;
 
 		TJPlacement(string name) { this.name = name; }
+
+		internal static void ResetListeners()
+		{
+			OnRequestSuccess = null;
+			OnRequestFailure = null;
+			OnContentReady = null;
+			OnContentShow = null;
+			OnContentDismiss = null;
+			OnVideoStart = null;
+			OnVideoError = null;
+			OnVideoComplete = null;
+			OnRewardRequest = null;
+		}
 
 		public static TJPlacement CreatePlacement(string placementName)
 		{
