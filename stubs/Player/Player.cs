@@ -58,11 +58,11 @@ public class Player : IDisposable
 	}
 
 	// The first scene, as the player loads it, and a few frames of it.
-	public void Start()
+	public void Start(string scene = "0_logo")
 	{
 		PlayerPrefs.SetString("ServerUrl", ServerUrl);
 		PlayerPrefs.Save();
-		SceneManager.LoadScene("0_logo");
+		SceneManager.LoadScene(scene);
 		Engine.Step(FrameTime);
 	}
 
@@ -218,6 +218,8 @@ public class Player : IDisposable
 		if (bar != null) parts.Add("gauge=" + bar.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		PlayMakerFSM fsm = go.GetComponent<PlayMakerFSM>();
 		if (fsm != null && !string.IsNullOrEmpty(fsm.ActiveStateName)) parts.Add("[" + fsm.ActiveStateName + "]");
+		Facebook.Unity.Example.ConsoleBase menu = go.GetComponent<Facebook.Unity.Example.ConsoleBase>();
+		if (menu != null) parts.Add(menu.Screen);
 		return string.Join("  ", parts);
 	}
 

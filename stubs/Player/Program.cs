@@ -9,6 +9,8 @@ public static class Program
 		string server = null;
 		RuntimePlatform platform = RuntimePlatform.Android;
 		string dataPath = null;
+		// The Facebook SDK's example scene in place of the game.
+		bool example = Array.IndexOf(args, "--example") >= 0;
 		for (int i = 0; i < args.Length - 1; i++)
 		{
 			if (args[i] == "--server") server = args[i + 1];
@@ -21,7 +23,7 @@ public static class Program
 			Console.WriteLine("server: " + player.ServerUrl);
 			Console.WriteLine("data:   " + player.PersistentDataPath);
 			Console.WriteLine("commands: send <object path> <method> [arg] | type <object path> <text> | back | wait <seconds> | show [object path] | quit");
-			player.Start();
+			player.Start(example ? "FacebookExample" : "0_logo");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{

@@ -12,6 +12,7 @@ public static partial class Scenes
 			case "1_update": Update(); break;
 			case "3_tutorial": TutorialScene(); break;
 			case "4_main": MainParts(); break;
+			case "FacebookExample": FacebookExample(); break;
 			default: Debug.LogError("Scenes: no scene named " + name); break;
 		}
 	}
@@ -73,7 +74,12 @@ public static partial class Scenes
 	// A button: a click sends functionName (with the button) to the target, or to itself.
 	public static GameObject Button(string name, GameObject parent, GameObject target, string functionName, bool active = true)
 	{
-		GameObject go = Obj(name, parent, active);
+		return Clickable(Obj(name, parent, active), target, functionName);
+	}
+
+	// What makes an object a button: its collider and the message a click sends.
+	public static GameObject Clickable(GameObject go, GameObject target, string functionName)
+	{
 		go.AddComponent<BoxCollider>();
 		UIButtonMessage msg = go.AddComponent<UIButtonMessage>();
 		msg.target = target;
@@ -152,7 +158,8 @@ public static partial class Scenes
 		Fsm(title);
 		title.AddComponent<HttpRequester>();
 		title_main main = title.AddComponent<title_main>();
-		GameObject download = Obj("DownloadData", title, false);
+		// Beside the title, not in it: app_start hides the title while the update reports to it.
+		GameObject download = Obj("DownloadData", null, false);
 		main.obj_DownloadData = download;
 		main.label_DownloadData = download.AddComponent<UILabel>();
 		main.gauge_DownloadData = download.AddComponent<UISlider>();

@@ -29,7 +29,8 @@ public static partial class Scenes
 		GameObject menu = Obj("CategoriMenu", win);
 		foreach (string c in cates)
 		{
-			Button("Button_" + c, menu, win, "ViewCate").AddComponent<UIToggle>();
+			// Radio buttons: a tap on the shown category keeps it on.
+			Button("Button_" + c, menu, win, "ViewCate").AddComponent<UIToggle>().group = 2;
 		}
 		return menu;
 	}

@@ -97,7 +97,10 @@ public static partial class Scenes
 			Child<tk2dTextMesh>(slot, "value_time");
 			Obj("icon_time_bonus", slot);
 			BadgeAnimators(slot);
-			Button("check", slot, slot, "Select_Slot").AddComponent<UIToggle>();
+			// The tap flips the toggle before the message reads it: components hear OnClick in their order.
+			GameObject check = Obj("check", slot);
+			check.AddComponent<UIToggle>();
+			Clickable(check, slot, "Select_Slot");
 		}
 		return panel;
 	}

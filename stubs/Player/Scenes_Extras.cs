@@ -1,4 +1,5 @@
-// Stand-in for the scene pieces of the extras: the loading tips, the remote log console and the effect prefabs' particle timers.
+// Stand-in for the scene pieces of the extras: the loading tips, the remote log console, the effect prefabs' particle timers
+// and the Facebook SDK's example scene.
 using UnityEngine;
 
 public static partial class Scenes
@@ -38,5 +39,16 @@ public static partial class Scenes
 	{
 		if (fx == null || fx.GetComponent<Fx_ParticleManager>() != null) return;
 		fx.AddComponent<Fx_ParticleManager>().isDestroy = destroy;
+	}
+
+	//============================================================================
+	// The Facebook SDK's example scene (Player option --example): its main menu and the project's three menus
+	//============================================================================
+	static void FacebookExample()
+	{
+		GameObject example = Obj("FacebookExample");
+		Child<Facebook.Unity.Example.MainMenu>(example, "MainMenu");
+		foreach (string menu in new[] { "AccessTokenMenu", "AppEvents", "AppLinks" })
+			Obj(menu, example).AddComponent(typeof(msystem).Assembly.GetType("Facebook.Unity.Example." + menu));
 	}
 }

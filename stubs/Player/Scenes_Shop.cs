@@ -30,7 +30,8 @@ public static partial class Scenes
 		store.Categori_Group = cate;
 		for (int i = 0; i <= 2; i++)
 		{
-			Button("Button_" + i, cate, panel, "ViewCate").AddComponent<UIToggle>();
+			// Radio buttons: a tap on the shown category keeps it on.
+			Button("Button_" + i, cate, panel, "ViewCate").AddComponent<UIToggle>().group = 1;
 		}
 		Button("Button_FreeStar", cate, panel, "OpenStarShop");
 		Button("Button_PointPark", cate, panel, "OpenPointPark");
@@ -111,7 +112,7 @@ public static partial class Scenes
 			s.PriceValue = Child<tk2dTextMesh>(s.buyButton, "PriceValue");
 			s.getCheck = Obj("getCheck", slot);
 			Button("apply", slot, panel, "ApplyEmotionItem");
-			s.UseIcon = Obj("UseIcon", slot);
+			s.UseIcon = Obj("UseIcon", slot, false);
 			s.setItem = Obj("setItem", slot);
 			s.setItemCount = Child<UILabel>(s.setItem, "setItemCount");
 		}

@@ -73,12 +73,10 @@ public class ExploreTests
 	//============================================================================
 	// 59. Send a mandrake with friends through the picker
 	//============================================================================
-	// The picker of a row: a pick by its toggle.
-	static void Pick(Player p, GameObject picker, int slot, bool on)
+	// A tap on a slot's check in the picker: it picks the slot, or drops it again.
+	static void Pick(Player p, int slot)
 	{
-		GameObject check = picker.transform.Find("Grid/slot_" + slot + "/check").gameObject;
-		check.GetComponent<UIToggle>().value = on;
-		Kit.Press(p, check, "OnClick");
+		Assert.Equal("", p.Do("send Select_Friend(Clone)/Grid/slot_" + slot + "/check OnClick"));
 	}
 
 	[Fact]
@@ -104,11 +102,13 @@ public class ExploreTests
 			Assert.Equal("-10", Kit.Text(picker, "Grid/slot_1/value_time"));
 			Assert.False(Kit.Shown(picker, "Grid/slot_2"));
 
-			Pick(p, picker, 0, true);
-			Pick(p, picker, 1, true);
+			Pick(p, 0);
+			Pick(p, 1);
+			Assert.Contains("check  toggle=True", p.Do("show Select_Friend(Clone)/Grid/slot_1"));
 			Kit.Tap(p, picker, "Button_Confirm");
 			Assert.Equal(Kit.T(233), Kit.Answer(p));
-			Pick(p, picker, 0, false);
+			Pick(p, 0);
+			Assert.Contains("check  toggle=False", p.Do("show Select_Friend(Clone)/Grid/slot_0"));
 			Kit.Tap(p, picker, "Button_Confirm");
 			Assert.Equal(string.Format(Kit.T(232), 1, 15), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
@@ -137,7 +137,7 @@ public class ExploreTests
 		if (pick >= 0)
 		{
 			GameObject picker = Kit.Opened(p, "Select_Friend");
-			Pick(p, picker, pick, true);
+			Pick(p, pick);
 			Kit.Tap(p, picker, "Button_Confirm");
 			Kit.Confirm(p);
 		}

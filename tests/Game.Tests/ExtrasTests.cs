@@ -10,50 +10,35 @@ using Xunit;
 // Jobs 70-71: the Facebook example menus, and the extras (tips, fades, effects, storage) where the game uses them.
 public class ExtrasTests
 {
-	static ConsoleBase Menu(GameObject host, string name)
+	// A tap on a button of one of the example scene's menus; the menu as shown then.
+	static string Press(Player p, string menu, string button)
 	{
-		return (ConsoleBase)host.AddComponent(typeof(msystem).Assembly.GetType("Facebook.Unity.Example." + name));
+		Assert.Equal("", p.Do("send FacebookExample/" + menu + " Press " + button));
+		return p.Do("show FacebookExample/" + menu);
 	}
 
-	// Job 70: as in the SDK's example scene, each menu's buttons are pressed and it shows the sign-in stand-in's answer.
+	// Job 70: the SDK's example scene (the Player's --example start): each menu's buttons pressed, signed out and in by its main menu.
 	[Fact]
 	public void FacebookExampleMenus_AnswerThroughTheSignIn()
 	{
 		using (Player player = new Player())
 		{
-			Kit.ToTitle(player);
-			GameObject example = Scenes.Obj("FacebookExample");
-			ConsoleBase token = Menu(example, "AccessTokenMenu");
-			ConsoleBase events = Menu(example, "AppEvents");
-			ConsoleBase links = Menu(example, "AppLinks");
-			player.Wait(0.1f);
-			Assert.Equal(new[] { "Get App Link", "Fetch Deferred App Link" }, links.Buttons);
+			player.Start("FacebookExample");
+			Assert.Contains("AppLinks  [Get App Link] [Fetch Deferred App Link]  status=\"Ready\"", player.Do("show"));
 
-			// Signed out and in as the example scene's main menu does.
-			FB.Init();
-			FB.LogOut();
-			token.Press("Refresh Access Token");
-			player.Wait(0.1f);
-			Assert.StartsWith("Error", token.Status);
-			Assert.Contains("No current access token", token.LastResponse);
+			Press(player, "MainMenu", "FB.Init");
+			Press(player, "MainMenu", "Logout");
+			Assert.Contains("status=\"Error - Check log for details\"  response=\"Error Response: No current access token\"", Press(player, "AccessTokenMenu", "Refresh Access Token"));
+			Press(player, "MainMenu", "Login");
+			string token = Press(player, "AccessTokenMenu", "Refresh Access Token");
+			Assert.Contains("status=\"Success - Check log for details\"", token);
+			Assert.Contains(AccessToken.CurrentAccessToken.TokenString, token);
 
-			string login = null;
-			FB.LogInWithReadPermissions(new[] { "public_profile" }, r => login = r.AccessToken.TokenString);
-			token.Press("Refresh Access Token");
-			player.Wait(0.1f);
-			Assert.StartsWith("Success", token.Status);
-			Assert.Contains(login, token.LastResponse);
-
-			events.Press("Log FB App Event");
-			player.Wait(0.1f);
-			Assert.Equal("Logged FB.AppEvent", events.Status);
+			Assert.Contains("status=\"Logged FB.AppEvent\"", Press(player, "AppEvents", "Log FB App Event"));
 			Assert.StartsWith("You may see results showing up at https://www.facebook.com/analytics/" + FB.AppId, LogView.Events[0]);
 
-			links.Press("Get App Link");
-			links.Press("Fetch Deferred App Link");
-			player.Wait(0.1f);
-			Assert.StartsWith("Success", links.Status);
-			Assert.Contains("did_complete", links.LastResponse);
+			Press(player, "AppLinks", "Get App Link");
+			Assert.Contains("status=\"Success - Check log for details\"  response=\"Success Response: {\"did_complete\":true}\"", Press(player, "AppLinks", "Fetch Deferred App Link"));
 			Assert.Contains("AppLinkResult", LogView.Events[1]);
 		}
 	}
@@ -113,7 +98,7 @@ public class ExtrasTests
 			Kit.Press(player, Kit.Nickname(player, "tipreader"), "Start_Guest");
 			Kit.Confirm(player);
 			UILabel tip = null;
-			Assert.True(player.WaitUntil(() => (tip = Player.Find("TitlePanel/DownloadData/label_tip")?.GetComponent<UILabel>()) != null && tip.text != "", 10f));
+			Assert.True(player.WaitUntil(() => (tip = Player.Find("DownloadData/label_tip")?.GetComponent<UILabel>()) != null && tip.text != "", 10f));
 			List<string> rows = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tip", "type", "1").Values.Select(r => r["tip"]).ToList();
 			Assert.Equal(rows[0], tip.text);
 			List<string> shown = new List<string>();

@@ -47,12 +47,10 @@ public class FriendTests
 			ServerState.Account buddy = Kit.Other(p, "buddy");
 			Kit.Befriend(p, buddy);
 			Kit.As(p, Kit.Other(p, "asker"), "ajax_RequestFriend.aspx", "uuid_receiver=" + Kit.Me(p).UserKey);
-			int money;
-			lock (p.Server.State)
-			{
-				Kit.Me(p).ExploreHelpFrom.Add(buddy.UserKey);
-				money = Kit.Me(p).Money;
-			}
+			// buddy picks the player for an expedition and finishes it (the friend's own play, as its requests).
+			Kit.As(p, buddy, "ajax_StartExplore.aspx", "explore_id=1&user_key_friend_1=" + Kit.Me(p).UserKey);
+			Kit.As(p, buddy, "ajax_CompleteExplore.aspx", "explore_id=1");
+			int money = Kit.Me(p).Money;
 
 			GameObject list = OpenFriends(p);
 			Assert.Equal("gardener", Kit.Text(list, "Grid/0_user/user_name"));
@@ -305,6 +303,12 @@ public class FriendTests
 			Assert.Equal("", p.Send("Friend_ChangeEmoticon(Clone)", "TouchedItem", "Friend_ChangeEmoticon(Clone)/Grid/none=1001/btn"));
 			GameObject confirm = Kit.Last("panel_confirm");
 			Assert.Equal(string.Format(Kit.T(525), "Smile"), confirm.transform.Find("Label_Content").GetComponent<UILabel>().text);
+			// Yes opens the Moonbangoo's emoticons: none equipped, none marked in use.
+			Kit.Confirm(p);
+			Kit.Opened(p, "Shop_Moonbangoo");
+			string emoticons = p.Do("show Shop_Moonbangoo(Clone)/Panel_EmoticonItem");
+			Assert.Contains("haveCheck", emoticons);
+			Assert.DoesNotContain("UseIcon", emoticons);
 
 			Kit.Press(p, list.transform.Find("Grid/1_user").gameObject, "ShowFriendAvataInfo");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_AvataInfo")) == "show_win", 20f));

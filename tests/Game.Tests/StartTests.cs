@@ -62,13 +62,14 @@ public class StartTests
 			player.Start();
 			Assert.True(player.WaitUntil(() => Kit.Last("panel_alert") != null, 15f));
 			Assert.Equal(msystem.TextLoad(612), Kit.Text(Kit.Last("panel_alert"), "Label_Content"));
+			Assert.Contains("DownloadData  \"" + msystem.TextLoad(613) + " (1/", player.Do("show"));
 
 			player.Server.State.FailingBundles.Clear();
 			player.Send("panel_alert(Clone)", "CloseWin");
 			Assert.True(player.WaitUntil(() => GameObject.Find("TitlePanel") != null, 15f));
 			Assert.True(File.Exists(Path.Combine(player.PersistentDataPath, "icon_mix.unity3d")));
 			Assert.Contains("icon_mix.unity3d", File.ReadAllText(Path.Combine(player.PersistentDataPath, "update_list.xml")));
-			Assert.Equal(0, GameObject.Find("TitlePanel").GetComponent<title_main>().obj_DownloadData.activeSelf ? 1 : 0);
+			Assert.DoesNotContain("DownloadData", player.Do("show"));
 		}
 	}
 

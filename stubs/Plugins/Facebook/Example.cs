@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's example scenes (Facebook.Unity.Example): ConsoleBase, MenuBase and LogView without a real GUI.
+// Stand-in for the Facebook SDK's example scenes (Facebook.Unity.Example): ConsoleBase, MenuBase, LogView and the main menu without a real GUI.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,8 +12,11 @@ namespace Facebook.Unity.Example
 		public string Status { get; set; } = "Ready";
 		public string LastResponse { get; set; } = string.Empty;
 
-		// The buttons the menu showed the last time it was drawn.
-		public List<string> Buttons { get { return buttons; } }
+		// The menu as text: the buttons it showed the last time it was drawn, its status and last response.
+		public string Screen
+		{
+			get { return "[" + string.Join("] [", buttons) + "]  status=\"" + Status + "\"  response=\"" + LastResponse.Trim().Replace("\n", " ") + "\""; }
+		}
 
 		// A tap on the button with that label, seen the next time the menu is drawn.
 		public void Press(string label)
@@ -73,6 +76,25 @@ namespace Facebook.Unity.Example
 			}
 
 			LogView.AddLog(result.ToString());
+		}
+	}
+
+	// The example scene's main menu (not in the project): it initialises the SDK and signs in and out.
+	public class MainMenu : MenuBase
+	{
+		protected override void GetGui()
+		{
+			if (Button("FB.Init"))
+			{
+				FB.Init();
+				Status = "FB.Init() called with " + FB.AppId;
+			}
+			if (FB.IsInitialized && Button("Login")) FB.LogInWithReadPermissions(new[] { "public_profile" }, HandleResult);
+			if (FB.IsInitialized && Button("Logout"))
+			{
+				FB.LogOut();
+				Status = "Logout called";
+			}
 		}
 	}
 

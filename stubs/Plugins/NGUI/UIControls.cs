@@ -113,6 +113,12 @@ public class UIToggle : UIWidgetContainer
 	void OnEnable() { list.Add(this); }
 	void OnDisable() { list.Remove(this); }
 
+	// A tap flips it (a radio button in a group stays on unless optionCanBeNone).
+	void OnClick()
+	{
+		if (enabled) value = !value;
+	}
+
 	void Start()
 	{
 		mIsActive = !startsActive;
