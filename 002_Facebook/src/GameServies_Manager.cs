@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
 /// <summary>
 /// Google Play Games (Android) / Game Center (iPhone) sign-in, achievements and leaderboards.
 /// SIGN-IN STAND-IN: the services are not here; sign-in answers for one local identity, the
-/// setting GAME_GS_USER (environment, default "local-player"); achievements and scores are kept.
+/// setting GAME_GS_USER (environment, default "local-player"); achievements and scores are kept, and the
+/// services' views list them on the console.
 /// </summary>
 public class GameServies_Manager
 {
@@ -30,7 +32,6 @@ public class GameServies_Manager
 	}
 
 	bool is_initialize;
-	string signed_in_user;
 
 	public HashSet<string> UnlockedAchievements = new HashSet<string>();
 	public Dictionary<string, int> LeaderBoardScores = new Dictionary<string, int>();
@@ -62,7 +63,6 @@ public class GameServies_Manager
 			result(TYPE_FAILED, dic);
 			return;
 		}
-		signed_in_user = user;
 
 		if (Application.platform == RuntimePlatform.IPhonePlayer)
 		{
@@ -99,16 +99,19 @@ public class GameServies_Manager
 			result(true);
 	}
 
-	// The services' own views; false while the services are not set up.
+	// The services' own views, listed on the console: the unlocked achievements, the best score of each board;
+	// false while the services are not set up.
 	public bool Open_Achievement()
 	{
-		Debug.Log("GameServies_Manager : achievements of " + signed_in_user);
+		if (is_initialize)
+			Debug.Log("Achievements: " + string.Join(", ", UnlockedAchievements.OrderBy(a => a)));
 		return is_initialize;
 	}
 
 	public bool Open_Leaderboard()
 	{
-		Debug.Log("GameServies_Manager : leaderboard of " + signed_in_user);
+		if (is_initialize)
+			Debug.Log("Leaderboards: " + string.Join(", ", LeaderBoardScores.OrderBy(b => b.Key).Select(b => b.Key + " " + b.Value)));
 		return is_initialize;
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// In-app purchase wrapper of the shop. The products and their prices come from the game server's
 /// shop list; a purchase goes to the store through script_TStore, which answers the store window
 /// (PurchaseResult → PurchaseCompleted / Shop_Store_Main). The store here is the billing stand-in:
-/// it answers "cancelled" unless a test sets StandIn_NextPurchasePaid for its next purchase.
+/// it answers "cancelled" unless a test sets its next purchase paid.
 /// </summary>
 public static class IAP_Manager
 {
@@ -16,13 +16,6 @@ public static class IAP_Manager
 	public static Action<string, string> m_eventhandler_PurchaseOK;	// order id, receipt token
 	public static Action<string> m_eventhandler_PurchaseFailed;		// result code
 	public static Action<string> m_eventhandler_Retrieve;			// iap id of a restored purchase
-
-	// Set only by tests: the next purchase is paid.
-	public static bool StandIn_NextPurchasePaid
-	{
-		get { return Billing.NextPurchasePaid; }
-		set { Billing.NextPurchasePaid = value; }
-	}
 
 	// The store answers the store window, whose PurchaseResult takes these messages.
 	const string STORE_OBJECT = "Shop_Store(Clone)";

@@ -362,6 +362,17 @@ public partial class GameServer
 		return Grant(a, type, id, count);
 	}
 
+	// The coupons the stand-in ships (coupons.tsv beside this assembly).
+	void LoadCoupons(string path)
+	{
+		foreach (Dictionary<string, string> r in ServerTables.ReadTsv(path))
+			State.Coupons[r["serial"]] = new ServerState.CouponReward {
+				ItemType = ServerTables.ToInt(r["item_type"]), ItemId = ServerTables.ToInt(r["item_id"]), Count = ServerTables.ToInt(r["count"]),
+				Expires = r["expires"] == "-" ? DateTime.MaxValue : DateTime.Parse(r["expires"], CultureInfo.InvariantCulture),
+				OncePerServer = r["once_per_server"] == "1",
+			};
+	}
+
 	// As the game reads them: 601 no serial sent, 602 no such coupon, 603 already used by this account,
 	// 604 used up, 605 expired. The reward arrives as mail.
 	Reply AcquireCouponReward(Request req, Account a)

@@ -48,6 +48,7 @@ public partial class GameServer : IDisposable
 		GameServer server = new GameServer();
 		server.Tables = new ServerTables(dataDir);
 		server.State = new ServerState();
+		server.LoadCoupons(Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location) ?? AppContext.BaseDirectory, "coupons.tsv"));
 		server.RegisterAll();
 		server.Listen(port);
 		return server;

@@ -539,7 +539,6 @@ public partial class GameServer
 		if (req.Long("current_share_link_reward_tr_serial") != a.ShareLinkSerial) result = 652;
 		else if (count <= 0 || count > a.Recommended || a.ShareLinkAcquired + count > State.ShareLinkDailyLimit) result = 2;
 		int coins = 0;
-		long serial = a.ShareLinkSerial;
 		if (result == 0)
 		{
 			coins = count * State.ShareLinkRewardMoney;
@@ -551,7 +550,7 @@ public partial class GameServer
 		return Reply.Json(new JsonObject {
 			["result"] = result,
 			["success_share_link_reward_acquire_count"] = coins,
-			["success_share_link_reward_tr_serial"] = serial,
+			["success_share_link_reward_tr_serial"] = a.ShareLinkSerial,
 			["share_link_reward_acquired_count"] = a.ShareLinkAcquired,
 			["share_link_reward_daily_acquirable_limit_count"] = State.ShareLinkDailyLimit,
 			["recommended_count"] = a.Recommended,

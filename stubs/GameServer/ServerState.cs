@@ -52,21 +52,22 @@ public class ServerState
 	public int ShareLinkDailyLimit = 5;
 	public int ShareLinkRewardMoney = 100;
 	// Coupon serial → reward, sent as mail (reward item type 1 currency with id = udata index 1 money 2 star 8 heart,
-	// 2 inventory item, 3/4/5 mandrake normal/rare/mix, 6 material).
+	// 2 inventory item, 3/4/5 mandrake normal/rare/mix, 6 material); filled from coupons.tsv at start.
 	public Dictionary<string, CouponReward> Coupons = new Dictionary<string, CouponReward>(StringComparer.OrdinalIgnoreCase);
 	// Running events (ajax_GetEventEnableList): type 1 seed, 2 exploration.
 	public List<ServerEvent> Events = new List<ServerEvent>();
 
 	// ajax_GetShopInfo_v3; ids 1..n in list order (the game picks shopInfos[id - 1]).
 	// GoodsType (get_type): 2 stars, 1 coins, 140 watering cans; PriceType 0 = store purchase (needs a receipt), else the udata index paid with.
+	// PriceAndroid / PriceIos: the price shown (the store's price, or PriceValue of the currency charged).
 	public string ShopVersion = "1";
 	public List<ShopItem> ShopItems = new List<ShopItem> {
 		new ShopItem { Id = 1, Icon = "shop_star_1", GoodsType = 2, GoodsValue = 10, Description = "10 stars", PriceType = 0, PriceAndroid = 0.99, PriceIos = 0.99, IapId = "star_10", ProductId = "star_10" },
 		new ShopItem { Id = 2, Icon = "shop_star_2", GoodsType = 2, GoodsValue = 55, Description = "55 stars/n10% more", PriceType = 0, PriceAndroid = 4.99, PriceIos = 4.99, IapId = "star_55", ProductId = "star_55", ShowNew = 3 },
-		new ShopItem { Id = 3, Icon = "shop_coin_1", GoodsType = 1, GoodsValue = 1000, Description = "1000 coins", PriceType = 2, PriceValue = 5, IapId = "coin_1000" },
-		new ShopItem { Id = 4, Icon = "shop_coin_2", GoodsType = 1, GoodsValue = 5000, Description = "5000 coins", PriceType = 2, PriceValue = 20, IapId = "coin_5000" },
-		new ShopItem { Id = 5, Icon = "shop_water_1", GoodsType = 140, GoodsValue = 5, Description = "5 watering cans", PriceType = 2, PriceValue = 3, IapId = "water_5" },
-		new ShopItem { Id = 6, Icon = "shop_water_2", GoodsType = 140, GoodsValue = 10, Description = "10 watering cans", PriceType = 1, PriceValue = 500, IapId = "water_10" },
+		new ShopItem { Id = 3, Icon = "shop_coin_1", GoodsType = 1, GoodsValue = 1000, Description = "1000 coins", PriceType = 2, PriceValue = 5, PriceAndroid = 5, PriceIos = 5, IapId = "coin_1000" },
+		new ShopItem { Id = 4, Icon = "shop_coin_2", GoodsType = 1, GoodsValue = 5000, Description = "5000 coins", PriceType = 2, PriceValue = 20, PriceAndroid = 20, PriceIos = 20, IapId = "coin_5000" },
+		new ShopItem { Id = 5, Icon = "shop_water_1", GoodsType = 140, GoodsValue = 5, Description = "5 watering cans", PriceType = 2, PriceValue = 3, PriceAndroid = 3, PriceIos = 3, IapId = "water_5" },
+		new ShopItem { Id = 6, Icon = "shop_water_2", GoodsType = 140, GoodsValue = 10, Description = "10 watering cans", PriceType = 1, PriceValue = 500, PriceAndroid = 500, PriceIos = 500, IapId = "water_10" },
 	};
 	// Store receipts already turned into goods.
 	public HashSet<string> UsedReceipts = new HashSet<string>();
@@ -300,7 +301,8 @@ public class ServerState
 		public DateTime Start;
 		public int GrowSeconds;	// endtime_scalar, less after watering
 		public int OriginSeconds;	// endtime_scalar_origin
-		public bool Ready { get { return DateTime.Now >= Start.AddSeconds(GrowSeconds); } }
+		// Ripe from the whole second of its end: the game keeps end times to whole seconds.
+		public bool Ready { get { DateTime end = Start.AddSeconds(GrowSeconds); return DateTime.Now >= end.AddTicks(-(end.Ticks % TimeSpan.TicksPerSecond)); } }
 	}
 
 	public class MailItem

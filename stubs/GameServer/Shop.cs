@@ -3,6 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using Account = ServerState.Account;
 
@@ -35,7 +38,7 @@ public partial class GameServer
 		return Reply.Json(new JsonObject { ["m_Version"] = State.ShopVersion, ["market_type"] = req.Int("market_type"), ["shopInfos"] = list });
 	}
 
-	// m_Result 0 ok, 2 unknown item or old list, 3 no receipt / receipt used / receipt of another product, 511 balances differ, 532 short.
+	// m_Result 0 ok, 2 unknown item or old list, 3 no receipt / receipt used / not the store's receipt of this product, 511 balances differ, 532 short.
 	Reply Purchase(Request req, Account a)
 	{
 		ServerState.ShopItem item = State.ShopItems.FirstOrDefault(s => s.IapId == req.Str("IAPID"));
@@ -43,7 +46,7 @@ public partial class GameServer
 		string receipt = req.Unescaped("ReceiptToken");
 		if (item == null || req.Str("ShopVersion") != State.ShopVersion) result = 2;
 		else if (a.Star != req.Int("Star") || a.Money != req.Int("Money") || a.Heart != req.Int("Heart")) result = 511;
-		else if (item.PriceType == 0 && (string.IsNullOrEmpty(receipt) || State.UsedReceipts.Contains(receipt) || !receipt.Contains("\"productId\":\"" + item.ProductId + "\""))) result = 3;
+		else if (item.PriceType == 0 && (string.IsNullOrEmpty(receipt) || State.UsedReceipts.Contains(receipt) || !StoreSigned(receipt, item.ProductId))) result = 3;
 		else if (item.PriceType != 0 && a.Currency(item.PriceType) < item.PriceValue) result = 532;
 
 		JsonObject o = new JsonObject { ["m_Result"] = result, ["m_PaymentType"] = 0, ["m_PaymentAmount"] = 0, ["m_MerchandiseType"] = 0, ["m_MerchandiseAmount"] = 0 };
@@ -60,6 +63,28 @@ public partial class GameServer
 		o["m_MerchandiseType"] = item.GoodsType;
 		o["m_MerchandiseAmount"] = item.GoodsValue;
 		return Reply.Json(o);
+	}
+
+	// The store's public key (P-256): a receipt is the store's when its signature of "orderId productId" checks with it.
+	const string StorePublicKey = "MFkwEwYHKoZIzj0CAQYIKoZIzj0DAQcDQgAE/G9W58popHZtYiA+UV+stTm9h3McgWvJLLus4t03JeX4sqjQPiePhZYBH8mJ7/PNlY43eE7rTmWJqXAHR7pK0g==";
+
+	static bool StoreSigned(string receipt, string productId)
+	{
+		try
+		{
+			JsonObject r = JsonNode.Parse(receipt) as JsonObject;
+			if (r == null || (string)r["productId"] != productId) return false;
+			string order = (string)r["orderId"];
+			using (ECDsa key = ECDsa.Create())
+			{
+				key.ImportSubjectPublicKeyInfo(Convert.FromBase64String(StorePublicKey), out _);
+				return key.VerifyData(Encoding.UTF8.GetBytes(order + " " + productId), Convert.FromBase64String((string)r["signature"]), HashAlgorithmName.SHA256);
+			}
+		}
+		catch (Exception e) when (e is JsonException || e is FormatException || e is InvalidOperationException || e is ArgumentNullException)
+		{
+			return false;
+		}
 	}
 
 	//====================================================================================

@@ -24,32 +24,35 @@ public class ServerTables
 	{
 		List<Dictionary<string, string>> rows;
 		if (tables.TryGetValue(table, out rows)) return rows;
-		rows = new List<Dictionary<string, string>>();
-		string path = Path.Combine(DataDir, "tables", table + ".tsv");
-		if (File.Exists(path))
-		{
-			string[] lines = File.ReadAllLines(path);
-			string[] header = null;
-			foreach (string raw in lines)
-			{
-				string line = raw.TrimEnd('\r');
-				if (line.Length == 0 || line.StartsWith("#")) continue;
-				string[] cells = line.Split('\t');
-				if (header == null)
-				{
-					header = cells.Select(c => c.Trim().TrimStart('\uFEFF')).ToArray();
-					continue;
-				}
-				Dictionary<string, string> row = new Dictionary<string, string>();
-				for (int i = 0; i < header.Length; i++) row[header[i]] = i < cells.Length ? cells[i] : "";
-				rows.Add(row);
-			}
-		}
-		else
+		rows = ReadTsv(Path.Combine(DataDir, "tables", table + ".tsv"));
+		tables[table] = rows;
+		return rows;
+	}
+
+	// A header line of column names, then one row a line; no file gives no rows.
+	public static List<Dictionary<string, string>> ReadTsv(string path)
+	{
+		List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+		if (!File.Exists(path))
 		{
 			Console.WriteLine("GameServer: no table " + path);
+			return rows;
 		}
-		tables[table] = rows;
+		string[] header = null;
+		foreach (string raw in File.ReadAllLines(path))
+		{
+			string line = raw.TrimEnd('\r');
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			string[] cells = line.Split('\t');
+			if (header == null)
+			{
+				header = cells.Select(c => c.Trim().TrimStart('\uFEFF')).ToArray();
+				continue;
+			}
+			Dictionary<string, string> row = new Dictionary<string, string>();
+			for (int i = 0; i < header.Length; i++) row[header[i]] = i < cells.Length ? cells[i] : "";
+			rows.Add(row);
+		}
 		return rows;
 	}
 

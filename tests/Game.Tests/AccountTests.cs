@@ -1,7 +1,6 @@
+using System;
 using System.IO;
 using System.Linq;
-using SA.Android.Manifest;
-using SA.Android.SupportV4.App;
 using UnityEngine;
 using Xunit;
 
@@ -305,25 +304,42 @@ public class AccountTests
 	//====================================================================================
 	// 12. Android: contacts permission, back key
 	//====================================================================================
+	// Job 12: a fresh install asks on the title (T592, ToTitle says OK); the system dialog's answer is GAME_CONTACTS.
 	[Fact]
 	public void Android_ContactsPermissionIsAskedForOnTheTitle()
 	{
-		AN_PermissionsManager.SetState(AMM_ManifestPermission.WRITE_CONTACTS, AN_PackageManager.PERMISSION_DENIED);
-		AN_PermissionsManager.RequestAnswer = AN_PackageManager.PERMISSION_DENIED;
+		GameServer server = GameServer.Start();
+		string denied = NewData(), granted = NewData();
+		Environment.SetEnvironmentVariable("GAME_CONTACTS", "denied");
 		try
 		{
-			using (Player p = new Player())
+			using (Player p = new Player(server.BaseUrl, RuntimePlatform.Android, denied))
 			{
 				Kit.ToTitle(p);
-				Assert.Equal(Kit.T(592), Kit.AlertText(p));
-				Kit.CloseAlert(p);
-				Assert.Equal(Kit.T(594), Kit.AlertText(p));
-				Assert.Equal(AN_PackageManager.PERMISSION_DENIED, AN_ActivityCompat.CheckSelfPermission(AMM_ManifestPermission.WRITE_CONTACTS));
+				Assert.Equal(Kit.T(594), Kit.Answer(p));
+			}
+			// Refused before: the next start explains instead of asking.
+			using (Player p = new Player(server.BaseUrl, RuntimePlatform.Android, denied))
+			{
+				Kit.ToTitle(p);
+				Assert.Equal(Kit.T(596), Kit.Answer(p));
+			}
+			Environment.SetEnvironmentVariable("GAME_CONTACTS", "granted");
+			using (Player p = new Player(server.BaseUrl, RuntimePlatform.Android, granted))
+			{
+				Kit.ToTitle(p);
+				Assert.Null(Kit.AlertText(p));
+			}
+			// Granted is kept with the player's data: no question on the next start.
+			using (Player p = new Player(server, granted))
+			{
+				Kit.ToTitle(p);
+				Assert.Null(Kit.Last("panel_alert"));
 			}
 		}
 		finally
 		{
-			AN_PermissionsManager.Reset();
+			Environment.SetEnvironmentVariable("GAME_CONTACTS", null);
 		}
 	}
 

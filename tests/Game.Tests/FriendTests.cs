@@ -356,15 +356,18 @@ public class FriendTests
 		}
 	}
 
+	// Job 44: two coupons (README) bring mail with cans and coins; the notices are the operator's (not reached by play).
 	[Fact]
 	public void Mailbox_CountsPagesClaimAndUnreadBadge()
 	{
 		using (Player p = InMain(a => {
-			for (int i = 0; i < 10; i++) a.Mails.Add(new ServerState.MailItem { Key = i + 1, Title = "Notice " + i });
-			a.Mails.Add(new ServerState.MailItem { Key = 11, Title = "Cans", ItemType = 2, ItemId = 140, ItemCount = 3 });
-			a.Mails.Add(new ServerState.MailItem { Key = 12, Title = "Coins", ItemType = 1, ItemId = 1, ItemCount = 100 });
+			for (int i = 0; i < 10; i++) a.Mails.Add(new ServerState.MailItem { Key = 100 + i, Title = "Notice " + i });
 		}))
 		{
+			GameObject menu = MenuTests.OpenMenu(p);
+			Assert.Equal(Kit.T(298), MenuTests.Coupon(p, menu, "CANS3"));
+			Assert.Equal(Kit.T(298), MenuTests.Coupon(p, menu, "WELCOME"));
+			Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu1"));
 			GameObject top = GameObject.Find("main_top");
 			Assert.True(p.WaitUntil(() => Kit.Text(top, "mail_btn/label_mail_count") == "2", 20f));
 
@@ -373,14 +376,15 @@ public class FriendTests
 			GameObject mail = Kit.Last("Mail_Main");
 			Assert.Equal(string.Format(Kit.T(101), 12, 2), Kit.Text(mail, "label_new_mail"));
 			Assert.Equal("1 / 5", Kit.Text(mail, "listPage/friend_page"));
-			Assert.Equal("Coins", Kit.Text(mail, "Scroll/List/mail_0/true/title"));
-			Assert.Equal("100", Kit.Text(mail, "Scroll/List/mail_0/true/count"));
+			Assert.Equal("WELCOME", Kit.Text(mail, "Scroll/List/mail_0/true/text"));
+			Assert.Equal("500", Kit.Text(mail, "Scroll/List/mail_0/true/count"));
+			Assert.Equal("3", Kit.Text(mail, "Scroll/List/mail_1/true/count"));
 			Assert.True(Kit.Shown(mail, "Scroll/List/mail_2/notice"));
 
 			int money = msystem.LoadUserData()[1];
 			Kit.Press(p, mail.transform.Find("Scroll/List/mail_0").gameObject, "GetMailBtn");
 			Assert.True(p.WaitUntil(() => Kit.Text(mail, "label_new_mail") == string.Format(Kit.T(101), 12, 1), 20f));
-			Assert.Equal(money + 100, msystem.LoadUserData()[1]);
+			Assert.Equal(money + 500, msystem.LoadUserData()[1]);
 			Assert.False(Kit.Shown(mail, "Scroll/List/mail_0/true/Button"));
 
 			Kit.Press(p, mail, "PageNext");

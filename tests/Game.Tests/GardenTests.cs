@@ -10,13 +10,30 @@ using Xunit;
 public class GardenTests
 {
 	// A flower growing a normal mandrake for the given seconds.
-	static void Growing(ServerState.Account a, int pod, int mandrake, int seconds)
+	internal static void Growing(ServerState.Account a, int pod, int mandrake, int seconds)
 	{
 		ServerState.Flower f = a.Flowers[pod];
 		f.MandrakeId = mandrake;
 		f.Rare = 0;
 		f.Start = DateTime.Now;
 		f.GrowSeconds = f.OriginSeconds = seconds;
+	}
+
+	// A flower that ripens 0.9 s into a second on the server; real time passes until the game's end time of it,
+	// kept to the whole second: the moment the game shows it ripe.
+	static void UntilRipe(Player p, int pod)
+	{
+		DateTime ripe = DateTime.Parse(msystem.LoadFlowerTime(pod.ToString())[2]);
+		lock (p.Server.State)
+		{
+			ServerState.Flower f = Kit.Me(p).Flowers[pod];
+			f.Start = ripe.AddSeconds(0.9 - f.GrowSeconds);
+		}
+		while (DateTime.Now < ripe)
+		{
+			System.Threading.Thread.Sleep(20);
+			p.Wait(Player.FrameTime);
+		}
 	}
 
 	static string Text(string path)
@@ -75,12 +92,13 @@ public class GardenTests
 		}
 	}
 
-	// Job 16
+	// Job 16: tapped the moment it is ripe.
 	[Fact]
 	public void Harvest_PaysCoinsShowsTheNewFindAndRainsOnClosing()
 	{
-		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 100; Growing(a, 1, 1, 1); a.Flowers[1].Start = DateTime.Now.AddSeconds(-5); }, 0.5f))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 100; Growing(a, 1, 1, 3); }, 0.5f))
 		{
+			UntilRipe(p, 1);
 			int coin = Equip_Skill.GetHarvestCoin(msystem.GetMandrakeData("0", "1")["coin"].ToInt(), "0");
 			p.Send("Garden_Pot/Pot1/Flower1", "TouchedFlower");
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("NewFind_Mandrake")) == "show_win", 5f));
@@ -107,12 +125,13 @@ public class GardenTests
 		}
 	}
 
-	// Job 17
+	// Job 17: the pot tapped the moment its mandrake is ripe.
 	[Fact]
 	public void HarvestAll_HarvestsTheReadyFlowersOfAPot()
 	{
-		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; Growing(a, 2, 1, 3600); Growing(a, 3, 2, 1); a.Flowers[3].Start = DateTime.Now.AddSeconds(-5); }, 0.5f))
+		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; Growing(a, 2, 1, 3600); Growing(a, 3, 2, 3); }, 0.5f))
 		{
+			UntilRipe(p, 3);
 			GameObject pot = GameObject.Find("Pot1");
 			p.Send("Garden_Pot/Pot1", "TouchedPot");
 			Assert.Equal("harvest_all", pot.GetComponent<PlayMakerFSM>().ActiveStateName);

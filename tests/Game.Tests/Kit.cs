@@ -103,7 +103,8 @@ public static class Kit
 		return msystem.TextLoad(id);
 	}
 
-	// Start, wait for the title screen and close the notice window if it shows.
+	// Start, wait for the title screen and close the notice window if it shows; on a fresh install (Android) the
+	// title first asks for the contacts permission (T592).
 	public static void ToTitle(Player p)
 	{
 		p.Start();
@@ -112,6 +113,7 @@ public static class Kit
 		p.Wait(Player.FrameTime);
 		Assert.True(p.WaitUntil(() => GameObject.Find("TitlePanel") != null, 30f), "no title screen\n" + p.Show());
 		p.Wait(Player.FrameTime);
+		AllowContacts(p);
 		GameObject notice = Last("panel_notice");
 		// The back key closes it, as a player would (and frees its back-key layer), unless an alert is over it.
 		if (notice != null && p.WaitUntil(() => notice == null || State(notice) == "show_win", 10f) && notice != null)
@@ -119,6 +121,16 @@ public static class Kit
 			if (Memory.Instance.UI_Layer_3 == null) p.Back();
 			else Press(p, notice, "CloseWin");
 		}
+	}
+
+	// The permission alert, if it shows, answered by the back key: the system dialog opens (answered by GAME_CONTACTS);
+	// the alert's close animation ends with ResetBackbutton.
+	public static void AllowContacts(Player p)
+	{
+		GameObject ask = Last("panel_alert");
+		if (AlertText(p) != T(592)) return;
+		p.Back();
+		Press(p, ask, "ResetBackbutton");
 	}
 
 	// The nickname panel with a nickname typed and checked.

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,7 +8,7 @@ using Xunit;
 public class MenuTests
 {
 	// The bottom bar's menu button, with the panel's mail check answered.
-	static GameObject OpenMenu(Player p)
+	internal static GameObject OpenMenu(Player p)
 	{
 		p.Wait(0.2f);
 		Kit.Press(p, GameObject.Find("main_bottom/menu6"), "OnClick");
@@ -18,7 +19,7 @@ public class MenuTests
 	}
 
 	// A menu entry pressed (its button message sends TouchedMenu to the panel).
-	static void Tap(Player p, GameObject menu, string entry)
+	internal static void Tap(Player p, GameObject menu, string entry)
 	{
 		Transform t = menu.transform.Find("MenuGrid/" + entry) ?? menu.transform.Find(entry);
 		Kit.Press(p, t.gameObject, "OnClick");
@@ -32,6 +33,15 @@ public class MenuTests
 		Assert.Equal("show_win", Kit.State(win));
 		Kit.Type(p, win, "Input_Text", text);
 		Kit.Press(p, win, "ConfirmYes");
+	}
+
+	// A coupon typed into the menu's coupon window; the answer shown.
+	internal static string Coupon(Player p, GameObject menu, string code)
+	{
+		Tap(p, menu, "Menu_Coupon");
+		Assert.Equal(Kit.T(296), Kit.Text(Kit.Last("panel_inputwin"), "Label_Title"));
+		Input(p, code);
+		return Kit.Answer(p);
 	}
 
 	static GameObject OpenConfig(Player p)
@@ -62,16 +72,11 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void MenuPanel_RoutesEachEntryAndMarksUnreadMail()
+	public void MenuPanel_RoutesEachEntry()
 	{
 		using (Player p = Kit.EnterMain())
 		{
-			lock (p.Server.State)
-				Kit.Me(p).Mails.Add(new ServerState.MailItem { Key = 90, Title = "gift", ItemType = 1, ItemId = 1, ItemCount = 10 });
 			GameObject menu = OpenMenu(p);
-			Assert.Equal("1", menu.transform.Find("MenuGrid/Menu_mail/badge/count").GetComponent<tk2dTextMesh>().text);
-			Assert.True(menu.transform.Find("MenuGrid/Menu_mail/badge").gameObject.activeSelf);
-			Assert.Equal(Kit.T(310), Kit.Text(Kit.Last("Notification_Win"), "label_text"));
 			Assert.Equal(Kit.T(66), Kit.Text(menu, "MenuGrid/Menu_account/Menu_Label"));
 
 			sceneControl sc = GameObject.Find("sceneControl").GetComponent<sceneControl>();
@@ -89,30 +94,26 @@ public class MenuTests
 		}
 	}
 
+	// Jobs 46 and 45's mail mark: the coupons the server ships (README); the reward arrives as unread mail.
 	[Fact]
 	public void Coupon_RewardArrivesByMailAndEachRefusalHasItsMessage()
 	{
 		using (Player p = Kit.EnterMain())
 		{
-			lock (p.Server.State)
-			{
-				p.Server.State.Coupons["GIFT"] = new ServerState.CouponReward { ItemType = 1, ItemId = 2, Count = 5 };
-				p.Server.State.Coupons["OLD"] = new ServerState.CouponReward { ItemType = 1, ItemId = 2, Count = 5, Expires = DateTime.Now.AddDays(-1) };
-				p.Server.State.Coupons["ONCE"] = new ServerState.CouponReward { ItemType = 1, ItemId = 2, Count = 5, OncePerServer = true };
-				p.Server.State.Coupons["ONCE"].UsedBy.Add(1);
-			}
+			// Another player took the once-only coupon first.
+			Kit.As(p, Kit.Other(p, "early"), "ajax_AcquireCouponReward.aspx", "coupon_serial=FIRSTBLOOM");
 			GameObject menu = OpenMenu(p);
-			foreach (var (code, text) in new[] { ("GIFT", 298), ("GIFT", 303), ("", 300), ("NOPE", 299), ("ONCE", 301), ("OLD", 302) })
-			{
-				Tap(p, menu, "Menu_Coupon");
-				Assert.Equal(Kit.T(296), Kit.Text(Kit.Last("panel_inputwin"), "Label_Title"));
-				Input(p, code);
-				Assert.True(p.WaitUntil(() => Kit.AlertText(p) != null, 10f));
-				Assert.Equal(Kit.T(text), Kit.AlertText(p));
-				Kit.CloseAlert(p);
-			}
+			Assert.False(menu.transform.Find("MenuGrid/Menu_mail/badge").gameObject.activeSelf);
+			foreach (var (code, text) in new[] { ("STARS10", 298), ("STARS10", 303), ("", 300), ("NOPE", 299), ("FIRSTBLOOM", 301), ("SPRING2020", 302) })
+				Assert.Equal(Kit.T(text), Coupon(p, menu, code));
 			ServerState.MailItem mail = Kit.Me(p).Mails.Single();
-			Assert.Equal((1, 2, 5, false), (mail.ItemType, mail.ItemId, mail.ItemCount, mail.Received));
+			Assert.Equal((1, 2, 10, false), (mail.ItemType, mail.ItemId, mail.ItemCount, mail.Received));
+
+			Assert.Equal("", p.Send("main_bottom", "TouchedBtn", "main_bottom/menu1"));
+			menu = OpenMenu(p);
+			Assert.Equal("1", menu.transform.Find("MenuGrid/Menu_mail/badge/count").GetComponent<tk2dTextMesh>().text);
+			Assert.True(menu.transform.Find("MenuGrid/Menu_mail/badge").gameObject.activeSelf);
+			Assert.Equal(Kit.T(310), Kit.Text(Kit.Last("Notification_Win"), "label_text"));
 		}
 	}
 
@@ -329,15 +330,34 @@ public class MenuTests
 		}
 	}
 
+	// Job 52: the tenth kind of mandrake found (nine before: precondition) unlocks the first achievement and posts
+	// the score; the services' views list them on the console.
 	[Fact]
 	public void Achievements_AndLeaderboard_OpenThroughGameServices()
 	{
-		using (Player p = Kit.EnterMain())
+		using (Player p = Kit.EnterMain("gardener", a => {
+			for (int i = 2; i <= 8; i++) ServerState.Account.Inc(a.BookNormal, i, 1);
+			ServerState.Account.Inc(a.BookRare, 1, 1);
+			ServerState.Account.Inc(a.BookRare, 2, 1);
+			GardenTests.Growing(a, 1, 1, 1);
+			a.Flowers[1].Start = DateTime.Now.AddSeconds(-5);
+		}, 0.5f))
 		{
+			p.Send("Garden_Pot/Pot1/Flower1", "TouchedFlower");
+			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("NewFind_Mandrake")) == "show_win", 5f));
 			GameObject menu = OpenMenu(p);
-			Tap(p, menu, "Menu_game_achievement");
-			Tap(p, menu, "Menu_game_leaderboard");
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				Tap(p, menu, "Menu_game_achievement");
+				Tap(p, menu, "Menu_game_leaderboard");
+			}
+			finally { Console.SetOut(console); }
 			Assert.Null(Kit.AlertText(p));
+			Assert.Matches(@"\[Log\] Achievements: .*achievement001", log.ToString());
+			Assert.Contains("[Log] Leaderboards: leaderboard001 10", log.ToString());
 
 			// Services that were never set up: the alert.
 			typeof(GameServies_Manager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);

@@ -26,7 +26,8 @@ public class ShopTests
 		Kit.Confirm(p);
 	}
 
-	// Job 28: the list from the server; the billing stand-in answers unpaid (cancel), then the test's paid answer adds stars.
+	// Job 28: the list from the server; the billing stand-in answers unpaid (cancel), a typed receipt that the store
+	// never issued is refused, then the test's paid answer adds stars.
 	[Fact]
 	public void StarStore_CancelledThenPaid()
 	{
@@ -42,8 +43,12 @@ public class ShopTests
 			Assert.Equal(Kit.T(114), Kit.AlertText(p));
 			Assert.Equal(stars, Kit.Me(p).Star);
 			Kit.CloseAlert(p);
+			p.Do("send Shop_Store(Clone) PurchasingEventHandler {\"orderId\":\"x\",\"productId\":\"star_10\"}");
+			Assert.Equal(Kit.T(112), Kit.Answer(p));
+			Assert.Equal(Kit.T(105), Kit.Answer(p));
+			Assert.Equal(stars, Kit.Me(p).Star);
 
-			IAP_Manager.StandIn_NextPurchasePaid = true;
+			Billing.NextPurchasePaid = true;
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(111), Kit.AlertText(p));
 			Assert.Equal(stars + 10, Kit.Me(p).Star);
@@ -52,7 +57,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 29: watering cans and coins for stars; without stars the player is sent to the store's star tab.
+	// Job 29: watering cans and coins for stars, each showing its price; without stars the player is sent to the store's star tab.
 	[Fact]
 	public void CansAndCoins_ForStars_ShortGoesToStore()
 	{
@@ -61,6 +66,7 @@ public class ShopTests
 			GameObject store = OpenStore(p, "OpenStoreStar");
 			int cans = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID);
 			Kit.Press(p, store.transform.Find("Categori_Group/Button_2").gameObject, "OnClick");
+			Assert.Equal(("3", "500"), (Kit.Text(store, "ItemListGrid/item0/price_value"), Kit.Text(store, "ItemListGrid/item1/price_value")));
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(111), Kit.AlertText(p));
 			Kit.CloseAlert(p);
@@ -70,6 +76,7 @@ public class ShopTests
 
 			store = OpenStore(p, "OpenStoreCoin");
 			Assert.Equal("1000", store.transform.Find("ItemListGrid/item0/get_count").GetComponent<tk2dTextMesh>().text);
+			Assert.Equal("5", Kit.Text(store, "ItemListGrid/item0/price_value"));
 			Buy(p, store, 0);
 			Assert.Equal(Kit.T(111), Kit.AlertText(p));
 			Kit.CloseAlert(p);
@@ -95,7 +102,7 @@ public class ShopTests
 		{
 			GameObject store = OpenStore(p, "OpenStoreStar");
 			lock (p.Server.State) Kit.Me(p).Banned = true;
-			IAP_Manager.StandIn_NextPurchasePaid = true;
+			Billing.NextPurchasePaid = true;
 			Buy(p, store, 1);
 			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
 			Assert.Null(Memory.Instance.userkey);
@@ -186,7 +193,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 33: the share-link reward turns a recommendation into coins.
+	// Job 33: the share-link reward turns recommendations into coins, twice in the same window.
 	[Fact]
 	public void ShareLink_Reward()
 	{
@@ -198,6 +205,11 @@ public class ShopTests
 			Assert.Equal("100", Top("label_coins"));
 			Assert.Equal("show_win", Kit.State(Kit.Last("NewFind_Mandrake")));
 			lock (p.Server.State) Assert.Equal(1, Kit.Me(p).Recommended);
+
+			Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
+			Assert.True(p.WaitUntil(() => Kit.Me(p).Money == 200, 10f));
+			Assert.Equal("200", Top("label_coins"));
+			Assert.Null(Kit.AlertText(p));
 		}
 	}
 

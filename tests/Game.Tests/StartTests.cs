@@ -46,8 +46,10 @@ public class StartTests
 			player.Server.State.ListedAppVersions.Clear();
 			player.Start();
 			Assert.True(player.WaitUntil(() => Kit.Last("panel_alert") != null, 15f));
+			Kit.AllowContacts(player);
+			Assert.True(player.WaitUntil(() => Kit.State(Kit.Last("panel_alert")) == "show_win", 15f));
 			Assert.Equal(msystem.TextLoad(611), Kit.Text(Kit.Last("panel_alert"), "Label_Content"));
-			player.Send("panel_alert(Clone)", "CloseWin");
+			Kit.CloseAlert(player);
 			Assert.Contains(msystem.SettingLoad("store_link"), Engine.OpenedUrls);
 			Assert.Null(GameObject.Find("TitlePanel"));
 		}
@@ -61,10 +63,12 @@ public class StartTests
 			player.Server.State.FailingBundles.Add("icon_mix.unity3d");
 			player.Start();
 			Assert.True(player.WaitUntil(() => Kit.Last("panel_alert") != null, 15f));
+			Kit.AllowContacts(player);
+			Assert.True(player.WaitUntil(() => Kit.State(Kit.Last("panel_alert")) == "show_win", 15f));
 			Assert.Equal(msystem.TextLoad(612), Kit.Text(Kit.Last("panel_alert"), "Label_Content"));
 
 			player.Server.State.FailingBundles.Clear();
-			player.Send("panel_alert(Clone)", "CloseWin");
+			Kit.CloseAlert(player);
 			Assert.True(player.WaitUntil(() => GameObject.Find("TitlePanel") != null, 15f));
 			Assert.True(File.Exists(Path.Combine(player.PersistentDataPath, "icon_mix.unity3d")));
 			Assert.Contains("icon_mix.unity3d", File.ReadAllText(Path.Combine(player.PersistentDataPath, "update_list.xml")));

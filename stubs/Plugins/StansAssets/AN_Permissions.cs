@@ -1,6 +1,8 @@
-// Stand-in for Stan's Assets Android Native: runtime permissions (AMM_ManifestPermission, AN_ActivityCompat, AN_PackageManager), answered from a local state.
+// Stand-in for Stan's Assets Android Native: runtime permissions (AMM_ManifestPermission, AN_ActivityCompat, AN_PackageManager), kept with the player's data.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using SA.Android.Manifest;
 
@@ -22,46 +24,51 @@ namespace SA.Android.SupportV4.App
 		public const PermissionState PERMISSION_DENIED = PermissionState.Denied;
 	}
 
-	// The device's side of the permissions. Every permission is granted and the system dialog
-	// answers "allow", unless a test sets otherwise.
+	// The device's side of the permissions, kept as the phone keeps them for the app: in permissions.tsv under
+	// Application.persistentDataPath ("<permission><TAB>Granted" or "Denied" once the user refused). As on a fresh
+	// install nothing is granted; the system dialog's answer (to WRITE_CONTACTS, the only permission asked for) comes
+	// from the setting GAME_CONTACTS (environment): "granted" (default) or "denied".
 	public static class AN_PermissionsManager
 	{
-		static Dictionary<AMM_ManifestPermission, AN_PackageManager.PermissionState> states = new Dictionary<AMM_ManifestPermission, AN_PackageManager.PermissionState>();
-		static HashSet<AMM_ManifestPermission> refused = new HashSet<AMM_ManifestPermission>();
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "permissions.tsv"); } }
 
-		// What the user picks when the system dialog asks.
-		public static AN_PackageManager.PermissionState RequestAnswer = AN_PackageManager.PermissionState.Granted;
+		static Dictionary<string, string> Load()
+		{
+			Dictionary<string, string> d = new Dictionary<string, string>();
+			if (File.Exists(FilePath))
+				foreach (string line in File.ReadAllLines(FilePath))
+				{
+					string[] cells = line.Split('\t');
+					if (cells.Length == 2) d[cells[0]] = cells[1];
+				}
+			return d;
+		}
+
+		static string Kept(AMM_ManifestPermission permission)
+		{
+			string s;
+			return Load().TryGetValue(permission.ToString(), out s) ? s : null;
+		}
 
 		public static AN_PackageManager.PermissionState GetState(AMM_ManifestPermission permission)
 		{
-			AN_PackageManager.PermissionState s;
-			return states.TryGetValue(permission, out s) ? s : AN_PackageManager.PermissionState.Granted;
-		}
-
-		public static void SetState(AMM_ManifestPermission permission, AN_PackageManager.PermissionState state)
-		{
-			states[permission] = state;
+			return Kept(permission) == "Granted" ? AN_PackageManager.PermissionState.Granted : AN_PackageManager.PermissionState.Denied;
 		}
 
 		// As Android: after the user has refused once (and it is still not granted) the app should explain.
 		internal static bool WasRefused(AMM_ManifestPermission permission)
 		{
-			return refused.Contains(permission) && GetState(permission) == AN_PackageManager.PermissionState.Denied;
+			return Kept(permission) == "Denied";
 		}
 
 		internal static AN_PackageManager.PermissionState Ask(AMM_ManifestPermission permission)
 		{
-			AN_PackageManager.PermissionState answer = RequestAnswer;
-			states[permission] = answer;
-			if (answer == AN_PackageManager.PermissionState.Denied) refused.Add(permission);
+			string setting = Environment.GetEnvironmentVariable("GAME_CONTACTS");
+			AN_PackageManager.PermissionState answer = string.Equals(setting, "denied", StringComparison.OrdinalIgnoreCase) ? AN_PackageManager.PermissionState.Denied : AN_PackageManager.PermissionState.Granted;
+			Dictionary<string, string> d = Load();
+			d[permission.ToString()] = answer.ToString();
+			File.WriteAllLines(FilePath, d.Select(kv => kv.Key + "\t" + kv.Value));
 			return answer;
-		}
-
-		public static void Reset()
-		{
-			states.Clear();
-			refused.Clear();
-			RequestAnswer = AN_PackageManager.PermissionState.Granted;
 		}
 	}
 
