@@ -3,6 +3,9 @@ using System;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -37,7 +40,7 @@ public class Player : IDisposable
 	static void FreshMemory()
 	{
 		Memory fresh = (Memory)Activator.CreateInstance(typeof(Memory), true);
-		foreach (System.Reflection.FieldInfo f in typeof(Memory).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+		foreach (FieldInfo f in typeof(Memory).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			f.SetValue(Memory.Instance, f.GetValue(fresh));
 	}
 
@@ -89,7 +92,7 @@ public class Player : IDisposable
 					Back();
 					return string.Empty;
 				case "wait":
-					Wait(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
+					Wait(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
 					return string.Empty;
 				case "show":
 					return Show(words.Length > 1 ? words[1] : null);
@@ -111,29 +114,36 @@ public class Player : IDisposable
 		GameObject target = Find(path);
 		if (target == null) return "no active object: " + path;
 		if (arg == null) target.SendMessage(method);
-		else if (TakesObject(target, method) && Find(arg) != null) target.SendMessage(method, Find(arg));
-		else target.SendMessage(method, arg);
+		else target.SendMessage(method, Argument(target, method, arg));
 		Engine.Step(FrameTime);
 		return string.Empty;
 	}
 
-	// A handler that gets the pressed button itself (e.g. TouchMenuBtn(GameObject)): the arg is then that object's path.
-	static bool TakesObject(GameObject target, string method)
+	// The typed arg in the type of the handler's parameter: a number or bool as such, and for a handler that gets
+	// the pressed button itself (e.g. TouchMenuBtn(GameObject)) the object at that path.
+	static object Argument(GameObject target, string method, string arg)
 	{
 		foreach (MonoBehaviour c in target.GetComponents<MonoBehaviour>())
-			foreach (System.Reflection.MethodInfo m in c.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-				if (m.Name == method && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(GameObject)) return true;
-		return false;
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (m.Name != method || m.GetParameters().Length != 1) continue;
+				Type type = m.GetParameters()[0].ParameterType;
+				if (type == typeof(GameObject) && Find(arg) != null) return Find(arg);
+				if (type.IsPrimitive) return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+			}
+		return arg;
 	}
 
-	// An input field: the text goes into its UIInput, and its change handlers hear of it.
+	// An input field or a slider (0..1): the text or value goes into its UIInput or UISlider, whose change handlers hear of it.
 	public string Type(string path, string text)
 	{
 		GameObject target = Find(path);
 		if (target == null) return "no active object: " + path;
 		UIInput input = target.GetComponent<UIInput>();
-		if (input == null) return "no input field: " + path;
-		input.value = text;
+		UISlider slider = target.GetComponent<UISlider>();
+		if (input != null) input.value = text;
+		else if (slider != null) slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+		else return "no input field or slider: " + path;
 		Engine.Step(FrameTime);
 		return string.Empty;
 	}
@@ -155,20 +165,61 @@ public class Player : IDisposable
 		return Engine.RunUntil(condition, maxSeconds, FrameTime);
 	}
 
+	// A typed path: names from any active object down, e.g. "Friend_Find(Clone)/ListGrid/user_0". A name may end in
+	// [n] for the n-th of its active same-named siblings ("house[3]"); else the newest match is taken, the last in
+	// the tree (closed windows stay in the tree under their name, new objects come after them).
 	public static GameObject Find(string path)
 	{
-		GameObject found = GameObject.Find(path);
-		if (found != null) return found;
-		// A path below a root that Find does not reach by name alone, e.g. "TitlePanel/btn_start".
-		string[] parts = path.Split(new[] { '/' }, 2);
-		foreach (GameObject root in Engine.RootObjects)
+		string[] parts = path.Trim('/').Split('/');
+		GameObject found = null;
+		foreach (GameObject go in Tree(Engine.RootObjects))
+			if (Fits(go.transform, parts, path.StartsWith("/"))) found = go;
+		return found;
+	}
+
+	// The active objects in the tree's order.
+	static IEnumerable<GameObject> Tree(IEnumerable<GameObject> level)
+	{
+		foreach (GameObject go in level)
 		{
-			if (root.name != parts[0] || !root.activeInHierarchy) continue;
-			if (parts.Length == 1) return root;
-			Transform child = root.transform.Find(parts[1]);
-			if (child != null && child.gameObject.activeInHierarchy) return child.gameObject;
+			if (!go.activeSelf) continue;
+			yield return go;
+			foreach (GameObject below in Tree(Children(go))) yield return below;
 		}
-		return null;
+	}
+
+	static IEnumerable<GameObject> Children(GameObject go)
+	{
+		foreach (Transform c in go.transform)
+			if (c.gameObject != null) yield return c.gameObject;
+	}
+
+	// The object and its parents carry the path's names, from its end; a path from "/" starts at a root.
+	static bool Fits(Transform t, string[] parts, bool fromRoot)
+	{
+		for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+		{
+			if (t == null) return false;
+			Match m = Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+			if (m.Success ? t.gameObject.name != m.Groups[1].Value || Place(t.gameObject) != int.Parse(m.Groups[2].Value) : t.gameObject.name != parts[i]) return false;
+		}
+		return !fromRoot || t == null;
+	}
+
+	// The active siblings of that name (the object among them).
+	static List<GameObject> SameNamed(GameObject go)
+	{
+		IEnumerable<GameObject> level = go.transform.parent == null ? Engine.RootObjects : Children(go.transform.parent.gameObject);
+		List<GameObject> same = new List<GameObject>();
+		foreach (GameObject g in level)
+			if (g.activeSelf && g.name == go.name) same.Add(g);
+		return same;
+	}
+
+	// 1 for the first of the same-named siblings, 2 for the second ...
+	static int Place(GameObject go)
+	{
+		return SameNamed(go).IndexOf(go) + 1;
 	}
 
 	//============================================================================
@@ -195,6 +246,7 @@ public class Player : IDisposable
 	static void Print(StringBuilder sb, Transform t, int depth)
 	{
 		sb.Append(new string(' ', depth * 2)).Append(t.gameObject.name);
+		if (SameNamed(t.gameObject).Count > 1) sb.Append("[").Append(Place(t.gameObject)).Append("]");
 		string text = Describe(t.gameObject);
 		if (text.Length > 0) sb.Append("  ").Append(text);
 		sb.AppendLine();
@@ -215,7 +267,7 @@ public class Player : IDisposable
 		UIToggle toggle = go.GetComponent<UIToggle>();
 		if (toggle != null) parts.Add("toggle=" + toggle.value);
 		UIProgressBar bar = go.GetComponent<UIProgressBar>();
-		if (bar != null) parts.Add("gauge=" + bar.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		if (bar != null) parts.Add("gauge=" + bar.value.ToString("0.##", CultureInfo.InvariantCulture));
 		PlayMakerFSM fsm = go.GetComponent<PlayMakerFSM>();
 		if (fsm != null && !string.IsNullOrEmpty(fsm.ActiveStateName)) parts.Add("[" + fsm.ActiveStateName + "]");
 		return string.Join("  ", parts);

@@ -20,7 +20,7 @@ public static class Program
 		{
 			Console.WriteLine("server: " + player.ServerUrl);
 			Console.WriteLine("data:   " + player.PersistentDataPath);
-			Console.WriteLine("commands: send <object path> <method> [arg] | type <object path> <text> | back | wait <seconds> | show [object path] | quit");
+			Console.WriteLine("commands: send <object path> <method> [arg] | type <object path> <text or slider 0..1> | back | wait <seconds> | show [object path] | quit  (path: a/b/name[n])");
 			player.Start();
 			string line;
 			while ((line = Console.ReadLine()) != null)

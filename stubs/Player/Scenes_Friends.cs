@@ -116,7 +116,7 @@ public static partial class Scenes
 		panel.AddComponent<AssetBundleLoader>();
 		Friend_Find find = panel.AddComponent<Friend_Find>();
 		find.inputnickPanel = Obj("inputnickPanel", panel);
-		find.inputnickPanel.AddComponent<UIInput>();
+		find.inputnickPanel.AddComponent<UIInput>().onChange.Add(new EventDelegate(find, "TypeNickName"));
 		find.InfoLabel = Child<UILabel>(panel, "InfoLabel");
 		find.PagePanel = FriendPagePanel(panel);
 		find.ListGrid = FriendUserGrid(panel, 5);
@@ -164,7 +164,9 @@ public static partial class Scenes
 		panel.AddComponent<AssetBundleLoader>();
 		Friend_Edit edit = panel.AddComponent<Friend_Edit>();
 		edit.input_nickname = Child<UIInput>(panel, "input_nickname");
+		edit.input_nickname.onChange.Add(new EventDelegate(edit, "TypeNickName"));
 		edit.input_comment = Child<UIInput>(panel, "input_comment");
+		edit.input_comment.onChange.Add(new EventDelegate(edit, "TypeComment"));
 		edit.default_nickname = Child<UILabel>(panel, "default_nickname");
 		edit.default_comment = Child<UILabel>(panel, "default_comment");
 		edit.price_icon = Child<tk2dSprite>(panel, "price_icon");

@@ -48,7 +48,7 @@ public static partial class Scenes
 		return panel;
 	}
 
-	// Menu_Config: the toggles and sliders; their presses go to the panel (Config_*).
+	// Menu_Config: the toggles and sliders; their presses and the sliders' changes go to the panel (Config_*).
 	static GameObject MenuConfigPanel()
 	{
 		GameObject panel = Window("Menu_Config");
@@ -62,7 +62,9 @@ public static partial class Scenes
 		config.Toggle_VOICE_PLAY = Child<UIToggle>(panel, "Toggle_VOICE_PLAY");
 		config.Toggle_TOWN = Child<UIToggle>(panel, "Toggle_TOWN");
 		config.Slider_BGM = Child<UISlider>(panel, "Slider_BGM");
+		config.Slider_BGM.onChange.Add(new EventDelegate(config, "Config_BGM_Volume"));
 		config.Slider_GroupCount = Child<UISlider>(panel, "Slider_GroupCount");
+		config.Slider_GroupCount.onChange.Add(new EventDelegate(config, "Config_GroupCount"));
 		config.GroupCount_Label = Child<UILabel>(panel, "GroupCount_Label");
 		return panel;
 	}

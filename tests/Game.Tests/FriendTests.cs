@@ -84,20 +84,18 @@ public class FriendTests
 			Assert.Equal(Kit.T(128), Kit.Text(find, "InfoLabel"));
 			Assert.True(Kit.Shown(find, "ListGrid/user_4"));
 
-			Kit.Press(p, find, "FindFriend");
+			Assert.Equal("", p.Do("send Friend_Find(Clone) FindFriend"));
 			Assert.Equal(Kit.T(17), Kit.Answer(p));
-			Kit.Type(p, find, "inputnickPanel", "nobody");
-			Kit.Press(p, find, "TypeNickName");
-			Kit.Press(p, find, "FindFriend");
+			Assert.Equal("", p.Do("type Friend_Find(Clone)/inputnickPanel nobody"));
+			Assert.Equal("", p.Do("send Friend_Find(Clone) FindFriend"));
 			Assert.Equal(Kit.T(130), Kit.Answer(p));
 
-			Assert.Equal("", p.Type("Friend_Find(Clone)/inputnickPanel", "pal"));
-			Kit.Press(p, find, "TypeNickName");
-			Kit.Press(p, find, "FindFriend");
+			Assert.Equal("", p.Do("type Friend_Find(Clone)/inputnickPanel pal"));
+			Assert.Equal("", p.Do("send Friend_Find(Clone) FindFriend"));
 			Assert.True(p.WaitUntil(() => Kit.Text(find, "InfoLabel") == string.Format(Kit.T(129), 7), 20f));
 			Assert.Equal("1 / 2", Kit.Text(find, "PagePanel/friend_page"));
 			Assert.Equal("pal1", Kit.Text(find, "ListGrid/user_0/user_name"));
-			Kit.Press(p, find, "PageNext");
+			Assert.Equal("", p.Do("send Friend_Find(Clone) PageNext"));
 			Assert.True(p.WaitUntil(() => Kit.Text(find, "PagePanel/friend_page") == "2 / 2", 20f));
 			Assert.Equal("pal6", Kit.Text(find, "ListGrid/user_0/user_name"));
 			Assert.False(Kit.Shown(find, "ListGrid/user_2"));
@@ -124,9 +122,8 @@ public class FriendTests
 			Assert.True(p.WaitUntil(() => !Kit.Shown(find, "ListGrid/user_0"), 20f));
 
 			// Found by name and asked again.
-			Kit.Type(p, find, "inputnickPanel", "buddy");
-			Kit.Press(p, find, "TypeNickName");
-			Kit.Press(p, find, "FindFriend");
+			Assert.Equal("", p.Do("type Friend_Find(Clone)/inputnickPanel buddy"));
+			Assert.Equal("", p.Do("send Friend_Find(Clone) FindFriend"));
 			Assert.True(p.WaitUntil(() => Kit.Shown(find, "ListGrid/user_0"), 20f));
 			Kit.Press(p, find.transform.Find("ListGrid/user_0").gameObject, "FriendKudasai");
 			Assert.Equal(Kit.T(159), Kit.Answer(p));
@@ -244,39 +241,38 @@ public class FriendTests
 			Assert.Equal("gardener", Kit.Text(edit, "default_nickname"));
 			Assert.Equal("10", Kit.Text(edit, "price_value"));
 
-			Kit.Press(p, edit, "ConfirmNickName");
+			// The field starts with the nickname; emptied, the change is refused.
+			Assert.Equal("", p.Do("type Friend_Edit(Clone)/input_nickname"));
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) ConfirmNickName"));
 			Assert.Equal(Kit.T(17), Kit.Answer(p));
-			Kit.Type(p, edit, "input_nickname", "rosie");
-			Kit.Press(p, edit, "TypeNickName");
-			Kit.Press(p, edit, "ConfirmNickName");
+			Assert.Equal("", p.Do("type Friend_Edit(Clone)/input_nickname rosie"));
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) ConfirmNickName"));
 			Kit.Confirm(p);
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
 			Assert.Equal("rosie", Kit.Me(p).Nick);
 			Assert.Equal(10, Kit.Me(p).Star);
 			Assert.Equal(10, msystem.LoadUserData()[2]);
 
-			Kit.Type(p, edit, "input_comment", "hello there");
-			Kit.Press(p, edit, "TypeComment");
-			Kit.Press(p, edit, "ConfirmComment");
+			Assert.Equal("", p.Do("type Friend_Edit(Clone)/input_comment hello there"));
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) ConfirmComment"));
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
-			Kit.Press(p, edit, "SelectedAvataID", "2");
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) SelectedAvataID 2"));
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
-			Kit.Press(p, edit, "SelectedIllustID", "3");
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) SelectedIllustID 3"));
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
 			Assert.Equal("hello there", Kit.Me(p).Comment);
 			Assert.Equal("2", Memory.Instance.user_avataid);
 			Assert.Equal("3", Kit.Me(p).AvataIllust);
 			// Reset: the garden background's picture (the default garden, 0).
-			Kit.Press(p, edit, "ResetIllust");
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) ResetIllust"));
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
 			Assert.Equal("0", Kit.Me(p).AvataIllust);
 
 			// 10 stars left, 10 more: then none, and the next change leads to the star shop.
-			Kit.Press(p, edit, "ConfirmNickName");
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) ConfirmNickName"));
 			Kit.Confirm(p);
 			Assert.Equal(Kit.T(171), Kit.Answer(p));
-			Kit.Press(p, edit, "TypeNickName");
-			Kit.Press(p, edit, "ConfirmNickName");
+			Assert.Equal("", p.Do("send Friend_Edit(Clone) ConfirmNickName"));
 			Assert.Equal(Kit.T(32), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 		}
 	}

@@ -114,13 +114,13 @@ public class GardenTests
 		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; Growing(a, 2, 1, 3600); Growing(a, 3, 2, 1); a.Flowers[3].Start = DateTime.Now.AddSeconds(-5); }, 0.5f))
 		{
 			GameObject pot = GameObject.Find("Pot1");
-			p.Send("Garden_Pot/Pot1", "TouchedPot");
+			Assert.Equal("", p.Do("send Garden_Pot/Pot1 TouchedPot"));
 			Assert.Equal("harvest_all", pot.GetComponent<PlayMakerFSM>().ActiveStateName);
-			// The FSM runs the four slots: the weed in 1, the growing 2 passed, the mandrake in 3, the weed in 4.
+			// The FSM runs the four slots (its calls typed here): the weed in 1, the growing 2 passed, the mandrake in 3, the weed in 4.
 			string[] states = new string[4];
 			for (int i = 1; i <= 4; i++)
 			{
-				pot.SendMessage("HarvestAllRun", i);
+				Assert.Equal("", p.Do("send Garden_Pot/Pot1 HarvestAllRun " + i));
 				states[i - 1] = pot.GetComponent<PlayMakerFSM>().ActiveStateName;
 				p.Wait(0.5f);
 			}

@@ -76,9 +76,10 @@ public static class Kit
 		return alert.transform.Find("Label_Content").GetComponent<UILabel>().text;
 	}
 
+	// Typed: the path reaches the newest alert.
 	public static void CloseAlert(Player p)
 	{
-		Press(p, Last("panel_alert"), "CloseWin");
+		Assert.Equal("", p.Do("send panel_alert(Clone) CloseWin"));
 	}
 
 	// The alert or message box that follows a press, then closed.
@@ -93,9 +94,8 @@ public static class Kit
 	// Yes on the newest confirm window.
 	public static void Confirm(Player p)
 	{
-		GameObject confirm = Last("panel_confirm");
-		Assert.Equal("show_win", State(confirm));
-		Press(p, confirm, "ConfirmYes");
+		Assert.Equal("show_win", State(Last("panel_confirm")));
+		Assert.Equal("", p.Do("send panel_confirm(Clone) ConfirmYes"));
 	}
 
 	public static string T(int id)

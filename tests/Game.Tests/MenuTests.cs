@@ -136,11 +136,9 @@ public class MenuTests
 			Assert.Equal((!se, !bgm, !town, !voice), (Load.LoadBool("SET_SE"), Load.LoadBool("SET_BGM"), Load.LoadBool("SET_TOWN"), (bool)Storage.Load("SET_VOICE")));
 			Assert.Equal((se ? 0f : 1f, !town, !voice), (Memory.Instance.VolumeSE, Memory.Instance.TownLowQuality, c.Toggle_VOICE_PLAY.value));
 
-			c.Slider_BGM.value = 0f;
-			Kit.Press(p, config, "Config_BGM_Volume");
+			Assert.Equal("", p.Do("type Menu_Config(Clone)/Slider_BGM 0"));
 			Assert.Equal(0.0001f, (float)Storage.Load("SET_BGM_VOLUME"));
-			c.Slider_GroupCount.value = 1f / 3f;
-			Kit.Press(p, config, "Config_GroupCount");
+			Assert.Equal("", p.Do("type Menu_Config(Clone)/Slider_GroupCount 0.34"));
 			Assert.Equal(2, Load.LoadInt("HouseGroupCount"));
 			Assert.Equal(string.Format(Kit.T(450), 2), c.GroupCount_Label.text);
 

@@ -17,35 +17,35 @@ public class TownTests
 	[Fact]
 	public void Town_ShowsHousesOfOwnedGroupsAndTheirInfo()
 	{
-		// Mandrakes 1 and 2 of group 1, 4 of group 2; mix mandrake 1.
-		using (Player p = Kit.EnterMain("mayor", a => { a.BookNormal.AddRange(new[] { 0, 1, 1, 0, 1 }); a.BookMix.AddRange(new[] { 0, 1 }); }, 1f))
+		// Mandrakes 1 and 2 of group 1, 4 of group 2, 7 of group 3; mix mandrake 1.
+		using (Player p = Kit.EnterMain("mayor", a => { a.BookNormal.AddRange(new[] { 0, 1, 1, 0, 1, 0, 0, 1 }); a.BookMix.AddRange(new[] { 0, 1 }); }, 1f))
 		{
 			GameObject town = OpenTown(p);
 			Transform build = town.transform.Find("obj_build");
-			Assert.Equal(string.Format(Kit.T(446), 2), Kit.Text(town, "lbl_set_house_count"));
+			Assert.Equal(string.Format(Kit.T(446), 3), Kit.Text(town, "lbl_set_house_count"));
 			Assert.Equal("Group 1", Kit.Text(build.GetChild(0).gameObject, "sign/Label_group"));
 			Assert.Equal("Mandrake 1\nMandrake 2\n" + string.Format(Kit.T(226), "3") + "\n", Kit.Text(build.GetChild(0).gameObject, "sign/Label_names").Replace("\r", ""));
 			Assert.Equal("Group 2", Kit.Text(build.GetChild(1).gameObject, "sign/Label_group"));
-			Assert.False(build.GetChild(2).gameObject.activeSelf);
+			Assert.False(build.GetChild(3).gameObject.activeSelf);
 			Assert.True(build.Find("EditMenu").gameObject.activeSelf);
+			Assert.Contains("house[3]", p.Do("show House_Panel(Clone)/obj_build"));
 
 			// Characters of the shown groups walk (the FSM is told to act); one talks when tapped.
 			Transform charas = town.transform.Find("obj_chara");
 			Assert.Equal("4", charas.GetChild(2).GetComponent<House_Chara>().mandrake_id);
 			Assert.Equal("set_action", Kit.State(charas.GetChild(0).gameObject));
-			Assert.False(charas.GetChild(3).gameObject.activeSelf);
 			Kit.Tap(p, charas.GetChild(0).gameObject);
 			Assert.Equal("touched_anime", Kit.State(charas.GetChild(0).gameObject));
 
-			// A house: its mandrakes (owned ones can be opened), focus on the house.
-			Kit.Tap(p, build.GetChild(0).gameObject);
+			// The third house: its mandrakes (owned ones can be opened), focus on the house.
+			Assert.Equal("", p.Do("send House_Panel(Clone)/obj_build/house[3] OnClick"));
 			GameObject info = Kit.Opened(p, "House_Info");
-			Assert.True(build.GetChild(0).Find("focus").gameObject.activeSelf);
-			Assert.Equal("Home of Mandrakes 1 to 3.", Kit.Text(info, "Object_titleTxt"));
+			Assert.True(build.GetChild(2).Find("focus").gameObject.activeSelf);
+			Assert.Equal("Home of Mandrakes 7 and 8.", Kit.Text(info, "Object_titleTxt"));
 			Assert.True(info.transform.Find("Object_Mand_Grid/1").GetComponent<CollectionBook_Icon>().touched);
-			Assert.False(info.transform.Find("Object_Mand_Grid/3").GetComponent<CollectionBook_Icon>().touched);
-			Kit.Press(p, info, "CloseWin");
-			Assert.False(build.GetChild(0).Find("focus").gameObject.activeSelf);
+			Assert.False(info.transform.Find("Object_Mand_Grid/2").GetComponent<CollectionBook_Icon>().touched);
+			Assert.Equal("", p.Do("send House_Info(Clone) CloseWin"));
+			Assert.False(build.GetChild(2).Find("focus").gameObject.activeSelf);
 
 			// The mix town from the menu: a block's mix mandrakes, one of two owned.
 			Kit.Tap(p, town.transform.Find("obj_Menu/Menu_Icon_4").gameObject);
@@ -243,22 +243,22 @@ public class TownTests
 		{
 			GameObject hub = OpenCombine(p);
 			Assert.Equal(string.Format(Kit.T(376), 0, 2), Kit.Text(hub, "List_Count"));
-			Transform ready = RecipeSlot(hub, 0), locked = RecipeSlot(hub, 1);
-			Assert.Equal("UI_mate_icon_2", ready.Find("state/icon").GetComponent<LocalizingImage>().ImageName);
-			Assert.False(locked.Find("state").gameObject.activeSelf);
+			Assert.Equal("UI_mate_icon_2", RecipeSlot(hub, 0).Find("state/icon").GetComponent<LocalizingImage>().ImageName);
+			Assert.False(RecipeSlot(hub, 1).Find("state").gameObject.activeSelf);
 			Assert.False(RecipeSlot(hub, 2).gameObject.activeSelf);
 
 			// The event tab has none; back to the mix tab.
-			Kit.Tap(p, hub, "CategoriMenu/Button_event");
+			Assert.Equal("", p.Do("send Combine_Main(Clone)/CategoriMenu/Button_event OnClick"));
 			Assert.False(RecipeSlot(hub, 0).gameObject.activeSelf);
-			Kit.Tap(p, hub, "CategoriMenu/Button_mix");
+			Assert.Equal("", p.Do("send Combine_Main(Clone)/CategoriMenu/Button_mix OnClick"));
 
-			// A recipe whose mandrake is missing only tells what it needs.
-			Kit.Tap(p, locked.gameObject);
+			// The slots of a row are named after the row: the second recipe, whose mandrake is missing, only tells what it needs.
+			Assert.Contains("0[2]", p.Do("show Combine_Main(Clone)/DragPanel/List_Grid/List/0"));
+			Assert.Equal("", p.Do("send Combine_Main(Clone)/DragPanel/List_Grid/List/0/0[2] OnClick"));
 			Assert.Equal("Needs Rare Mandrake 2.\nMakes Mix Mandrake 2.", Kit.AlertText(p).Replace("\r", ""));
 			Kit.CloseAlert(p);
 
-			Kit.Tap(p, ready.gameObject);
+			Assert.Equal("", p.Do("send Combine_Main(Clone)/DragPanel/List_Grid/List/0/0[1] OnClick"));
 			GameObject info = Kit.Opened(p, "Combine_Info");
 			Assert.Equal("Mix Title 1 Mix Mandrake 1", Kit.Text(info, "Result_Mand_name"));
 			Assert.Equal("3 / 3", Kit.Text(info, "Slot_Mate1/need_cnt"));
@@ -266,7 +266,7 @@ public class TownTests
 			Assert.False(info.transform.Find("Slot_Mate3").gameObject.activeSelf);
 			Assert.Equal("500", Kit.Text(info, "Button_Combine/Price_Value"));
 
-			Kit.Tap(p, info, "Button_Combine");
+			Assert.Equal("", p.Do("send Combine_Info(Clone)/Button_Combine OnClick"));
 			Kit.Opened(p, "NewFind_Mandrake");
 			hub = Kit.Opened(p, "Combine_Main");
 			Assert.Equal(1, msystem.GetMandCount(2, 1));

@@ -68,11 +68,20 @@ public class UIProgressBar : UIWidgetContainer
 {
 	[SerializeField] protected float mValue = 1f;
 
-	// 0..1, as NGUI keeps it.
+	// Called when the value changes (the inspector wires it).
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	// 0..1, as NGUI keeps it; a change notifies onChange.
 	public float value
 	{
 		get { return mValue; }
-		set { mValue = Mathf.Clamp01(value); }
+		set
+		{
+			float v = Mathf.Clamp01(value);
+			if (mValue == v) return;
+			mValue = v;
+			EventDelegate.Execute(onChange);
+		}
 	}
 }
 
@@ -146,7 +155,10 @@ public class UIInput : MonoBehaviour
 
 	[SerializeField] protected string mValue = "";
 
-	// The typed text; the label shows it.
+	// Called when the text changes (the inspector wires it).
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	// The typed text; the label shows it and a change notifies onChange.
 	public string value
 	{
 		get { return mValue; }
@@ -154,8 +166,10 @@ public class UIInput : MonoBehaviour
 		{
 			string v = value ?? "";
 			if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-			mValue = v;
 			if (label != null) label.text = v;
+			if (mValue == v) return;
+			mValue = v;
+			EventDelegate.Execute(onChange);
 		}
 	}
 }
