@@ -187,6 +187,7 @@ public static partial class Scenes
 		notice.notice_view_btn = Obj("notice_view_btn", panel);
 		notice.notoday_check = Obj("notoday_check", panel);
 		notice.notoday_check.AddComponent<UIToggle>();
+		Clickable(notice.notoday_check, panel, "notToday");
 		GameObject image = Obj("testMat", panel);
 		image.AddComponent<SpriteRenderer>();
 		fsm.Fsm.Variables.GetFsmGameObject("testMat").Value = image;

@@ -61,6 +61,12 @@ public static partial class Scenes
 		config.Toggle_VOICE = Child<UIToggle>(panel, "Toggle_VOICE");
 		config.Toggle_VOICE_PLAY = Child<UIToggle>(panel, "Toggle_VOICE_PLAY");
 		config.Toggle_TOWN = Child<UIToggle>(panel, "Toggle_TOWN");
+		// A tap flips the toggle, then tells the panel, which stores it and resets the toggles from what it stored.
+		Clickable(config.Toggle_SE.gameObject, panel, "Config_SE");
+		Clickable(config.Toggle_PUSH.gameObject, panel, "Config_PUSH");
+		Clickable(config.Toggle_VOICE.gameObject, panel, "Config_VOICE_Confirm");
+		Clickable(config.Toggle_VOICE_PLAY.gameObject, panel, "Config_VOICE");
+		Clickable(config.Toggle_TOWN.gameObject, panel, "Config_TOWN");
 		config.Slider_BGM = Child<UISlider>(panel, "Slider_BGM");
 		config.Slider_BGM.onChange.Add(new EventDelegate(config, "Config_BGM_Volume"));
 		config.Slider_GroupCount = Child<UISlider>(panel, "Slider_GroupCount");

@@ -132,8 +132,9 @@ public class MenuTests
 			bgm = Load.LoadBool("SET_BGM");
 			bool town = Load.LoadBool("SET_TOWN");
 			bool voice = (bool)Storage.Load("SET_VOICE");
-			foreach (string m in new[] { "Config_SE", "Config_BGM", "Config_TOWN", "Config_VOICE" })
-				Kit.Press(p, config, m);
+			foreach (string toggle in new[] { "Toggle_SE", "Toggle_TOWN", "Toggle_VOICE_PLAY" })
+				Assert.Equal("", p.Do("send Menu_Config(Clone)/" + toggle + " OnClick"));
+			Kit.Press(p, config, "Config_BGM");
 			Assert.Equal((!se, !bgm, !town, !voice), (Load.LoadBool("SET_SE"), Load.LoadBool("SET_BGM"), Load.LoadBool("SET_TOWN"), (bool)Storage.Load("SET_VOICE")));
 			Assert.Equal((se ? 0f : 1f, !town, !voice), (Memory.Instance.VolumeSE, Memory.Instance.TownLowQuality, c.Toggle_VOICE_PLAY.value));
 
@@ -144,25 +145,25 @@ public class MenuTests
 			Assert.Equal(string.Format(Kit.T(450), 2), c.GroupCount_Label.text);
 
 			// Voice playback: turning it on asks first; no keeps it off.
-			Kit.Press(p, config, "Config_VOICE_Confirm");
-			Kit.Press(p, Kit.Last("panel_confirm"), "ConfirmNo");
-			Assert.False(Memory.Instance.VoicePlayState);
-			Kit.Press(p, config, "Config_VOICE_Confirm");
+			p.Do("send Menu_Config(Clone)/Toggle_VOICE OnClick");
+			p.Do("send panel_confirm(Clone) ConfirmNo");
+			Assert.False(Memory.Instance.VoicePlayState || c.Toggle_VOICE.value);
+			p.Do("send Menu_Config(Clone)/Toggle_VOICE OnClick");
 			Assert.Equal(Kit.T(307), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));
 			Kit.Confirm(p);
 			Assert.True(Memory.Instance.VoicePlayState && (bool)Storage.Load("VOICE_PLAY_STATE") && c.Toggle_VOICE.value);
 
 			bool push = Load.LoadBool("SET_PUSH");
-			Kit.Press(p, config, "Config_PUSH");
+			p.Do("send Menu_Config(Clone)/Toggle_PUSH OnClick");
 			Assert.True(p.WaitUntil(() => Load.LoadBool("SET_PUSH") != push, 10f));
 			Assert.Equal(!push, Kit.Me(p).Push);
-			Kit.Press(p, config, "Config_PUSH");
+			p.Do("send Menu_Config(Clone)/Toggle_PUSH OnClick");
 			Assert.True(p.WaitUntil(() => Load.LoadBool("SET_PUSH") == push, 10f));
 			Assert.Equal(push, Kit.Me(p).Push);
 
 			// The server refuses (the account is gone): the alert, and the toggle takes no more presses.
 			lock (p.Server.State) Kit.Me(p).Deleted = true;
-			Kit.Press(p, config, "Config_PUSH");
+			p.Do("send Menu_Config(Clone)/Toggle_PUSH OnClick");
 			Assert.True(p.WaitUntil(() => Kit.AlertText(p) == Kit.T(161), 10f));
 			Assert.False(c.Toggle_PUSH.enabled);
 			Assert.Equal(push, Load.LoadBool("SET_PUSH"));

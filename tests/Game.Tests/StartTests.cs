@@ -88,7 +88,8 @@ public class StartTests
 			Assert.True(player.WaitUntil(() => Kit.Last("panel_notice") != null && Kit.Last("panel_notice").GetComponent<PlayMakerFSM>().ActiveStateName == "show_win", 20f));
 			player.Send("panel_notice(Clone)", "LinkNoticeBtn");
 			Assert.Contains("https://example.invalid/event", Engine.OpenedUrls);
-			player.Send("panel_notice(Clone)", "notToday");
+			player.Do("send panel_notice(Clone)/notoday_check OnClick");
+			Assert.Contains("notoday_check  toggle=True", player.Do("show panel_notice(Clone)"));
 			player.Send("panel_notice(Clone)", "CloseWin");
 		}
 		using (Player player = new Player(null, RuntimePlatform.Android, data))
