@@ -234,7 +234,7 @@ public static partial class Scenes
 		confirm.Label_Content = Child<UILabel>(panel, "Label_Content").gameObject;
 		confirm.Label_Btn = Child<UILabel>(panel, "Label_Btn").gameObject;
 		confirm.Label_Btn2 = Child<UILabel>(panel, "Label_Btn2").gameObject;
-		confirm.Btn_Cancel = Obj("Btn_Cancel", panel);
+		confirm.Btn_Cancel = Button("Btn_Cancel", panel, panel, "ConfirmNo");
 		confirm.Price_Icon = Child<tk2dSprite>(panel, "Price_Icon").gameObject;
 		confirm.Price_Value = Child<UILabel>(panel, "Price_Value").gameObject;
 		return panel;

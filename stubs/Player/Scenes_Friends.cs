@@ -184,8 +184,8 @@ public static partial class Scenes
 		GameObject panel = Window("Friend_ChangeBadge");
 		Friend_ChangeBadge badge = panel.AddComponent<Friend_ChangeBadge>();
 		badge.obj_Grid = FriendItemGrid(panel, 6, true);
-		badge.m_btn_reset = Obj("btn_reset", panel);
-		badge.m_btn_buy = Obj("btn_buy", panel);
+		badge.m_btn_reset = Button("btn_reset", panel, panel, "ResetItem");
+		badge.m_btn_buy = Button("btn_buy", panel, panel, "OpenMoonbangoo");
 		badge.lbl_Page = Child<UILabel>(panel, "lbl_Page");
 		return panel;
 	}
@@ -195,8 +195,8 @@ public static partial class Scenes
 		GameObject panel = Window("Friend_ChangeEmoticon");
 		Friend_ChangeEmoticon emoticon = panel.AddComponent<Friend_ChangeEmoticon>();
 		emoticon.obj_Grid = FriendItemGrid(panel, 5, false);
-		emoticon.m_btn_reset = Obj("btn_reset", panel);
-		emoticon.m_btn_buy = Obj("btn_buy", panel);
+		emoticon.m_btn_reset = Button("btn_reset", panel, panel, "ResetItem");
+		emoticon.m_btn_buy = Button("btn_buy", panel, panel, "OpenMoonbangoo");
 		emoticon.lbl_Page = Child<UILabel>(panel, "lbl_Page");
 		return panel;
 	}
@@ -216,7 +216,7 @@ public static partial class Scenes
 				Child<tk2dSprite>(slot, "effect").gameObject.AddComponent<tk2dSpriteAnimator>();
 			}
 			Obj("checked", slot);
-			Obj("btn", slot);
+			Button("btn", slot, panel, "TouchedItem");
 		}
 		return grid.AddComponent<UIGrid>();
 	}
@@ -256,7 +256,7 @@ public static partial class Scenes
 			MailRowTexts(reward);
 			Child<tk2dSprite>(reward, "icon");
 			Child<tk2dTextMesh>(reward, "count");
-			Obj("Button", reward);
+			Button("Button", reward, row, "GetMailBtn");
 			GameObject notice = Obj("notice", row);
 			MailRowTexts(notice);
 			Obj("Button", notice);

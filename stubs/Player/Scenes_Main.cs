@@ -352,6 +352,7 @@ public static partial class Scenes
 		}
 		Fill(reward, panel);
 		reward.msg.AddComponent<UILabel>();
+		Clickable(reward.ok_btn, panel, "CloseWin");
 		return panel;
 	}
 
@@ -397,10 +398,10 @@ public static partial class Scenes
 		Garden_Pot_Open open = panel.AddComponent<Garden_Pot_Open>();
 		open.label_title = Child<UILabel>(panel, "label_title");
 		open.label_condition = Child<UILabel>(panel, "label_condition");
-		open.button_buy_coin = Obj("button_buy_coin", panel);
+		open.button_buy_coin = Button("button_buy_coin", panel, panel, "OpenCoin");
 		open.buy_unlock_price_icon = Child<tk2dSprite>(open.button_buy_coin, "price_icon");
 		open.buy_unlock_price_label = Child<tk2dTextMesh>(open.button_buy_coin, "price");
-		open.button_buy_star = Obj("button_buy_star", panel);
+		open.button_buy_star = Button("button_buy_star", panel, panel, "OpenStar");
 		open.buy_now_price_icon = Child<tk2dSprite>(open.button_buy_star, "price_icon");
 		open.buy_now_price_label = Child<tk2dTextMesh>(open.button_buy_star, "price");
 		return panel;

@@ -288,7 +288,7 @@ public class FriendTests
 			GameObject badge = Kit.Last("Friend_ChangeBadge");
 			Assert.Equal("Coin Badge", Kit.Text(badge, "Grid/1/name"));
 			Assert.False(Kit.Shown(badge, "btn_reset"));
-			Assert.Equal("", p.Send("Friend_ChangeBadge(Clone)", "TouchedItem", "Friend_ChangeBadge(Clone)/Grid/1/btn"));
+			Assert.Equal("", p.Do("send Friend_ChangeBadge(Clone)/Grid/1/btn OnClick"));
 			Assert.Equal(Kit.T(531), Kit.Answer(p));
 			Assert.Equal("close_win", Kit.State(badge));
 			Assert.Equal("1", Kit.Me(p).BadgeSlot1);
@@ -296,7 +296,7 @@ public class FriendTests
 
 			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_emoticon"));
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_ChangeEmoticon")) == "show_win", 20f));
-			Assert.Equal("", p.Send("Friend_ChangeEmoticon(Clone)", "TouchedItem", "Friend_ChangeEmoticon(Clone)/Grid/none=1001/btn"));
+			Assert.Equal("", p.Do("send Friend_ChangeEmoticon(Clone)/Grid/none=1001/btn OnClick"));
 			GameObject confirm = Kit.Last("panel_confirm");
 			Assert.Equal(string.Format(Kit.T(525), "Smile"), confirm.transform.Find("Label_Content").GetComponent<UILabel>().text);
 			// Yes opens the Moonbangoo's emoticons: none equipped, none marked in use.
@@ -382,7 +382,7 @@ public class FriendTests
 			Assert.True(Kit.Shown(mail, "Scroll/List/mail_2/notice"));
 
 			int money = msystem.LoadUserData()[1];
-			Kit.Press(p, mail.transform.Find("Scroll/List/mail_0").gameObject, "GetMailBtn");
+			Assert.Equal("", p.Do("send Mail_Main(Clone)/Scroll/List/mail_0/true/Button OnClick"));
 			Assert.True(p.WaitUntil(() => Kit.Text(mail, "label_new_mail") == string.Format(Kit.T(101), 12, 1), 20f));
 			Assert.Equal(money + 500, msystem.LoadUserData()[1]);
 			Assert.False(Kit.Shown(mail, "Scroll/List/mail_0/true/Button"));

@@ -168,7 +168,7 @@ public class GardenTests
 			Assert.Equal(string.Format(Kit.T(275), 3), Kit.Text(open, "label_condition"));
 			Assert.False(open.transform.Find("button_buy_coin").gameObject.activeSelf);
 			Assert.Equal("80", Kit.Text(open, "button_buy_star/price"));
-			p.Send("panel_open_pot(Clone)", "OpenStar");
+			Assert.Equal("", p.Do("send panel_open_pot(Clone)/button_buy_star OnClick"));
 			Kit.Confirm(p);
 			Assert.True(p.WaitUntil(() => msystem.LoadCoolTime(Memory.Instance.pot_id[4]) != null, 5f));
 			p.Wait(0.2f);
@@ -514,7 +514,7 @@ public class GardenTests
 			Assert.Equal(Kit.T(84).Replace("/d", "3"), Kit.Text(win, "msg"));
 			Assert.Equal("aready", Kit.State(win.transform.Find("grid/day2/check").gameObject));
 			Assert.NotEqual("aready", Kit.State(win.transform.Find("grid/day3/check").gameObject));
-			p.Send("daily_reward(Clone)", "CloseWin");
+			Assert.Equal("", p.Do("send daily_reward(Clone)/ok_btn OnClick"));
 			Assert.Equal("get", Kit.State(win.transform.Find("grid/day3/check").gameObject));
 			// The check's "get" animation ends in SetDailyReward.
 			p.Send("daily_reward(Clone)", "SetDailyReward");

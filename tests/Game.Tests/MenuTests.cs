@@ -146,7 +146,7 @@ public class MenuTests
 
 			// Voice playback: turning it on asks first; no keeps it off.
 			p.Do("send Menu_Config(Clone)/Toggle_VOICE OnClick");
-			p.Do("send panel_confirm(Clone) ConfirmNo");
+			p.Do("send panel_confirm(Clone)/Btn_Cancel OnClick");
 			Assert.False(Memory.Instance.VoicePlayState || c.Toggle_VOICE.value);
 			p.Do("send Menu_Config(Clone)/Toggle_VOICE OnClick");
 			Assert.Equal(Kit.T(307), Kit.Text(Kit.Last("panel_confirm"), "Label_Content"));

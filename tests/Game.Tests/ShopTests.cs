@@ -191,7 +191,7 @@ public class ShopTests
 			Kit.CloseAlert(p);
 			Assert.Equal("", p.Send("Friend_List(Clone)", "OpenBadgeItem", "Friend_List(Clone)/Grid/0_user/user_badge"));
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("Friend_ChangeBadge")) == "show_win", 20f));
-			Assert.Equal("", p.Send("Friend_ChangeBadge(Clone)", "ResetItem"));
+			Assert.Equal("", p.Do("send Friend_ChangeBadge(Clone)/btn_reset OnClick"));
 			Assert.True(p.WaitUntil(() => Kit.Me(p).BadgeSlot1 == "0", 10f));
 			Assert.True(p.WaitUntil(() => Memory.Instance.user_Equip_slot_1_badge == "0", 10f));
 			Assert.Equal(100, Equip_Skill.GetHarvestCoin(100, Memory.Instance.user_Equip_slot_1_badge));
