@@ -33,6 +33,7 @@ public class Player : IDisposable
 		Engine.PersistentDataPath = PersistentDataPath;
 		Engine.SceneBuilder = Scenes.Build;
 		Billing.Install();
+		PermissionsPlugin.Install();
 		FreshMemory();
 	}
 

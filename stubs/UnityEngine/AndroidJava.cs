@@ -45,6 +45,7 @@ namespace UnityEngine
 
 		public void CallStatic(string methodName, params object[] args)
 		{
+			if (JavaMethods.ContainsKey(methodName)) { JavaMethods[methodName](args); return; }
 			Debug.Log("AndroidJavaClass(" + m_ClassName + ")." + methodName + "(" + Args(args) + ") (no Java here)");
 		}
 

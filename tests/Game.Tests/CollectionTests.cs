@@ -175,6 +175,15 @@ public class CollectionTests
 			Assert.True(p.WaitUntil(() => Kit.State(detail) == "show_clip", 10f));
 			Assert.Equal("rare_1_3", detail.transform.Find("obj_play_animation").GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value);
 
+			// Storage turned off in the phone's settings: the share is refused.
+			Environment.SetEnvironmentVariable("GAME_WRITE_EXTERNAL_STORAGE", "denied");
+			try
+			{
+				Assert.Equal("", p.Do("send MandrakeDetail(Clone)/Button_SNS OnClick"));
+				Assert.Equal(Kit.T(594), Kit.Answer(p));
+			}
+			finally { Environment.SetEnvironmentVariable("GAME_WRITE_EXTERNAL_STORAGE", null); }
+
 			// Shared: the framed picture goes to the share sheet (the SNS stand-in logs) and is dismissed on return.
 			StringWriter log = new StringWriter();
 			TextWriter console = Console.Out;
@@ -182,7 +191,6 @@ public class CollectionTests
 			try
 			{
 				Kit.Tap(p, detail.transform.Find("Button_SNS").gameObject);
-				Kit.Press(p, GameObject.Find("AndroidNative_Manager"), "Result_Check_Permission", "PERMISSION_GRANTED");	// the system's permission prompt
 			}
 			finally { Console.SetOut(console); }
 			Assert.Contains("share image TwitterShareMandrakeRare 1 (Rare Mandrake 1)", log.ToString());

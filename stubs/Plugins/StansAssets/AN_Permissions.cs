@@ -26,8 +26,10 @@ namespace SA.Android.SupportV4.App
 
 	// The device's side of the permissions, kept as the phone keeps them for the app: in permissions.tsv under
 	// Application.persistentDataPath ("<permission><TAB>Granted" or "Denied" once the user refused). As on a fresh
-	// install nothing is granted; the system dialog's answer (to WRITE_CONTACTS, the only permission asked for) comes
-	// from the setting GAME_CONTACTS (environment): "granted" (default) or "denied".
+	// install nothing the game asks for is granted; the system dialog's answer comes from a setting (environment):
+	// GAME_CONTACTS for WRITE_CONTACTS, else GAME_<permission>, "granted" (default) or "denied". Storage, which the
+	// game only checks and never asks for, is as the phone's app settings have it: the same setting.
+	// The game's own Java permission plug-in (PermissionsPlugin) reaches the same state by the permission's name.
 	public static class AN_PermissionsManager
 	{
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "permissions.tsv"); } }
@@ -44,29 +46,41 @@ namespace SA.Android.SupportV4.App
 			return d;
 		}
 
-		static string Kept(AMM_ManifestPermission permission)
+		static string Kept(string permission)
 		{
 			string s;
-			return Load().TryGetValue(permission.ToString(), out s) ? s : null;
+			return Load().TryGetValue(permission, out s) ? s : null;
+		}
+
+		static AN_PackageManager.PermissionState Answer(string permission)
+		{
+			string setting = Environment.GetEnvironmentVariable(permission == "WRITE_CONTACTS" ? "GAME_CONTACTS" : "GAME_" + permission);
+			return string.Equals(setting, "denied", StringComparison.OrdinalIgnoreCase) ? AN_PackageManager.PermissionState.Denied : AN_PackageManager.PermissionState.Granted;
 		}
 
 		public static AN_PackageManager.PermissionState GetState(AMM_ManifestPermission permission)
 		{
-			return Kept(permission) == "Granted" ? AN_PackageManager.PermissionState.Granted : AN_PackageManager.PermissionState.Denied;
+			return GetState(permission.ToString());
+		}
+
+		internal static AN_PackageManager.PermissionState GetState(string permission)
+		{
+			string kept = Kept(permission);
+			if (kept == null && permission == "WRITE_EXTERNAL_STORAGE") return Answer(permission);
+			return kept == "Granted" ? AN_PackageManager.PermissionState.Granted : AN_PackageManager.PermissionState.Denied;
 		}
 
 		// As Android: after the user has refused once (and it is still not granted) the app should explain.
-		internal static bool WasRefused(AMM_ManifestPermission permission)
+		internal static bool WasRefused(string permission)
 		{
 			return Kept(permission) == "Denied";
 		}
 
-		internal static AN_PackageManager.PermissionState Ask(AMM_ManifestPermission permission)
+		internal static AN_PackageManager.PermissionState Ask(string permission)
 		{
-			string setting = Environment.GetEnvironmentVariable("GAME_CONTACTS");
-			AN_PackageManager.PermissionState answer = string.Equals(setting, "denied", StringComparison.OrdinalIgnoreCase) ? AN_PackageManager.PermissionState.Denied : AN_PackageManager.PermissionState.Granted;
+			AN_PackageManager.PermissionState answer = Answer(permission);
 			Dictionary<string, string> d = Load();
-			d[permission.ToString()] = answer.ToString();
+			d[permission] = answer.ToString();
 			File.WriteAllLines(FilePath, d.Select(kv => kv.Key + "\t" + kv.Value));
 			return answer;
 		}
@@ -98,7 +112,7 @@ namespace SA.Android.SupportV4.App
 
 		public static bool ShouldShowRequestPermissionRationale(AMM_ManifestPermission permission)
 		{
-			return AN_PermissionsManager.WasRefused(permission);
+			return AN_PermissionsManager.WasRefused(permission.ToString());
 		}
 
 		// The system dialog asks for each permission; the answers come back together.
@@ -107,7 +121,7 @@ namespace SA.Android.SupportV4.App
 			AN_PermissionsRequestResult result = new AN_PermissionsRequestResult();
 			foreach (AMM_ManifestPermission p in permissions)
 			{
-				AN_PackageManager.PermissionState answer = AN_PermissionsManager.Ask(p);
+				AN_PackageManager.PermissionState answer = AN_PermissionsManager.Ask(p.ToString());
 				Debug.Log("[AndroidNative] permission " + p + ": " + answer);
 				result.GrantResults.Add(new AN_PermissionsRequestResponce(p, answer));
 			}
