@@ -1,5 +1,8 @@
 // Stand-in for the Unity scenes and prefabs: creates the objects, components and inspector values each scene holds.
+using System;
+using System.Collections;
 using UnityEngine;
+using HutongGames.PlayMaker;
 using Syderex.OwlNGUIExtensions;
 
 public static partial class Scenes
@@ -66,9 +69,44 @@ public static partial class Scenes
 		return Obj(name, parent, active).AddComponent<T>();
 	}
 
+	// How long a window's show or close animation takes.
+	public const float WinTime = 0.3f;
+
+	// A PlayMaker FSM; at the end of its close animation it calls the window's ResetBackbutton, where it has one.
 	public static PlayMakerFSM Fsm(GameObject go)
 	{
-		return go.AddComponent<PlayMakerFSM>();
+		PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+		Step(fsm, "close_win", WinTime, "ResetBackbutton");
+		return fsm;
+	}
+
+	// What the FSM's state does with an event: after its animation's seconds of game time, the message (with arg)
+	// to the FSM's object; a later event leaves the state first and the step is not taken.
+	public static void Step(PlayMakerFSM fsm, string fsmEvent, float seconds, string method, object arg = null)
+	{
+		Step(fsm, fsmEvent, seconds, go => go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver));
+	}
+
+	public static void Step(PlayMakerFSM fsm, string fsmEvent, float seconds, Action<GameObject> step)
+	{
+		// Set on the prefab and copied with it: the step runs on the FSM it is fired on.
+		fsm.Fsm.OnEvent += (f, e) =>
+		{
+			if (e == fsmEvent && f.Owner.gameObject.activeInHierarchy) f.Owner.StartCoroutine(After(f, e, seconds, step));
+		};
+	}
+
+	static IEnumerator After(Fsm f, string state, float seconds, Action<GameObject> step)
+	{
+		yield return new WaitForSeconds(seconds);
+		if (f.ActiveStateName == state) step(f.Owner.gameObject);
+	}
+
+	// A pop-up made anew each time it opens: its close animation ends in its going away.
+	public static GameObject Popup(GameObject win)
+	{
+		Step(win.GetComponent<PlayMakerFSM>(), "close_win", WinTime, go => UnityEngine.Object.Destroy(go));
+		return win;
 	}
 
 	// A button: a click sends functionName (with the button) to the target, or to itself.
@@ -201,8 +239,8 @@ public static partial class Scenes
 	{
 		GameObject main = Obj("mainControl");
 		Main_Control control = main.AddComponent<Main_Control>();
-		control.panel_alert = AlertPanel("panel_alert");
-		control.panel_textwin = AlertPanel("panel_textwin");
+		control.panel_alert = Popup(AlertPanel("panel_alert"));
+		control.panel_textwin = Popup(AlertPanel("panel_textwin"));
 		control.panel_loading = Prefab("panel_loading");
 		LoadingTip(control.panel_loading, "2");
 		control.panel_serverstate = ServerStatePanel();

@@ -353,8 +353,9 @@ public class AccountTests
 			GameObject panel = Kit.Last("titl_nickname");
 			p.Back();
 			Assert.Equal("close_win", Kit.State(panel));
-			// (the panel's FSM calls ResetBackbutton when its close animation ends)
-			Kit.Press(p, panel, "ResetBackbutton");
+			p.Back();
+			Assert.Null(Kit.Last("panel_game_exit"));
+			p.Wait(Scenes.WinTime);
 			p.Back();
 			GameObject exit = Kit.Last("panel_game_exit");
 			Assert.Equal("show_win", Kit.State(exit));

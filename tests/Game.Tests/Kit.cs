@@ -127,10 +127,9 @@ public static class Kit
 	// the alert's close animation ends with ResetBackbutton.
 	public static void AllowContacts(Player p)
 	{
-		GameObject ask = Last("panel_alert");
 		if (AlertText(p) != T(592)) return;
 		p.Back();
-		Press(p, ask, "ResetBackbutton");
+		p.Wait(1f);
 	}
 
 	// The nickname panel with a nickname typed and checked.
