@@ -30,6 +30,8 @@ public static class Program
 				string output = player.Do(line);
 				if (output == null) break;
 				if (output.Length > 0) Console.WriteLine(output);
+				// The game quit (Application.Quit).
+				if (Engine.QuitRequested) break;
 			}
 		}
 		return 0;

@@ -305,7 +305,7 @@ public static partial class Scenes
 		GameObject image = Obj("Texture", panel);
 		image.AddComponent<SpriteRenderer>();
 		state.load_texture_images = image;
-		state.btn_gamequit = Obj("btn_gamequit", panel);
+		state.btn_gamequit = Button("btn_gamequit", panel, panel, "CloseWin");
 		fsm.Fsm.Variables.GetFsmGameObject("Texture").Value = image;
 		return panel;
 	}

@@ -49,13 +49,15 @@ public static partial class Scenes
 	}
 
 	// Menu_Config: the toggles and sliders; their presses and the sliders' changes go to the panel (Config_*).
+	// The exit button's exit_game quits as the exit dialog's yes does.
 	static GameObject MenuConfigPanel()
 	{
 		GameObject panel = Window("Menu_Config");
+		Step(panel.GetComponent<PlayMakerFSM>(), "exit_game", WinTime, go => GameObject.Find("android_backkey").GetComponent<android_backkey>().ConfirmExit());
 		panel.AddComponent<HttpRequester>();
 		Menu_Config config = panel.AddComponent<Menu_Config>();
 		config.Version_Label = Child<UILabel>(panel, "Version_Label");
-		config.Btn_Quit = Obj("Btn_Quit", panel);
+		config.Btn_Quit = Button("Btn_Quit", panel, panel, "GoToExit");
 		config.Toggle_SE = Child<UIToggle>(panel, "Toggle_SE");
 		config.Toggle_PUSH = Child<UIToggle>(panel, "Toggle_PUSH");
 		config.Toggle_VOICE = Child<UIToggle>(panel, "Toggle_VOICE");

@@ -348,7 +348,15 @@ public class AccountTests
 	{
 		using (Player p = new Player())
 		{
-			Kit.ToTitle(p);
+			// OK on the contacts alert: it goes away, so the next back closes the notice under it.
+			p.Start();
+			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("panel_notice")) == "show_win" && Kit.Last("panel_alert") != null, 40f));
+			GameObject notice = Kit.Last("panel_notice");
+			Kit.CloseAlert(p);
+			p.Wait(Scenes.WinTime);
+			p.Back();
+			Assert.Equal("close_win", Kit.State(notice));
+			p.Wait(Scenes.WinTime);
 			Kit.Press(p, GameObject.Find("TitlePanel"), "Click_GameStart");
 			GameObject panel = Kit.Last("titl_nickname");
 			p.Back();

@@ -309,8 +309,9 @@ public class MenuTests
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Kit.Me(p).AnswerHash);
 
 			GameObject config = OpenConfig(p);
-			Kit.Press(p, config, "GoToExit");
-			Assert.Equal("exit_game", Kit.State(config));
+			Assert.Equal("", p.Do("send Menu_Config(Clone)/Btn_Quit OnClick"));
+			p.Wait(Scenes.WinTime);
+			Assert.True(Engine.QuitRequested);
 			Kit.Press(p, config, "GoToTitle");
 			Assert.True(p.WaitUntil(() => Engine.ActiveSceneName == "1_update", 10f));
 			Assert.Equal((0, null), (Memory.Instance.Account, Memory.Instance.userkey));

@@ -33,7 +33,7 @@ public class StartTests
 			PlayMakerFSM fsm = Kit.Last("panel_serverstate").GetComponent<PlayMakerFSM>();
 			Assert.True(player.WaitUntil(() => fsm.ActiveStateName == "show_win", 5f));
 			Assert.Null(GameObject.Find("TitlePanel"));
-			player.Send("panel_serverstate(Clone)", "CloseWin");
+			Assert.Equal("", player.Do("send panel_serverstate(Clone)/btn_gamequit OnClick"));
 			Assert.True(Engine.QuitRequested);
 		}
 	}
