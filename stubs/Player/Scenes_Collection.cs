@@ -209,6 +209,8 @@ public static partial class Scenes
 		d.obj_play_animation = Fsm(ani);
 		Button("Button_CloseClip", ani, win, "CloseAniClip");
 		d.Panel_Voice_Check = CollVoiceCheck(win, out d.Object_Voice_Check_bar);
+		// Once closed, the window lets go of its mandrake's bundles.
+		Step(win.GetComponent<PlayMakerFSM>(), "close_win", WinTime, "UnloadAsset");
 		return win;
 	}
 
@@ -218,6 +220,10 @@ public static partial class Scenes
 	public static GameObject StoryPanel()
 	{
 		GameObject win = Window("Story_Panel");
+		// The story fades in, then shows its first page; once closed, it lets go of its bundles and tells its opener.
+		PlayMakerFSM fsm = win.GetComponent<PlayMakerFSM>();
+		Step(fsm, "start_story", WinTime, "ShowStoryDetail");
+		Step(fsm, "close_win", WinTime, "UnloadAsset");
 		win.AddComponent<CheckLocalFile>();
 		win.AddComponent<AssetBundleLoader>();
 		Story_Panel story = win.AddComponent<Story_Panel>();

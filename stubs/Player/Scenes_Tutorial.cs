@@ -129,7 +129,8 @@ public static partial class Scenes
 
 	static GameObject FocusPrefab()
 	{
-		GameObject focus = Prefab("Tutorial_Focus");
+		// The tap target the tutorial places: a tap on it moves the tutorial on.
+		GameObject focus = Clickable(Prefab("Tutorial_Focus"), null, "TouchedFocus");
 		focus.AddComponent<Tutorial_Focus>();
 		return focus;
 	}

@@ -114,9 +114,8 @@ public class CollectionTests
 			GameObject story = Kit.Opened(p, "Story_Panel");
 			Assert.Equal("Story 1", Kit.Text(story, "Object_Title_title"));
 			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
-			Assert.True(p.WaitUntil(() => Kit.State(story) == "start_story", 10f));
-			Kit.Press(p, story, "ShowStoryDetail");		// the FSM, once the story has faded in
-			Assert.Equal("Story 1, page 1." + Environment.NewLine + "Hello, collector.", Kit.Text(story, "Object_Story_Panel/Object_Story_Talk"));
+			// Once the story has faded in, its first page shows.
+			Assert.True(p.WaitUntil(() => Kit.Text(story, "Object_Story_Panel/Object_Story_Talk") == "Story 1, page 1." + Environment.NewLine + "Hello, collector.", 10f));
 			Kit.Tap(p, story.transform.Find("Object_Story_Panel").gameObject);
 			Assert.Equal("collector", Kit.Text(story, "Object_Story_Panel/Object_Story_Name"));
 			Kit.Tap(p, story.transform.Find("Object_Story_Panel").gameObject);
@@ -161,7 +160,10 @@ public class CollectionTests
 			Assert.Equal(string.Format(msystem.TextLoad(151), 4, 10f), Kit.Text(detail, "normal_only/label_master"));
 			Assert.False(detail.transform.Find("obj_voice_actor").gameObject.activeSelf);
 			Assert.False(detail.transform.Find("grid_panel/star2").gameObject.activeSelf);
+			Assert.False(Memory.Instance.get_AssetBundle_MandrakeDetail == null);
 			Kit.Tap(p, detail.transform.Find("Button_Close").gameObject);
+			// Once closed, it lets go of the mandrake's bundle.
+			Assert.True(p.WaitUntil(() => Memory.Instance.get_AssetBundle_MandrakeDetail == null, 5f));
 
 			Kit.Tap(p, Item(book, "0/4"));
 			detail = Kit.Opened(p, "MandrakeDetail");

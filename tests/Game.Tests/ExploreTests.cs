@@ -185,7 +185,7 @@ public class ExploreTests
 			// Its reward story (job 55), skipped, then its illustration.
 			GameObject story = Kit.Opened(p, "Story_Panel");
 			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
-			Kit.Press(p, story, "ShowStoryDetail");
+			Assert.True(p.WaitUntil(() => Kit.Text(story, "Object_Story_Panel/Object_Story_Talk") != "", 10f));
 			Kit.Tap(p, story.transform.Find("Button_Skip").gameObject);
 			Kit.Tap(p, story.transform.Find("Object_Finish_Panel/Button_Finish").gameObject);
 			Assert.Equal("Illustration 1", Kit.Text(Kit.Opened(p, "IllustScene"), "info_text1"));

@@ -13,7 +13,7 @@ public class TutorialTests
 		return Player.Find("Tutorial_Main(Clone)/btn_close");
 	}
 
-	// Presses through the dialogue pages and tap targets until the scene changes; returns the steps whose dialogue showed.
+	// Taps through the dialogue pages and tap targets until the scene changes; returns the steps whose dialogue showed.
 	static List<int> PressThrough(Player p)
 	{
 		List<int> steps = new List<int>();
@@ -23,11 +23,11 @@ public class TutorialTests
 			if (DialogueButton() != null)
 			{
 				if (!steps.Contains(Memory.Instance.Tutorail_step)) steps.Add(Memory.Instance.Tutorail_step);
-				Kit.Press(p, DialogueButton(), "OnClick");
+				Kit.Tap(p, DialogueButton());
 			}
 			else if (GameObject.Find("Tutorial_Focus(Clone)") != null)
-				Kit.Press(p, GameObject.Find("Tutorial_Focus(Clone)"), "TouchedFocus");
-			else if (story != null && Kit.State(story) != "close_win")
+				Kit.Tap(p, GameObject.Find("Tutorial_Focus(Clone)"));
+			else if (Kit.State(story) == "show_win")
 				PlayStory(p, story);
 			else
 				p.Wait(0.2f);
@@ -35,18 +35,16 @@ public class TutorialTests
 		return steps;
 	}
 
-	// The tutorial's story: start, page to the end, finish; its FSM then unloads it, which reports back.
+	// The tutorial's story: start, page to the end, finish; its close then reports back (step 11).
 	static void PlayStory(Player p, GameObject story)
 	{
-		Kit.Press(p, story.transform.Find("Button_Start").gameObject, "OnClick");
-		Assert.True(p.WaitUntil(() => Kit.State(story) == "start_story", 10f), "story did not start");
-		Kit.Press(p, story, "ShowStoryDetail");
-		Assert.EndsWith("Hello, tutor.", story.transform.Find("Object_Story_Panel/Object_Story_Talk").GetComponent<UILabel>().text);
+		Kit.Tap(p, story, "Button_Start");
+		UILabel talk = story.transform.Find("Object_Story_Panel/Object_Story_Talk").GetComponent<UILabel>();
+		Assert.True(p.WaitUntil(() => talk.text.EndsWith("Hello, tutor."), 10f), "story did not start");
 		GameObject finish = story.transform.Find("Object_Finish_Panel").gameObject;
-		while (!finish.activeSelf) Kit.Press(p, story.transform.Find("Object_Story_Panel").gameObject, "OnClick");
-		Kit.Press(p, finish.transform.Find("Button_Finish").gameObject, "OnClick");
+		while (!finish.activeSelf) Kit.Tap(p, story, "Object_Story_Panel");
+		Kit.Tap(p, finish, "Button_Finish");
 		Assert.Equal("close_win", Kit.State(story));
-		Kit.Press(p, story, "UnloadAsset");
 	}
 
 	[Fact]
