@@ -9,7 +9,7 @@ public static partial class Scenes
 	static partial void TutorialScene()
 	{
 		CommonObjects(false);
-		GameObject.Find("mainControl").GetComponent<Main_Control>().panel_tutorial = TutorialPanel();
+		GameObject.Find("mainControl").GetComponent<Main_Control>().panel_tutorial = Popup(TutorialPanel());
 		EffectControl();
 
 		GameObject scene = Obj("Tutorial_Scene");
@@ -75,7 +75,7 @@ public static partial class Scenes
 	// 4_main's dialogue for the context tutorials.
 	static partial void MainTutorialPanel(Main_Control control)
 	{
-		control.panel_tutorial = TutorialPanel();
+		control.panel_tutorial = Popup(TutorialPanel());
 	}
 
 	// The paged tutorial dialogue (Main_Control.panel_tutorial); its close button pages on.
