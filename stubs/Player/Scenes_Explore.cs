@@ -195,7 +195,7 @@ public static partial class Scenes
 		result.EventBanner = Fsm(Obj("EventBanner", panel));
 		GameObject board = Obj("board", panel);
 		result.player_chara = Child<tk2dSprite>(board, "player_chara").gameObject.AddComponent<tk2dSpriteAnimator>();
-		Fsm(result.player_chara.gameObject);
+		GogumaWalker(Fsm(result.player_chara.gameObject));
 		result.TileGroup = Obj("TileGroup", board);
 		for (int i = 0; i < GogumaTiles; i++)
 			Child<tk2dSprite>(result.TileGroup, "tile");
@@ -228,5 +228,30 @@ public static partial class Scenes
 		result.ResultViewScrollBar = Child<UIScrollBar>(result.ResultWindow, "ResultViewScrollBar");
 		result.ResultBoxNaiText = Obj("ResultBoxNaiText", result.ResultWindow);
 		return panel;
+	}
+
+	// The walker's FSM on the replay's board: it shows with the window, then asks for the first step; a step's move
+	// (up, down, left, right) takes its "speed" in seconds (0 once skipped), then the window lays the tile under it and
+	// gives the next step, or play_end.
+	static void GogumaWalker(PlayMakerFSM fsm)
+	{
+		Step(fsm, "start", WinTime, go => GogumaWindow(go).SendMessage("NextMoveDirect"));
+		foreach (string dir in new[] { "up", "down", "left", "right" })
+		{
+			fsm.Fsm.OnEvent += (f, e) =>
+			{
+				if (e == dir && f.Owner.gameObject.activeInHierarchy)
+					f.Owner.StartCoroutine(After(f, e, f.Variables.GetFsmFloat("speed").Value, go =>
+					{
+						GogumaWindow(go).SendMessage("ChageTile");
+						GogumaWindow(go).SendMessage("NextMoveDirect");
+					}));
+			};
+		}
+	}
+
+	static GameObject GogumaWindow(GameObject walker)
+	{
+		return walker.GetComponentInParent<Tamhum_goguma_result>().gameObject;
 	}
 }

@@ -8,6 +8,8 @@ public static partial class Scenes
 	const int TownCharas = 12;
 	// Slots of the house info grids, the material inventory and the material combine results.
 	const int TownInfoIcons = 8;
+	// The mix block info shows a block's four mix mandrakes (mix_id_1 to mix_id_4).
+	const int TownMixInfoIcons = 4;
 	const int CombineInvenSlots = 10;
 	const int CombineResultSlots = 4;
 
@@ -30,10 +32,10 @@ public static partial class Scenes
 	// Shared pieces
 	//============================================================================
 	// A grid of book icons (sprite, CollectionBook_Icon; a click shows its details).
-	static UIGrid TownIconGrid(string name, GameObject parent, bool titled)
+	static UIGrid TownIconGrid(string name, GameObject parent, bool titled, int icons = TownInfoIcons)
 	{
 		GameObject grid = Obj(name, parent);
-		for (int i = 1; i <= TownInfoIcons; i++)
+		for (int i = 1; i <= icons; i++)
 		{
 			GameObject icon = BookIcon(i.ToString(), grid);
 			if (titled) Child<tk2dTextMesh>(icon, "title");
@@ -126,7 +128,7 @@ public static partial class Scenes
 		House_Info_Mix info = win.AddComponent<House_Info_Mix>();
 		info.Object_titleTxt = Child<UILabel>(win, "Object_titleTxt");
 		info.Object_CountTxt = Child<UILabel>(win, "Object_CountTxt");
-		info.Object_Mand_Grid = TownIconGrid("Object_Mand_Grid", win, false);
+		info.Object_Mand_Grid = TownIconGrid("Object_Mand_Grid", win, false, TownMixInfoIcons);
 		return win;
 	}
 

@@ -265,18 +265,13 @@ public class ExploreTests
 		return Kit.Opened(p, "Tamhum_goguma_main");
 	}
 
-	// The replay as its FSM plays it: a step, the tile under it, until the reward list shows.
+	// The replay plays itself, a second a step unless skipped, to its end and the reward list.
 	static GameObject Replay(Player p, bool skip)
 	{
 		GameObject result = Kit.Opened(p, "Tamhum_Goguma_Result");
 		if (skip) Kit.Tap(p, result, "ResultViewButton");
-		GameObject window = result.transform.Find("ResultWindow").gameObject;
-		for (int step = 0; step < 100 && Kit.State(result.transform.Find("board/player_chara").gameObject) != "play_end"; step++)
-		{
-			Kit.Press(p, result, "NextMoveDirect");
-			if (Kit.State(result.transform.Find("board/player_chara").gameObject) != "play_end") Kit.Press(p, result, "ChageTile");
-		}
-		Assert.True(p.WaitUntil(() => window.transform.localScale.x == 1, 10f), "no reward list");
+		Assert.True(p.WaitUntil(() => Kit.State(result.transform.Find("board/player_chara").gameObject) == "play_end", skip ? 5f : 30f), "the walk did not end");
+		Assert.True(p.WaitUntil(() => result.transform.Find("ResultWindow").localScale.x == 1, 10f), "no reward list");
 		return result;
 	}
 
@@ -311,7 +306,7 @@ public class ExploreTests
 			GameObject coins = result.transform.Find("ResultWindow/ResultGrid").Cast<Transform>().Select(t => t.gameObject).First(r => Kit.Text(r, "name_label") == Kit.T(452));
 			Assert.Equal((steps * 10).ToString(), Kit.Text(coins, "count_label"));
 			Assert.Equal(money + steps * 10 + Gained(result, 87), Kit.Me(p).Money);
-			Kit.Press(p, result, "CloseWin");
+			Kit.Tap(p, result, "ResultWindow/Button_Close");
 			Assert.Equal(Kit.Me(p).Money.ToString(), Kit.Text(GameObject.Find("main_top"), "label_coins"));
 
 			walk = OpenWalk(p);

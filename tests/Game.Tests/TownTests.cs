@@ -54,6 +54,7 @@ public class TownTests
 			GameObject block = Kit.Opened(p, "House_Info_Mix");
 			Assert.Equal("Mix House", Kit.Text(block, "Object_titleTxt"));
 			Assert.Equal(string.Format(Kit.T(376), 1, 2), Kit.Text(block, "Object_CountTxt"));
+			Assert.Equal(new[] { "1", "2" }, block.transform.Find("Object_Mand_Grid").Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
 		}
 	}
 	//============================================================================
