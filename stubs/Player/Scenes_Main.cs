@@ -2,6 +2,7 @@
 using System;
 using System.Reflection;
 using UnityEngine;
+using HutongGames.PlayMaker;
 
 public static partial class Scenes
 {
@@ -80,7 +81,10 @@ public static partial class Scenes
 		effects.Fx_OpenNewPotObj = Prefab("Fx_OpenNewPot");
 		Fsm(effects.Fx_OpenNewPotObj);
 		effects.Fx_GachaWait = Prefab("Fx_GachaWait");
-		Fsm(effects.Fx_GachaWait);
+		// The draw's wait: its sound as it shows, at its end the drawer's message.
+		PlayMakerFSM gacha = Fsm(effects.Fx_GachaWait);
+		Step(gacha, "show_win", 0f, "PlayEffectSound");
+		Step(gacha, "show_win", GachaTime, "EndPlayEffect");
 		effects.Fx_GachaWait.AddComponent<fx_gacha_wait>().handle = Child<tk2dSprite>(effects.Fx_GachaWait, "handle");
 		EffectTimers(effects);
 	}
@@ -107,7 +111,7 @@ public static partial class Scenes
 		{
 			GameObject pot = Obj("Pot" + p, garden);
 			pot.AddComponent<tk2dSprite>();
-			Fsm(pot);
+			HarvestAllSteps(Fsm(pot));
 			pot.AddComponent<Garden_Harvest_All>();
 			pot.AddComponent<Garden_Pot>().Pot_id = p;
 			Child<tk2dSprite>(pot, "Harvest");
@@ -143,10 +147,11 @@ public static partial class Scenes
 		for (int type = 0; type <= 1; type++)
 		{
 			GameObject bug = Obj(type == 0 ? "Garden_Ladybug" : "Garden_FairyBug");
-			Fsm(bug);
+			BugSteps(Fsm(bug));
 			Garden_Ladybug ladybug = bug.AddComponent<Garden_Ladybug>();
 			ladybug.BugType = type;
-			ladybug.SkelBug = Child<SkeletonAnimation>(bug, "SkelBug");
+			// Shown while the bug is out.
+			ladybug.SkelBug = Child<SkeletonAnimation>(bug, "SkelBug", false);
 			ladybug.SkelBug.gameObject.AddComponent<MeshRenderer>();
 			ladybug.Fx_Show = Prefab("Fx_Show_Bug");
 			ladybug.Fx_Show.AddComponent<MeshRenderer>();
@@ -177,6 +182,72 @@ public static partial class Scenes
 		scene.prefab_GardenBG_List = GardenBgPanel();
 		scene.prefab_GardenBG_Prev = GardenBgPrevPanel();
 		scene.prefab_Daily_Reward = DailyRewardPanel();
+
+		// A harvest's new find (before the collection part would make it): its close ends in the rain it held back.
+		scene.prefab_NewFind_Mandrake = CollNewFindMandrake();
+		Step(scene.prefab_NewFind_Mandrake.GetComponent<PlayMakerFSM>(), "close_win", WinTime, "AcceptRain");
+	}
+
+	//============================================================================
+	// The garden's FSM steps
+	//============================================================================
+	// How long a flower's harvest, a bug's walk and the gacha's wait play.
+	const float HarvestTime = 0.5f;
+	const float BugWalk = 2f;
+	const float GachaTime = 1.5f;
+
+	// Harvest all: flowers 1 to 4 in turn, each after the last one's harvest (next_wait) or pass (next_pass).
+	static void HarvestAllSteps(PlayMakerFSM fsm)
+	{
+		Step(fsm, "harvest_all", 0f, go => HarvestNext(go, true));
+		Step(fsm, "next_wait", HarvestTime, go => HarvestNext(go, false));
+		Step(fsm, "next_pass", 0f, go => HarvestNext(go, false));
+	}
+
+	static void HarvestNext(GameObject pot, bool first)
+	{
+		FsmFloat index = pot.GetComponent<PlayMakerFSM>().FsmVariables.GetFsmFloat("index");
+		index.Value = first ? 1 : index.Value + 1;
+		if (index.Value <= 4) pot.SendMessage("HarvestAllRun", (int)index.Value);
+	}
+
+	// A house character: set_action waits the wait_time its last action set (none at first), then the next action.
+	static void CharaSteps(PlayMakerFSM fsm)
+	{
+		fsm.Fsm.OnEvent += (f, e) =>
+		{
+			if (e == "set_action" && f.Owner.gameObject.activeInHierarchy)
+				f.Owner.StartCoroutine(After(f, e, f.Variables.GetFsmFloat("wait_time").Value, go => go.SendMessage("SetActionState")));
+		};
+	}
+
+	// A bug: after delay_time it asks for a place (SetPos; "back" waits again). Placed ("next"), it shows at
+	// pos_x/pos_y and walks to pos_f, then asks for the next walk (SetMovePos: "next" walks on, "hide" leaves).
+	// A tap ("kill") stops it; "hide" (its reward's HideSpider, or leaving) hides it and the wait starts again.
+	static void BugSteps(PlayMakerFSM fsm)
+	{
+		fsm.Fsm.OnEvent += (f, e) =>
+		{
+			FsmVariables v = f.Variables;
+			FsmString at = v.GetFsmString("at");
+			if (e == "kill" || !f.Owner.gameObject.activeInHierarchy) return;
+			GameObject skel = f.Owner.transform.Find("SkelBug").gameObject;
+			if (e == "next" && at.Value == "place")
+			{
+				at.Value = "walk";
+				f.Owner.transform.localPosition = new Vector3(v.GetFsmFloat("pos_x").Value, v.GetFsmFloat("pos_y").Value, f.Owner.transform.localPosition.z);
+				skel.SetActive(true);
+				f.Owner.SendMessage("ShowSpider");
+			}
+			if (e == "next" && at.Value == "walk")
+				f.Owner.StartCoroutine(After(f, e, BugWalk, go => { go.transform.localPosition = v.GetFsmVector3("pos_f").Value; go.SendMessage("SetMovePos"); }));
+			else
+			{
+				at.Value = "";
+				skel.SetActive(false);
+				f.Owner.StartCoroutine(After(f, e, v.GetFsmFloat("delay_time").Value, go => { at.Value = "place"; go.SendMessage("SetPos"); }));
+			}
+		};
 	}
 
 	//============================================================================
@@ -348,7 +419,8 @@ public static partial class Scenes
 			Child<UILabel>(day, "day");
 			Child<tk2dTextMesh>(day, "item_count");
 			Child<tk2dSprite>(day, "item_icon");
-			Fsm(Obj("check", day));
+			// The day's stamp: its "get" animation ends in the claim.
+			Step(Fsm(Obj("check", day)), "get", WinTime, go => go.SendMessageUpwards("SetDailyReward", SendMessageOptions.DontRequireReceiver));
 		}
 		Fill(reward, panel);
 		reward.msg.AddComponent<UILabel>();

@@ -83,7 +83,7 @@ public static partial class Scenes
 			chara.AddComponent<tk2dAnimatedSprite>();
 			chara.AddComponent<tk2dSpriteAnimator>();
 			chara.AddComponent<UIWidget>();
-			Fsm(chara);
+			CharaSteps(Fsm(chara));
 			chara.AddComponent<House_Chara>();
 		}
 		return win;

@@ -121,8 +121,7 @@ public class GardenTests
 
 			// Closing the pop-up: the rain takes new_mandrake_rain_time off every flower.
 			int before = p.Server.State.RequestLog.Count(r => r.Contains("ReduceTime"));
-			p.Send("NewFind_Mandrake(Clone)", "CloseWin");
-			p.Send("NewFind_Mandrake(Clone)", "AcceptRain");
+			Assert.Equal("", p.Do("send NewFind_Mandrake(Clone)/Button_Close OnClick"));
 			Assert.True(p.WaitUntil(() => p.Server.State.RequestLog.Count(r => r.Contains("ReduceTime")) > before, 5f));
 			Assert.False(GameObject.Find("mainControl").GetComponent<Main_Control>().Show_New_Info);
 		}
@@ -137,16 +136,8 @@ public class GardenTests
 			UntilRipe(p, 3);
 			GameObject pot = GameObject.Find("Pot1");
 			Assert.Equal("", p.Do("send Garden_Pot/Pot1 TouchedPot"));
-			Assert.Equal("harvest_all", pot.GetComponent<PlayMakerFSM>().ActiveStateName);
-			// The FSM runs the four slots (its calls typed here): the weed in 1, the growing 2 passed, the mandrake in 3, the weed in 4.
-			string[] states = new string[4];
-			for (int i = 1; i <= 4; i++)
-			{
-				Assert.Equal("", p.Do("send Garden_Pot/Pot1 HarvestAllRun " + i));
-				states[i - 1] = pot.GetComponent<PlayMakerFSM>().ActiveStateName;
-				p.Wait(0.5f);
-			}
-			Assert.Equal(new[] { "next_wait", "next_pass", "next_wait", "next_wait" }, states);
+			// The weed in 1, the growing 2 passed, the mandrake in 3, the weed in 4.
+			Assert.True(p.WaitUntil(() => !pot.GetComponent<Garden_Harvest_All>().CheckHarvest(), 5f));
 			int coin = Equip_Skill.GetHarvestCoin(msystem.GetMandrakeData("0", "2")["coin"].ToInt(), "0");
 			Assert.Equal(coin.ToString(), Text("main_top/label_coins"));
 			Assert.Equal(1, msystem.GetMandCount(0, 2));
@@ -340,11 +331,11 @@ public class GardenTests
 				Assert.Equal(1, Account.Get(Kit.Me(p).Book(1), 1));
 			}
 
-			// Its new-find pop-up stays through a garden tap, and its closing rains.
+			// Its new-find pop-up stays through a garden tap; once it is closed the next find can show.
 			Assert.True(p.WaitUntil(() => Kit.State(Kit.Last("NewFind_Mandrake")) == "show_win", 5f));
 			Assert.Equal("", p.Do("send Garden_Pot/Pot1 TouchedPot"));
-			Assert.Equal("", p.Do("send NewFind_Mandrake(Clone) AcceptRain"));
-			Assert.False(GameObject.Find("mainControl").GetComponent<Main_Control>().Show_New_Info);
+			Assert.Equal("", p.Do("send NewFind_Mandrake(Clone)/Button_Close OnClick"));
+			Assert.True(p.WaitUntil(() => !GameObject.Find("mainControl").GetComponent<Main_Control>().Show_New_Info, 1f));
 		}
 	}
 
@@ -516,8 +507,6 @@ public class GardenTests
 			Assert.NotEqual("aready", Kit.State(win.transform.Find("grid/day3/check").gameObject));
 			Assert.Equal("", p.Do("send daily_reward(Clone)/ok_btn OnClick"));
 			Assert.Equal("get", Kit.State(win.transform.Find("grid/day3/check").gameObject));
-			// The check's "get" animation ends in SetDailyReward.
-			p.Send("daily_reward(Clone)", "SetDailyReward");
 			Assert.True(p.WaitUntil(() => Memory.Instance.DRewardRecv == 1, 5f));
 			Assert.Equal(Kit.T(85).Replace("/d", "3").Replace("/t", Kit.T(87)).Replace("/c", "300"), Kit.AlertText(p));
 			Assert.Equal("300", Text("main_top/label_coins"));
@@ -543,19 +532,11 @@ public class GardenTests
 	{
 		using (Player p = Kit.EnterMain("gardener", a => { a.Money = 0; a.SetCoolTime(10, 1, 0); }, 0.5f))
 		{
-			GameObject bug = GameObject.Find("Garden_Ladybug");
-			PlayMakerFSM fsm = bug.GetComponent<PlayMakerFSM>();
-			// The FSM asks for a place after delay_time; the bug shows on a roll of prob.
-			int tries = 0;
-			do
-			{
-				bug.SendMessage("SetPos");
-				p.Wait(0.05f);
-			} while (fsm.ActiveStateName == "back" && ++tries < 40);
-			Assert.Equal("next", fsm.ActiveStateName);
+			// Every delay_time the bug shows on a roll of prob.
+			Assert.True(p.WaitUntil(() => Player.Find("Garden_Ladybug/SkelBug") != null, 600f));
 			Dictionary<string, string> row = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_ladybug_list", "id", Equip_Skill.GetBugID(0, "0"))[0];
-			p.Send("Garden_Ladybug", "Touched");
-			Assert.True(p.WaitUntil(() => fsm.ActiveStateName == "hide", 5f));
+			Assert.Equal("", p.Do("send Garden_Ladybug Touched"));
+			Assert.True(p.WaitUntil(() => Player.Find("Garden_Ladybug/SkelBug") == null, 5f));
 			Assert.Equal(row["coin"], Text("main_top/label_coins"));
 			lock (p.Server.State)
 			{

@@ -30,10 +30,10 @@ public class TownTests
 			Assert.True(build.Find("EditMenu").gameObject.activeSelf);
 			Assert.Contains("house[3]", p.Do("show House_Panel(Clone)/obj_build"));
 
-			// Characters of the shown groups walk (the FSM is told to act); one talks when tapped.
+			// Characters of the shown groups act (the first action is a stop); one talks when tapped.
 			Transform charas = town.transform.Find("obj_chara");
 			Assert.Equal("4", charas.GetChild(2).GetComponent<House_Chara>().mandrake_id);
-			Assert.Equal("set_action", Kit.State(charas.GetChild(0).gameObject));
+			Assert.True(p.WaitUntil(() => Kit.State(charas.GetChild(0).gameObject) == "move_stop", 1f));
 			Kit.Tap(p, charas.GetChild(0).gameObject);
 			Assert.Equal("touched_anime", Kit.State(charas.GetChild(0).gameObject));
 
@@ -159,8 +159,9 @@ public class TownTests
 	// The draw plays its wait effect; at its end the find window and the hub come up again.
 	static void EndGacha(Player p)
 	{
-		GameObject fx = Kit.Opened(p, "Fx_GachaWait");
-		Kit.Press(p, fx, "EndPlayEffect");
+		GameObject find = Kit.Last("NewFind_Mandrake");
+		Kit.Opened(p, "Fx_GachaWait");
+		Assert.True(p.WaitUntil(() => Kit.Last("NewFind_Mandrake") != find, 10f));
 		Kit.Opened(p, "NewFind_Mandrake");
 		Kit.Opened(p, "Combine_Main");
 	}
