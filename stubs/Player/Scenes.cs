@@ -89,10 +89,21 @@ public static partial class Scenes
 
 	public static void Step(PlayMakerFSM fsm, string fsmEvent, float seconds, Action<GameObject> step)
 	{
+		Step(fsm, fsmEvent, f => seconds, step);
+	}
+
+	// A step after as many seconds as the FSM's float variable of that name holds when the event comes.
+	public static void Step(PlayMakerFSM fsm, string fsmEvent, string secondsVariable, string method)
+	{
+		Step(fsm, fsmEvent, f => f.Variables.GetFsmFloat(secondsVariable).Value, go => go.SendMessage(method, SendMessageOptions.DontRequireReceiver));
+	}
+
+	static void Step(PlayMakerFSM fsm, string fsmEvent, Func<Fsm, float> seconds, Action<GameObject> step)
+	{
 		// Set on the prefab and copied with it: the step runs on the FSM it is fired on.
 		fsm.Fsm.OnEvent += (f, e) =>
 		{
-			if (e == fsmEvent && f.Owner.gameObject.activeInHierarchy) f.Owner.StartCoroutine(After(f, e, seconds, step));
+			if (e == fsmEvent && f.Owner.gameObject.activeInHierarchy) f.Owner.StartCoroutine(After(f, e, seconds(f), step));
 		};
 	}
 

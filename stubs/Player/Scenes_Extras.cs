@@ -5,13 +5,14 @@ using UnityEngine;
 public static partial class Scenes
 {
 	//============================================================================
-	// Loading tips (tip_script): a label with its FSM, whose "wait" the script sets before each "next"
+	// Loading tips (tip_script): a label with its FSM, whose "wait" the script sets before each "next";
+	// at its end the next tip
 	//============================================================================
 	public static tip_script LoadingTip(GameObject parent, string type)
 	{
 		GameObject label = Obj("label_tip", parent);
 		label.AddComponent<UILabel>();
-		Fsm(label);
+		Step(Fsm(label), "next", "wait", "ShowTip");
 		tip_script tip = label.AddComponent<tip_script>();
 		tip.Tip_Type = type;
 		return tip;

@@ -195,6 +195,8 @@ public static partial class Scenes
 	const float HarvestTime = 0.5f;
 	const float BugWalk = 2f;
 	const float GachaTime = 1.5f;
+	// How fast a house character walks.
+	const float CharaSpeed = 40f;
 
 	// Harvest all: flowers 1 to 4 in turn, each after the last one's harvest (next_wait) or pass (next_pass).
 	static void HarvestAllSteps(PlayMakerFSM fsm)
@@ -212,13 +214,27 @@ public static partial class Scenes
 	}
 
 	// A house character: set_action waits the wait_time its last action set (none at first), then the next action.
+	// A stop goes back to set_action; a walk goes sideways, and up or down by UD_speed, until a wall sends set_action;
+	// the touched animation plays, then set_action again.
 	static void CharaSteps(PlayMakerFSM fsm)
 	{
+		Step(fsm, "set_action", "wait_time", "SetActionState");
 		fsm.Fsm.OnEvent += (f, e) =>
 		{
-			if (e == "set_action" && f.Owner.gameObject.activeInHierarchy)
-				f.Owner.StartCoroutine(After(f, e, f.Variables.GetFsmFloat("wait_time").Value, go => go.SendMessage("SetActionState")));
+			if (!f.Owner.gameObject.activeInHierarchy) return;
+			if (e == "move_stop") f.Event("set_action");
+			if (e == "move_left" || e == "move_right") f.Owner.StartCoroutine(Walk(f, e, e == "move_left" ? -CharaSpeed : CharaSpeed));
+			if (e == "touched_anime") f.Owner.StartCoroutine(After(f, e, WinTime, go => f.Event("set_action")));
 		};
+	}
+
+	static System.Collections.IEnumerator Walk(Fsm f, string state, float speed)
+	{
+		while (f.ActiveStateName == state)
+		{
+			f.Owner.transform.localPosition += new Vector3(speed, f.Variables.GetFsmFloat("UD_speed").Value, 0f) * Time.deltaTime;
+			yield return null;
+		}
 	}
 
 	// A bug: after delay_time it asks for a place (SetPos; "back" waits again). Placed ("next"), it shows at

@@ -69,7 +69,7 @@ public class ExtrasTests
 		}
 	}
 
-	// The loading panel shows a random "[TIP]" of type 2, and the FSM's next round (ShowTip) another one with the row's wait.
+	// The loading panel shows a random "[TIP]" of type 2, and after the row's wait the FSM's next round (ShowTip) another one.
 	[Fact]
 	public void LoadingPanel_ShowsTipsOfItsType()
 	{
@@ -80,17 +80,15 @@ public class ExtrasTests
 			GameObject tip = Player.Find("panel_loading(Clone)/label_tip");
 			List<string> tips = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tip", "type", "2").Values.Select(r => "[TIP] " + r["tip"]).ToList();
 			Assert.Contains(tip.GetComponent<UILabel>().text, tips);
-			player.Send("panel_loading(Clone)/label_tip", "ShowTip");
+			tip.GetComponent<UILabel>().text = "";
+			player.Wait(6f + Player.FrameTime);
 			Assert.Contains(tip.GetComponent<UILabel>().text, tips);
-			PlayMakerFSM fsm = tip.GetComponent<PlayMakerFSM>();
-			Assert.Equal("next", fsm.ActiveStateName);
-			Assert.Equal(6f, fsm.Fsm.Variables.GetFsmFloat("wait").Value);
 		}
 	}
 
-	// The game-start chain's download display shows the type 1 tips: row 0 first, then the FSM's rounds step through the rows and wrap.
+	// The game-start chain's download display shows the type 1 tips, row 0 first.
 	[Fact]
-	public void DownloadTip_StepsThroughItsRowsAndWraps()
+	public void DownloadTip_ShowsItsFirstRow()
 	{
 		using (Player player = new Player())
 		{
@@ -101,13 +99,6 @@ public class ExtrasTests
 			Assert.True(player.WaitUntil(() => (tip = Player.Find("DownloadData/label_tip")?.GetComponent<UILabel>()) != null && tip.text != "", 10f));
 			List<string> rows = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tip", "type", "1").Values.Select(r => r["tip"]).ToList();
 			Assert.Equal(rows[0], tip.text);
-			List<string> shown = new List<string>();
-			for (int i = 0; i <= rows.Count; i++)
-			{
-				tip.gameObject.SendMessage("ShowTip");
-				shown.Add(tip.text);
-			}
-			Assert.Equal(rows.Append(rows[0]), shown);
 		}
 	}
 

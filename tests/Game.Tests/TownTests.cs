@@ -30,10 +30,11 @@ public class TownTests
 			Assert.True(build.Find("EditMenu").gameObject.activeSelf);
 			Assert.Contains("house[3]", p.Do("show House_Panel(Clone)/obj_build"));
 
-			// Characters of the shown groups act (the first action is a stop); one talks when tapped.
+			// Characters of the shown groups wander (the first action is a stop); one talks when tapped.
 			Transform charas = town.transform.Find("obj_chara");
 			Assert.Equal("4", charas.GetChild(2).GetComponent<House_Chara>().mandrake_id);
-			Assert.True(p.WaitUntil(() => Kit.State(charas.GetChild(0).gameObject) == "move_stop", 1f));
+			float x = charas.GetChild(0).localPosition.x;
+			Assert.True(p.WaitUntil(() => charas.GetChild(0).localPosition.x != x && Kit.State(charas.GetChild(0).gameObject) == "set_action", 60f));
 			Kit.Tap(p, charas.GetChild(0).gameObject);
 			Assert.Equal("touched_anime", Kit.State(charas.GetChild(0).gameObject));
 
