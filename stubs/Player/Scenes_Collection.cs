@@ -148,6 +148,8 @@ public static partial class Scenes
 	static GameObject CollIllustScene()
 	{
 		GameObject win = Window("IllustScene", true);
+		// Saving: the FSM's screenshot state takes the picture (ScreenSave).
+		Step(win.GetComponent<PlayMakerFSM>(), "screenshot", WinTime, "ScreenSave");
 		win.AddComponent<AssetBundleLoader>();
 		win.AddComponent<WebImageDownLoader>();
 		illustscene view = win.AddComponent<illustscene>();

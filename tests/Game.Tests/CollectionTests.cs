@@ -87,6 +87,8 @@ public class CollectionTests
 
 			Kit.Tap(p, view.transform.Find("Button_Illust").gameObject);
 			Assert.Equal("ui_on", Kit.State(view));
+			Kit.Tap(p, view.transform.Find("Button_Save").gameObject);
+			Assert.True(p.WaitUntil(() => Kit.State(view) == "saveok", 2f));
 			Kit.Tap(p, view.transform.Find("Button_Close").gameObject);
 			Assert.Equal("close_win", Kit.State(view));
 
