@@ -81,10 +81,10 @@ public static partial class Scenes
 		effects.Fx_OpenNewPotObj = Prefab("Fx_OpenNewPot");
 		Fsm(effects.Fx_OpenNewPotObj);
 		effects.Fx_GachaWait = Prefab("Fx_GachaWait");
-		// The draw's wait: its sound as it shows, at its end the drawer's message.
+		// The draw's wait: its sound as it shows, at its end the drawer's message, and the effect goes away.
 		PlayMakerFSM gacha = Fsm(effects.Fx_GachaWait);
 		Step(gacha, "show_win", 0f, "PlayEffectSound");
-		Step(gacha, "show_win", GachaTime, "EndPlayEffect");
+		Step(gacha, "show_win", GachaTime, go => { go.SendMessage("EndPlayEffect"); UnityEngine.Object.Destroy(go); });
 		effects.Fx_GachaWait.AddComponent<fx_gacha_wait>().handle = Child<tk2dSprite>(effects.Fx_GachaWait, "handle");
 		EffectTimers(effects);
 	}
