@@ -95,7 +95,12 @@ public static partial class Scenes
 	// A step after as many seconds as the FSM's float variable of that name holds when the event comes.
 	public static void Step(PlayMakerFSM fsm, string fsmEvent, string secondsVariable, string method)
 	{
-		Step(fsm, fsmEvent, f => f.Variables.GetFsmFloat(secondsVariable).Value, go => go.SendMessage(method, SendMessageOptions.DontRequireReceiver));
+		Step(fsm, fsmEvent, secondsVariable, go => go.SendMessage(method, SendMessageOptions.DontRequireReceiver));
+	}
+
+	public static void Step(PlayMakerFSM fsm, string fsmEvent, string secondsVariable, Action<GameObject> step)
+	{
+		Step(fsm, fsmEvent, f => f.Variables.GetFsmFloat(secondsVariable).Value, step);
 	}
 
 	static void Step(PlayMakerFSM fsm, string fsmEvent, Func<Fsm, float> seconds, Action<GameObject> step)

@@ -238,15 +238,11 @@ public static partial class Scenes
 		Step(fsm, "start", WinTime, go => GogumaWindow(go).SendMessage("NextMoveDirect"));
 		foreach (string dir in new[] { "up", "down", "left", "right" })
 		{
-			fsm.Fsm.OnEvent += (f, e) =>
+			Step(fsm, dir, "speed", go =>
 			{
-				if (e == dir && f.Owner.gameObject.activeInHierarchy)
-					f.Owner.StartCoroutine(After(f, e, f.Variables.GetFsmFloat("speed").Value, go =>
-					{
-						GogumaWindow(go).SendMessage("ChageTile");
-						GogumaWindow(go).SendMessage("NextMoveDirect");
-					}));
-			};
+				GogumaWindow(go).SendMessage("ChageTile");
+				GogumaWindow(go).SendMessage("NextMoveDirect");
+			});
 		}
 	}
 
