@@ -128,7 +128,7 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	/// <summary>
 	/// Makes the window; an open one of the same kind is closed first. Windows that register
-	/// their own back-key layer pass set_layer false.
+	/// their own back-key layer, and the screens the bottom menu switches, pass set_layer false.
 	/// </summary>
 	GameObject OpenWindow(GameObject prefab, float z, bool set_layer = true)
 	{
@@ -362,7 +362,7 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	public void Open_Combine_Main()
 	{
-		OpenWindow(prefab_Combine_Main, Z_SCREEN).GetComponent<combine_main>().ShowCombineMain();
+		OpenWindow(prefab_Combine_Main, Z_SCREEN, false).GetComponent<combine_main>().ShowCombineMain();
 	}
 
 	public void Open_Combine_Info(string item_id)
@@ -390,7 +390,7 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	public void Open_Tamhum_Main()
 	{
-		OpenWindow(prefab_Tamhum_Main, Z_SCREEN).GetComponent<Tamhum_Main>().ShowWindow();
+		OpenWindow(prefab_Tamhum_Main, Z_SCREEN, false).GetComponent<Tamhum_Main>().ShowWindow();
 	}
 
 	public void Open_Tamhum_List(string area_id)
@@ -413,7 +413,7 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	public void Open_House_Main()
 	{
-		OpenWindow(prefab_House_Panel, Z_SCREEN).GetComponent<House_Panel>().ShowHouse();
+		OpenWindow(prefab_House_Panel, Z_SCREEN, false).GetComponent<House_Panel>().ShowHouse();
 	}
 
 	public void Open_House_Mix()
@@ -485,7 +485,7 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	public void Open_Friend_Panel()
 	{
-		OpenWindow(prefab_Friend_List, Z_SCREEN).GetComponent<Friend_GetList>().ShowList();
+		OpenWindow(prefab_Friend_List, Z_SCREEN, false).GetComponent<Friend_GetList>().ShowList();
 	}
 
 	public void Open_FriendFind_Panel()
@@ -523,7 +523,7 @@ public class sceneControl : MonoBehaviour
 	//============================================================================
 	public void Open_Menu_Panel()
 	{
-		OpenWindow(prefab_Menu_Panel, Z_SCREEN).GetComponent<Menu_Panel>().ShowMenu();
+		OpenWindow(prefab_Menu_Panel, Z_SCREEN, false).GetComponent<Menu_Panel>().ShowMenu();
 	}
 
 	public void Open_GameOption()

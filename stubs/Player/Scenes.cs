@@ -118,10 +118,11 @@ public static partial class Scenes
 		if (f.ActiveStateName == state) step(f.Owner.gameObject);
 	}
 
-	// A pop-up made anew each time it opens: its close animation ends in its going away.
+	// A window made anew each time it opens: its close animation ends in its going away.
 	public static GameObject Popup(GameObject win)
 	{
-		Step(win.GetComponent<PlayMakerFSM>(), "close_win", WinTime, go => UnityEngine.Object.Destroy(go));
+		PlayMakerFSM fsm = win.GetComponent<PlayMakerFSM>() ?? Fsm(win);
+		Step(fsm, "close_win", WinTime, go => UnityEngine.Object.Destroy(go));
 		return win;
 	}
 
@@ -141,11 +142,11 @@ public static partial class Scenes
 		return go;
 	}
 
-	// A window prefab with its show/close FSM; with close, its Button_Close sends it CloseWin.
+	// A window prefab with its show/close FSM; with close, its Button_Close sends it CloseWin. The code makes a new
+	// copy each time the window opens: each goes away at the end of its close.
 	public static GameObject Window(string name, bool close = false)
 	{
-		GameObject win = Prefab(name);
-		Fsm(win);
+		GameObject win = Popup(Prefab(name));
 		if (close) Button("Button_Close", win, win, "CloseWin");
 		return win;
 	}
@@ -236,6 +237,8 @@ public static partial class Scenes
 	{
 		GameObject panel = Prefab("panel_notice");
 		PlayMakerFSM fsm = Fsm(panel);
+		// A notice closed, the next one loads (past the last, the window goes away).
+		Step(fsm, "close_win", WinTime, "NextLoadNotice");
 		panel.AddComponent<WebImageDownLoader>();
 		title_notice notice = panel.AddComponent<title_notice>();
 		notice.notice_view_btn = Obj("notice_view_btn", panel);
@@ -255,8 +258,8 @@ public static partial class Scenes
 	{
 		GameObject main = Obj("mainControl");
 		Main_Control control = main.AddComponent<Main_Control>();
-		control.panel_alert = Popup(AlertPanel("panel_alert"));
-		control.panel_textwin = Popup(AlertPanel("panel_textwin"));
+		control.panel_alert = AlertPanel("panel_alert");
+		control.panel_textwin = AlertPanel("panel_textwin");
 		control.panel_loading = Prefab("panel_loading");
 		LoadingTip(control.panel_loading, "2");
 		control.panel_serverstate = ServerStatePanel();

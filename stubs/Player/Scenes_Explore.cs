@@ -22,7 +22,7 @@ public static partial class Scenes
 		sc.prefab_Tamhum_List = TamhumListPanel();
 		sc.prefab_Tamhum_Gogo = TamhumGogoPanel();
 		sc.prefab_Tamhum_Goguma_Result = GogumaResultPanel();
-		GameObject.Find("mainControl").GetComponent<Main_Control>().panel_selectfriend = Popup(SelectFriendPanel());
+		GameObject.Find("mainControl").GetComponent<Main_Control>().panel_selectfriend = SelectFriendPanel();
 	}
 
 	//============================================================================

@@ -20,7 +20,7 @@ public static partial class Scenes
 		sc.prefab_Mail_Main = MailMainPanel();
 
 		Main_Control control = GameObject.Find("mainControl").GetComponent<Main_Control>();
-		control.panel_friendAvataInfo = Popup(FriendAvataInfoPanel("Friend_AvataInfo"));
+		control.panel_friendAvataInfo = FriendAvataInfoPanel("Friend_AvataInfo");
 
 		// The invite screen (shop part) carries the referral count.
 		if (sc.prefab_Share_Url != null && sc.prefab_Share_Url.GetComponent<Recommend_Friend>() == null)

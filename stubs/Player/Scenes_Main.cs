@@ -13,7 +13,7 @@ public static partial class Scenes
 	{
 		CommonObjects(false);
 		Main_Control control = GameObject.Find("mainControl").GetComponent<Main_Control>();
-		control.panel_open_pot = Popup(PotOpenPanel());
+		control.panel_open_pot = PotOpenPanel();
 		control.event_focus = Prefab("event_focus");
 		MainTutorialPanel(control);
 

@@ -114,7 +114,7 @@ public class ExploreTests
 			Kit.Confirm(p);
 
 			Assert.Equal(Kit.T(235), Kit.Answer(p));
-			Assert.Equal("close_win", Kit.State(list));
+			Assert.Null(Kit.Last("Tamhum_List"));
 			Assert.Equal(950, Kit.Me(p).Money);
 			Assert.Equal("950", Kit.Text(GameObject.Find("main_top"), "label_coins"));
 			lock (p.Server.State)

@@ -290,7 +290,7 @@ public class FriendTests
 			Assert.False(Kit.Shown(badge, "btn_reset"));
 			Assert.Equal("", p.Do("send Friend_ChangeBadge(Clone)/Grid/1/btn OnClick"));
 			Assert.Equal(Kit.T(531), Kit.Answer(p));
-			Assert.Equal("close_win", Kit.State(badge));
+			Assert.Null(Kit.Last("Friend_ChangeBadge"));
 			Assert.Equal("1", Kit.Me(p).BadgeSlot1);
 			Assert.Equal("1", Memory.Instance.user_Equip_slot_1_badge);
 

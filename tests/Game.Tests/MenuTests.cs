@@ -308,6 +308,16 @@ public class MenuTests
 			Assert.Equal("gardener1", Kit.Me(p).Logins[2]);
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Kit.Me(p).AnswerHash);
 
+			// Job 12: the menu's tutorial read and the options closed by their buttons, and the menu screen holds no
+			// back-key layer: back offers to exit.
+			OpenConfig(p);
+			while (Kit.State(Kit.Last("Tutorial_Main")) == "show_win") Assert.Equal("", p.Do("send Tutorial_Main(Clone)/btn_close OnClick"));
+			Assert.Equal("", p.Do("send Menu_Config(Clone) CloseWin"));
+			p.Wait(Scenes.WinTime);
+			p.Back();
+			Assert.Equal(Kit.T(28), Kit.Text(Kit.Last("panel_game_exit"), "Label_Content"));
+			Assert.Equal("", p.Do("send panel_game_exit(Clone)/Btn_Cancel OnClick"));
+
 			GameObject config = OpenConfig(p);
 			Assert.Equal("", p.Do("send Menu_Config(Clone)/Btn_Quit OnClick"));
 			p.Wait(Scenes.WinTime);

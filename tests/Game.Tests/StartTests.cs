@@ -84,13 +84,18 @@ public class StartTests
 		using (Player player = new Player(null, RuntimePlatform.Android, data))
 		{
 			player.Server.State.Notices[0].Link = "https://example.invalid/event";
+			player.Server.State.Notices.Add(new ServerState.Notice { FileName = "notice_2.png" });
 			player.Start();
 			Assert.True(player.WaitUntil(() => Kit.Last("panel_notice") != null && Kit.Last("panel_notice").GetComponent<PlayMakerFSM>().ActiveStateName == "show_win", 20f));
 			player.Send("panel_notice(Clone)", "LinkNoticeBtn");
 			Assert.Contains("https://example.invalid/event", Engine.OpenedUrls);
 			player.Do("send panel_notice(Clone)/notoday_check OnClick");
 			Assert.Contains("notoday_check  toggle=True", player.Do("show panel_notice(Clone)"));
-			player.Send("panel_notice(Clone)", "CloseWin");
+			// Closed, the next notice shows in the same window; after the last the window goes away.
+			Assert.Equal("", player.Do("send panel_notice(Clone) CloseWin"));
+			Assert.True(player.WaitUntil(() => Kit.State(Kit.Last("panel_notice")) == "show_win", 5f));
+			Assert.Equal("", player.Do("send panel_notice(Clone) CloseWin"));
+			Assert.True(player.WaitUntil(() => Kit.Last("panel_notice") == null, 5f));
 		}
 		using (Player player = new Player(null, RuntimePlatform.Android, data))
 		{
