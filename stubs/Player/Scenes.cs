@@ -80,11 +80,11 @@ public static partial class Scenes
 		return fsm;
 	}
 
-	// What the FSM's state does with an event: after its animation's seconds of game time, the message (with arg)
-	// to the FSM's object; a later event leaves the state first and the step is not taken.
-	public static void Step(PlayMakerFSM fsm, string fsmEvent, float seconds, string method, object arg = null)
+	// What the FSM's state does with an event: after its animation's seconds of game time, the message to the FSM's
+	// object; a later event leaves the state first and the step is not taken.
+	public static void Step(PlayMakerFSM fsm, string fsmEvent, float seconds, string method)
 	{
-		Step(fsm, fsmEvent, seconds, go => go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver));
+		Step(fsm, fsmEvent, seconds, go => go.SendMessage(method, SendMessageOptions.DontRequireReceiver));
 	}
 
 	public static void Step(PlayMakerFSM fsm, string fsmEvent, float seconds, Action<GameObject> step)

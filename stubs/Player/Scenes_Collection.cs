@@ -296,6 +296,8 @@ public static partial class Scenes
 	static GameObject CollNewFindMandrake()
 	{
 		GameObject win = Window("NewFind_Mandrake", true);
+		// Its close ends in the rain it held back.
+		Step(win.GetComponent<PlayMakerFSM>(), "close_win", WinTime, "AcceptRain");
 		win.AddComponent<AssetBundleLoader>();
 		NewFind_Mandrake find = win.AddComponent<NewFind_Mandrake>();
 		find.Object_type_title = Obj("Object_type_title", win).AddComponent<LocalizingImage>();

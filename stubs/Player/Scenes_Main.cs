@@ -182,10 +182,6 @@ public static partial class Scenes
 		scene.prefab_GardenBG_List = GardenBgPanel();
 		scene.prefab_GardenBG_Prev = GardenBgPrevPanel();
 		scene.prefab_Daily_Reward = DailyRewardPanel();
-
-		// A harvest's new find (before the collection part would make it): its close ends in the rain it held back.
-		scene.prefab_NewFind_Mandrake = CollNewFindMandrake();
-		Step(scene.prefab_NewFind_Mandrake.GetComponent<PlayMakerFSM>(), "close_win", WinTime, "AcceptRain");
 	}
 
 	//============================================================================
