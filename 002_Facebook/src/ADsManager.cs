@@ -337,11 +337,13 @@ public static ADsManager Instance
         else
         {
           Debug.Log("Direct play video not ready to show.");
+          placement_movie.RequestContent();
         }
       }
       else
       {
         Debug.Log("No direct play video to show.");
+        placement_movie.RequestContent();
       }
     }
   }
