@@ -530,6 +530,11 @@ public class AssetBundle_Downloader : MonoBehaviour
 			StateChanger(UPDATE_STATE.XmlException, msg);
 			return false;
 		}
+		catch(Exception e)
+		{
+			StateChanger(UPDATE_STATE.File_Exception, "Save failed the 'Update_List' to local. " + e.Message);
+			return false;
+		}
 	}
 
 	private bool SaveAssetBundleHere(string file_name, byte[] data)
