@@ -18,6 +18,7 @@ public class AssetBundle_Manager : MonoBehaviour
 	{
 		bool isComplete = true;
 		asset_error = 0;
+		asset_pending = 0;
 
 		Del_return = _delegate;
 		
@@ -26,9 +27,10 @@ public class AssetBundle_Manager : MonoBehaviour
 			if(IsExistAssetBundle(names[i])) continue;
 
 			isComplete = false;
-			// Only the coroutine for the last array entry reports the result; when that entry is
-			// already loaded, Del_return is never called.
-			StartCoroutine(AssetLoading(names[i], i >= names.Length-1 ? true :false ));
+			// Each started coroutine is counted as pending; the one that finishes last reports the
+			// result.
+			asset_pending++;
+			StartCoroutine(AssetLoading(names[i], true));
 		}
 
 		if(isComplete)
@@ -64,12 +66,12 @@ public class AssetBundle_Manager : MonoBehaviour
 
 	public void UnLoadAssetBundle_All()
 	{
-		// Bundles are unloaded but the table keeps them, so IsExistAssetBundle stays true for
-		// unloaded bundles.
+		// Bundles are unloaded and removed from the table.
 		foreach(AssetBox item in dictionary_Asset.Values)
 		{
 			item.assetBundle.Unload(true);
 		}
+		dictionary_Asset.Clear();
 	}
 
 	public IEnumerator AssetLoading(string bundle_name, bool isLast)
@@ -92,10 +94,10 @@ public class AssetBundle_Manager : MonoBehaviour
 			asset_error++;
 		}
 
-		if(isLast)
+		if(isLast && --asset_pending <= 0)
 		{
-			// The error count is shared by all loads in the batch; isLast reports true only if
-			// none failed.
+			// The error count is shared by all loads in the batch; the last load to finish reports
+			// true only if none failed.
 			if(asset_error > 0)
 			{
 				asset_error = 0;
@@ -159,14 +161,14 @@ public class AssetBundle_Manager : MonoBehaviour
 	}
 		
 	private int asset_error;
+	private int asset_pending;
 	private WWW www_BundleAsset;
 
 	public bool IsExistAssetBundle(string bundleName)
 	{
 
-		// string.Replace returns a new string and bundleName is not reassigned, so the ".unity3d"
-		// suffix stays in the lookup key.
-		if(bundleName.Contains(".unity3d")) bundleName.Replace(".unity3d", string.Empty);
+		// The ".unity3d" suffix is removed from the lookup key.
+		if(bundleName.Contains(".unity3d")) bundleName = bundleName.Replace(".unity3d", string.Empty);
 
 		if(dictionary_Asset.ContainsKey(bundleName)) return true;
 		return false;
