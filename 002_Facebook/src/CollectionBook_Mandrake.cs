@@ -216,7 +216,7 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 
 		// Unload(false) frees the bundle but keeps the loaded sprite collection alive for later
 		// SetSprite calls.
-		tmp_AssetBundle.Unload(false);
+		if(tmp_AssetBundle != Memory.Instance.get_AssetBundle_MixIcon)	tmp_AssetBundle.Unload(false);
 
 		load_group_index++;
 		LoadMandrakeIconGroup();
