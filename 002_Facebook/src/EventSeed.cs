@@ -97,5 +97,6 @@ public class EventSeed : Seed
 	private void fail_ChangeCoolTimeForEvent(int arg_Result, string arg_Msg)
 	{
 		DebuggingUtility.Log("fail_ChangeCoolTimeForEvent", arg_Result.ToString(), arg_Msg);
+		Fail_Connect(arg_Result, arg_Msg);
 	}
 }
