@@ -109,7 +109,7 @@ public class FadeInOut : MonoBehaviour
 	{        
 		yield return new WaitForSeconds(Time_Delay);
 
-		if(ItJustFadeIn)
+		if(!ItJustFadeOut)
 		{
 			float a = 0f;                     
 			float r = 0f;                       
@@ -135,9 +135,9 @@ public class FadeInOut : MonoBehaviour
 			float r = 0f;
 
 			a = 1.0f / Time_FadeOut;                        
-			// Fade-out plays only in fade-out-only mode, since both flags set stops earlier; it
-			// then lerps origin to target.
-			if(ItJustFadeIn && ItJustFadeOut == true)
+			// With both phases on, fade-out lerps target back to origin; in fade-out-only mode it
+			// lerps origin to target.
+			if(!ItJustFadeIn && !ItJustFadeOut)
 			{
 				while (r < 1)                        
 				{                            
