@@ -275,6 +275,7 @@ public class Friend_Find : MonoBehaviour {
 		// sends no request.
 		if(!string.IsNullOrEmpty(inputnickname)) {
 			GameObject.Find("mainControl").GetComponent <Main_Control>().ShowLoading();
+			currentpage = 1;
 			GetFindPage();
 		}else {
 			GameObject.Find("mainControl").GetComponent <Main_Control>().Alert (msystem.TextLoad(17),msystem.TextLoad(3),0,string.Empty);
