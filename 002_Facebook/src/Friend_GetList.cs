@@ -858,7 +858,8 @@ public class Friend_GetList : MonoBehaviour
 
     private void Fail_Connect(int result, string message)
     {
-        // On confirm, the reward request is sent again by method name. ConfirmCancel does nothing.
+        // On confirm, the reward request is sent again by method name. ConfirmCancel closes the
+        // loading overlay and shows the window.
         GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(278),
                                                                         msystem.TextLoad(279),
                                                                         this.gameObject,
@@ -868,6 +869,8 @@ public class Friend_GetList : MonoBehaviour
 
     private void ConfirmCancel()
     {
+        GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
+        GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
     }
 
     private void TamhumPresentGetComplete(RecvHelpExploreRewardResult result)
