@@ -166,6 +166,12 @@ public class Friend_Request : MonoBehaviour
 	{
 		// No pending requests closes the window, including after the last request on a page is
 		// answered.
+		if(getcount_total > 0 && getcount_page == 0 && currentpage > 1)
+		{
+			currentpage--;
+			GetRequestList();
+			return;
+		}
 		if(getcount_total > 0)
 		{
 			ShowPageInfo(getcount_total);
