@@ -10,6 +10,8 @@ public class Garden_Dorong : MonoBehaviour {
 
 	float wait_time;
 
+	Coroutine dorong_co;
+
 	IEnumerator Dorong_Update(){
 
 		wait_time = System.Convert.ToSingle(msystem.GetUnityAdsDB("unity_dorong_cooltime"));
@@ -56,7 +58,8 @@ public class Garden_Dorong : MonoBehaviour {
 		}
 		
 		if(msystem.GetUnityAdsDB("unity_ads_dorong_type") != "1"){
-			StartCoroutine(Dorong_Update());
+			if(dorong_co != null) StopCoroutine(dorong_co);
+			dorong_co = StartCoroutine(Dorong_Update());
 		}
 	}
 
