@@ -163,8 +163,8 @@ public class Garden_Pot : MonoBehaviour {
         {
             //재화 차감 다 하고
             _mainControl.ShowLoading();
-            // Loading stays up until SetPotCoolTimeAccept closes it; the failure path shows an
-            // alert without closing it.
+            // Loading stays up until SetPotCoolTimeAccept closes it; the failure path closes it
+            // before showing an alert.
             SetPotCoolTime(Set_Price);
 
         }
@@ -202,6 +202,7 @@ public class Garden_Pot : MonoBehaviour {
 
     private void Fail_SetCoolTime(int result, string msg)
     {
+        _mainControl.CloseLoading();
         _mainControl.Alert(msystem.TextLoad(38), msystem.TextLoad(3),0,string.Empty);
     }
 
