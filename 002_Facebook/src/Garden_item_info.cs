@@ -92,7 +92,7 @@ public class Garden_item_info : MonoBehaviour {
 
             if (getIniItemDB[0]["upgrade"] == "0")
             { //업그레이드 할 정보가 없을 경우 
-                if (getIniItemDB[0]["id"] == "1") { Object_complete.SetActive(false); } // 물뿌리기 도구는 최대 구입시 누끼 이미지가 노출되지 않음 
+                Object_complete.SetActive(getIniItemDB[0]["id"] != "1"); // 물뿌리기 도구는 최대 구입시 누끼 이미지가 노출되지 않음 
 
                 Object_info_win.SetActive(false);
 
