@@ -160,7 +160,7 @@ public class Garden_item_sprinker : MonoBehaviour
     private void RainTimeAccept(ReduceTimeResult reduce)
     {
         int setCnt = msystem.SettingLoad("use_flower_count").ToInt();
-        for (int i = 0; i < setCnt; i++)
+        for (int i = 0; reduce.is_success && i < setCnt && i < reduce.flowerDatas.Count; i++)
         {
             string _pod_key = reduce.flowerDatas[i].pod_key.ToString();
             string _podid = reduce.flowerDatas[i].podid.ToString();
@@ -241,7 +241,7 @@ public class Garden_item_sprinker : MonoBehaviour
     private void FindNewReduceTimeAccept(ReduceTimeResult reduce)
     {
         int setCnt = msystem.SettingLoad("use_flower_count").ToInt();
-        for (int i = 0; i < setCnt; i++)
+        for (int i = 0; reduce.is_success && i < setCnt && i < reduce.flowerDatas.Count; i++)
         {
             string _pod_key = reduce.flowerDatas[i].pod_key.ToString();
             string _podid = reduce.flowerDatas[i].podid.ToString();
