@@ -258,7 +258,7 @@ public class Share_Url : MonoBehaviour
 		
 		Debug.Log ("OnClick_GetReward : Current_Arcuire_Count = " + Current_Arcuire_Count.ToString ());
 
-		if (Current_Arcuire_Count < (Quantity_Limit_Count - Quantity_Arcuired_Count)) 
+		if (Current_Arcuire_Count <= (Quantity_Limit_Count - Quantity_Arcuired_Count)) 
         {
 	        GameObject.Find("mainControl").gameObject.GetComponent<Main_Control>().ShowLoading();
 			Request_AcuiredShareLinkReward ();
