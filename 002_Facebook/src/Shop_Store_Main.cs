@@ -213,11 +213,11 @@ public class Shop_Store_Main : MonoBehaviour {
 					ShopData.Add("discript",getShopDB.shopInfos[idx].description);
 					ShopData.Add("price_type", getShopDB.shopInfos[idx].price_type.ToString());
 					// Category 0 takes its price text from IAP_Manager, the store's own price
-					// string; the other categories show price_android as a number.
+					// string; the other categories show price_value as a number.
 					if(NowCategori == 0) {
 						ShopData.Add("price_value", IAP_Manager.GetPriceValue(getShopDB.shopInfos[idx].product_id));
 					} else {
-						ShopData.Add("price_value", getShopDB.shopInfos[idx].price_android.ToString());
+						ShopData.Add("price_value", getShopDB.shopInfos[idx].price_value.ToString());
 					}
 					ShopData.Add("dc", getShopDB.shopInfos[idx].dc.ToString());
 					ShopData.Add("show_new", getShopDB.shopInfos[idx].show_new.ToString());
