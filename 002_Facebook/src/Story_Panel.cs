@@ -62,6 +62,7 @@ public class Story_Panel : MonoBehaviour {
 		HideStartButton ();
 
 		get_illust_first = illust_first;
+		story_end = false;
 
 
 		get_after_illust_id = after_illust_id;
@@ -192,6 +193,7 @@ public class Story_Panel : MonoBehaviour {
 		AB_loader_voice.SetUpdateListFile (Memory.Instance.serverUrl_Resource_Global,string.Format("{0}.cfg",getDB [0]["voice_asset"]) );
 		AB_loader_voice.LoadAssetBundles (this.gameObject, "UpdateStart_VoiceFiles");
 
+		voice_check = false;
 		voice_download = true;
 	}
 
@@ -417,6 +419,7 @@ public class Story_Panel : MonoBehaviour {
 		//fn 活動結束後會呼叫一個函式
 		if (set_target != null) {
 			set_target.SendMessage (set_msg,SendMessageOptions.DontRequireReceiver);
+			set_target = null;
 		}
 	}
 
