@@ -144,11 +144,10 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     /// <summary>
-    /// Retries without any limit or delay. The loading screen stays up until the server time is
-    /// received.
+    /// Closes the loading screen and the window the same way as the other failed requests.
     /// </summary>
     private void Fail_GetServerTime(int result, string message) {
-        this.GetServerTime();
+        this.Fail_Connect();
     }
 
     /// <summary>
@@ -317,7 +316,7 @@ public class System_SelectFriend : MonoBehaviour {
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("uuid", Memory.Instance.uuid);
         parameters.Add("user_key", Memory.Instance.userkey);
-        // Unlike GetServerTime, a failure here closes the window instead of retrying.
+        // As with GetServerTime, a failure here closes the window.
         base.GetComponent<HttpRequester>().Request_Form(request_url, parameters, new HttpRequester.delegate_RecProc(this.GetFriendListComplete), new HttpRequester.delegate_ErrorHandler(this.Fail_Connect));
     }
 
