@@ -35,10 +35,9 @@ public class _BinaryFormatter
   public T BinaryDeserializeFromResources<T>(string FilePath)
   {
     if(FilePath.Contains("."))
-      FilePath.Remove(FilePath.IndexOf('.'));
+      FilePath = FilePath.Remove(FilePath.IndexOf('.'));    //Resources 에서 .bytes 는 제외
 
     Debug.Log("BinaryDeserializeFromFileStream.FilePath edit result : " + FilePath);
-    FilePath = "DataBox";    //Resources 에서 .bytes 는 제외
 
     TextAsset _rawData = Resources.Load(FilePath) as TextAsset;            //.bytes 파일 읽기
     Stream readStream = new MemoryStream(_rawData.bytes);
