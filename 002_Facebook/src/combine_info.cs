@@ -100,6 +100,7 @@ public class combine_info : MonoBehaviour {
 				Slot_Mate[i].SetActive(false);
 			}else{
 				// 각각의 칸 데이터 셋팅
+				Slot_Mate[i].SetActive(true);
 				int have_cnt = Memory.Instance.MaterialData.Get(getDB["mate"+(i+1).ToString()+"_id"].ToInt());
 				int need_cnt = getDB["mate"+(i+1).ToString()+"_cnt"].ToInt();
 
@@ -122,6 +123,7 @@ public class combine_info : MonoBehaviour {
 		if(process_ok==false){
 			Button_Combine.SetActive(false);
 		}else{
+			Button_Combine.SetActive(true);
 			Price_Icon.SetSprite( msystem.GetIconFromPriceType( getDB["price_type"] ) );
 			Price_Value.text = getDB["price_value"];
 
