@@ -202,6 +202,7 @@ public class mail_main : MonoBehaviour
 					else
 					{
 						component2.color = new Color(1f, 1f, 1f, 1f);
+						gameObject3.transform.Find("count").gameObject.SetActive(value: true);
 						gameObject3.transform.Find("count").gameObject.GetComponent<tk2dTextMesh>().text = mails[i].item_count.ToString();
 						gameObject3.transform.Find("Button").gameObject.SetActive(value: true);
 					}
