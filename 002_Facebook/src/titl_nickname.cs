@@ -15,6 +15,7 @@ public class titl_nickname : MonoBehaviour
     //----------------------------------------------------
     private title_gamestart _gamestart;
     string inputnickname;
+    string checked_nickname;
     /// <summary>
     /// 0 means not checked yet, 1 accepted, 2 taken or the check failed.
     /// </summary>
@@ -58,6 +59,10 @@ public class titl_nickname : MonoBehaviour
     public void TypeNickName()
     {
         inputnickname = inputnickPanel.GetComponent<UIInput>().value;
+        if (inputnickname != checked_nickname)
+        {
+            check_nick_result = 0;
+        }
     }
     void CancelConfirm()
     {
@@ -72,6 +77,7 @@ public class titl_nickname : MonoBehaviour
         if (string.IsNullOrEmpty(inputnickname) == false)
         {
             GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
+            checked_nickname = inputnickname;
             {
                 string url = Memory.Instance.serverUrl + "/ajax_IsExistNick.aspx";
                 Dictionary<string, string> body_dict = new Dictionary<string, string>();
@@ -130,8 +136,8 @@ public class titl_nickname : MonoBehaviour
     {
         GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(2);
         TypeNickName();
-        // check_nick_result is not cleared when the text changes, so a nickname edited after a
-        // good check can still pass here. Only emptiness is checked again.
+        // TypeNickName clears check_nick_result when the text differs from the nickname last
+        // sent for checking, so an edited nickname must be checked again.
         if (check_nick_result != 1)
         {
             GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(337), msystem.TextLoad(3), 0, string.Empty);
