@@ -227,7 +227,7 @@ public class title_notice : MonoBehaviour
         NoticeList = doc.SelectNodes(node_path).Item(0);
 
         Debug.Log("Notice count : " + NoticeList.ChildNodes.Count);
-        Debug.Log("Notice Item 0 : " + NoticeList.ChildNodes.Item(0).Name);
+        if (NoticeList.ChildNodes.Count > 0) Debug.Log("Notice Item 0 : " + NoticeList.ChildNodes.Item(0).Name);
 
         // An empty list closes the popup at once.
         if (NoticeList.ChildNodes.Count <= 0) Failed_Notice();
