@@ -127,6 +127,14 @@ public class AccountTests
 			Kit.Type(p, panel, "input_nick", "");
 			Kit.Press(p, panel, "Check_NickName");
 			Assert.Equal(Kit.T(336), Kit.AlertText(p));
+			Kit.CloseAlert(p);
+			// A nickname edited after a good check is checked again before the start.
+			Kit.Type(p, panel, "input_nick", "free");
+			Kit.Press(p, panel, "Check_NickName");
+			Assert.True(p.WaitUntil(() => panel.transform.Find("Icon_CheckNick").GetComponent<tk2dBaseSprite>().CurrentSprite.name == "UI_check_nick_1", 10f));
+			Kit.Type(p, panel, "input_nick", "taken");
+			Kit.Press(p, panel, "Start_Guest");
+			Assert.Equal(Kit.T(337), Kit.AlertText(p));
 		}
 	}
 

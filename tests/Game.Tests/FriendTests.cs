@@ -98,6 +98,10 @@ public class FriendTests
 			Assert.Equal("pal6", Kit.Text(find, "ListGrid/user_0/user_name"));
 			Assert.False(Kit.Shown(find, "ListGrid/user_2"));
 			Assert.False(Kit.Shown(find, "PagePanel/friend_page_next"));
+			// A new search starts again on page 1.
+			Assert.Equal("", p.Do("send Friend_Find(Clone) FindFriend"));
+			Assert.True(p.WaitUntil(() => Kit.Text(find, "PagePanel/friend_page") == "1 / 2", 20f));
+			Assert.Equal("pal1", Kit.Text(find, "ListGrid/user_0/user_name"));
 		}
 	}
 

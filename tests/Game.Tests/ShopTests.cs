@@ -198,23 +198,31 @@ public class ShopTests
 		}
 	}
 
-	// Job 33: the share-link reward turns recommendations into coins, twice in the same window.
+	// Job 33: the share-link reward turns recommendations into coins, up to the daily limit in the same window.
 	[Fact]
 	public void ShareLink_Reward()
 	{
-		using (Player p = Kit.EnterMain("shopper", a => { a.Money = 0; a.Recommended = 2; }))
+		using (Player p = Kit.EnterMain("shopper", a => { a.Money = 0; a.Recommended = 6; }))
 		{
 			GameObject share = FromFriendMenu(p, "Button_6", "Share_Url");
 			Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
 			Assert.True(p.WaitUntil(() => Kit.Me(p).Money == 100, 10f));
 			Assert.Equal("100", Top("label_coins"));
 			Assert.Equal("show_win", Kit.State(Kit.Last("NewFind_Mandrake")));
-			lock (p.Server.State) Assert.Equal(1, Kit.Me(p).Recommended);
+			lock (p.Server.State) Assert.Equal(5, Kit.Me(p).Recommended);
 
 			Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
 			Assert.True(p.WaitUntil(() => Kit.Me(p).Money == 200, 10f));
 			Assert.Equal("200", Top("label_coins"));
 			Assert.Null(Kit.AlertText(p));
+			// The claim that reaches the daily limit exactly is paid, and then the button is off.
+			for (int claim = 3; claim <= p.Server.State.ShareLinkDailyLimit; claim++)
+			{
+				Kit.Press(p, share.transform.Find("Button_GetReward").gameObject, "OnClick");
+				Assert.True(p.WaitUntil(() => Kit.Me(p).Money == claim * 100, 10f));
+			}
+			Assert.Null(Kit.AlertText(p));
+			Assert.False(share.transform.Find("Button_GetReward").GetComponent<UIButtonMessage>().enabled);
 		}
 	}
 
