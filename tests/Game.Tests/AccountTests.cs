@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-12: the stored account, the nickname, new accounts, log-in, password reset, permissions and the back key.
+// The stored account, the nickname, new accounts, log-in, password reset, permissions and the back key.
 public class AccountTests
 {
 	static string NewData()
@@ -39,7 +39,7 @@ public class AccountTests
 		return alert;
 	}
 
-	// A new own-ID account made through the title (job 9), on a player at the title.
+	// A new own-ID account made through the title, on a player at the title.
 	static void NewOwnId(Player p, string nick, string id, string pw)
 	{
 		Assert.Null(Register(p, OwnIdWindow(p, nick), id, pw, pw, "first pet?", "rex", "rex"));
@@ -65,7 +65,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 5. Start with the stored account
+	// Start with the stored account
 	//====================================================================================
 	[Fact]
 	public void StoredAccount_AfterTheTutorialStartsIn4Main()
@@ -108,7 +108,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 6. Nickname check
+	// Nickname check
 	//====================================================================================
 	[Fact]
 	public void Nickname_EmptyAndTakenAreRefused()
@@ -139,7 +139,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 7. Guest
+	// Guest
 	//====================================================================================
 	[Fact]
 	public void Guest_NewAccountReachesTheTutorial()
@@ -156,7 +156,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 8. Facebook, Google Play, Game Center
+	// Facebook, Google Play, Game Center
 	//====================================================================================
 	[Theory]
 	[InlineData(RuntimePlatform.Android, "Start_Facebook", 1, "local.user@example.test")]
@@ -194,7 +194,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 9. New own ID
+	// New own ID
 	//====================================================================================
 	[Fact]
 	public void OwnId_EachCheckAlertsThenTheAccountIsCreated()
@@ -220,7 +220,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 10. Log in on a new device
+	// Log in on a new device
 	//====================================================================================
 	[Theory]
 	[InlineData("Login_Facebook", "Start_Facebook")]
@@ -268,7 +268,7 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 11. Forgotten password
+	// Forgotten password
 	//====================================================================================
 	[Fact]
 	public void ResetPassword_ThroughTheQuestionThenLogInWithTheNewOne()
@@ -310,9 +310,9 @@ public class AccountTests
 	}
 
 	//====================================================================================
-	// 12. Android: contacts permission, back key
+	// Android: contacts permission, back key
 	//====================================================================================
-	// Job 12: a fresh install asks on the title (T592, ToTitle says OK); the system dialog's answer is GAME_CONTACTS.
+	// A fresh install asks on the title (T592, ToTitle says OK); the system dialog's answer is GAME_CONTACTS.
 	[Fact]
 	public void Android_ContactsPermissionIsAskedForOnTheTitle()
 	{

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 53-57: the collection books, the story readers, the viewers and the collection rewards in 4_main.
+// The collection books, the story readers, the viewers and the collection rewards in 4_main.
 public class CollectionTests
 {
 	static GameObject Item(GameObject win, string path)
@@ -28,7 +28,7 @@ public class CollectionTests
 	}
 
 	//============================================================================
-	// 53. Mandrake book by category; the avatar picker
+	// Mandrake book by category; the avatar picker
 	//============================================================================
 	[Fact]
 	public void MandrakeBook_ShowsFoundMandrakesByCategoryAndPicksAnAvatar()
@@ -64,7 +64,7 @@ public class CollectionTests
 	}
 
 	//============================================================================
-	// 54. Illustration book; view an illustration
+	// Illustration book; view an illustration
 	//============================================================================
 	[Fact]
 	public void IllustrationBook_OpensAnUnlockedIllustrationWithItsVoice()
@@ -99,7 +99,7 @@ public class CollectionTests
 	}
 
 	//============================================================================
-	// 55. Story book; read a story; sub-stories
+	// Story book; read a story; sub-stories
 	//============================================================================
 	[Fact]
 	public void StoryBook_ReadsAStoryToItsEndAndASubStory()
@@ -148,7 +148,7 @@ public class CollectionTests
 	}
 
 	//============================================================================
-	// 56. Mandrake details: stats, voices, animation, share
+	// Mandrake details: stats, voices, animation, share
 	//============================================================================
 	[Fact]
 	public void MandrakeDetail_ShowsStatsPlaysTheVoiceAndShares()
@@ -204,7 +204,7 @@ public class CollectionTests
 	}
 
 	//============================================================================
-	// 57. Collection goals with gauges; claim a reward
+	// Collection goals with gauges; claim a reward
 	//============================================================================
 	[Fact]
 	public void CollectionRewards_ShowTheGaugesAndAClaimRedrawsItsRow()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 58-62: the exploration map and lists, expeditions alone and with friends, the review state, the treasure walk.
+// The exploration map and lists, expeditions alone and with friends, the review state, the treasure walk.
 public class ExploreTests
 {
 	//============================================================================
@@ -37,7 +37,7 @@ public class ExploreTests
 	}
 
 	//============================================================================
-	// 58. The map, an area's list, a locked expedition
+	// The map, an area's list, a locked expedition
 	//============================================================================
 	[Fact]
 	public void Map_ShowsAreasAndListsAndTellsWhyAnExpeditionIsLocked()
@@ -71,7 +71,7 @@ public class ExploreTests
 	}
 
 	//============================================================================
-	// 59. Send a mandrake with friends through the picker
+	// Send a mandrake with friends through the picker
 	//============================================================================
 	// A tap on a slot's check in the picker: it picks the slot, or drops it again.
 	static void Pick(Player p, int slot)
@@ -128,7 +128,7 @@ public class ExploreTests
 	}
 
 	//============================================================================
-	// 60. A running expedition: a member, a friend request, collecting; cancel, finish with stars
+	// A running expedition: a member, a friend request, collecting; cancel, finish with stars
 	//============================================================================
 	// An expedition of the given row started from its list, through the picker when the row takes friends.
 	static GameObject Start(Player p, string area, string title, int pick = -1)
@@ -182,7 +182,7 @@ public class ExploreTests
 			Assert.Null(Kit.Last("Tamhum_Gogo"));
 			Kit.Opened(p, "Tamhum_Main");
 
-			// Its reward story (job 55), skipped, then its illustration.
+			// Its reward story, skipped, then its illustration.
 			GameObject story = Kit.Opened(p, "Story_Panel");
 			Kit.Tap(p, story.transform.Find("Button_Start").gameObject);
 			Assert.True(p.WaitUntil(() => Kit.Text(story, "Object_Story_Panel/Object_Story_Talk") != "", 10f));
@@ -222,7 +222,7 @@ public class ExploreTests
 	}
 
 	//============================================================================
-	// 61. The rate-the-app state
+	// The rate-the-app state
 	//============================================================================
 	[Fact]
 	public void ReviewState_AskedWithTwentyMandrakesUntilAnswered()
@@ -248,7 +248,7 @@ public class ExploreTests
 	}
 
 	//============================================================================
-	// 62. The sweet-potato treasure walk
+	// The sweet-potato treasure walk
 	//============================================================================
 	// Every mandrake of the tables owned.
 	static void AllMandrakes(ServerState.Account a)

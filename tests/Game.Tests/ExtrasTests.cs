@@ -7,7 +7,7 @@ using Facebook.Unity.Example;
 using UnityEngine;
 using Xunit;
 
-// Jobs 70-71: the Facebook example menus, and the extras (tips, fades, effects, storage) where the game uses them.
+// The Facebook example menus, and the extras (tips, fades, effects, storage) where the game uses them.
 public class ExtrasTests
 {
 	// A tap on a button of one of the example scene's menus; the menu as shown then.
@@ -17,7 +17,7 @@ public class ExtrasTests
 		return p.Do("show FacebookExample/" + menu);
 	}
 
-	// Job 70: the SDK's example scene (the Player's --example start): each menu's buttons pressed, signed out and in by its main menu.
+	// The SDK's example scene (the Player's --example start): each menu's buttons pressed, signed out and in by its main menu.
 	[Fact]
 	public void FacebookExampleMenus_AnswerThroughTheSignIn()
 	{
@@ -43,7 +43,7 @@ public class ExtrasTests
 		}
 	}
 
-	// Job 71: in 4_main a harvest shows the next pooled dust effect, and its particle timer hides it again.
+	// In 4_main a harvest shows the next pooled dust effect, and its particle timer hides it again.
 	[Fact]
 	public void Harvest_ShowsThePooledDustAndHidesItAgain()
 	{

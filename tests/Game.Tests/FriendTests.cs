@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 35-44: the friend screen, profile, referral and mail, with other accounts made on the same server.
+// The friend screen, profile, referral and mail, with other accounts made on the same server.
 public class FriendTests
 {
 	// The referral prompt has its own test.
@@ -360,7 +360,7 @@ public class FriendTests
 		}
 	}
 
-	// Job 44: two coupons (README) bring mail with cans and coins; the notices are the operator's (not reached by play).
+	// Two coupons (README) bring mail with cans and coins; the notices are the operator's (not reached by play).
 	[Fact]
 	public void Mailbox_CountsPagesClaimAndUnreadBadge()
 	{

@@ -6,7 +6,7 @@ using Account = ServerState.Account;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13-27: the main screen and the garden (4_main), from the Player's start.
+// The main screen and the garden (4_main), from the Player's start.
 public class GardenTests
 {
 	// A flower growing a normal mandrake for the given seconds.
@@ -43,7 +43,6 @@ public class GardenTests
 		return mesh != null ? mesh.text : go.GetComponent<UILabel>().text;
 	}
 
-	// Job 13
 	[Fact]
 	public void MainScreen_ShowsCountsAndRechecksTheContentVersion()
 	{
@@ -67,7 +66,6 @@ public class GardenTests
 		}
 	}
 
-	// Jobs 14, 15
 	[Fact]
 	public void GrowingFlower_ShowsTimeAndCansAndWateringShortensIt()
 	{
@@ -92,7 +90,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 16: tapped the moment it is ripe.
+	// Tapped the moment it is ripe.
 	[Fact]
 	public void Harvest_PaysCoinsShowsTheNewFindAndRainsOnClosing()
 	{
@@ -127,7 +125,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 17: the pot tapped the moment its mandrake is ripe.
+	// The pot tapped the moment its mandrake is ripe.
 	[Fact]
 	public void HarvestAll_HarvestsTheReadyFlowersOfAPot()
 	{
@@ -146,7 +144,6 @@ public class GardenTests
 		}
 	}
 
-	// Job 18
 	[Fact]
 	public void OpenPot_BuysPotFourForStarsWithoutTheIllustrations()
 	{
@@ -174,7 +171,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 23: rain
+	// Rain
 	[Fact]
 	public void Sprinkler_RainsWhenChargedAndStartsCharging()
 	{
@@ -216,7 +213,7 @@ public class GardenTests
 		return Player.Find("Shop_PotList(Clone)/Object_Detail_view");
 	}
 
-	// Job 19: an owned seed and a group seed (random, for stars)
+	// An owned seed and a group seed (random, for stars)
 	[Fact]
 	public void Plant_AnOwnedSeedFreeAndAGroupSeedForStars()
 	{
@@ -250,7 +247,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 19: the free event seed
+	// The free event seed
 	[Fact]
 	public void Plant_TheEventSeedOnceForFree()
 	{
@@ -274,7 +271,6 @@ public class GardenTests
 		}
 	}
 
-	// Job 20
 	[Fact]
 	public void BuySeed_UnlocksItForCoinsThenPlantsIt()
 	{
@@ -312,7 +308,6 @@ public class GardenTests
 		for (int f = 1; f <= 4; f++) Growing(a, f, 1, 3600);
 	}
 
-	// Job 21
 	[Fact]
 	public void RareMandrake_BoughtForStarsOnceTheGroupIsMastered()
 	{
@@ -346,7 +341,6 @@ public class GardenTests
 		return Kit.Opened(p, "Garden_Pot_List");
 	}
 
-	// Job 22
 	[Fact]
 	public void PotSkin_BuysTheGoldPotAndPutsItOn()
 	{
@@ -371,7 +365,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 22: the server's balance differs (511): it is read again and the window closes.
+	// The server's balance differs (511): it is read again and the window closes.
 	[Fact]
 	public void PotSkin_ResyncsTheBalanceTheServerDisagreesWith()
 	{
@@ -401,7 +395,7 @@ public class GardenTests
 		return GameObject.Find("0_Sprinkler").GetComponent<PlayMakerFSM>().ActiveStateName;
 	}
 
-	// Job 23: upgrade
+	// Upgrade
 	[Fact]
 	public void Sprinkler_UpgradesWhileChargingAndComesBackCharged()
 	{
@@ -426,7 +420,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 23: recharge now (the top level has no upgrade)
+	// Recharge now (the top level has no upgrade)
 	[Fact]
 	public void Sprinkler_RechargesNowForAStar()
 	{
@@ -447,7 +441,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 23: skin
+	// Skin
 	[Fact]
 	public void SprinklerSkin_IsBoughtAndPutOn()
 	{
@@ -467,7 +461,6 @@ public class GardenTests
 		}
 	}
 
-	// Job 24
 	[Fact]
 	public void GardenBackground_IsBoughtPreviewedAndInstalled()
 	{
@@ -495,7 +488,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 26: the server gives the login day after the last claimed one.
+	// The server gives the login day after the last claimed one.
 	[Fact]
 	public void DailyReward_ClaimsTheDaysCoins()
 	{
@@ -526,7 +519,6 @@ public class GardenTests
 			Assert.Null(Kit.Last("daily_reward"));
 	}
 
-	// Job 25
 	[Fact]
 	public void Ladybug_GivesItsCoinsWhenTapped()
 	{
@@ -547,7 +539,7 @@ public class GardenTests
 		}
 	}
 
-	// Job 27: the garden by the time of day
+	// The garden by the time of day
 	[Fact]
 	public void Garden_ShowsDayOrNightByTheHour()
 	{

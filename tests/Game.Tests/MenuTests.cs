@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 45-52: the menu panel, coupon, settings, password, account deletion, help, linking, game services.
+// The menu panel, coupon, settings, password, account deletion, help, linking, game services.
 public class MenuTests
 {
 	// The bottom bar's menu button, with the panel's mail check answered.
@@ -94,7 +94,7 @@ public class MenuTests
 		}
 	}
 
-	// Jobs 46 and 45's mail mark: the coupons the server ships (README); the reward arrives as unread mail.
+	// The coupons the server ships (README) and the mail mark: the reward arrives as unread mail.
 	[Fact]
 	public void Coupon_RewardArrivesByMailAndEachRefusalHasItsMessage()
 	{
@@ -308,7 +308,7 @@ public class MenuTests
 			Assert.Equal("gardener1", Kit.Me(p).Logins[2]);
 			Assert.Equal(scr_PasswordEnc.GetEncPassword("rex"), Kit.Me(p).AnswerHash);
 
-			// Job 12: the menu's tutorial read and the options closed by their buttons, and the menu screen holds no
+			// The menu's tutorial read and the options closed by their buttons, and the menu screen holds no
 			// back-key layer: back offers to exit.
 			OpenConfig(p);
 			while (Kit.State(Kit.Last("Tutorial_Main")) == "show_win") Assert.Equal("", p.Do("send Tutorial_Main(Clone)/btn_close OnClick"));
@@ -347,7 +347,7 @@ public class MenuTests
 		}
 	}
 
-	// Job 52: the tenth kind of mandrake found (nine before: precondition) unlocks the first achievement and posts
+	// The tenth kind of mandrake found (nine before: precondition) unlocks the first achievement and posts
 	// the score; the services' views list them on the console.
 	[Fact]
 	public void Achievements_AndLeaderboard_OpenThroughGameServices()

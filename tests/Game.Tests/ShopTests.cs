@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 28-34: the star store, coins and watering cans, free stars, the Moonbangoo (badges, emoticons, equip),
+// The star store, coins and watering cans, free stars, the Moonbangoo (badges, emoticons, equip),
 // the share-link reward and the Dorong ad reward, from the Player's start.
 public class ShopTests
 {
@@ -26,7 +26,7 @@ public class ShopTests
 		Kit.Confirm(p);
 	}
 
-	// Job 28: the list from the server; the billing stand-in answers unpaid (cancel), a typed receipt that the store
+	// The list from the server; the billing stand-in answers unpaid (cancel), a typed receipt that the store
 	// never issued is refused, then the test's paid answer adds stars.
 	[Fact]
 	public void StarStore_CancelledThenPaid()
@@ -57,7 +57,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 29: watering cans and coins for stars, each showing its price; without stars the player is sent to the store's star tab.
+	// Watering cans and coins for stars, each showing its price; without stars the player is sent to the store's star tab.
 	[Fact]
 	public void CansAndCoins_ForStars_ShortGoesToStore()
 	{
@@ -94,7 +94,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 28: a paid purchase of a blocked player: the ban check sends the player back to 1_update.
+	// A paid purchase of a blocked player: the ban check sends the player back to 1_update.
 	[Fact]
 	public void StarStore_BlockedUserBackToUpdate()
 	{
@@ -109,7 +109,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 30: free stars: the offer wall (Tapjoy, connected in this run) is requested and shown; its answer
+	// Free stars: the offer wall (Tapjoy, connected in this run) is requested and shown; its answer
 	// closes the loading, no failure alert. The link button opens the point page. (The main scene's bundle loads,
 	// which close any loading too, are done first.)
 	[Fact]
@@ -140,7 +140,7 @@ public class ShopTests
 		return win;
 	}
 
-	// Job 31: the badge machine draws a badge the player lacks; an emoticon is bought.
+	// The badge machine draws a badge the player lacks; an emoticon is bought.
 	[Fact]
 	public void Moonbangoo_DrawBadge_BuyEmoticon()
 	{
@@ -170,7 +170,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 32: equipping an owned badge, then removing it: the server slot and Equip_Skill's harvest coins follow.
+	// Equipping an owned badge, then removing it: the server slot and Equip_Skill's harvest coins follow.
 	[Fact]
 	public void Moonbangoo_EquipBadge_ChangesHarvestCoins()
 	{
@@ -198,7 +198,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 33: the share-link reward turns recommendations into coins, up to the daily limit in the same window.
+	// The share-link reward turns recommendations into coins, up to the daily limit in the same window.
 	[Fact]
 	public void ShareLink_Reward()
 	{
@@ -226,7 +226,7 @@ public class ShopTests
 		}
 	}
 
-	// Job 34: Dorong's window, an ad watched to the end, the reward added.
+	// Dorong's window, an ad watched to the end, the reward added.
 	[Fact]
 	public void Dorong_AdReward()
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Jobs 1-4: the logo, the version gate, the bundle update and the notices, from the Player's start.
+// The logo, the version gate, the bundle update and the notices, from the Player's start.
 public class StartTests
 {
 	[Fact]

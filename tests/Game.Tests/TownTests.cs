@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 63-67 (and the town characters of job 27): the town, its editor, and combining in 4_main.
+// The town (and its characters), its editor, and combining in 4_main.
 public class TownTests
 {
 	static GameObject OpenTown(Player p)
@@ -12,7 +12,7 @@ public class TownTests
 	}
 
 	//============================================================================
-	// 63. The town; a house's info; the mix town's block info. 27: the characters walk and talk.
+	// The town; a house's info; the mix town's block info; the characters walk and talk.
 	//============================================================================
 	[Fact]
 	public void Town_ShowsHousesOfOwnedGroupsAndTheirInfo()
@@ -59,7 +59,7 @@ public class TownTests
 		}
 	}
 	//============================================================================
-	// 64. Edit the town (20 seeds): add, reorder, save, remove, reset
+	// Edit the town (20 seeds): add, reorder, save, remove, reset
 	//============================================================================
 	// A mandrake of each of the 20 seed groups.
 	static void TwentyGroups(ServerState.Account a)
@@ -141,7 +141,7 @@ public class TownTests
 		}
 	}
 	//============================================================================
-	// 65. Combining: unlock, the hub, draw a material free, paid, with a ticket
+	// Combining: unlock, the hub, draw a material free, paid, with a ticket
 	//============================================================================
 	static GameObject OpenCombine(Player p)
 	{
@@ -228,7 +228,7 @@ public class TownTests
 		}
 	}
 	//============================================================================
-	// 66. Recipes by tab; combine a mix mandrake
+	// Recipes by tab; combine a mix mandrake
 	//============================================================================
 	static Transform RecipeSlot(GameObject hub, int j)
 	{
@@ -280,7 +280,7 @@ public class TownTests
 		}
 	}
 	//============================================================================
-	// 67. Material inventory; combine materials; sell materials
+	// Material inventory; combine materials; sell materials
 	//============================================================================
 	[Fact]
 	public void Materials_ShowCombineIntoAnotherAndSell()

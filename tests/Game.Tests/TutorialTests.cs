@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 68-69: the first-run tutorial in 3_tutorial and the context tutorial pages.
+// The first-run tutorial in 3_tutorial and the context tutorial pages.
 public class TutorialTests
 {
 	// The open dialogue's close button (closed dialogues stay with their button hidden).
