@@ -85,29 +85,29 @@ public class Tamhum_List : MonoBehaviour
 		// from 0 to Count-1.
 		get_list = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "area_id", area_id);
 		Label_AreaTitle.text = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_tamhum_map", msystem.toLocalizingExtension("area_name"), area_id);
-		List<int> list = new List<int>();
+		List<int> remove_index_list = new List<int>();
 		// Indices to drop are collected first and removed in a second loop, because removing from
 		// get_list inside this loop would shift Count and skip rows.
 		for (int i = 0; i < get_list.Count; i++)
 		{
-			int num = get_list[i]["id"].ToInt();
+			int tamhum_id = get_list[i]["id"].ToInt();
 			// In the exploration area only event-enabled rows are kept. Elsewhere a limit of "0"
 			// row is hidden once LoadTamhumData reports it above zero.
 			if (area_id.ToInt() == msystem.AREA_ID_EXPLORATION)
 			{
-				if (!UnDisposableObjectsManager.m_EventManager.IsItEnabledExploration(num))
+				if (!UnDisposableObjectsManager.m_EventManager.IsItEnabledExploration(tamhum_id))
 				{
-					list.Add(i);
+					remove_index_list.Add(i);
 				}
 			}
-			else if (get_list[i]["limit"] == "0" && msystem.LoadTamhumData(num) > 0)
+			else if (get_list[i]["limit"] == "0" && msystem.LoadTamhumData(tamhum_id) > 0)
 			{
-				list.Add(i);
+				remove_index_list.Add(i);
 			}
 		}
-		for (int j = 0; j < list.Count; j++)
+		for (int j = 0; j < remove_index_list.Count; j++)
 		{
-			get_list.Remove(list[j]);
+			get_list.Remove(remove_index_list[j]);
 		}
 		foreach (KeyValuePair<int, Dictionary<string, string>> item in get_list)
 		{
@@ -141,33 +141,33 @@ public class Tamhum_List : MonoBehaviour
 			for (int k = 0; k < set_trueDB.Count; k++)
 			{
 				sort_DB.Add(set_trueDB[k]);
-				string key = null;
+				string mand_group = null;
 				// An avatar row takes its icon from the player's own avatar. A mixed avatar
 				// (m_type "2") gets no go_mand_group and is drawn from LoadMixIconCol instead.
 				if (sort_DB[k]["go_mand_id"] == "avata")
 				{
-					Dictionary<string, string> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
-					if (dictionary["m_type"] == "2")
+					Dictionary<string, string> avata_icon = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
+					if (avata_icon["m_type"] == "2")
 					{
-						key = "mix";
+						mand_group = "mix";
 						load_mix_check = true;
 					}
 					else
 					{
-						key = msystem.GetMandrakeData(dictionary["m_type"], dictionary["m_id"])["group"];
-						sort_DB[k].Add("go_mand_group", key);
+						mand_group = msystem.GetMandrakeData(avata_icon["m_type"], avata_icon["m_id"])["group"];
+						sort_DB[k].Add("go_mand_group", mand_group);
 					}
 				}
 				else
 				{
-					key = msystem.GetMandrakeData("0", sort_DB[k]["go_mand_id"])["group"];
-					sort_DB[k].Add("go_mand_group", key);
+					mand_group = msystem.GetMandrakeData("0", sort_DB[k]["go_mand_id"])["group"];
+					sort_DB[k].Add("go_mand_group", mand_group);
 				}
 				// Each group is loaded only once, however many rows share it. "mix" is loaded
 				// separately through load_mix_check.
-				if (key != "mix" && !LoadMandGroupList.Contains(key))
+				if (mand_group != "mix" && !LoadMandGroupList.Contains(mand_group))
 				{
-					LoadMandGroupList.Add(key);
+					LoadMandGroupList.Add(mand_group);
 				}
 			}
 		}
@@ -303,62 +303,62 @@ public class Tamhum_List : MonoBehaviour
 		else
 		{
 			Dictionary<string, string> mandrakeData = msystem.GetMandrakeData("0", sort_DB[i]["go_mand_id"]);
-			string text2 = $"{mandrakeData[msystem.toLocalizingExtension("character_title")]} {mandrakeData[msystem.toLocalizingExtension("character_name")]}";
-			obj_list.transform.Find("Label_text").GetComponent<UILabel>().text = string.Format(msystem.TextLoad(267), text2);
+			string mand_name = $"{mandrakeData[msystem.toLocalizingExtension("character_title")]} {mandrakeData[msystem.toLocalizingExtension("character_name")]}";
+			obj_list.transform.Find("Label_text").GetComponent<UILabel>().text = string.Format(msystem.TextLoad(267), mand_name);
 		}
-		tk2dBaseSprite component = obj_list.transform.Find("Sprite_Mandrake").GetComponent<tk2dBaseSprite>();
-		GameObject gameObject = obj_list.transform.Find("Button_Start").gameObject;
+		tk2dBaseSprite sprite_mandrake = obj_list.transform.Find("Sprite_Mandrake").GetComponent<tk2dBaseSprite>();
+		GameObject button_start = obj_list.transform.Find("Button_Start").gameObject;
 		// Only startable rows need the loaded icon collections. Locked rows use the shared lock
 		// sprite.
 		if (sort_DB[i]["JoGun"] == "true")
 		{
 			if (sort_DB[i]["go_mand_id"] == "avata")
 			{
-				Dictionary<string, string> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
-				if (dictionary["m_type"] == "2")
+				Dictionary<string, string> avata_icon = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid)[0];
+				if (avata_icon["m_type"] == "2")
 				{
-					component.SetSprite(LoadMixIconCol, msystem.LoadMandrakeSpriteName(dictionary["m_type"].ToInt(), dictionary["m_id"].ToInt()));
+					sprite_mandrake.SetSprite(LoadMixIconCol, msystem.LoadMandrakeSpriteName(avata_icon["m_type"].ToInt(), avata_icon["m_id"].ToInt()));
 				}
 				else
 				{
-					component.SetSprite(LoadMandGroupCol[sort_DB[i]["go_mand_group"]], msystem.LoadMandrakeSpriteName(dictionary["m_type"].ToInt(), dictionary["m_id"].ToInt()));
+					sprite_mandrake.SetSprite(LoadMandGroupCol[sort_DB[i]["go_mand_group"]], msystem.LoadMandrakeSpriteName(avata_icon["m_type"].ToInt(), avata_icon["m_id"].ToInt()));
 				}
 			}
 			else
 			{
-				component.SetSprite(LoadMandGroupCol[sort_DB[i]["go_mand_group"]], msystem.LoadMandrakeSpriteName(0, sort_DB[i]["go_mand_id"].ToInt()));
+				sprite_mandrake.SetSprite(LoadMandGroupCol[sort_DB[i]["go_mand_group"]], msystem.LoadMandrakeSpriteName(0, sort_DB[i]["go_mand_id"].ToInt()));
 			}
-			gameObject.transform.Find("Label").GetComponent<UILabel>().text = msystem.TextLoad(219);
+			button_start.transform.Find("Label").GetComponent<UILabel>().text = msystem.TextLoad(219);
 			obj_list.transform.Find("Condition_Frame").GetComponent<tk2dBaseSprite>().color = msystem.SetColor(231, 144, 156);
 			obj_list.transform.Find("Sprite_BG").GetComponent<tk2dBaseSprite>().color = msystem.SetColor(255, 214, 221);
 		}
 		else
 		{
-			component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_lock");
-			gameObject.transform.Find("Label").GetComponent<UILabel>().text = msystem.TextLoad(220);
+			sprite_mandrake.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_lock");
+			button_start.transform.Find("Label").GetComponent<UILabel>().text = msystem.TextLoad(220);
 			obj_list.transform.Find("Condition_Frame").GetComponent<tk2dBaseSprite>().color = msystem.SetColor(144, 144, 144);
 			obj_list.transform.Find("Sprite_BG").GetComponent<tk2dBaseSprite>().color = msystem.SetColor(201, 201, 201);
 		}
-		GameObject gameObject2 = obj_list.transform.Find("Condition_Frame").gameObject;
-		tk2dBaseSprite component2 = gameObject2.transform.Find("Icon_price").GetComponent<tk2dBaseSprite>();
-		component2.SetSprite(msystem.GetIconFromPriceType(sort_DB[i]["start_price_type"]));
+		GameObject condition_frame = obj_list.transform.Find("Condition_Frame").gameObject;
+		tk2dBaseSprite icon_price = condition_frame.transform.Find("Icon_price").GetComponent<tk2dBaseSprite>();
+		icon_price.SetSprite(msystem.GetIconFromPriceType(sort_DB[i]["start_price_type"]));
 		// The shown price goes through the same badge adjustment as the charge sent to the server,
 		// so the label matches what is spent.
-		gameObject2.transform.Find("Label_price").GetComponent<tk2dTextMesh>().text = Equip_Skill.GetTamhumPrice(sort_DB[i]["start_price_type"], sort_DB[i]["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge).ToString();
-		gameObject2.transform.Find("Label_friend").GetComponent<tk2dTextMesh>().text = sort_DB[i]["friend"];
-		LocalizingImage component3 = gameObject2.transform.Find("Icon_time").GetComponent<LocalizingImage>();
+		condition_frame.transform.Find("Label_price").GetComponent<tk2dTextMesh>().text = Equip_Skill.GetTamhumPrice(sort_DB[i]["start_price_type"], sort_DB[i]["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge).ToString();
+		condition_frame.transform.Find("Label_friend").GetComponent<tk2dTextMesh>().text = sort_DB[i]["friend"];
+		LocalizingImage icon_time = condition_frame.transform.Find("Icon_time").GetComponent<LocalizingImage>();
 		// Times are in minutes. Above 60 they are shown in hours rounded up, e.g. 61 gives 2 and
 		// 120 gives 2, while exactly 60 still shows as 60 minutes.
 		if (sort_DB[i]["time"].ToInt() > 60)
 		{
-			int num = Mathf.CeilToInt((float)sort_DB[i]["time"].ToInt() / 60f);
-			gameObject2.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = num.ToString();
-			component3.ResetLocalizingImage("UI_time_h");
+			int hours = Mathf.CeilToInt((float)sort_DB[i]["time"].ToInt() / 60f);
+			condition_frame.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = hours.ToString();
+			icon_time.ResetLocalizingImage("UI_time_h");
 		}
 		else
 		{
-			gameObject2.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = sort_DB[i]["time"];
-			component3.ResetLocalizingImage("UI_time_m");
+			condition_frame.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = sort_DB[i]["time"];
+			icon_time.ResetLocalizingImage("UI_time_m");
 		}
 	}
 
@@ -372,15 +372,15 @@ public class Tamhum_List : MonoBehaviour
 	/// Called by name through the "SetFriendList" string given in SelectFriendToTripTogether, so
 	/// renaming it breaks the friend picker silently. An empty pick starts the trip alone.
 	/// </summary>
-	private void SetFriendList(List<Dictionary<string, string>> GetList)
+	private void SetFriendList(List<Dictionary<string, string>> friend_list)
 	{
-		if (GetList.Count == 0)
+		if (friend_list.Count == 0)
 		{
 			StartExploreNoneFriend();
 		}
 		else
 		{
-			StartExplore(GetList);
+			StartExplore(friend_list);
 		}
 	}
 
@@ -454,166 +454,166 @@ public class Tamhum_List : MonoBehaviour
 	private void StartExploreNoneFriend()
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
-		Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", select_tamhum_id);
+		Dictionary<int, Dictionary<string, string>> tamhum_rows = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", select_tamhum_id);
 		string url = Memory.Instance.serverUrl + "/ajax_StartExplore.aspx";
-		Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-		dictionary2.Add("user_key", Memory.Instance.userkey);
-		dictionary2.Add("uuid", Memory.Instance.uuid);
-		dictionary2.Add("explore_id", dictionary[0]["id"]);
-		int value = Equip_Skill.GetTamhumPrice(dictionary[0]["start_price_type"], dictionary[0]["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
+		Dictionary<string, string> request_params = new Dictionary<string, string>();
+		request_params.Add("user_key", Memory.Instance.userkey);
+		request_params.Add("uuid", Memory.Instance.uuid);
+		request_params.Add("explore_id", tamhum_rows[0]["id"]);
+		int price = Equip_Skill.GetTamhumPrice(tamhum_rows[0]["start_price_type"], tamhum_rows[0]["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
 		// Price type "1" is charged as money; any other type is charged as stars.
-		if (dictionary[0]["start_price_type"] == "1")
+		if (tamhum_rows[0]["start_price_type"] == "1")
 		{
-			dictionary2.Add("use_money", value.ToString());
-			dictionary2.Add("use_star", "0");
+			request_params.Add("use_money", price.ToString());
+			request_params.Add("use_star", "0");
 		}
 		else
 		{
-			dictionary2.Add("use_money", "0");
-			dictionary2.Add("use_star", value.ToString());
+			request_params.Add("use_money", "0");
+			request_params.Add("use_star", price.ToString());
 		}
-		Veltalor.DebuggingUtility.Log(dictionary[0]["limit"]);
-		dictionary2.Add("is_unlimited_type", dictionary[0]["limit"]);
-		if (dictionary[0]["reward_type"] == "-")
+		Veltalor.DebuggingUtility.Log(tamhum_rows[0]["limit"]);
+		request_params.Add("is_unlimited_type", tamhum_rows[0]["limit"]);
+		if (tamhum_rows[0]["reward_type"] == "-")
 		{
-			dictionary2.Add("reward_item_type", "0");
-			dictionary2.Add("reward_item_id", "0");
-			dictionary2.Add("reward_item_count", "0");
+			request_params.Add("reward_item_type", "0");
+			request_params.Add("reward_item_id", "0");
+			request_params.Add("reward_item_count", "0");
 		}
 		else
 		{
-			dictionary2.Add("reward_item_type", dictionary[0]["reward_type"]);
-			dictionary2.Add("reward_item_id", dictionary[0]["reward_id"]);
-			dictionary2.Add("reward_item_count", dictionary[0]["reward_count"]);
+			request_params.Add("reward_item_type", tamhum_rows[0]["reward_type"]);
+			request_params.Add("reward_item_id", tamhum_rows[0]["reward_id"]);
+			request_params.Add("reward_item_count", tamhum_rows[0]["reward_count"]);
 		}
 		// The avatar's time bonus shortens the trip, clamped at zero. For example, 90 minutes
 		// minus 20 gives 70 minutes, which is 4200 seconds.
-		int num2 = dictionary[0]["time"].ToInt() - msystem.GetMyAvataTime();
-		if (num2 < 0)
+		int explore_time = tamhum_rows[0]["time"].ToInt() - msystem.GetMyAvataTime();
+		if (explore_time < 0)
 		{
-			num2 = 0;
+			explore_time = 0;
 		}
-		push_time = num2 * 60;
-		dictionary2.Add("explore_deltatime_second", (num2 * 60).ToString());
+		push_time = explore_time * 60;
+		request_params.Add("explore_deltatime_second", (explore_time * 60).ToString());
 		// Without friends, every friend slot is still sent, filled with "0".
-		dictionary2.Add("user_key_friend_1", "0");
-		dictionary2.Add("user_avata_friend_1", "0");
-		dictionary2.Add("user_key_friend_2", "0");
-		dictionary2.Add("user_avata_friend_2", "0");
-		dictionary2.Add("user_key_friend_3", "0");
-		dictionary2.Add("user_avata_friend_3", "0");
-		dictionary2.Add("user_key_friend_4", "0");
-		dictionary2.Add("user_avata_friend_4", "0");
-		dictionary2.Add("user_key_none_friend", "0");
-		dictionary2.Add("user_avata_none_friend", "0");
+		request_params.Add("user_key_friend_1", "0");
+		request_params.Add("user_avata_friend_1", "0");
+		request_params.Add("user_key_friend_2", "0");
+		request_params.Add("user_avata_friend_2", "0");
+		request_params.Add("user_key_friend_3", "0");
+		request_params.Add("user_avata_friend_3", "0");
+		request_params.Add("user_key_friend_4", "0");
+		request_params.Add("user_avata_friend_4", "0");
+		request_params.Add("user_key_none_friend", "0");
+		request_params.Add("user_avata_none_friend", "0");
 		Veltalor.DebuggingUtility.Log(select_tamhum_id.ToString());
 		if (UnDisposableObjectsManager.m_EventManager.IsItEnabledExploration(select_tamhum_id.ToInt()))
 		{
-			dictionary2.Add("event_key", UnDisposableObjectsManager.m_EventManager.GetEventKey_Explore(select_tamhum_id.ToInt()).ToString());
+			request_params.Add("event_key", UnDisposableObjectsManager.m_EventManager.GetEventKey_Explore(select_tamhum_id.ToInt()).ToString());
 		}
 		else
 		{
-			dictionary2.Add("event_key", "0");
+			request_params.Add("event_key", "0");
 		}
-		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<RequestStartExploreResult>(url, dictionary2, TamhumStartResult, Fail_Connect);
+		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<RequestStartExploreResult>(url, request_params, TamhumStartResult, Fail_Connect);
 	}
 
-	private void StartExplore(List<Dictionary<string, string>> GetList)
+	private void StartExplore(List<Dictionary<string, string>> friend_list)
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
-		Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", select_tamhum_id);
+		Dictionary<int, Dictionary<string, string>> tamhum_rows = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", select_tamhum_id);
 		string url = Memory.Instance.serverUrl + "/ajax_StartExplore.aspx";
-		Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
-		dictionary2.Add("user_key", Memory.Instance.userkey);
-		dictionary2.Add("uuid", Memory.Instance.uuid);
-		dictionary2.Add("explore_id", dictionary[0]["id"]);
-		int value = Equip_Skill.GetTamhumPrice(dictionary[0]["start_price_type"], dictionary[0]["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
-		if (dictionary[0]["start_price_type"] == "1")
+		Dictionary<string, string> request_params = new Dictionary<string, string>();
+		request_params.Add("user_key", Memory.Instance.userkey);
+		request_params.Add("uuid", Memory.Instance.uuid);
+		request_params.Add("explore_id", tamhum_rows[0]["id"]);
+		int price = Equip_Skill.GetTamhumPrice(tamhum_rows[0]["start_price_type"], tamhum_rows[0]["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
+		if (tamhum_rows[0]["start_price_type"] == "1")
 		{
-			dictionary2.Add("use_money", value.ToString());
-			dictionary2.Add("use_star", "0");
+			request_params.Add("use_money", price.ToString());
+			request_params.Add("use_star", "0");
 		}
 		else
 		{
-			dictionary2.Add("use_money", "0");
-			dictionary2.Add("use_star", value.ToString());
+			request_params.Add("use_money", "0");
+			request_params.Add("use_star", price.ToString());
 		}
-		dictionary2.Add("is_unlimited_type", dictionary[0]["limit"]);
-		List<Dictionary<string, string>> list = new List<Dictionary<string, string>>();
-		string value2 = "0";
-		string value3 = "0";
-		int num2 = msystem.GetMyAvataTime();
+		request_params.Add("is_unlimited_type", tamhum_rows[0]["limit"]);
+		List<Dictionary<string, string>> friend_slots = new List<Dictionary<string, string>>();
+		string none_friend_key = "0";
+		string none_friend_avata = "0";
+		int total_reduce_time = msystem.GetMyAvataTime();
 		// Always fills exactly four friend slots, padding with zero entries. Friends past the
-		// fourth in GetList are ignored.
+		// fourth in friend_list are ignored.
 		for (int i = 0; i < 4; i++)
 		{
-			Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
-			dictionary3.Add("friend_key", "0");
-			dictionary3.Add("avata_id", "0");
-			dictionary3.Add("reduce_time", "0");
-			dictionary3.Add("choochun", "0");
-			if (i < GetList.Count)
+			Dictionary<string, string> empty_slot = new Dictionary<string, string>();
+			empty_slot.Add("friend_key", "0");
+			empty_slot.Add("avata_id", "0");
+			empty_slot.Add("reduce_time", "0");
+			empty_slot.Add("choochun", "0");
+			if (i < friend_list.Count)
 			{
 				// A choochun friend goes into the none_friend fields instead of a slot, and its
 				// slot gets a zero placeholder. If several are picked, only the last one is kept.
-				if (GetList[i]["choochun"] == "1")
+				if (friend_list[i]["choochun"] == "1")
 				{
-					value2 = GetList[i]["friend_key"];
-					value3 = GetList[i]["avata_id"];
+					none_friend_key = friend_list[i]["friend_key"];
+					none_friend_avata = friend_list[i]["avata_id"];
 					// The choochun friend's reduction is added here once; its placeholder adds 0
 					// in the loop below.
-					num2 += GetList[i]["reduce_time"].ToInt();
-					list.Add(dictionary3);
+					total_reduce_time += friend_list[i]["reduce_time"].ToInt();
+					friend_slots.Add(empty_slot);
 				}
 				else
 				{
-					list.Add(GetList[i]);
+					friend_slots.Add(friend_list[i]);
 				}
 			}
 			else
 			{
-				list.Add(dictionary3);
+				friend_slots.Add(empty_slot);
 			}
 		}
-		dictionary2.Add("user_key_none_friend", value2);
-		dictionary2.Add("user_avata_none_friend", value3);
-		for (int j = 0; j < list.Count; j++)
+		request_params.Add("user_key_none_friend", none_friend_key);
+		request_params.Add("user_avata_none_friend", none_friend_avata);
+		for (int j = 0; j < friend_slots.Count; j++)
 		{
-			num2 += list[j]["reduce_time"].ToInt();
-			dictionary2.Add($"user_key_friend_{j + 1}", list[j]["friend_key"]);
-			dictionary2.Add($"user_avata_friend_{j + 1}", list[j]["avata_id"]);
+			total_reduce_time += friend_slots[j]["reduce_time"].ToInt();
+			request_params.Add($"user_key_friend_{j + 1}", friend_slots[j]["friend_key"]);
+			request_params.Add($"user_avata_friend_{j + 1}", friend_slots[j]["avata_id"]);
 		}
 		// Total reduction is the avatar's time plus every friend's reduce_time, e.g. 120 - (10 +
 		// 3*15) = 65 minutes, clamped at zero.
-		int num3 = dictionary[0]["time"].ToInt() - num2;
-		if (num3 < 0)
+		int explore_time = tamhum_rows[0]["time"].ToInt() - total_reduce_time;
+		if (explore_time < 0)
 		{
-			num3 = 0;
+			explore_time = 0;
 		}
-		push_time = num3 * 60;
-		dictionary2.Add("explore_deltatime_second", (num3 * 60).ToString());
-		if (dictionary[0]["reward_type"] == "-")
+		push_time = explore_time * 60;
+		request_params.Add("explore_deltatime_second", (explore_time * 60).ToString());
+		if (tamhum_rows[0]["reward_type"] == "-")
 		{
-			dictionary2.Add("reward_item_type", "0");
-			dictionary2.Add("reward_item_id", "0");
-			dictionary2.Add("reward_item_count", "0");
+			request_params.Add("reward_item_type", "0");
+			request_params.Add("reward_item_id", "0");
+			request_params.Add("reward_item_count", "0");
 		}
 		else
 		{
-			dictionary2.Add("reward_item_type", dictionary[0]["reward_type"]);
-			dictionary2.Add("reward_item_id", dictionary[0]["reward_id"]);
-			dictionary2.Add("reward_item_count", dictionary[0]["reward_count"]);
+			request_params.Add("reward_item_type", tamhum_rows[0]["reward_type"]);
+			request_params.Add("reward_item_id", tamhum_rows[0]["reward_id"]);
+			request_params.Add("reward_item_count", tamhum_rows[0]["reward_count"]);
 		}
 		Veltalor.DebuggingUtility.Log(select_tamhum_id.ToString());
 		if (UnDisposableObjectsManager.m_EventManager.IsItEnabledExploration(select_tamhum_id.ToInt()))
 		{
-			dictionary2.Add("event_key", UnDisposableObjectsManager.m_EventManager.GetEventKey_Explore(select_tamhum_id.ToInt()).ToString());
+			request_params.Add("event_key", UnDisposableObjectsManager.m_EventManager.GetEventKey_Explore(select_tamhum_id.ToInt()).ToString());
 		}
 		else
 		{
-			dictionary2.Add("event_key", "0");
+			request_params.Add("event_key", "0");
 		}
-		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<RequestStartExploreResult>(url, dictionary2, TamhumStartResult, Fail_Connect);
+		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<RequestStartExploreResult>(url, request_params, TamhumStartResult, Fail_Connect);
 	}
 
 	private string GetGroupID()
@@ -628,9 +628,9 @@ public class Tamhum_List : MonoBehaviour
 
 	private bool HaveIProperCondition()
 	{
-		int num = Equip_Skill.GetTamhumPrice(m_db_SelectedExploringSlot["start_price_type"], m_db_SelectedExploringSlot["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
+		int price = Equip_Skill.GetTamhumPrice(m_db_SelectedExploringSlot["start_price_type"], m_db_SelectedExploringSlot["start_price"].ToInt(), Memory.Instance.user_Equip_slot_1_badge);
 		// LoadUserData is indexed by price type, so the type must be a valid index into it.
-		if (msystem.LoadUserData()[m_db_SelectedExploringSlot["start_price_type"].ToInt()] >= num)
+		if (msystem.LoadUserData()[m_db_SelectedExploringSlot["start_price_type"].ToInt()] >= price)
 		{
 			return true;
 		}
