@@ -38,23 +38,23 @@ public class Equip_Skill : MonoBehaviour
 		{
 			return a_original_time;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_TamhumTime_Persent)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_TamhumTime_Persent)
 		{
 			// time_reduce holds a percentage here, so 25 becomes 0.25.
-			float num = dictionary["time_reduce"].ToSingle() * 0.01f;
-			int num2 = Mathf.FloorToInt((float)a_original_time * num);
-			return a_original_time + num2;
+			float rate = equip_item["time_reduce"].ToSingle() * 0.01f;
+			int badge_time = Mathf.FloorToInt((float)a_original_time * rate);
+			return a_original_time + badge_time;
 		}
-		if (dictionary["skill"] == BadgeSkill_TamhumTime_Absolute)
+		if (equip_item["skill"] == BadgeSkill_TamhumTime_Absolute)
 		{
-			return a_original_time + dictionary["time_reduce"].ToInt();
+			return a_original_time + equip_item["time_reduce"].ToInt();
 		}
-		if (dictionary["skill"] == BadgeSkill_TamhumTime_CompleteSeed)
+		if (equip_item["skill"] == BadgeSkill_TamhumTime_CompleteSeed)
 		{
 			// The bonus scales with the number of completed seeds: 4 seeds with time_reduce -30
 			// add -120 to the time.
-			return a_original_time + msystem.GetCompleteSeedCount() * dictionary["time_reduce"].ToInt();
+			return a_original_time + msystem.GetCompleteSeedCount() * equip_item["time_reduce"].ToInt();
 		}
 		return a_original_time;
 	}
@@ -72,19 +72,19 @@ public class Equip_Skill : MonoBehaviour
 		{
 			return a_original_price;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_TamhumPrice_Illust)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_TamhumPrice_Illust)
 		{
 			// The discount grows with the illustration count and has no lower bound, so a large
 			// count can push the price below zero.
-			return a_original_price - msystem.GetIllustHaveCount() * dictionary["time_reduce"].ToInt();
+			return a_original_price - msystem.GetIllustHaveCount() * equip_item["time_reduce"].ToInt();
 		}
-		if (dictionary["skill"] == BadgeSkill_TamhumPrice_Persent)
+		if (equip_item["skill"] == BadgeSkill_TamhumPrice_Persent)
 		{
-			float num = dictionary["time_reduce"].ToSingle() * 0.01f;
+			float rate = equip_item["time_reduce"].ToSingle() * 0.01f;
 			// Ceiling rounds the discount up: price 99 at 10% takes off 10, giving 89.
-			int num2 = Mathf.CeilToInt((float)a_original_price * num);
-			return a_original_price - num2;
+			int discount = Mathf.CeilToInt((float)a_original_price * rate);
+			return a_original_price - discount;
 		}
 		return a_original_price;
 	}
@@ -98,16 +98,16 @@ public class Equip_Skill : MonoBehaviour
 		{
 			return a_mand_coin;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_HarvestCoinAbsolut)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_HarvestCoinAbsolut)
 		{
-			return a_mand_coin + dictionary["time_reduce"].ToInt();
+			return a_mand_coin + equip_item["time_reduce"].ToInt();
 		}
-		if (dictionary["skill"] == BadgeSkill_HarvestCoinPersent)
+		if (equip_item["skill"] == BadgeSkill_HarvestCoinPersent)
 		{
-			float num = dictionary["time_reduce"].ToSingle() * 0.01f;
-			int num2 = Mathf.FloorToInt((float)a_mand_coin * num);
-			return a_mand_coin + num2;
+			float rate = equip_item["time_reduce"].ToSingle() * 0.01f;
+			int bonus_coin = Mathf.FloorToInt((float)a_mand_coin * rate);
+			return a_mand_coin + bonus_coin;
 		}
 		return a_mand_coin;
 	}
@@ -127,18 +127,18 @@ public class Equip_Skill : MonoBehaviour
 	/// </summary>
 	public static int GetMaterialGachaTime(int a_original_time, string a_item_id)
 	{
-		int num = a_original_time * 60;
+		int time_sec = a_original_time * 60;
 		if (a_item_id == "0")
 		{
-			return num;
+			return time_sec;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_MaterialFreeGacha)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_MaterialFreeGacha)
 		{
-			int num2 = dictionary["time_reduce"].ToInt() * 60;
-			return num - num2;
+			int badge_sec = equip_item["time_reduce"].ToInt() * 60;
+			return time_sec - badge_sec;
 		}
-		return num;
+		return time_sec;
 	}
 
 	/// <summary>
@@ -150,10 +150,10 @@ public class Equip_Skill : MonoBehaviour
 		{
 			return 0;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_Material1Prob)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_Material1Prob)
 		{
-			return dictionary["time_reduce"].ToInt() * 1000;
+			return equip_item["time_reduce"].ToInt() * 1000;
 		}
 		return 0;
 	}
@@ -167,14 +167,14 @@ public class Equip_Skill : MonoBehaviour
 		{
 			return 0;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_GogumaWalk_Me && a_slot_id == 0)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_GogumaWalk_Me && a_slot_id == 0)
 		{
-			return dictionary["time_reduce"].ToInt();
+			return equip_item["time_reduce"].ToInt();
 		}
-		if (dictionary["skill"] == BadgeSkill_GogumaWalk_Mand && a_slot_id != 0)
+		if (equip_item["skill"] == BadgeSkill_GogumaWalk_Mand && a_slot_id != 0)
 		{
-			return dictionary["time_reduce"].ToInt();
+			return equip_item["time_reduce"].ToInt();
 		}
 		return 0;
 	}
@@ -185,10 +185,10 @@ public class Equip_Skill : MonoBehaviour
 		{
 			return 0;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_GogumaBox)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_GogumaBox)
 		{
-			return dictionary["time_reduce"].ToInt();
+			return equip_item["time_reduce"].ToInt();
 		}
 		return 0;
 	}
@@ -198,18 +198,18 @@ public class Equip_Skill : MonoBehaviour
 	/// </summary>
 	public static int GetSprinklerCoolTime(int a_original_min, string a_item_id)
 	{
-		int num = a_original_min * 60;
+		int time_sec = a_original_min * 60;
 		if (a_item_id == "0")
 		{
-			return num;
+			return time_sec;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_SprinklerTime)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_SprinklerTime)
 		{
-			int num2 = dictionary["time_reduce"].ToInt() * 60;
-			return num - num2;
+			int badge_sec = equip_item["time_reduce"].ToInt() * 60;
+			return time_sec - badge_sec;
 		}
-		return num;
+		return time_sec;
 	}
 
 	/// <summary>
@@ -217,18 +217,18 @@ public class Equip_Skill : MonoBehaviour
 	/// </summary>
 	public static int GetSprinklerFlowerReduceTime(int a_original_sec, string a_item_id)
 	{
-		int num = a_original_sec;
+		int time_sec = a_original_sec;
 		if (a_item_id == "0")
 		{
-			return num;
+			return time_sec;
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_SprinklerPower)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_SprinklerPower)
 		{
-			int num2 = dictionary["time_reduce"].ToInt() * 60;
-			return num + num2;
+			int badge_sec = equip_item["time_reduce"].ToInt() * 60;
+			return time_sec + badge_sec;
 		}
-		return num;
+		return time_sec;
 	}
 
 	/// <summary>
@@ -245,20 +245,20 @@ public class Equip_Skill : MonoBehaviour
 			}
 			return "1000";
 		}
-		Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
-		if (dictionary["skill"] == BadgeSkill_LadyBugChange_S)
+		Dictionary<string, string> equip_item = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", a_item_id)[0];
+		if (equip_item["skill"] == BadgeSkill_LadyBugChange_S)
 		{
 			if (a_big == 0)
 			{
-				return dictionary["time_reduce"];
+				return equip_item["time_reduce"];
 			}
 			return "2000";
 		}
-		if (dictionary["skill"] == BadgeSkill_LadyBugChange_M)
+		if (equip_item["skill"] == BadgeSkill_LadyBugChange_M)
 		{
 			if (a_big == 1)
 			{
-				return dictionary["time_reduce"];
+				return equip_item["time_reduce"];
 			}
 			return "1000";
 		}
