@@ -74,10 +74,9 @@ public class mail_main : MonoBehaviour
 	public void GetMailCount()
 	{
 		string newUrl = Memory.Instance.serverUrl + "/ajax_GetMailCount_v2.aspx";
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("uuid", Memory.Instance.uuid);
-		dictionary.Add("user_key", Memory.Instance.userkey);
-		Dictionary<string, string> parameters = dictionary;
+		Dictionary<string, string> parameters = new Dictionary<string, string>();
+		parameters.Add("uuid", Memory.Instance.uuid);
+		parameters.Add("user_key", Memory.Instance.userkey);
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<MailInfo>(newUrl, parameters, CheckMailCount, Fail_Connect);
 	}
 
@@ -95,11 +94,10 @@ public class mail_main : MonoBehaviour
 	public void GetMailList()
 	{
 		string newUrl = Memory.Instance.serverUrl + "/ajax_GetMailList_v2.aspx";
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("uuid", Memory.Instance.uuid);
-		dictionary.Add("user_key", Memory.Instance.userkey);
-		dictionary.Add("page", MailPage.ToString());
-		Dictionary<string, string> parameters = dictionary;
+		Dictionary<string, string> parameters = new Dictionary<string, string>();
+		parameters.Add("uuid", Memory.Instance.uuid);
+		parameters.Add("user_key", Memory.Instance.userkey);
+		parameters.Add("page", MailPage.ToString());
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<MailList>(newUrl, parameters, SetMailList, Fail_Connect);
 	}
 
@@ -115,120 +113,120 @@ public class mail_main : MonoBehaviour
 		// mail_list hits the empty-mailbox alert.
 		for (int i = 0; i < listObj.transform.childCount; i++)
 		{
-			GameObject gameObject = listObj.transform.GetChild(i).gameObject;
-			mail_list component = gameObject.GetComponent<mail_list>();
-			GameObject gameObject2 = gameObject.transform.Find("false").gameObject;
-			GameObject gameObject3 = gameObject.transform.Find("true").gameObject;
-			GameObject gameObject4 = gameObject.transform.Find("notice").gameObject;
-			gameObject3.SetActive(value: true);
-			gameObject2.SetActive(value: true);
-			gameObject4.SetActive(value: true);
+			GameObject row = listObj.transform.GetChild(i).gameObject;
+			mail_list mailRow = row.GetComponent<mail_list>();
+			GameObject emptyObj = row.transform.Find("false").gameObject;
+			GameObject rewardObj = row.transform.Find("true").gameObject;
+			GameObject noticeObj = row.transform.Find("notice").gameObject;
+			rewardObj.SetActive(value: true);
+			emptyObj.SetActive(value: true);
+			noticeObj.SetActive(value: true);
 			if (i < count)
 			{
-				gameObject2.SetActive(value: false);
-				component.mailid = System.Convert.ToInt32(mails[i].idx);
-				component.itemid = mails[i].item_id;
-				component.itemType = System.Convert.ToInt32(mails[i].item_type);
-				component.itemCount = mails[i].item_count;
-				component.mailPanel = base.gameObject;
-				component.itemrecv = mails[i].is_item_recv;
-				int num = 0;
-				string text = msystem.TextLoad(102);
+				emptyObj.SetActive(value: false);
+				mailRow.mailid = mails[i].idx;
+				mailRow.itemid = mails[i].item_id;
+				mailRow.itemType = mails[i].item_type;
+				mailRow.itemCount = mails[i].item_count;
+				mailRow.mailPanel = base.gameObject;
+				mailRow.itemrecv = mails[i].is_item_recv;
+				int elapsed = 0;
+				string timeFormat = msystem.TextLoad(102);
 				// delta_time is treated as minutes: under 60 shows minutes, under 24 hours shows
 				// hours, otherwise days. For example 1500 gives 1500/60 = 25 hours, which is 24 or
 				// more, so 25/24 floors to 1 day.
-				float num2 = System.Convert.ToSingle(mails[i].delta_time);
-				if (num2 >= 60f)
+				float minutes = System.Convert.ToSingle(mails[i].delta_time);
+				if (minutes >= 60f)
 				{
-					num = Mathf.FloorToInt(num2 / 60f);
-					if (num >= 24)
+					elapsed = Mathf.FloorToInt(minutes / 60f);
+					if (elapsed >= 24)
 					{
-						num = Mathf.FloorToInt((float)num / 24f);
-						text = msystem.TextLoad(104);
+						elapsed = Mathf.FloorToInt((float)elapsed / 24f);
+						timeFormat = msystem.TextLoad(104);
 					}
 					else
 					{
-						text = msystem.TextLoad(103);
+						timeFormat = msystem.TextLoad(103);
 					}
 				}
 				else
 				{
-					num = Mathf.FloorToInt(num2);
+					elapsed = Mathf.FloorToInt(minutes);
 				}
 				if (mails[i].item_type != 0)
 				{
-					gameObject4.SetActive(value: false);
-					gameObject3.transform.Find("time").gameObject.GetComponent<UILabel>().text = string.Format(text, num);
-					gameObject3.transform.Find("title").gameObject.GetComponent<UILabel>().text = mails[i].mail_title;
-					gameObject3.transform.Find("text").gameObject.GetComponent<UILabel>().text = mails[i].message;
-					tk2dBaseSprite component2 = gameObject3.transform.Find("icon").GetComponent<tk2dBaseSprite>();
+					noticeObj.SetActive(value: false);
+					rewardObj.transform.Find("time").gameObject.GetComponent<UILabel>().text = string.Format(timeFormat, elapsed);
+					rewardObj.transform.Find("title").gameObject.GetComponent<UILabel>().text = mails[i].mail_title;
+					rewardObj.transform.Find("text").gameObject.GetComponent<UILabel>().text = mails[i].message;
+					tk2dBaseSprite icon = rewardObj.transform.Find("icon").GetComponent<tk2dBaseSprite>();
 					// The lookup key joins item_type*100 and item_id as text, for example type 2
 					// and id 15 give "20015"; [0] expects at least one matching row.
-					Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_mail_icon_setting", "new_fid", $"{System.Convert.ToInt32(mails[i].item_type) * 100}{mails[i].item_id}")[0];
+					Dictionary<string, string> iconRow = OwlDataAssetManager.Instance.FindData("db_mail_icon_setting", "new_fid", $"{mails[i].item_type * 100}{mails[i].item_id}")[0];
 					// Mandrake (3, 4) and material (6) icons are shown at 0.7 scale and use
 					// sprites from other tables; types 3 and 4 pass "0" and "1" to
 					// GetMandrakeData.
 					switch (mails[i].item_type.ToString())
 					{
 					case "9":
-						component2.transform.localScale = new Vector3(1f, 1f, 1f);
-						component2.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, dictionary["icon"]);
+						icon.transform.localScale = new Vector3(1f, 1f, 1f);
+						icon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, iconRow["icon"]);
 						break;
 					case "3":
-						component2.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
-						component2.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, msystem.LoadSeedDataString(msystem.GetMandrakeData("0", dictionary["itemid"])["group"], "sprite"));
+						icon.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
+						icon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, msystem.LoadSeedDataString(msystem.GetMandrakeData("0", iconRow["itemid"])["group"], "sprite"));
 						break;
 					case "4":
-						component2.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
-						component2.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, msystem.LoadSeedDataString(msystem.GetMandrakeData("1", dictionary["itemid"])["group"], "sprite"));
+						icon.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
+						icon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, msystem.LoadSeedDataString(msystem.GetMandrakeData("1", iconRow["itemid"])["group"], "sprite"));
 						break;
 					case "6":
-						component2.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
-						component2.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetManager.Instance.FindData("db_combine_mate_list_v2", "id", dictionary["itemid"])[0]["icon"]);
+						icon.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
+						icon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetManager.Instance.FindData("db_combine_mate_list_v2", "id", iconRow["itemid"])[0]["icon"]);
 						break;
 					default:
-						component2.transform.localScale = new Vector3(1f, 1f, 1f);
-						component2.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, dictionary["icon"]);
+						icon.transform.localScale = new Vector3(1f, 1f, 1f);
+						icon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, iconRow["icon"]);
 						break;
 					}
 					// Claimed rewards and zero or negative counts are dimmed to 40% alpha and lose
 					// the count and the claim button.
 					if (mails[i].is_item_recv || mails[i].item_count <= 0)
 					{
-						component2.color = new Color(1f, 1f, 1f, 0.4f);
-						gameObject3.transform.Find("count").gameObject.SetActive(value: false);
-						gameObject3.transform.Find("Button").gameObject.SetActive(value: false);
+						icon.color = new Color(1f, 1f, 1f, 0.4f);
+						rewardObj.transform.Find("count").gameObject.SetActive(value: false);
+						rewardObj.transform.Find("Button").gameObject.SetActive(value: false);
 					}
 					else
 					{
-						component2.color = new Color(1f, 1f, 1f, 1f);
-						gameObject3.transform.Find("count").gameObject.SetActive(value: true);
-						gameObject3.transform.Find("count").gameObject.GetComponent<tk2dTextMesh>().text = mails[i].item_count.ToString();
-						gameObject3.transform.Find("Button").gameObject.SetActive(value: true);
+						icon.color = new Color(1f, 1f, 1f, 1f);
+						rewardObj.transform.Find("count").gameObject.SetActive(value: true);
+						rewardObj.transform.Find("count").gameObject.GetComponent<tk2dTextMesh>().text = mails[i].item_count.ToString();
+						rewardObj.transform.Find("Button").gameObject.SetActive(value: true);
 					}
 				}
 				else
 				{
-					gameObject3.SetActive(value: false);
-					gameObject4.transform.Find("time").gameObject.GetComponent<UILabel>().text = string.Format(text, num);
-					gameObject4.transform.Find("title").gameObject.GetComponent<UILabel>().text = mails[i].mail_title;
-					gameObject4.transform.Find("text").gameObject.GetComponent<UILabel>().text = mails[i].message;
+					rewardObj.SetActive(value: false);
+					noticeObj.transform.Find("time").gameObject.GetComponent<UILabel>().text = string.Format(timeFormat, elapsed);
+					noticeObj.transform.Find("title").gameObject.GetComponent<UILabel>().text = mails[i].mail_title;
+					noticeObj.transform.Find("text").gameObject.GetComponent<UILabel>().text = mails[i].message;
 					if (mails[i].is_item_recv)
 					{
-						gameObject4.transform.Find("Button").gameObject.SetActive(value: false);
+						noticeObj.transform.Find("Button").gameObject.SetActive(value: false);
 					}
 					else
 					{
-						gameObject4.transform.Find("Button").gameObject.SetActive(value: true);
+						noticeObj.transform.Find("Button").gameObject.SetActive(value: true);
 					}
 				}
 			}
 			else
 			{
-				component.mailid = 0;
-				component.mailPanel = base.gameObject;
-				gameObject3.SetActive(value: false);
-				gameObject4.SetActive(value: false);
+				mailRow.mailid = 0;
+				mailRow.mailPanel = base.gameObject;
+				rewardObj.SetActive(value: false);
+				noticeObj.SetActive(value: false);
 			}
 		}
 		label_new_mail.GetComponent<UILabel>().text = string.Format(msystem.TextLoad(101), get_mail_count, get_mail_count_new);
@@ -249,11 +247,11 @@ public class mail_main : MonoBehaviour
 		{
 			MailPage--;
 			ShowList();
-			SpringPanel component = listObj.transform.parent.gameObject.GetComponent<SpringPanel>();
-			component.target.x = -10f;
-			component.target.y = -26f;
-			component.target.z = -10f;
-			component.enabled = true;
+			SpringPanel springPanel = listObj.transform.parent.gameObject.GetComponent<SpringPanel>();
+			springPanel.target.x = -10f;
+			springPanel.target.y = -26f;
+			springPanel.target.z = -10f;
+			springPanel.enabled = true;
 		}
 	}
 
@@ -266,11 +264,11 @@ public class mail_main : MonoBehaviour
 		{
 			MailPage++;
 			ShowList();
-			SpringPanel component = listObj.transform.parent.gameObject.GetComponent<SpringPanel>();
-			component.target.x = -10f;
-			component.target.y = -26f;
-			component.target.z = -10f;
-			component.enabled = true;
+			SpringPanel springPanel = listObj.transform.parent.gameObject.GetComponent<SpringPanel>();
+			springPanel.target.x = -10f;
+			springPanel.target.y = -26f;
+			springPanel.target.z = -10f;
+			springPanel.enabled = true;
 		}
 	}
 
