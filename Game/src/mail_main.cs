@@ -24,8 +24,7 @@ public class mail_main : MonoBehaviour
 	private int get_mail_count_new;
 
 	/// <summary>
-	/// The page limit of 5 is also written as a literal in PageNext and SetPageObject, so changing
-	/// it means changing all three.
+	/// The page limit; PageNext stops at it and SetPageObject shows it as the page total.
 	/// </summary>
 	private const int MailPage_Max = 5;
 
@@ -260,7 +259,7 @@ public class mail_main : MonoBehaviour
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(2);
 		// Only the upper limit of 5 stops paging; it is not compared with the mail count, so later
 		// pages can come back empty.
-		if (MailPage < 5)
+		if (MailPage < MailPage_Max)
 		{
 			MailPage++;
 			ShowList();
@@ -274,6 +273,6 @@ public class mail_main : MonoBehaviour
 
 	private void SetPageObject()
 	{
-		listPageObj.transform.Find("friend_page").gameObject.GetComponent<UILabel>().text = MailPage + " / " + 5;
+		listPageObj.transform.Find("friend_page").gameObject.GetComponent<UILabel>().text = MailPage + " / " + MailPage_Max;
 	}
 }
