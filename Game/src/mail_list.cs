@@ -52,14 +52,13 @@ public class mail_list : MonoBehaviour
 	private void GetAttachItem()
 	{
 		string newUrl = Memory.Instance.serverUrl + "/ajax_RecvMail.aspx";
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("user_key", Memory.Instance.userkey);
-		dictionary.Add("uuid", Memory.Instance.uuid);
-		dictionary.Add("mail_key", mailid.ToString());
-		dictionary.Add("reward_item_type", itemType.ToString());
-		dictionary.Add("reward_item_id", itemid.ToString());
-		dictionary.Add("reward_item_count", itemCount.ToString());
-		Dictionary<string, string> parameters = dictionary;
+		Dictionary<string, string> parameters = new Dictionary<string, string>();
+		parameters.Add("user_key", Memory.Instance.userkey);
+		parameters.Add("uuid", Memory.Instance.uuid);
+		parameters.Add("mail_key", mailid.ToString());
+		parameters.Add("reward_item_type", itemType.ToString());
+		parameters.Add("reward_item_id", itemid.ToString());
+		parameters.Add("reward_item_count", itemCount.ToString());
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<RecvMailResult>(newUrl, parameters, GetRewardMail, Fail_Connection);
 	}
 
@@ -74,11 +73,11 @@ public class mail_list : MonoBehaviour
 			Fail_Connection(0, "error");
 			return;
 		}
-		long num = result.reward_item_type;
+		long rewardType = result.reward_item_type;
 		// Reward types outside 0..9 credit nothing, but the list is still refreshed below.
-		if (num >= 0 && num <= 9)
+		if (rewardType >= 0 && rewardType <= 9)
 		{
-			switch (num)
+			switch (rewardType)
 			{
 			case 0L:
 				GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(397), msystem.TextLoad(3), 0, string.Empty);
