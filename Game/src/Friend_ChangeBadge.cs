@@ -43,14 +43,14 @@ public class Friend_ChangeBadge : MonoBehaviour
 		{
 			m_btn_reset.SetActive(false);
 		}
-		Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_equip_item", "type", "1");
-		int num = 0;
-		for (int i = 0; i < dictionary.Count; i++)
+		Dictionary<int, Dictionary<string, string>> badgeItems = OwlDataAssetManager.Instance.FindData("db_equip_item", "type", "1");
+		int listIndex = 0;
+		for (int i = 0; i < badgeItems.Count; i++)
 		{
-			if (msystem.CheckEquipItemState(dictionary[i]))
+			if (msystem.CheckEquipItemState(badgeItems[i]))
 			{
-				setList.Add(num, dictionary[i]);
-				num++;
+				setList.Add(listIndex, badgeItems[i]);
+				listIndex++;
 			}
 		}
 		ListCount = obj_Grid.transform.childCount;
@@ -90,14 +90,14 @@ public class Friend_ChangeBadge : MonoBehaviour
 	private void UpdateList()
 	{
 		// Every grid child gets a slot call; indexes past the end of the list hide that slot.
-		int num = (NowPage - 1) * ListCount;
-		int num2 = NowPage * ListCount;
+		int firstIndex = (NowPage - 1) * ListCount;
+		int endIndex = NowPage * ListCount;
 		lbl_Page.text = $"{NowPage}/{MaxPage}";
-		int num3 = 0;
-		for (int i = num; i < num2; i++)
+		int slotIndex = 0;
+		for (int i = firstIndex; i < endIndex; i++)
 		{
-			SlotUpdateHandler(obj_Grid.transform.GetChild(num3).gameObject, i);
-			num3++;
+			SlotUpdateHandler(obj_Grid.transform.GetChild(slotIndex).gameObject, i);
+			slotIndex++;
 		}
 		obj_Grid.Reposition();
 	}
@@ -111,34 +111,34 @@ public class Friend_ChangeBadge : MonoBehaviour
 		}
 		itemSlot.SetActive(true);
 		itemSlot.name = setList[i]["item_id"];
-		tk2dSpriteAnimator component = itemSlot.transform.Find("item_clip").GetComponent<tk2dSpriteAnimator>();
-		component.Library = m_asset_clip as tk2dSpriteAnimation;
-		component.Play(setList[i]["clip_name"]);
+		tk2dSpriteAnimator clipAnimator = itemSlot.transform.Find("item_clip").GetComponent<tk2dSpriteAnimator>();
+		clipAnimator.Library = m_asset_clip as tk2dSpriteAnimation;
+		clipAnimator.Play(setList[i]["clip_name"]);
 		itemSlot.transform.Find("name").GetComponent<UILabel>().text = setList[i]["item_name"];
-		UILabel component2 = itemSlot.transform.Find("skill").GetComponent<UILabel>();
+		UILabel skillLabel = itemSlot.transform.Find("skill").GetComponent<UILabel>();
 		// Table text marks line breaks with the literal "/n".
-		component2.text = setList[i]["text"].Replace("/n", System.Environment.NewLine);
-		tk2dSpriteAnimator component3 = itemSlot.transform.Find("effect").GetComponent<tk2dSpriteAnimator>();
+		skillLabel.text = setList[i]["text"].Replace("/n", System.Environment.NewLine);
+		tk2dSpriteAnimator effectAnimator = itemSlot.transform.Find("effect").GetComponent<tk2dSpriteAnimator>();
 		if (setList[i]["effect_clip"] == "-")
 		{
-			component3.gameObject.SetActive(false);
+			effectAnimator.gameObject.SetActive(false);
 			// With no effect clip the skill label takes the freed space (340 instead of 260).
-			component2.width = 340;
+			skillLabel.width = 340;
 		}
 		else
 		{
-			component3.Library = m_asset_clip as tk2dSpriteAnimation;
-			component3.Play(setList[i]["effect_clip"]);
-			component2.width = 260;
+			effectAnimator.Library = m_asset_clip as tk2dSpriteAnimation;
+			effectAnimator.Play(setList[i]["effect_clip"]);
+			skillLabel.width = 260;
 		}
-		GameObject gameObject = itemSlot.transform.Find("checked").gameObject;
+		GameObject checkedMark = itemSlot.transform.Find("checked").gameObject;
 		if (setList[i]["item_id"] == Memory.Instance.user_Equip_slot_1_badge)
 		{
-			gameObject.SetActive(true);
+			checkedMark.SetActive(true);
 		}
 		else
 		{
-			gameObject.SetActive(false);
+			checkedMark.SetActive(false);
 		}
 	}
 
@@ -165,14 +165,14 @@ public class Friend_ChangeBadge : MonoBehaviour
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
 		// The slot object's name was set to its item_id in SlotUpdateHandler; choosing the badge
 		// already equipped only shows an alert.
-		string text = a_btn.transform.parent.name;
-		if (text == Memory.Instance.user_Equip_slot_1_badge)
+		string itemId = a_btn.transform.parent.name;
+		if (itemId == Memory.Instance.user_Equip_slot_1_badge)
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(528), msystem.TextLoad(3));
 		}
 		else
 		{
-			SetBadgeItem(text, "1");
+			SetBadgeItem(itemId, "1");
 		}
 	}
 
@@ -184,12 +184,12 @@ public class Friend_ChangeBadge : MonoBehaviour
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
 		string url = Memory.Instance.serverUrl + "/ajax_ChangeBadge.aspx";
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("user_key", Memory.Instance.userkey);
-		dictionary.Add("uuid", Memory.Instance.uuid);
-		dictionary.Add("badge_id", a_item_id);
-		dictionary.Add("badge_slot_number", a_slot_number);
-		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ChangeBadgeResponse>(url, dictionary, ResultChangeBadgeItem, Fail_Connect);
+		Dictionary<string, string> parameters = new Dictionary<string, string>();
+		parameters.Add("user_key", Memory.Instance.userkey);
+		parameters.Add("uuid", Memory.Instance.uuid);
+		parameters.Add("badge_id", a_item_id);
+		parameters.Add("badge_slot_number", a_slot_number);
+		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ChangeBadgeResponse>(url, parameters, ResultChangeBadgeItem, Fail_Connect);
 	}
 
 	private void Fail_Connect(int result, string message)
