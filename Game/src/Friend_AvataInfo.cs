@@ -36,23 +36,23 @@ public class Friend_AvataInfo : MonoBehaviour
 		{
 			a_avata_id = "1";
 		}
-		string text = null;
+		string seedGroup = null;
 		// Type "illust" reads the illustration table and atlas; any other type reads the avatar
 		// table and resolves the mandrake behind it.
 		if (a_type == "illust")
 		{
-			Dictionary<string, string> dictionary = OwlDataAssetManager.Instance.FindData("db_illust_list_v2", "id", a_avata_id)[0];
-			set_icon_sprite = dictionary["file_name"];
-			text = dictionary["group"];
-			Lbl_MandName.text = dictionary[msystem.toLocalizingExtension("info1")];
+			Dictionary<string, string> illustRow = OwlDataAssetManager.Instance.FindData("db_illust_list_v2", "id", a_avata_id)[0];
+			set_icon_sprite = illustRow["file_name"];
+			seedGroup = illustRow["group"];
+			Lbl_MandName.text = illustRow[msystem.toLocalizingExtension("info1")];
 			GetComponent<AssetBundleLoader>().GetSingleAssetBundle("icon_illust.unity3d", LoadIllustIcon);
 		}
 		else
 		{
-			Dictionary<string, string> dictionary2 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", a_avata_id)[0];
-			set_icon_sprite = dictionary2["icon"];
-			load_mand = msystem.GetMandrakeData(dictionary2["m_type"], dictionary2["m_id"]);
-			text = load_mand["group"];
+			Dictionary<string, string> avataRow = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", a_avata_id)[0];
+			set_icon_sprite = avataRow["icon"];
+			load_mand = msystem.GetMandrakeData(avataRow["m_type"], avataRow["m_id"]);
+			seedGroup = load_mand["group"];
 			Lbl_MandName.text = load_mand[msystem.toLocalizingExtension("category_name")] + Environment.NewLine + load_mand[msystem.toLocalizingExtension("character_title")] + " " + load_mand[msystem.toLocalizingExtension("character_name")];
 			// Mandrake type "2" uses the shared mix bundle; every other type uses a bundle named
 			// by group, and LoadMandrakeIcon picks the atlas with the same rule.
@@ -65,20 +65,20 @@ public class Friend_AvataInfo : MonoBehaviour
 				GetComponent<AssetBundleLoader>().GetSingleAssetBundle($"icon_mand_group{load_mand["group"]}.unity3d", LoadMandrakeIcon);
 			}
 		}
-		Dictionary<string, string> dictionary3 = msystem.LoadSeedDataTypeDictionary(text);
-		Lbl_SeedName.text = dictionary3[msystem.toLocalizingExtension("name")];
-		Lbl_GroupName.text = dictionary3[msystem.toLocalizingExtension("discript_1")];
-		Object_SeedIcon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, dictionary3["sprite"]);
+		Dictionary<string, string> seedData = msystem.LoadSeedDataTypeDictionary(seedGroup);
+		Lbl_SeedName.text = seedData[msystem.toLocalizingExtension("name")];
+		Lbl_GroupName.text = seedData[msystem.toLocalizingExtension("discript_1")];
+		Object_SeedIcon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, seedData["sprite"]);
 		// Grade "0" or "-" means the seed has no grade, so the star is hidden instead of looking
 		// up a sprite that does not exist.
-		if (dictionary3["seed_grade"] == "0" || dictionary3["seed_grade"] == "-")
+		if (seedData["seed_grade"] == "0" || seedData["seed_grade"] == "-")
 		{
 			Object_SeedGrade.gameObject.SetActive(false);
 		}
 		else
 		{
 			Object_SeedGrade.gameObject.SetActive(true);
-			Object_SeedGrade.SetSprite($"UI_grade_star_{dictionary3["seed_grade"]}");
+			Object_SeedGrade.SetSprite($"UI_grade_star_{seedData["seed_grade"]}");
 		}
 	}
 
@@ -86,10 +86,10 @@ public class Friend_AvataInfo : MonoBehaviour
 	{
 		msystem.Font_Reset(base.gameObject);
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
-		string text = null;
+		string seedGroup = null;
 		load_mand = msystem.GetMandrakeData(a_mand_type, a_mand_id);
 		set_icon_sprite = load_mand["sprite"];
-		text = load_mand["group"];
+		seedGroup = load_mand["group"];
 		Lbl_MandName.text = load_mand[msystem.toLocalizingExtension("category_name")] + Environment.NewLine + load_mand[msystem.toLocalizingExtension("character_title")] + " " + load_mand[msystem.toLocalizingExtension("character_name")];
 		if (load_mand["mandType"] == "2")
 		{
@@ -99,18 +99,18 @@ public class Friend_AvataInfo : MonoBehaviour
 		{
 			GetComponent<AssetBundleLoader>().GetSingleAssetBundle($"icon_mand_group{load_mand["group"]}.unity3d", LoadMandrakeIcon);
 		}
-		Dictionary<string, string> dictionary = msystem.LoadSeedDataTypeDictionary(text);
-		Lbl_SeedName.text = dictionary[msystem.toLocalizingExtension("name")];
-		Lbl_GroupName.text = dictionary[msystem.toLocalizingExtension("discript_1")];
-		Object_SeedIcon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, dictionary["sprite"]);
-		if (dictionary["seed_grade"] == "0" || dictionary["seed_grade"] == "-")
+		Dictionary<string, string> seedData = msystem.LoadSeedDataTypeDictionary(seedGroup);
+		Lbl_SeedName.text = seedData[msystem.toLocalizingExtension("name")];
+		Lbl_GroupName.text = seedData[msystem.toLocalizingExtension("discript_1")];
+		Object_SeedIcon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, seedData["sprite"]);
+		if (seedData["seed_grade"] == "0" || seedData["seed_grade"] == "-")
 		{
 			Object_SeedGrade.gameObject.SetActive(false);
 		}
 		else
 		{
 			Object_SeedGrade.gameObject.SetActive(true);
-			Object_SeedGrade.SetSprite($"UI_grade_star_{dictionary["seed_grade"]}");
+			Object_SeedGrade.SetSprite($"UI_grade_star_{seedData["seed_grade"]}");
 		}
 		// Lbl_Info1 is optional on some window prefabs. A null info hides the label but does not
 		// turn it back on for a later non-null call.
@@ -135,19 +135,19 @@ public class Friend_AvataInfo : MonoBehaviour
 	{
 		msystem.Font_Reset(base.gameObject);
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(9);
-		string text = null;
+		string groupName = null;
 		string spriteId = null;
 		if (a_type == "4")
 		{
-			text = string.Empty;
+			groupName = string.Empty;
 			spriteId = string.Empty;
 		}
 		else if (a_type == "5")
 		{
-			text = string.Empty;
+			groupName = string.Empty;
 			spriteId = string.Empty;
 		}
-		Lbl_GroupName.text = text;
+		Lbl_GroupName.text = groupName;
 		Object_SeedIcon.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, spriteId);
 		Lbl_SeedName.text = a_info1;
 	}
