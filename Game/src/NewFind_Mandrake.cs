@@ -144,30 +144,30 @@ public class NewFind_Mandrake : MonoBehaviour
 				return;
 			}
 		}
-		string text = "achievement";
+		string achievementPrefix = "achievement";
 		// The loop stops below count, so each milestone re-unlocks all lower achievements as well.
 		// For example, 50 maps to 4, which unlocks achievement001 to achievement003, and 300 or
 		// more unlocks 001 to 006.
 		for (int i = 1; i < count; i++)
 		{
 			// D3 pads to three digits: i = 1 gives "achievement001".
-			GameServies_Manager.Instance.Achivement_Unlock($"{text}{i:D3}");
+			GameServies_Manager.Instance.Achivement_Unlock($"{achievementPrefix}{i:D3}");
 		}
 	}
 
 	private void AssetLoadMandrake(AssetBundle tmp_AssetBundle)
 	{
-		tk2dSpriteCollectionData tk2dSpriteCollectionData = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, $"atlas_mand_group{getDB["group"]}");
+		tk2dSpriteCollectionData spriteCollection = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, $"atlas_mand_group{getDB["group"]}");
 		// Stored in Memory so that UnloadAsset can release this bundle when the pop-up is
 		// accepted.
 		Memory.Instance.get_AssetBundle_MandrakeDetail = tmp_AssetBundle;
-		tk2dBaseSprite component = Object_mandrake.GetComponent<tk2dBaseSprite>();
-		component.SetSprite(tk2dSpriteCollectionData, getDB["sprite"]);
+		tk2dBaseSprite mandrakeSprite = Object_mandrake.GetComponent<tk2dBaseSprite>();
+		mandrakeSprite.SetSprite(spriteCollection, getDB["sprite"]);
 		// Reset because ShowGetItem enlarges the same sprite to 1.5.
-		component.scale = new Vector3(1f, 1f, 1f);
+		mandrakeSprite.scale = new Vector3(1f, 1f, 1f);
 		if (twitterImageCommitSettings != null)
 		{
-			twitterImageCommitSettings.MandrakeImage = component;
+			twitterImageCommitSettings.MandrakeImage = mandrakeSprite;
 			twitterImageCommitSettings.MandrakeImageName = getDB["sprite"];
 		}
 		// TextLoad(107) is formatted with two arguments: the number and the localized category
@@ -259,14 +259,14 @@ public class NewFind_Mandrake : MonoBehaviour
 	private void AssetLoadMandrakeMix(AssetBundle tmp_AssetBundle)
 	{
 		// The sprite collection inside a mixed-mandrake bundle carries the bundle's own name.
-		tk2dSpriteCollectionData tk2dSpriteCollectionData = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, $"{getDB["asset"]}");
+		tk2dSpriteCollectionData spriteCollection = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, $"{getDB["asset"]}");
 		Memory.Instance.get_AssetBundle_MandrakeDetail = tmp_AssetBundle;
-		tk2dBaseSprite component = Object_mandrake.GetComponent<tk2dBaseSprite>();
-		component.SetSprite(tk2dSpriteCollectionData, getDB["sprite"]);
-		component.scale = new Vector3(1f, 1f, 1f);
+		tk2dBaseSprite mandrakeSprite = Object_mandrake.GetComponent<tk2dBaseSprite>();
+		mandrakeSprite.SetSprite(spriteCollection, getDB["sprite"]);
+		mandrakeSprite.scale = new Vector3(1f, 1f, 1f);
 		if (twitterImageCommitSettings != null)
 		{
-			twitterImageCommitSettings.MandrakeImage = component;
+			twitterImageCommitSettings.MandrakeImage = mandrakeSprite;
 			twitterImageCommitSettings.MandrakeImageName = getDB["sprite"];
 		}
 		Object_info_no.GetComponent<UILabel>().text = string.Format(msystem.TextLoad(107), getDB["no"], getDB[msystem.toLocalizingExtension("category_name")]);
@@ -290,14 +290,14 @@ public class NewFind_Mandrake : MonoBehaviour
 		TwitterCommitButtonText.SetActive(false);
 		// The title is hidden by zero scale rather than deactivated.
 		Object_type_title.transform.localScale = new Vector3(0f, 0f, 0f);
-		tk2dBaseSprite component = Object_mandrake.GetComponent<tk2dBaseSprite>();
+		tk2dBaseSprite mandrakeSprite = Object_mandrake.GetComponent<tk2dBaseSprite>();
 		set_type = item_type;
 		if (item_type == "material")
 		{
 			// Takes the first row matching the id. If there is no row, indexing [0] throws.
 			getDB = OwlDataAssetManager.Instance.FindData("db_combine_mate_list_v2", "id", item_id)[0];
-			component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, getDB["icon"]);
-			component.scale = new Vector3(1.5f, 1.5f, 1f);
+			mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, getDB["icon"]);
+			mandrakeSprite.scale = new Vector3(1.5f, 1.5f, 1f);
 			Object_info_no.GetComponent<UILabel>().text = getDB[msystem.toLocalizingExtension("name")];
 			Object_info_title.GetComponent<UILabel>().text = string.Format(msystem.TextLoad(357), get_count);
 			Object_info_name.GetComponent<UILabel>().text = msystem.TextLoad(356);
@@ -307,11 +307,11 @@ public class NewFind_Mandrake : MonoBehaviour
 			switch (item_id)
 			{
 			case "1":
-				component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_coin_04");
+				mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_coin_04");
 				Object_info_name.GetComponent<UILabel>().text = msystem.TextLoad(87);
 				break;
 			case "2":
-				component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_star_05");
+				mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_star_05");
 				Object_info_name.GetComponent<UILabel>().text = msystem.TextLoad(88);
 				break;
 			}
@@ -323,19 +323,19 @@ public class NewFind_Mandrake : MonoBehaviour
 			switch (item_id)
 			{
 			case "140":
-				component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_water_01");
+				mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_water_01");
 				Object_info_no.GetComponent<UILabel>().text = msystem.TextLoad(356);
 				Object_info_title.GetComponent<UILabel>().text = string.Format(msystem.TextLoad(357), get_count);
 				Object_info_name.GetComponent<UILabel>().text = msystem.TextLoad(90);
 				break;
 			case "141":
-				component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_ticket_141");
+				mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_ticket_141");
 				Object_info_no.GetComponent<UILabel>().text = msystem.TextLoad(356);
 				Object_info_title.GetComponent<UILabel>().text = string.Format(msystem.TextLoad(357), get_count);
 				Object_info_name.GetComponent<UILabel>().text = msystem.TextLoad(387);
 				break;
 			case "142":
-				component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_ticket_142");
+				mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_ticket_142");
 				Object_info_no.GetComponent<UILabel>().text = msystem.TextLoad(356);
 				Object_info_title.GetComponent<UILabel>().text = string.Format(msystem.TextLoad(357), get_count);
 				Object_info_name.GetComponent<UILabel>().text = msystem.TextLoad(388);
@@ -345,15 +345,15 @@ public class NewFind_Mandrake : MonoBehaviour
 		else if (item_type == "9")
 		{
 			getDB = msystem.LoadSeedDataTypeDictionary(item_id);
-			component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, getDB["sprite"]);
-			component.scale = new Vector3(1.5f, 1.5f, 1f);
+			mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, getDB["sprite"]);
+			mandrakeSprite.scale = new Vector3(1.5f, 1.5f, 1f);
 			Object_info_no.GetComponent<UILabel>().text = msystem.TextLoad(356);
 			Object_info_title.GetComponent<UILabel>().text = string.Empty;
 			Object_info_name.GetComponent<UILabel>().text = getDB[msystem.toLocalizingExtension("name")];
 		}
 		else
 		{
-			component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "UI_present_icon");
+			mandrakeSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "UI_present_icon");
 			Object_info_no.GetComponent<UILabel>().text = string.Empty;
 			Object_info_title.GetComponent<UILabel>().text = msystem.TextLoad(356);
 			Object_info_name.GetComponent<UILabel>().text = string.Empty;
@@ -505,22 +505,22 @@ public class NewFind_Mandrake : MonoBehaviour
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowSnsScreenShot(true);
 		GameObject snsScreenShotObject = GameObject.Find("mainControl").GetComponent<Main_Control>().GetSnsScreenShotObject();
-		SNSImageCommitter comp = snsScreenShotObject.GetComponent<SNSImageCommitter>();
+		SNSImageCommitter snsCommitter = snsScreenShotObject.GetComponent<SNSImageCommitter>();
 		twitterImageCommitSettings.GroupText = string.Format(msystem.TextLoad(107), getDB["no"], getDB[msystem.toLocalizingExtension("category_name")]);
 		twitterImageCommitSettings.CategoryText = getDB[msystem.toLocalizingExtension("character_title")];
 		twitterImageCommitSettings.NameText = getDB[msystem.toLocalizingExtension("character_name")];
-		comp.Do(twitterImageCommitSettings);
+		snsCommitter.Do(twitterImageCommitSettings);
 		SA_ScreenUtil.TakeScreenshot(delegate(Texture2D screenshot)
 		{
-			AN_ShareComposer aN_ShareComposer = new AN_ShareComposer();
-			aN_ShareComposer.SetTitle(string.Empty);
+			AN_ShareComposer shareComposer = new AN_ShareComposer();
+			shareComposer.SetTitle(string.Empty);
 			// TextLoad(569) receives the Android store link setting as its only argument.
-			aN_ShareComposer.SetText(string.Format(msystem.TextLoad(569), msystem.SettingLoad("UpdateLink_ANDROID")));
-			aN_ShareComposer.AddImage(screenshot);
-			aN_ShareComposer.Share(delegate
+			shareComposer.SetText(string.Format(msystem.TextLoad(569), msystem.SettingLoad("UpdateLink_ANDROID")));
+			shareComposer.AddImage(screenshot);
+			shareComposer.Share(delegate
 			{
 				// The share layout is dismissed only after the user returns from the share sheet.
-				comp.OnEndConfirm();
+				snsCommitter.OnEndConfirm();
 				Debug.Log("Sharing flow is finished, User has retured to the app");
 			});
 		});
