@@ -6,13 +6,13 @@ using UnityEngine;
 
 public class assetbundleControl : MonoBehaviour
 {
-	private int load_fx_index;
+	private int load_index;
 
-	private int load_fx_count;
+	private int load_count;
 
 	private List<string> load_fx_group;
 
-	private List<string> load_mand_id;
+	private List<string> load_voice_asset;
 
 	/// <summary>
 	/// Collects the distinct mand_fx groups for planted flowers and for the six pots with a
@@ -22,19 +22,19 @@ public class assetbundleControl : MonoBehaviour
 	{
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
 		load_fx_group = new List<string>();
-		load_fx_index = 0;
-		load_fx_count = 0;
+		load_index = 0;
+		load_count = 0;
 		Memory.Instance.Asset_mand_fx_col.Clear();
 		for (int i = 1; i <= msystem.SettingLoad("use_flower_count").ToInt(); i++)
 		{
-			string[] array = msystem.LoadFlowerTime(i.ToString());
+			string[] flower_time = msystem.LoadFlowerTime(i.ToString());
 			// A flower entry whose index 3 is "0" has nothing planted and is skipped.
-			if (array[3] != "0")
+			if (flower_time[3] != "0")
 			{
-				string item = msystem.GetMandrakeData(array[4], array[3])["group"];
-				if (!load_fx_group.Contains(item))
+				string group = msystem.GetMandrakeData(flower_time[4], flower_time[3])["group"];
+				if (!load_fx_group.Contains(group))
 				{
-					load_fx_group.Add(item);
+					load_fx_group.Add(group);
 				}
 			}
 		}
@@ -43,22 +43,22 @@ public class assetbundleControl : MonoBehaviour
 		{
 			if (msystem.LoadCoolTime(Memory.Instance.pot_id[j]) != null)
 			{
-				string[] array2 = msystem.LoadCoolTime(Memory.Instance.pot_id[j]);
-				if (!load_fx_group.Contains(array2[3]))
+				string[] cool_time = msystem.LoadCoolTime(Memory.Instance.pot_id[j]);
+				if (!load_fx_group.Contains(cool_time[3]))
 				{
-					load_fx_group.Add(array2[3]);
+					load_fx_group.Add(cool_time[3]);
 				}
 			}
 		}
-		load_fx_count = load_fx_group.Count;
+		load_count = load_fx_group.Count;
 		CheckMandFxAsset();
 	}
 
 	private void CheckMandFxAsset()
 	{
-		if (load_fx_index < load_fx_count)
+		if (load_index < load_count)
 		{
-			GetComponent<AssetBundleLoader>().GetSingleAssetBundle($"mand_fx_{load_fx_group[load_fx_index]}.unity3d", GetAssetBundleFx);
+			GetComponent<AssetBundleLoader>().GetSingleAssetBundle($"mand_fx_{load_fx_group[load_index]}.unity3d", GetAssetBundleFx);
 		}
 		else
 		{
@@ -74,32 +74,32 @@ public class assetbundleControl : MonoBehaviour
 	{
 		if (tmp_AssetBundle != null)
 		{
-			tk2dSpriteCollectionData value = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, $"atlas_mand_fx_{load_fx_group[load_fx_index]}");
-			Memory.Instance.Asset_mand_fx_col.Add(load_fx_group[load_fx_index], value);
+			tk2dSpriteCollectionData fx_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, $"atlas_mand_fx_{load_fx_group[load_index]}");
+			Memory.Instance.Asset_mand_fx_col.Add(load_fx_group[load_index], fx_atlas);
 			// Unloading with false keeps the atlas that was already loaded and stored in Memory
 			// alive.
 			tmp_AssetBundle.Unload(unloadAllLoadedObjects: false);
 		}
-		load_fx_index++;
+		load_index++;
 		CheckMandFxAsset();
 	}
 
 	private void SetAssetBundleVoiceHarvest()
 	{
-		load_mand_id = new List<string>();
-		load_fx_index = 0;
-		load_fx_count = 0;
+		load_voice_asset = new List<string>();
+		load_index = 0;
+		load_count = 0;
 		Memory.Instance.VoiceHarvest.Clear();
 		for (int i = 1; i <= msystem.SettingLoad("use_flower_count").ToInt(); i++)
 		{
-			string[] array = msystem.LoadFlowerTime(i.ToString());
-			if (array[3] != "0")
+			string[] flower_time = msystem.LoadFlowerTime(i.ToString());
+			if (flower_time[3] != "0")
 			{
-				string item = msystem.GetMandrakeData(array[4], array[3])["voice_asset"];
+				string voice_asset = msystem.GetMandrakeData(flower_time[4], flower_time[3])["voice_asset"];
 				// "-" means a mandrake has no voice asset and is never requested.
-				if (!load_mand_id.Contains(item) && item != "-")
+				if (!load_voice_asset.Contains(voice_asset) && voice_asset != "-")
 				{
-					load_mand_id.Add(item);
+					load_voice_asset.Add(voice_asset);
 				}
 			}
 		}
@@ -107,36 +107,36 @@ public class assetbundleControl : MonoBehaviour
 		{
 			if (msystem.LoadCoolTime(Memory.Instance.pot_id[j]) != null)
 			{
-				string[] array2 = msystem.LoadCoolTime(Memory.Instance.pot_id[j]);
-				Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "group", array2[3]);
-				for (int k = 0; k < dictionary.Count; k++)
+				string[] cool_time = msystem.LoadCoolTime(Memory.Instance.pot_id[j]);
+				Dictionary<int, Dictionary<string, string>> normal_rows = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "group", cool_time[3]);
+				for (int k = 0; k < normal_rows.Count; k++)
 				{
 					// For pots, only mandrakes whose "get" is not "0" add their voice bundle, from
 					// both the normal and rare tables.
-					if (dictionary[k]["get"] != "0" && !load_mand_id.Contains(dictionary[k]["voice_asset"]) && dictionary[k]["voice_asset"] != "-")
+					if (normal_rows[k]["get"] != "0" && !load_voice_asset.Contains(normal_rows[k]["voice_asset"]) && normal_rows[k]["voice_asset"] != "-")
 					{
-						load_mand_id.Add(dictionary[k]["voice_asset"]);
+						load_voice_asset.Add(normal_rows[k]["voice_asset"]);
 					}
 				}
-				Dictionary<int, Dictionary<string, string>> dictionary2 = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "group", array2[3]);
-				for (int l = 0; l < dictionary2.Count; l++)
+				Dictionary<int, Dictionary<string, string>> rare_rows = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "group", cool_time[3]);
+				for (int l = 0; l < rare_rows.Count; l++)
 				{
-					if (dictionary2[l]["get"] != "0" && !load_mand_id.Contains(dictionary2[l]["voice_asset"]) && dictionary2[l]["voice_asset"] != "-")
+					if (rare_rows[l]["get"] != "0" && !load_voice_asset.Contains(rare_rows[l]["voice_asset"]) && rare_rows[l]["voice_asset"] != "-")
 					{
-						load_mand_id.Add(dictionary2[l]["voice_asset"]);
+						load_voice_asset.Add(rare_rows[l]["voice_asset"]);
 					}
 				}
 			}
 		}
-		load_fx_count = load_mand_id.Count;
+		load_count = load_voice_asset.Count;
 		CheckVoiceHarvestAsset();
 	}
 
 	private void CheckVoiceHarvestAsset()
 	{
-		if (load_fx_index < load_fx_count)
+		if (load_index < load_count)
 		{
-			GetComponent<AssetBundleLoader>().GetSingleAssetBundle($"{load_mand_id[load_fx_index]}.unity3d", GetAssetBundleVoiceHarvest);
+			GetComponent<AssetBundleLoader>().GetSingleAssetBundle($"{load_voice_asset[load_index]}.unity3d", GetAssetBundleVoiceHarvest);
 		}
 		else
 		{
@@ -150,27 +150,27 @@ public class assetbundleControl : MonoBehaviour
 	{
 		if (tmp_AssetBundle != null)
 		{
-			Dictionary<int, Dictionary<string, string>> dictionary = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "voice_asset", load_mand_id[load_fx_index]);
-			for (int i = 0; i < dictionary.Count; i++)
+			Dictionary<int, Dictionary<string, string>> normal_rows = OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "voice_asset", load_voice_asset[load_index]);
+			for (int i = 0; i < normal_rows.Count; i++)
 			{
 				// A voice key already present is skipped, because Dictionary.Add throws on a
 				// duplicate key.
-				if (dictionary[i]["get"] != "0" && !Memory.Instance.VoiceHarvest.ContainsKey(dictionary[i]["voice"]))
+				if (normal_rows[i]["get"] != "0" && !Memory.Instance.VoiceHarvest.ContainsKey(normal_rows[i]["voice"]))
 				{
-					Memory.Instance.VoiceHarvest.Add(dictionary[i]["voice"], tmp_AssetBundle.LoadAsset(dictionary[i]["voice"]) as AudioClip);
+					Memory.Instance.VoiceHarvest.Add(normal_rows[i]["voice"], tmp_AssetBundle.LoadAsset(normal_rows[i]["voice"]) as AudioClip);
 				}
 			}
-			Dictionary<int, Dictionary<string, string>> dictionary2 = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "voice_asset", load_mand_id[load_fx_index]);
-			for (int j = 0; j < dictionary2.Count; j++)
+			Dictionary<int, Dictionary<string, string>> rare_rows = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "voice_asset", load_voice_asset[load_index]);
+			for (int j = 0; j < rare_rows.Count; j++)
 			{
-				if (dictionary2[j]["get"] != "0" && !Memory.Instance.VoiceHarvest.ContainsKey(dictionary2[j]["voice"]))
+				if (rare_rows[j]["get"] != "0" && !Memory.Instance.VoiceHarvest.ContainsKey(rare_rows[j]["voice"]))
 				{
-					Memory.Instance.VoiceHarvest.Add(dictionary2[j]["voice"], tmp_AssetBundle.LoadAsset(dictionary2[j]["voice"]) as AudioClip);
+					Memory.Instance.VoiceHarvest.Add(rare_rows[j]["voice"], tmp_AssetBundle.LoadAsset(rare_rows[j]["voice"]) as AudioClip);
 				}
 			}
 			tmp_AssetBundle.Unload(unloadAllLoadedObjects: false);
 		}
-		load_fx_index++;
+		load_index++;
 		CheckVoiceHarvestAsset();
 	}
 
