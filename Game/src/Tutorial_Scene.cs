@@ -71,21 +71,21 @@ public class Tutorial_Scene : MonoBehaviour {
     {
         // Row keys are used as indices 0..Count-1, so the rows for a voice part must be numbered
         // contiguously from zero or the indexer throws.
-        Dictionary<int, Dictionary<string, string>> get_potSprite = OwlDataAssetManager.Instance.FindData("db_tutorial_detail", "voice_part", "1");
+        Dictionary<int, Dictionary<string, string>> voice_rows = OwlDataAssetManager.Instance.FindData("db_tutorial_detail", "voice_part", "1");
 
         // An empty result is only logged; loading still moves on to part 2, so the tutorial runs
         // without part 1 voices.
-        if (get_potSprite.Count == 0)
+        if (voice_rows.Count == 0)
         {
             Debug.Log("LoadPart1Complete voice tutorial fail.");
         }
-        for (int i = 0; i < get_potSprite.Count; i++)
+        for (int i = 0; i < voice_rows.Count; i++)
         {
             // The same voice name may appear in several parts; the first bundle that supplies it
             // wins and later duplicates are skipped.
-            if (!Memory.Instance.VoiceTutorial.ContainsKey(get_potSprite[i]["voice"]))
+            if (!Memory.Instance.VoiceTutorial.ContainsKey(voice_rows[i]["voice"]))
             {
-                Memory.Instance.VoiceTutorial.Add(get_potSprite[i]["voice"], tmp_AssetBundle.LoadAsset(get_potSprite[i]["voice"]) as AudioClip);
+                Memory.Instance.VoiceTutorial.Add(voice_rows[i]["voice"], tmp_AssetBundle.LoadAsset(voice_rows[i]["voice"]) as AudioClip);
             }
         }
 
@@ -100,13 +100,13 @@ public class Tutorial_Scene : MonoBehaviour {
 
     void LoadPart2Complete(AssetBundle tmp_AssetBundle)
     {
-        Dictionary<int, Dictionary<string, string>> get_potSprite = OwlDataAssetManager.Instance.FindData("db_tutorial_detail", "voice_part", "2");
+        Dictionary<int, Dictionary<string, string>> voice_rows = OwlDataAssetManager.Instance.FindData("db_tutorial_detail", "voice_part", "2");
 
-        for (int i = 0; i < get_potSprite.Count; i++)
+        for (int i = 0; i < voice_rows.Count; i++)
         {
-            if (!Memory.Instance.VoiceTutorial.ContainsKey(get_potSprite[i]["voice"]))
+            if (!Memory.Instance.VoiceTutorial.ContainsKey(voice_rows[i]["voice"]))
             {
-                Memory.Instance.VoiceTutorial.Add(get_potSprite[i]["voice"], tmp_AssetBundle.LoadAsset(get_potSprite[i]["voice"]) as AudioClip);
+                Memory.Instance.VoiceTutorial.Add(voice_rows[i]["voice"], tmp_AssetBundle.LoadAsset(voice_rows[i]["voice"]) as AudioClip);
             }
         }
 
@@ -117,13 +117,13 @@ public class Tutorial_Scene : MonoBehaviour {
 
     void LoadPart3Complete(AssetBundle tmp_AssetBundle)
     {
-        Dictionary<int, Dictionary<string, string>> get_potSprite = OwlDataAssetManager.Instance.FindData("db_tutorial_detail", "voice_part", "3");
+        Dictionary<int, Dictionary<string, string>> voice_rows = OwlDataAssetManager.Instance.FindData("db_tutorial_detail", "voice_part", "3");
 
-        for (int i = 0; i < get_potSprite.Count; i++)
+        for (int i = 0; i < voice_rows.Count; i++)
         {
-            if (!Memory.Instance.VoiceTutorial.ContainsKey(get_potSprite[i]["voice"]))
+            if (!Memory.Instance.VoiceTutorial.ContainsKey(voice_rows[i]["voice"]))
             {
-                Memory.Instance.VoiceTutorial.Add(get_potSprite[i]["voice"], tmp_AssetBundle.LoadAsset(get_potSprite[i]["voice"]) as AudioClip);
+                Memory.Instance.VoiceTutorial.Add(voice_rows[i]["voice"], tmp_AssetBundle.LoadAsset(voice_rows[i]["voice"]) as AudioClip);
             }
         }
 
@@ -509,28 +509,28 @@ public class Tutorial_Scene : MonoBehaviour {
                 temp_Tamhum_Item.transform.Find("Sprite_BG").GetComponent<tk2dBaseSprite>().color = msystem.SetColor(201, 201, 201);
             }
 
-            GameObject tmp_temp_frame = temp_Tamhum_Item.transform.Find("Condition_Frame").gameObject;
+            GameObject condition_frame = temp_Tamhum_Item.transform.Find("Condition_Frame").gameObject;
 
-            tk2dBaseSprite tmp_priceicon = tmp_temp_frame.transform.Find("Icon_price").GetComponent<tk2dBaseSprite>();
+            tk2dBaseSprite tmp_priceicon = condition_frame.transform.Find("Icon_price").GetComponent<tk2dBaseSprite>();
             tmp_priceicon.SetSprite(msystem.GetIconFromPriceType(tmp_List[i]["start_price_type"]));
-            tmp_temp_frame.transform.Find("Label_price").GetComponent<tk2dTextMesh>().text = tmp_List[i]["start_price"];
+            condition_frame.transform.Find("Label_price").GetComponent<tk2dTextMesh>().text = tmp_List[i]["start_price"];
 
-            tmp_temp_frame.transform.Find("Label_friend").GetComponent<tk2dTextMesh>().text = tmp_List[i]["friend"];
-            LocalizingImage tmpimage = tmp_temp_frame.transform.Find("Icon_time").GetComponent<LocalizingImage>();
+            condition_frame.transform.Find("Label_friend").GetComponent<tk2dTextMesh>().text = tmp_List[i]["friend"];
+            LocalizingImage time_icon = condition_frame.transform.Find("Icon_time").GetComponent<LocalizingImage>();
 
             // Times above 60 are shown in hours, rounded up, and otherwise as given: 90 gives 2
             // with the hour icon, 60 stays 60 with the minute icon.
             if (tmp_List[i]["time"].ToInt() > 60)
             {
-                int n = Mathf.CeilToInt(tmp_List[i]["time"].ToInt() / 60f);
-                tmp_temp_frame.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = n.ToString();
-                tmpimage.ResetLocalizingImage("UI_time_h");
+                int hours = Mathf.CeilToInt(tmp_List[i]["time"].ToInt() / 60f);
+                condition_frame.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = hours.ToString();
+                time_icon.ResetLocalizingImage("UI_time_h");
 
             }
             else
             {
-                tmp_temp_frame.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = tmp_List[i]["time"];
-                tmpimage.ResetLocalizingImage("UI_time_m");
+                condition_frame.transform.Find("Label_time").GetComponent<tk2dTextMesh>().text = tmp_List[i]["time"];
+                time_icon.ResetLocalizingImage("UI_time_m");
             }
         }
     }
@@ -551,11 +551,11 @@ public class Tutorial_Scene : MonoBehaviour {
 
         // The friend is a fixed avatar row with id "3" and a name from text 286, not a real
         // friend.
-        Dictionary<string, string> getAvatainfo2 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", "3")[0];
-        Dictionary<string, string> getMandInfo2 = msystem.GetMandrakeData(getAvatainfo2["m_type"], getAvatainfo2["m_id"]);
+        Dictionary<string, string> getFriendAvatainfo = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", "3")[0];
+        Dictionary<string, string> getFriendMandInfo = msystem.GetMandrakeData(getFriendAvatainfo["m_type"], getFriendAvatainfo["m_id"]);
         friend_nickname.text = msystem.TextLoad(286);
-        friend_mandname.text = getMandInfo2[msystem.toLocalizingExtension("character_title")] + " " + getMandInfo2[msystem.toLocalizingExtension("character_name")];
-        friend_avataicon.SetSprite(getAvatainfo2["icon"]);
+        friend_mandname.text = getFriendMandInfo[msystem.toLocalizingExtension("character_title")] + " " + getFriendMandInfo[msystem.toLocalizingExtension("character_name")];
+        friend_avataicon.SetSprite(getFriendAvatainfo["icon"]);
         friend_reducetime.text = "-1";
     }
 
@@ -563,8 +563,8 @@ public class Tutorial_Scene : MonoBehaviour {
 
     void Open_StoryPanel(int item_id, int after_illust_id = 0)
     {
-        GameObject TamhumHarvest_update_panel = Instantiate(panel_story_view, new Vector3(0, 0, -50), Quaternion.identity) as GameObject;
-        TamhumHarvest_update_panel.GetComponent<Story_Panel>().ShowStoryTypeMsg(item_id, after_illust_id, gameObject,"StoryEnd");
+        GameObject story_panel = Instantiate(panel_story_view, new Vector3(0, 0, -50), Quaternion.identity) as GameObject;
+        story_panel.GetComponent<Story_Panel>().ShowStoryTypeMsg(item_id, after_illust_id, gameObject,"StoryEnd");
     }
 
 
@@ -576,9 +576,9 @@ public class Tutorial_Scene : MonoBehaviour {
 
     void Open_Garden_PotInfo()
     {
-        Dictionary<string, string> tmp = msystem.LoadSeedDataTypeDictionary("1");
-        PotInfo_titleTxt.text = string.Format(msystem.TextLoad(83), tmp[msystem.toLocalizingExtension("name")]);
-        PotInfo_SeedGrade.SetSprite(string.Format("UI_grade_star_{0}",tmp["seed_grade"]));
+        Dictionary<string, string> seed_data = msystem.LoadSeedDataTypeDictionary("1");
+        PotInfo_titleTxt.text = string.Format(msystem.TextLoad(83), seed_data[msystem.toLocalizingExtension("name")]);
+        PotInfo_SeedGrade.SetSprite(string.Format("UI_grade_star_{0}",seed_data["seed_grade"]));
 
         // Grid slots beyond the mandrake count are hidden, so the grid may have more children than
         // the list has entries.
@@ -591,10 +591,10 @@ public class Tutorial_Scene : MonoBehaviour {
             if (i < MandList.Count)
             {
                 tk2dBaseSprite sprite = item.GetComponent<tk2dBaseSprite>();
-                int cnt2 = msystem.GetMandCount(MandList[i]["type"].ToInt(), MandList[i]["id"].ToInt());
+                int have_cnt = msystem.GetMandCount(MandList[i]["type"].ToInt(), MandList[i]["id"].ToInt());
                 // Mandrakes the player owns show their sprite; unowned ones show an empty sprite,
                 // with type "0" using the n variant and every other type the r variant.
-                if (cnt2 > 0)
+                if (have_cnt > 0)
                 {
                     sprite.SetSprite(msystem.LoadMandrakeSpriteName(MandList[i]["type"].ToInt(), MandList[i]["id"].ToInt()));
                 }
