@@ -464,7 +464,7 @@ public class Tutorial_Scene : MonoBehaviour {
     /// </summary>
     void Gen_Focus(Vector3 gen_pos,string Touch_msg,string Tuto_id)
     {
-        get_TouchFocus = Instantiate(obj_TouchFocus, gen_pos, Quaternion.identity) as GameObject;
+        get_TouchFocus = Instantiate(obj_TouchFocus, gen_pos, Quaternion.identity);
         get_TouchFocus.GetComponent<Tutorial_Focus>().ShowFocus(gameObject, Touch_msg, Tuto_id);
     }
 
@@ -563,14 +563,14 @@ public class Tutorial_Scene : MonoBehaviour {
 
     void Open_StoryPanel(int item_id, int after_illust_id = 0)
     {
-        GameObject story_panel = Instantiate(panel_story_view, new Vector3(0, 0, -50), Quaternion.identity) as GameObject;
+        GameObject story_panel = Instantiate(panel_story_view, new Vector3(0, 0, -50), Quaternion.identity);
         story_panel.GetComponent<Story_Panel>().ShowStoryTypeMsg(item_id, after_illust_id, gameObject,"StoryEnd");
     }
 
 
     void Open_Shop_PotList(int pot_id)
     {
-        get_panel_seedlist = Instantiate(panel_Shop_PotList, new Vector3(0, 0, 260), Quaternion.identity) as GameObject;
+        get_panel_seedlist = Instantiate(panel_Shop_PotList, new Vector3(0, 0, 260), Quaternion.identity);
         get_panel_seedlist.GetComponent<Tutorial_SeedList>().ShowWindow();
     }
 
