@@ -130,25 +130,25 @@ public class CollectionReward_SubStory : MonoBehaviour {
 					collectionTake = false;
 				}else{
 					transform.Find(i.ToString()).transform.Find("cv").gameObject.SetActive(false);
-					// Example: 3 owned of 4 needed gives val 0.75, shown as "75%". Owning more
-					// than needed gives val over 1, so the text is capped at 100% but the clip
+					// Example: 3 owned of 4 needed gives ratio 0.75, shown as "75%". Owning more
+					// than needed gives ratio over 1, so the text is capped at 100% but the clip
 					// width is not.
-					float val =have_cnt / set_Data[ string.Format("check_cnt{0}", i) ].ToSingle() ;
-					int int_val = (int)(Mathf.Floor(val*100f));
-					if(int_val >= 100){
-						int_val = 100;
+					float ratio =have_cnt / set_Data[ string.Format("check_cnt{0}", i) ].ToSingle() ;
+					int percent = (int)(Mathf.Floor(ratio*100f));
+					if(percent >= 100){
+						percent = 100;
 					}else{
 						collectionTake = false;
 					}
-					Gauge_TM.text =	string.Format("{0}%", int_val);
-					Gauge_CS.ClipRect = new Rect(0, 0, val, 1);
+					Gauge_TM.text =	string.Format("{0}%", percent);
+					Gauge_CS.ClipRect = new Rect(0, 0, ratio, 1);
 				}
 			}
 		}
-		Transform tmpTF = transform.Find("reward").transform;
-		tk2dTextMesh count = tmpTF.Find("count").GetComponent<tk2dTextMesh>();
-		UILabel type = tmpTF.Find("type").GetComponent<UILabel>();
-		tk2dSprite icon = tmpTF.Find("icon").GetComponent<tk2dSprite>();
+		Transform rewardTF = transform.Find("reward").transform;
+		tk2dTextMesh count = rewardTF.Find("count").GetComponent<tk2dTextMesh>();
+		UILabel type = rewardTF.Find("type").GetComponent<UILabel>();
+		tk2dSprite icon = rewardTF.Find("icon").GetComponent<tk2dSprite>();
 		count.text = set_Data["reward_value"];
 		// Default icon first, so reward types or ids not matched below keep this coin sprite and
 		// collection.
@@ -188,18 +188,18 @@ public class CollectionReward_SubStory : MonoBehaviour {
 				}
 				break;
 			case "3":
-				Dictionary<string ,string > FuryData = msystem.GetMandrakeData("0", set_Data["reward_id"]);
-				type.text = string.Format("{0} {1}", FuryData[msystem.toLocalizingExtension("character_title")], FuryData[msystem.toLocalizingExtension("character_name")]);
+				Dictionary<string ,string > NormalMandData = msystem.GetMandrakeData("0", set_Data["reward_id"]);
+				type.text = string.Format("{0} {1}", NormalMandData[msystem.toLocalizingExtension("character_title")], NormalMandData[msystem.toLocalizingExtension("character_name")]);
 				icon.SetSprite("UI_present_icon");
 				break;
 			case "4":
-				Dictionary<string ,string > NormalData = msystem.GetMandrakeData("1", set_Data["reward_id"]);
-				type.text = string.Format("{0} {1}", NormalData[msystem.toLocalizingExtension("character_title")], NormalData[msystem.toLocalizingExtension("character_name")]);
+				Dictionary<string ,string > RareMandData = msystem.GetMandrakeData("1", set_Data["reward_id"]);
+				type.text = string.Format("{0} {1}", RareMandData[msystem.toLocalizingExtension("character_title")], RareMandData[msystem.toLocalizingExtension("character_name")]);
 				icon.SetSprite("UI_present_icon");
 				break;
 			case "5":
-				Dictionary<string ,string > AgueData = msystem.GetMandrakeData("2", set_Data["reward_id"]);
-				type.text = string.Format("{0} {1}", AgueData[msystem.toLocalizingExtension("character_title")], AgueData[msystem.toLocalizingExtension("character_name")]);
+				Dictionary<string ,string > MixMandData = msystem.GetMandrakeData("2", set_Data["reward_id"]);
+				type.text = string.Format("{0} {1}", MixMandData[msystem.toLocalizingExtension("character_title")], MixMandData[msystem.toLocalizingExtension("character_name")]);
 				icon.SetSprite("UI_present_icon");
 				break;
 			case "6":
