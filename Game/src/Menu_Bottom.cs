@@ -41,7 +41,7 @@ public class Menu_Bottom : MonoBehaviour
 		}
 		else if (stat.Contains("content_fail"))
 		{
-			Debug.Log((object)("CheckVersionEnd : " + stat));
+			Debug.Log("CheckVersionEnd : " + stat);
 			// Alert type 5 calls CheckVersionEnd_Confirm on this object once the player confirms,
 			// so the new content gets downloaded.
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert_Obj(msystem.TextLoad(260), msystem.TextLoad(3), base.gameObject, 5, "CheckVersionEnd_Confirm");
@@ -53,7 +53,7 @@ public class Menu_Bottom : MonoBehaviour
 		// Loaded bundles are released before the update scene loads. The login fields are cleared
 		// so that scene starts without a user.
 		GameObject.Find("sceneControl").GetComponent<assetbundleControl>().DestroyAssetBundle();
-		Debug.Log((object)"CheckVersionEnd_Confirm");
+		Debug.Log("CheckVersionEnd_Confirm");
 		Memory.Instance.userid = null;
 		Memory.Instance.userkey = null;
 		Memory.Instance.user_nick = null;
@@ -99,7 +99,7 @@ public class Menu_Bottom : MonoBehaviour
 
 	private void ChangeScreen(string menu)
 	{
-		Debug.Log((object)("ChangeScreen : " + menu));
+		Debug.Log("ChangeScreen : " + menu);
 		// SetMenu still holds the previous screen here. Leaving "menu4", which switched to BGM 1,
 		// brings the main music back.
 		if (Memory.Instance.SetMenu == "menu4")
@@ -109,46 +109,46 @@ public class Menu_Bottom : MonoBehaviour
 		// Every screen change also reloads the UUID and checks the content version again.
 		msystem.LoadUUID();
 		CheckContentVersion();
-		GameObject[] array = GameObject.FindGameObjectsWithTag("mandrakeFx");
-		foreach (GameObject gameObject in array)
+		GameObject[] mandrakeFxObjects = GameObject.FindGameObjectsWithTag("mandrakeFx");
+		foreach (GameObject fxObject in mandrakeFxObjects)
 		{
-			gameObject.SetActive(false);
+			fxObject.SetActive(false);
 		}
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(2);
-		sceneControl component = GameObject.Find("sceneControl").GetComponent<sceneControl>();
-		assetbundleControl component2 = GameObject.Find("sceneControl").GetComponent<assetbundleControl>();
+		sceneControl sceneCtrl = GameObject.Find("sceneControl").GetComponent<sceneControl>();
+		assetbundleControl bundleCtrl = GameObject.Find("sceneControl").GetComponent<assetbundleControl>();
 		// Open windows and the previous screen's bundles are cleared before the new screen opens
 		// its own.
-		component.CloseAllWin();
-		component2.GetComponent<assetbundleControl>().DestroyAssetBundle();
+		sceneCtrl.CloseAllWin();
+		bundleCtrl.GetComponent<assetbundleControl>().DestroyAssetBundle();
 		switch (menu)
 		{
 		case "menu1":
 			MainScreen_In();
-			component.CheckMandrakeCount();
-			component2.SetAssetBundleFx();
-			component.CheckDayNight();
-			component.CheckGardenTamhum();
+			sceneCtrl.CheckMandrakeCount();
+			bundleCtrl.SetAssetBundleFx();
+			sceneCtrl.CheckDayNight();
+			sceneCtrl.CheckGardenTamhum();
 			GameObject.Find("main_top").GetComponent<Menu_Top>().MainCheckMail();
 			break;
 		case "menu2":
 			// The fx bundle is set before the main screen slides out.
-			component2.SetAssetBundleFx();
+			bundleCtrl.SetAssetBundleFx();
 			MainScreen_Out();
-			component.Open_Combine_Main();
+			sceneCtrl.Open_Combine_Main();
 			break;
 		case "menu3":
 			MainScreen_Out();
-			component.Open_Tamhum_Main();
+			sceneCtrl.Open_Tamhum_Main();
 			break;
 		case "menu4":
 			MainScreen_Out();
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlayBGM_Main(1);
-			component.Open_House_Main();
+			sceneCtrl.Open_House_Main();
 			break;
 		case "menu5":
 			MainScreen_Out();
-			component2.SetAssetBundleFriendIllust();
+			bundleCtrl.SetAssetBundleFriendIllust();
 			// The tutorial runs only while its saved flag is 0. GetTutorialEnd sets it to 1
 			// afterwards, so it shows only once.
 			if ((int)Storage.Load("TUTO_ID_19", 0) == 0)
@@ -158,14 +158,14 @@ public class Menu_Bottom : MonoBehaviour
 			break;
 		case "menu6":
 			MainScreen_Out();
-			component.Open_Menu_Panel();
+			sceneCtrl.Open_Menu_Panel();
 			if ((int)Storage.Load("TUTO_ID_18", 0) == 0)
 			{
 				GameObject.Find("mainControl").GetComponent<Main_Control>().Tutorial(18, base.gameObject, "GetTutorialEnd", 30);
 			}
 			break;
 		case "menu7":
-			component.Open_CollectionReward_Panel("1");
+			sceneCtrl.Open_CollectionReward_Panel("1");
 			break;
 		case "title":
 			Memory.Instance.userid = null;
