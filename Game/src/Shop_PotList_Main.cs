@@ -42,18 +42,18 @@ public class Shop_PotList_Main : MonoBehaviour
 	public void CloseWin()
 	{
 		Memory.Instance.ScrollValue_SeedList = Panel_Drag.horizontalScrollBar.value;
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
 		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
 	}
 
 	private void CreateSeedBoard()
 	{
-		Shop_PotList_Item[] componentsInChildren = Object_Grid.GetComponentsInChildren<Shop_PotList_Item>();
-		foreach (Shop_PotList_Item shop_PotList_Item in componentsInChildren)
+		Shop_PotList_Item[] slotItems = Object_Grid.GetComponentsInChildren<Shop_PotList_Item>();
+		foreach (Shop_PotList_Item slotItem in slotItems)
 		{
 			// Clearing tweenTarget on every slot stops leftover button tweens from the previous
 			// build from acting on reused slots.
-			shop_PotList_Item.transform.Find("ngui_slot").GetComponent<UIButton>().tweenTarget = null;
+			slotItem.transform.Find("ngui_slot").GetComponent<UIButton>().tweenTarget = null;
 		}
 		AddRandomSeed();
 		AddEventSeed();
@@ -77,28 +77,28 @@ public class Shop_PotList_Main : MonoBehaviour
 	/// </summary>
 	private void AddRandomSeed()
 	{
-		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> dictionary = msystem.LoadSeedDataTypeDictionaryAllLows("0");
-		if (dictionary == null || dictionary.Count <= 0)
+		System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> randomSeeds = msystem.LoadSeedDataTypeDictionaryAllLows("0");
+		if (randomSeeds == null || randomSeeds.Count <= 0)
 		{
 			return;
 		}
-		for (int i = 0; i < dictionary.Count; i++)
+		for (int i = 0; i < randomSeeds.Count; i++)
 		{
-			if (!dictionary[i]["show"].Equals("1"))
+			if (!randomSeeds[i]["show"].Equals("1"))
 			{
 				continue;
 			}
 			// In review mode only rows whose seed_type is "random" are listed.
 			if (Memory.Instance.ReviewMode)
 			{
-				if (dictionary[i]["seed_type"] == "random")
+				if (randomSeeds[i]["seed_type"] == "random")
 				{
-					AddSeed(dictionary[i]);
+					AddSeed(randomSeeds[i]);
 				}
 			}
 			else
 			{
-				AddSeed(dictionary[i]);
+				AddSeed(randomSeeds[i]);
 			}
 		}
 	}
@@ -119,9 +119,9 @@ public class Shop_PotList_Main : MonoBehaviour
 	private void AddNormalSeed()
 	{
 		// Rows are fetched by their index as a string key, from 0 to the row count minus 1.
-		int dBDataCount = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDBDataCount("db_seed_list");
-		UnityEngine.Debug.Log("AddNormalSeed : " + dBDataCount);
-		for (int i = 0; i < dBDataCount; i++)
+		int seedRowCount = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDBDataCount("db_seed_list");
+		UnityEngine.Debug.Log("AddNormalSeed : " + seedRowCount);
+		for (int i = 0; i < seedRowCount; i++)
 		{
 			System.Collections.Generic.Dictionary<string, string> dataRow = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_seed_list", i.ToString());
 			// Rows with "item_id" equal to "0" are random seeds, already added, so they are
@@ -165,94 +165,93 @@ public class Shop_PotList_Main : MonoBehaviour
 	/// </summary>
 	private void AddSeed(System.Collections.Generic.Dictionary<string, string> arg_SeedInfo, bool arg_Event = false)
 	{
-		GameObject obj = Object_Grid.transform.GetChild(m_SeedCounter).gameObject;
-		obj.SetActive(true);
+		GameObject slot = Object_Grid.transform.GetChild(m_SeedCounter).gameObject;
+		slot.SetActive(true);
 		// The slot whose position matches the selected id starts toggled on.
 		if (Select_slot_id.ToInt() == m_SeedCounter)
 		{
-			obj.transform.Find("ngui_slot").GetComponent<UIToggle>().value = true;
+			slot.transform.Find("ngui_slot").GetComponent<UIToggle>().value = true;
 		}
 		if (LoadPotCoolTimeData[4] == "0" && LoadPotCoolTimeData[3] == arg_SeedInfo["item_id"])
 		{
-			obj.transform.Find("now_growing").gameObject.SetActive(true);
+			slot.transform.Find("now_growing").gameObject.SetActive(true);
 		}
 		else
 		{
-			obj.transform.Find("now_growing").gameObject.SetActive(false);
+			slot.transform.Find("now_growing").gameObject.SetActive(false);
 		}
 		// Both "-" and "0" mean no grade, so no star sprite is requested.
 		if (arg_SeedInfo["seed_grade"] == "-" || arg_SeedInfo["seed_grade"] == "0")
 		{
-			obj.transform.Find("grade").gameObject.SetActive(false);
+			slot.transform.Find("grade").gameObject.SetActive(false);
 		}
 		else
 		{
-			obj.transform.Find("grade").gameObject.SetActive(true);
-			obj.transform.Find("grade").GetComponent<tk2dBaseSprite>().SetSprite(string.Format("UI_grade_star_{0}", arg_SeedInfo["seed_grade"]));
+			slot.transform.Find("grade").gameObject.SetActive(true);
+			slot.transform.Find("grade").GetComponent<tk2dBaseSprite>().SetSprite(string.Format("UI_grade_star_{0}", arg_SeedInfo["seed_grade"]));
 		}
 		// Reset first, because reused slots may still show the marker from an earlier build.
-		obj.transform.Find("complete").gameObject.SetActive(false);
+		slot.transform.Find("complete").gameObject.SetActive(false);
 		if (arg_SeedInfo["item_id"] == "0")
 		{
-			obj.transform.Find("have_bg").gameObject.SetActive(false);
+			slot.transform.Find("have_bg").gameObject.SetActive(false);
 		}
 		else
 		{
-			System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> dictionary = msystem.MandrakeListCreate(arg_SeedInfo["item_id"]);
-			int num = 0;
-			for (int i = 0; i < dictionary.Count; i++)
+			System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<string, string>> mandrakes = msystem.MandrakeListCreate(arg_SeedInfo["item_id"]);
+			int ownedCount = 0;
+			for (int i = 0; i < mandrakes.Count; i++)
 			{
-				int mandCount = msystem.GetMandCount(dictionary[i]["type"].ToInt(), dictionary[i]["id"].ToInt());
+				int mandCount = msystem.GetMandCount(mandrakes[i]["type"].ToInt(), mandrakes[i]["id"].ToInt());
 				if (mandCount > 0)
 				{
-					num++;
+					ownedCount++;
 				}
 			}
 			// The seed is complete only when every mandrake in its group has a count above 0. An
 			// empty group also counts as complete.
-			if (dictionary.Count == num)
+			if (mandrakes.Count == ownedCount)
 			{
-				obj.transform.Find("complete").gameObject.SetActive(true);
+				slot.transform.Find("complete").gameObject.SetActive(true);
 			}
 			if (msystem.LoadSeedShopData()[arg_SeedInfo["item_id"].ToInt()] == "0")
 			{
-				obj.transform.Find("have_bg").gameObject.SetActive(false);
+				slot.transform.Find("have_bg").gameObject.SetActive(false);
 			}
 			else
 			{
-				obj.transform.Find("have_bg").gameObject.SetActive(true);
+				slot.transform.Find("have_bg").gameObject.SetActive(true);
 				if (arg_Event)
 				{
-					obj.transform.Find("have_bg").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "seed_event");
+					slot.transform.Find("have_bg").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "seed_event");
 				}
 				else
 				{
-					obj.transform.Find("have_bg").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "seed_have");
+					slot.transform.Find("have_bg").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "seed_have");
 				}
 			}
 		}
 		// Event seeds always show the event icon, whatever their "hot" value.
 		if (arg_Event)
 		{
-			obj.transform.Find("state_icon").gameObject.SetActive(true);
-			obj.transform.Find("state_icon").GetComponent<LocalizingImage>().ResetLocalizingImage(msystem.Hot_icon_name("event"));
+			slot.transform.Find("state_icon").gameObject.SetActive(true);
+			slot.transform.Find("state_icon").GetComponent<LocalizingImage>().ResetLocalizingImage(msystem.Hot_icon_name("event"));
 		}
 		else if (msystem.Hot_icon_name(arg_SeedInfo["hot"]) == "-")
 		{
-			obj.transform.Find("state_icon").gameObject.SetActive(false);
+			slot.transform.Find("state_icon").gameObject.SetActive(false);
 		}
 		else
 		{
-			obj.transform.Find("state_icon").gameObject.SetActive(true);
-			obj.transform.Find("state_icon").GetComponent<LocalizingImage>().ResetLocalizingImage(msystem.Hot_icon_name(arg_SeedInfo["hot"]));
+			slot.transform.Find("state_icon").gameObject.SetActive(true);
+			slot.transform.Find("state_icon").GetComponent<LocalizingImage>().ResetLocalizingImage(msystem.Hot_icon_name(arg_SeedInfo["hot"]));
 		}
-		tk2dBaseSprite component = obj.transform.Find("0_icon").GetComponent<tk2dBaseSprite>();
-		component.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, arg_SeedInfo["sprite"]);
+		slot.transform.Find("0_icon").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, arg_SeedInfo["sprite"]);
 		// The item stores the row's "id", not its "item_id"; the detail view later resolves it
 		// back to seed data.
-		obj.GetComponent<Shop_PotList_Item>().item_id = arg_SeedInfo["id"];
-		obj.GetComponent<Shop_PotList_Item>().pot_id = Set_Pot_ID;
-		obj.GetComponent<Shop_PotList_Item>().m_Event = arg_Event;
+		slot.GetComponent<Shop_PotList_Item>().item_id = arg_SeedInfo["id"];
+		slot.GetComponent<Shop_PotList_Item>().pot_id = Set_Pot_ID;
+		slot.GetComponent<Shop_PotList_Item>().m_Event = arg_Event;
 		m_SeedCounter++;
 	}
 
