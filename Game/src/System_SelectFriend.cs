@@ -95,7 +95,7 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     private void GetComplete_EquilItem(AssetBundle tmp_AssetBundle) {
-        tk2dSpriteCollectionData tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_equip");
+        tk2dSpriteCollectionData equip_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_equip");
         this.Asset_EquipItem_clip = Memory.LoadAsset<tk2dSpriteAnimation>(tmp_AssetBundle, "clip");
         // Unload(false) frees the bundle but keeps the assets already loaded from it, so the clip
         // library stays usable.
@@ -104,7 +104,7 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     private void CloseWin() {
-        UnityEngine.GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
+        UnityEngine.GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
         base.GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
     }
 
@@ -289,17 +289,17 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     private void LoadMandrakeIcon(AssetBundle tmp_AssetBundle) {
-        tk2dSpriteCollectionData tmp_100_collectiondata = null;
+        tk2dSpriteCollectionData icon_atlas = null;
         if (this.MyAvataGroup == "mix") {
-            tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
+            icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
         } else {
-            tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", this.MyAvataGroup));
+            icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", this.MyAvataGroup));
         }
         // Dictionary.Add throws on a duplicate key. The group is recorded in LoadGroup so later
         // steps skip loading it again.
-        this.LoadMandGroupCol.Add(this.MyAvataGroup, tmp_100_collectiondata);
+        this.LoadMandGroupCol.Add(this.MyAvataGroup, icon_atlas);
         this.LoadGroup.Add(this.MyAvataGroup);
-        this.my_avataicon.SetSprite(tmp_100_collectiondata, this.my_avataiconsprite);
+        this.my_avataicon.SetSprite(icon_atlas, this.my_avataiconsprite);
         tmp_AssetBundle.Unload(false);
         // The server time is only requested once the player's own icon is set.
         this.GetServerTime();
@@ -366,13 +366,13 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     private void LoadChooChunIcon(AssetBundle tmp_AssetBundle) {
-        tk2dSpriteCollectionData tmp_100_collectiondata = null;
+        tk2dSpriteCollectionData icon_atlas = null;
         if (this.ChooChunMandType == "2") {
-            tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
+            icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
         } else {
-            tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", this.ChooChunMandGroup));
+            icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", this.ChooChunMandGroup));
         }
-        this.LoadMandGroupCol.Add(this.ChooChunMandGroup, tmp_100_collectiondata);
+        this.LoadMandGroupCol.Add(this.ChooChunMandGroup, icon_atlas);
         this.LoadGroup.Add(this.ChooChunMandGroup);
         tmp_AssetBundle.Unload(false);
         this.GenerateFriendIconList();
@@ -389,20 +389,20 @@ public class System_SelectFriend : MonoBehaviour {
     private void GenerateFriendIconList() {
         XmlNodeList ResultXml = this.GetFriendXml.SelectNodes("//friend");
         for (int i = 0; i < ResultXml.Count; i++) {
-            string Friend_FUUID = ResultXml.Item(i).Attributes.GetNamedItem("friendavata").Value;
-            if (Friend_FUUID == "0") {
-                Friend_FUUID = "1";
+            string Friend_avata_id = ResultXml.Item(i).Attributes.GetNamedItem("friendavata").Value;
+            if (Friend_avata_id == "0") {
+                Friend_avata_id = "1";
             }
-            var avataSlot = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", 	Friend_FUUID);
-            string TypeMixOrNot = null;
+            var avataSlot = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", 	Friend_avata_id);
+            string IconGroup = null;
             if (avataSlot[0]["m_type"] == "2") {
-                TypeMixOrNot = "mix";
+                IconGroup = "mix";
             } else {
-                TypeMixOrNot = msystem.GetMandrakeData(avataSlot[0]["m_type"], avataSlot[0]["m_id"])["group"];
+                IconGroup = msystem.GetMandrakeData(avataSlot[0]["m_type"], avataSlot[0]["m_id"])["group"];
             }
-            if (!this.LoadGroup.Contains(TypeMixOrNot)) {
-                this.LoadGroup.Add(TypeMixOrNot);
-                this.load_group_list.Add(TypeMixOrNot);
+            if (!this.LoadGroup.Contains(IconGroup)) {
+                this.LoadGroup.Add(IconGroup);
+                this.load_group_list.Add(IconGroup);
             }
         }
         // The queue is built once per window, and load_group_index is never reset.
@@ -427,15 +427,15 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     private void LoadFriendsIcon(AssetBundle tmp_AssetBundle) {
-        tk2dSpriteCollectionData tmp_100_collectiondata = null;
+        tk2dSpriteCollectionData icon_atlas = null;
         // Reads the index before incrementing it, so the atlas is stored under the group that was
         // actually requested.
         if (this.load_group_list[load_group_index] == "mix") {
-            tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
+            icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
         } else {
-            tmp_100_collectiondata = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", this.load_group_list[load_group_index]));
+            icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", this.load_group_list[load_group_index]));
         }
-        this.LoadMandGroupCol.Add(this.load_group_list[load_group_index], tmp_100_collectiondata);
+        this.LoadMandGroupCol.Add(this.load_group_list[load_group_index], icon_atlas);
         tmp_AssetBundle.Unload(false);
         this.load_group_index++;
         this.CheckFriendIconLoad();
@@ -592,10 +592,10 @@ public class System_SelectFriend : MonoBehaviour {
             Slot.transform.Find("user_effect").gameObject.SetActive(false);
         } else {
             Dictionary<string, string> badge_info = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", badge_id)[0];
-            tk2dSpriteAnimator Slot_emoticon = Slot.transform.Find("user_badge").GetComponent<tk2dSpriteAnimator>();
-            Slot_emoticon.gameObject.SetActive(true);
-            Slot_emoticon.Library = this.Asset_EquipItem_clip as tk2dSpriteAnimation;
-            Slot_emoticon.Play(badge_info["clip_name"]);
+            tk2dSpriteAnimator Slot_badge = Slot.transform.Find("user_badge").GetComponent<tk2dSpriteAnimator>();
+            Slot_badge.gameObject.SetActive(true);
+            Slot_badge.Library = this.Asset_EquipItem_clip as tk2dSpriteAnimation;
+            Slot_badge.Play(badge_info["clip_name"]);
             if (badge_info["effect_clip"] == "-") {
                 Slot.transform.Find("user_effect").gameObject.SetActive(false);
             } else {
