@@ -162,19 +162,19 @@ public class Tamhum_goguma_result : MonoBehaviour {
 				{
 					// For non-base entries, clip and bundle names are copied from the parent into
 					// the shared list, so later reads see the parent's values.
-					Dictionary<string, string> tmp_dic = msystem.GetMandrakeData(Memory.Instance.TreasureMandrakeList[select_id]["parent_type"], Memory.Instance.TreasureMandrakeList[select_id]["parent_id"]);
+					Dictionary<string, string> parent_data = msystem.GetMandrakeData(Memory.Instance.TreasureMandrakeList[select_id]["parent_type"], Memory.Instance.TreasureMandrakeList[select_id]["parent_id"]);
 					if(Memory.Instance.TreasureMandrakeList[select_id]["parent_type"] == "2")
 					{
 						//퍼펙트 체인지면
-						Memory.Instance.TreasureMandrakeList[select_id]["anime_asset"] = tmp_dic["anime_asset"];
-						Memory.Instance.TreasureMandrakeList[select_id]["anime_clip"] = tmp_dic["anime_clip"];
+						Memory.Instance.TreasureMandrakeList[select_id]["anime_asset"] = parent_data["anime_asset"];
+						Memory.Instance.TreasureMandrakeList[select_id]["anime_clip"] = parent_data["anime_clip"];
 						GetComponent<AssetBundleLoader>().GetSingleAssetBundle(string.Format("{0}.unity3d",Memory.Instance.TreasureMandrakeList[select_id]["anime_asset"]), LoadAniGroup);
 					}
 					else
 					{
-						load_mand_type = tmp_dic["mandType"];
-						Memory.Instance.TreasureMandrakeList[select_id]["group"] = tmp_dic["group"];	
-						Memory.Instance.TreasureMandrakeList[select_id]["anime_clip"] = tmp_dic["anime_clip"];	
+						load_mand_type = parent_data["mandType"];
+						Memory.Instance.TreasureMandrakeList[select_id]["group"] = parent_data["group"];	
+						Memory.Instance.TreasureMandrakeList[select_id]["anime_clip"] = parent_data["anime_clip"];	
 						GetComponent<AssetBundleLoader>().GetSingleAssetBundle(string.Format("ani_group_{0}.unity3d",Memory.Instance.TreasureMandrakeList[select_id]["group"]), LoadAniGroup);
 					}
 
@@ -254,7 +254,7 @@ public class Tamhum_goguma_result : MonoBehaviour {
 
 		for(int i=0;i<ResultGrid.transform.childCount;i++)
 		{
-			GameObject ruby = ResultGrid.transform.GetChild(i).gameObject;
+			GameObject result_slot = ResultGrid.transform.GetChild(i).gameObject;
 			// Grid slots beyond the reward count are hidden; rewards beyond the slot count are not
 			// shown.
 			if(i < getBoxResult.Count)
@@ -262,48 +262,48 @@ public class Tamhum_goguma_result : MonoBehaviour {
 				switch(getBoxResult[i]["item_type"])
 				{
 				case "0":
-					ruby.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(452);
-					ruby.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_coin_04");
+					result_slot.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(452);
+					result_slot.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "icon_coin_04");
 					break;
 				case "1":
 					switch(getBoxResult[i]["item_id"])
 					{
 					case "1":
-						ruby.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(87);
+						result_slot.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(87);
 						break;
 					case "2":
-						ruby.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(88);
+						result_slot.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(88);
 						break;
 					}
 					// Icon key is item_type*100 followed by item_id, e.g. type 1, id 2 gives
 					// "1002".
-					ruby.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mail_icon_setting", "new_fid", string.Format("{0}{1}",(getBoxResult[i]["item_type"].ToInt() * 100).ToString(), getBoxResult[i]["item_id"]))[0]["icon"] as string);
+					result_slot.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mail_icon_setting", "new_fid", string.Format("{0}{1}",(getBoxResult[i]["item_type"].ToInt() * 100).ToString(), getBoxResult[i]["item_id"]))[0]["icon"]);
 					break;
 				case "2":
 					switch(getBoxResult[i]["item_id"])
 					{
 					case "140":
-						ruby.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(90);
+						result_slot.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(90);
 						break;
 					case "141":
-						ruby.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(387);
+						result_slot.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(387);
 						break;
 					case "142":
-						ruby.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(388);
+						result_slot.transform.Find("name_label").GetComponent<UILabel>().text = msystem.TextLoad(388);
 						break;
 					}
-					ruby.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mail_icon_setting", "new_fid", string.Format("{0}{1}",(getBoxResult[i]["item_type"].ToInt() * 100).ToString(), getBoxResult[i]["item_id"]))[0]["icon"] as string);
+					result_slot.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_mail_icon_setting", "new_fid", string.Format("{0}{1}",(getBoxResult[i]["item_type"].ToInt() * 100).ToString(), getBoxResult[i]["item_id"]))[0]["icon"]);
 					break;
 				//카드아이템
 				case "6":
-					ruby.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_combine_mate_list_v2", "icon", getBoxResult[i]["item_id"]));
-					ruby.transform.Find("name_label").GetComponent<UILabel>().text = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_combine_mate_list_v2", msystem.toLocalizingExtension("name"), getBoxResult[i]["item_id"]);
+					result_slot.transform.Find("icon_item").GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_combine_mate_list_v2", "icon", getBoxResult[i]["item_id"]));
+					result_slot.transform.Find("name_label").GetComponent<UILabel>().text = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_combine_mate_list_v2", msystem.toLocalizingExtension("name"), getBoxResult[i]["item_id"]);
 					break;
 				}
 
-				ruby.transform.Find("count_label").GetComponent<tk2dTextMesh>().text = getBoxResult[i]["item_cnt"];
-				tk2dSlicedSprite icon_frame = ruby.transform.Find("icon_frame").GetComponent<tk2dSlicedSprite>();
-				tk2dSlicedSprite main_frame = ruby.transform.Find("main_frame").GetComponent<tk2dSlicedSprite>();
+				result_slot.transform.Find("count_label").GetComponent<tk2dTextMesh>().text = getBoxResult[i]["item_cnt"];
+				tk2dSlicedSprite icon_frame = result_slot.transform.Find("icon_frame").GetComponent<tk2dSlicedSprite>();
+				tk2dSlicedSprite main_frame = result_slot.transform.Find("main_frame").GetComponent<tk2dSlicedSprite>();
 				// Box type "1" gets a blue frame, anything else pink.
 				if(getBoxResult[i]["box_type"] == "1")
 				{
@@ -319,7 +319,7 @@ public class Tamhum_goguma_result : MonoBehaviour {
 			}
 			else
 			{
-				ruby.SetActive(false);
+				result_slot.SetActive(false);
 			}			
 		}
 		ResultGrid.GetComponent<UIGrid>().repositionNow = true;
@@ -346,7 +346,7 @@ public class Tamhum_goguma_result : MonoBehaviour {
 		if(sound_play)
 		{
 			GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.goguma_box_get);
-			GameObject tmp_obj = Instantiate(Fx_Box, new Vector3(x,y,z), Quaternion.identity) as GameObject;
+			GameObject tmp_obj = Instantiate(Fx_Box, new Vector3(x,y,z), Quaternion.identity);
 			tmp_obj.GetComponent<PlayMakerFSM>().Fsm.Event("start_move");
 		}
 		
@@ -357,7 +357,7 @@ public class Tamhum_goguma_result : MonoBehaviour {
 		if(sound_play)
 		{
 			GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.goguma_get);
-			GameObject tmp_obj = Instantiate(Fx_Coin, new Vector3(x,y,z), Quaternion.identity) as GameObject;
+			GameObject tmp_obj = Instantiate(Fx_Coin, new Vector3(x,y,z), Quaternion.identity);
 			tmp_obj.GetComponent<PlayMakerFSM>().Fsm.Event("start_move");
 		}
 		
