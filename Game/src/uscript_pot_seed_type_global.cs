@@ -246,24 +246,24 @@ public class RandomSeed : Seed
     {
         if (getDB["buy_price"] != "0")
         {
-            string messgage = string.Format(msystem.TextLoad(36),
+            string message = string.Format(msystem.TextLoad(36),
                     getDB[msystem.toLocalizingExtension("name")],
                     getDB["get_min"],
                     getDB["get_max"]);
             if (getDB["seed_type"] == "group")
             {
-                messgage = string.Format(msystem.TextLoad(480),
+                message = string.Format(msystem.TextLoad(480),
                     msystem.LoadSeedDataString(getDB["mid_1"], msystem.toLocalizingExtension("name")),
                     msystem.LoadSeedDataString(getDB["mid_2"], msystem.toLocalizingExtension("name")),
                     msystem.LoadSeedDataString(getDB["mid_3"], msystem.toLocalizingExtension("name")));
             }
             else if (getDB["get_min"] == getDB["get_max"])
             {
-                messgage = string.Format(msystem.TextLoad(259), getDB[msystem.toLocalizingExtension("name")], getDB["get_max"]);
+                message = string.Format(msystem.TextLoad(259), getDB[msystem.toLocalizingExtension("name")], getDB["get_max"]);
                 
             }
             GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(
-                messgage,
+                message,
                 msystem.TextLoad(30), m_obj_DetailView, "PlantSeed", "PlantSeedError"
                 );
         }
@@ -577,9 +577,7 @@ public class Seed
             m_DetailView.mandlist_grid.GetComponent<UIGrid>().repositionNow = true;
         }
 
-        var target_obj = m_obj_DetailView.GetComponent<PlayMakerFSM>();
-
-        target_obj.Fsm.Event("show_win");
+        m_obj_DetailView.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
     }
 
     protected Dictionary<string, string> GetGroupSeedID(string seed1, string seed2, string seed3, int prob1, int prob2, int prob3)
@@ -596,36 +594,36 @@ public class Seed
 
     protected Dictionary<string, string> GetRandomSeedID(string min, string max)
     {
-        Dictionary<int, Dictionary<string, string>> temp = new Dictionary<int, Dictionary<string, string>>();
+        Dictionary<int, Dictionary<string, string>> seedRows = new Dictionary<int, Dictionary<string, string>>();
         int countNum = 0;
         for (int i = min.ToInt(); i <= max.ToInt(); i++)
         {
-            Dictionary<int, Dictionary<string, string>> temp2 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_seed_list", "random_set", i.ToString());
-            for (int j = 0; j < temp2.Count; j++)
+            Dictionary<int, Dictionary<string, string>> setRows = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_seed_list", "random_set", i.ToString());
+            for (int j = 0; j < setRows.Count; j++)
             {
-                temp.Add(countNum, temp2[j]);
+                seedRows.Add(countNum, setRows[j]);
                 countNum++;
             }
         }
 
-        string[] seedIDs = new string[temp.Count];
-        int[] probs = new int[temp.Count];
+        string[] seedIDs = new string[seedRows.Count];
+        int[] probs = new int[seedRows.Count];
 
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < seedRows.Count; i++)
         {
             seedIDs[i] = i.ToString();
-            probs[i] = temp[i]["random_prob"].ToInt();
+            probs[i] = seedRows[i]["random_prob"].ToInt();
         }
 
         ProbCalc2 probcalc = new ProbCalc2(seedIDs, probs);
 
-        int i2 = probcalc.GetNext().ToInt();
-        if (Memory.Instance.ReviewMode && i2 > Memory.Instance.ReviewGroupLimit)
+        int pickedIndex = probcalc.GetNext().ToInt();
+        if (Memory.Instance.ReviewMode && pickedIndex > Memory.Instance.ReviewGroupLimit)
         {
-            i2 = 1;
+            pickedIndex = 1;
         }
 
-        return temp[i2];
+        return seedRows[pickedIndex];
     }
 
     protected bool PurchasedAlready()
