@@ -355,7 +355,7 @@ public class mandrakeDetail : MonoBehaviour {
 			isCloseWin = true;
 		}
 		
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
 		
 		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
 	}
@@ -601,8 +601,7 @@ public class mandrakeDetail : MonoBehaviour {
         if (granted) {
             PostToSNS();
         } else {
-            var tmpObject = GameObject.Find("mainControl").GetComponent<Main_Control>();
-            tmpObject.Alert(msystem.TextLoad(594), msystem.TextLoad(3), 0, string.Empty);
+            GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(594), msystem.TextLoad(3), 0, string.Empty);
         }
     }
     #region MandrakeAnimation
@@ -637,7 +636,7 @@ public class mandrakeDetail : MonoBehaviour {
 			close_aniclip = true;
 		}
 		
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
 		
 		obj_play_animation.Fsm.Event("stop_anime");
 		GetComponent<PlayMakerFSM>().Fsm.Event("close_clip");
