@@ -348,13 +348,13 @@ public static ADsManager Instance
     }
   }
 
-  public void HandlePlacementRequestSuccess(TapjoyUnity.TJPlacement pls)
+  public void HandlePlacementRequestSuccess(TapjoyUnity.TJPlacement placement)
   {
     Debug.Log("HandlePlacementRequestSuccess");
-    Debug.Log("placement_offer : " + pls.GetName());
+    Debug.Log("placement_offer : " + placement.GetName());
 
     // Show the content
-    pls.ShowContent();
+    placement.ShowContent();
 
     Action_return(true);
   }
