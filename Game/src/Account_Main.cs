@@ -186,17 +186,17 @@ public class Account_Main : MonoBehaviour
 
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
 
-		int numstr = 0;
+		int alertNum = 0;
 		if (get_type == "title")
 		{
-			numstr = 179;
+			alertNum = 179;
 		}
 		else if (get_type == "menu")
 		{
-			numstr = 205;
+			alertNum = 205;
 		}
 
-		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(numstr), msystem.TextLoad(3), gameObject, "ConfirmLoginOWL","CancelLogin");
+		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(alertNum), msystem.TextLoad(3), gameObject, "ConfirmLoginOWL","CancelLogin");
 	}
 
 	/// <summary>
