@@ -130,9 +130,9 @@ public class Account_StartGame : MonoBehaviour
 		}
 		else
 		{
-			string[] strTemp = result.Split(new char[] {'?'});
+			string[] fbData = result.Split(new char[] {'?'});
 
-			GameObject.Find("TitlePanel").GetComponent<title_gamestart>().Login_Account(strTemp[0], strTemp[1], 1, null);
+			GameObject.Find("TitlePanel").GetComponent<title_gamestart>().Login_Account(fbData[0], fbData[1], 1, null);
 			CloseWin();
 		}
 	}
