@@ -466,8 +466,7 @@ public class AssetBundle_Downloader : MonoBehaviour
 			Debug.Log("AssetBundle_Downloader : Process_UpdateList : 3");
 
 			//Update UpdateList
-			XmlNode temp = XmlDoc_local.ImportNode(item.node, true);
-			XmlDoc_local.DocumentElement.AppendChild(temp);
+			XmlDoc_local.DocumentElement.AppendChild(XmlDoc_local.ImportNode(item.node, true));
 			// Saves the list every third file to limit disk writes; a crash can lose up to two
 			// entries, which are downloaded again next time.
 			if(count % 3 == 0)
@@ -517,8 +516,7 @@ public class AssetBundle_Downloader : MonoBehaviour
 		{
 			string msg = "Save failed the 'Update_List' to local.";
 
-			var count = e.Data.Count;
-			if(count > 0)
+			if(e.Data.Count > 0)
 			{
 				foreach(System.Collections.DictionaryEntry entry in e.Data)
 				{
