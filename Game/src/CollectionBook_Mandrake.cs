@@ -101,11 +101,11 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 			{
 				if(get_GetDB[i]["a_id_"+s]!="-")
 				{
-					Dictionary<string, string> t1 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", get_GetDB[i]["a_id_"+s])[0];
+					Dictionary<string, string> icon_row = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", get_GetDB[i]["a_id_"+s])[0];
 					if(get_GetDB[i]["s_type_"+s]=="-")							s_cnt += 1;
 					else if(get_GetDB[i]["s_type_"+s]=="1")
 					{
-						if(msystem.GetMandCount(t1["m_type"].ToInt(), t1["m_id"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+						if(msystem.GetMandCount(icon_row["m_type"].ToInt(), icon_row["m_id"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 						{
 							// 획득한 만드라크라면, 아이템을 추가한다.
 							s_cnt += 1;
@@ -142,10 +142,10 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 			{
 				if(getDB[j]["a_id_"+k]!="-")
 				{
-					Dictionary<string, string> t1 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", getDB[j]["a_id_"+k])[0];
-					if(msystem.GetMandCount(t1["m_type"].ToInt(), t1["m_id"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+					Dictionary<string, string> icon_row = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", getDB[j]["a_id_"+k])[0];
+					if(msystem.GetMandCount(icon_row["m_type"].ToInt(), icon_row["m_id"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 					{
-						if(t1["m_type"] == "2")	//믹스드는 특별 처리.
+						if(icon_row["m_type"] == "2")	//믹스드는 특별 처리.
 						{
 							if(!LoadMandGroupList.Contains("mix"))
 							{
@@ -154,10 +154,10 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 						}
 						else
 						{
-							Dictionary<string, string> t2 = msystem.GetMandrakeData(t1["m_type"], t1["m_id"]);
-							if(!LoadMandGroupList.Contains(t2["group"]))
+							Dictionary<string, string> mand_data = msystem.GetMandrakeData(icon_row["m_type"], icon_row["m_id"]);
+							if(!LoadMandGroupList.Contains(mand_data["group"]))
 							{
-								LoadMandGroupList.Add(t2["group"]);
+								LoadMandGroupList.Add(mand_data["group"]);
 							}
 						}
 					}
@@ -298,45 +298,45 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 	{
 		for (int k = 1; k <= 6; k++)//6개
 		{
-			GameObject ll1 = get_list.transform.Find(k.ToString()).gameObject;
+			GameObject slot = get_list.transform.Find(k.ToString()).gameObject;
 			if(getDB[i]["a_id_"+k] != "-")
 			{
-				ll1.SetActive(true);
-				Dictionary<string, string> t_l1 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", getDB[i]["a_id_"+k])[0];
-				Dictionary<string, string> t_l2 = msystem.GetMandrakeData(t_l1["m_type"], t_l1["m_id"]);
+				slot.SetActive(true);
+				Dictionary<string, string> icon_row = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", getDB[i]["a_id_"+k])[0];
+				Dictionary<string, string> mand_data = msystem.GetMandrakeData(icon_row["m_type"], icon_row["m_id"]);
 				
-				CollectionBook_Icon ll2 = ll1.GetComponent<CollectionBook_Icon>();
-				tk2dBaseSprite ll3 = ll1.GetComponent<tk2dBaseSprite>();
-				ll2.item_id = getDB[i]["a_id_"+k].ToInt();
-				ll2.mandrake_id = t_l1["m_id"].ToInt();
-				ll2.mandrake_type = t_l1["m_type"].ToInt();
-				ll2.item_type = "mand";
-				ll2.return_object = set_return_obj;
-				ll2.return_sendmsg = set_send_msg;
-				ll2.close_win = gameObject;
+				CollectionBook_Icon slot_icon = slot.GetComponent<CollectionBook_Icon>();
+				tk2dBaseSprite slot_sprite = slot.GetComponent<tk2dBaseSprite>();
+				slot_icon.item_id = getDB[i]["a_id_"+k].ToInt();
+				slot_icon.mandrake_id = icon_row["m_id"].ToInt();
+				slot_icon.mandrake_type = icon_row["m_type"].ToInt();
+				slot_icon.item_type = "mand";
+				slot_icon.return_object = set_return_obj;
+				slot_icon.return_sendmsg = set_send_msg;
+				slot_icon.close_win = gameObject;
 				
 				// The icon atlas lookups here rely on the same ownership test used when building
 				// LoadMandGroupList, so the group is always loaded.
-				if(msystem.GetMandCount(t_l1["m_type"].ToInt(), t_l1["m_id"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+				if(msystem.GetMandCount(icon_row["m_type"].ToInt(), icon_row["m_id"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 				{
-					ll2.touched = true;
+					slot_icon.touched = true;
 					// 획득한 만드라크라면, 만드라크 아이콘을 보여준다.
-					if(t_l1["m_type"] == "2")	ll3.SetSprite(LoadMandGroupCol["mix"], t_l1["icon"]);
-					else						ll3.SetSprite(LoadMandGroupCol[t_l2["group"]], t_l1["icon"]);
+					if(icon_row["m_type"] == "2")	slot_sprite.SetSprite(LoadMandGroupCol["mix"], icon_row["icon"]);
+					else						slot_sprite.SetSprite(LoadMandGroupCol[mand_data["group"]], icon_row["icon"]);
 				}
 				else
 				{
-					ll2.touched = false;
+					slot_icon.touched = false;
 					// 획득 전이라면,
-					if(getDB[i]["s_type_"+k]=="1")				ll1.SetActive(false);
-					else if(t_l1["m_type"]=="0")				ll3.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_n_empty");
-					else if(t_l1["m_type"]=="1")				ll3.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_r_empty");
-					else if(t_l1["m_type"]=="2")				ll3.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_n_empty");
+					if(getDB[i]["s_type_"+k]=="1")				slot.SetActive(false);
+					else if(icon_row["m_type"]=="0")				slot_sprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_n_empty");
+					else if(icon_row["m_type"]=="1")				slot_sprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_r_empty");
+					else if(icon_row["m_type"]=="2")				slot_sprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, "mandrake_n_empty");
 				}
 			}
 			else
 			{
-				ll1.SetActive(false);
+				slot.SetActive(false);
 			}
 		}
 		get_list.GetComponent<UIGrid>().repositionNow = true;
