@@ -77,8 +77,8 @@ public class CollectionBook_Story : MonoBehaviour {
 				{
 					if(get_GetDB[i][r.ToString()] != "-")
 					{
-						Dictionary<string, string> t1 = OwlDataAssetManager.Instance.FindData("db_story_list", "id", get_GetDB[i][r.ToString()])[0];
-						if(msystem.LoadTamhumData(t1["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+						Dictionary<string, string> story_row = OwlDataAssetManager.Instance.FindData("db_story_list", "id", get_GetDB[i][r.ToString()])[0];
+						if(msystem.LoadTamhumData(story_row["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 						{
 							getCheckON = true;
 						}
@@ -93,34 +93,34 @@ public class CollectionBook_Story : MonoBehaviour {
 			
 			if(getCheckON == true)
 			{
-				Dictionary<string, string> t1 = new Dictionary <string, string> ();
+				Dictionary<string, string> list_row = new Dictionary <string, string> ();
 
 				// A title row goes in front of the first row of each new group. This relies on the
 				// rows arriving sorted by group, since an interleaved group would get a repeated
 				// title.
 				if(prev_group != get_GetDB[i]["group"])
 				{
-					t1.Add("type", "title");
-					t1.Add("title", get_GetDB[i][msystem.toLocalizingExtension("name")]);
+					list_row.Add("type", "title");
+					list_row.Add("title", get_GetDB[i][msystem.toLocalizingExtension("name")]);
 
 					// In review mode, groups above ReviewGroupLimit are left out, both for their
 					// title and their icon rows.
 					if(!Memory.Instance.ReviewMode)
 					{
-						getDB.Add(get_cnt, t1);
+						getDB.Add(get_cnt, list_row);
 						get_cnt+=1;
 					}
 					else
 					{
 						if(get_GetDB[i]["group"].ToInt() <= Memory.Instance.ReviewGroupLimit)
 						{
-							getDB.Add(get_cnt, t1);
+							getDB.Add(get_cnt, list_row);
 							get_cnt+=1;
 						}
 					}
-					t1 = new Dictionary <string, string> ();
-					t1.Add ("type", "icon");
-					t1.Add ("show_type", get_GetDB[i]["show_type"]);
+					list_row = new Dictionary <string, string> ();
+					list_row.Add ("type", "icon");
+					list_row.Add ("show_type", get_GetDB[i]["show_type"]);
 					// For show_type "1", locked entries are stored as "-" so they are hidden
 					// later. Other show types keep every id and show locked art.
 					for(int k = 1; k <= 8; k++)
@@ -129,55 +129,55 @@ public class CollectionBook_Story : MonoBehaviour {
 						{
 							if(get_GetDB[i][k.ToString()] != "-")
 							{
-								Dictionary<string, string> t2 = OwlDataAssetManager.Instance.FindData("db_story_list", "id", get_GetDB[i][k.ToString()])[0];
-								if(msystem.LoadTamhumData(t2["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+								Dictionary<string, string> story_row = OwlDataAssetManager.Instance.FindData("db_story_list", "id", get_GetDB[i][k.ToString()])[0];
+								if(msystem.LoadTamhumData(story_row["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 								{
-									t1.Add (k.ToString(), get_GetDB[i][k.ToString()]);
+									list_row.Add (k.ToString(), get_GetDB[i][k.ToString()]);
 								}
 								else
 								{
-									t1.Add (k.ToString(), "-");
+									list_row.Add (k.ToString(), "-");
 								}
 							}
 							else
 							{
-								t1.Add (k.ToString(), get_GetDB[i][k.ToString()]);
+								list_row.Add (k.ToString(), get_GetDB[i][k.ToString()]);
 							}
 						}
 						else
 						{
-							t1.Add (k.ToString(), get_GetDB[i][k.ToString()]);
+							list_row.Add (k.ToString(), get_GetDB[i][k.ToString()]);
 						}
 					}
 				}
 				else
 				{
-					t1.Add ("type", "icon");
-					t1.Add ("show_type", get_GetDB[i]["show_type"]);
+					list_row.Add ("type", "icon");
+					list_row.Add ("show_type", get_GetDB[i]["show_type"]);
 					for(int k = 1; k <= 8; k++)
 					{
 						if(get_GetDB[i]["show_type"]=="1")
 						{
 							if(get_GetDB[i][k.ToString()] != "-")
 							{
-								Dictionary<string, string> t2 = OwlDataAssetManager.Instance.FindData("db_story_list", "id", get_GetDB[i][k.ToString()])[0];
-								if(msystem.LoadTamhumData(t2["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+								Dictionary<string, string> story_row = OwlDataAssetManager.Instance.FindData("db_story_list", "id", get_GetDB[i][k.ToString()])[0];
+								if(msystem.LoadTamhumData(story_row["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 								{
-									t1.Add (k.ToString(), get_GetDB[i][k.ToString()]);
+									list_row.Add (k.ToString(), get_GetDB[i][k.ToString()]);
 								}
 								else
 								{
-									t1.Add (k.ToString(), "-");
+									list_row.Add (k.ToString(), "-");
 								}
 							}
 							else
 							{
-								t1.Add (k.ToString(), get_GetDB[i][k.ToString()]);
+								list_row.Add (k.ToString(), get_GetDB[i][k.ToString()]);
 							}
 						}
 						else
 						{
-							t1.Add (k.ToString(), get_GetDB[i][k.ToString()]);
+							list_row.Add (k.ToString(), get_GetDB[i][k.ToString()]);
 						}
 					}
 				}
@@ -185,14 +185,14 @@ public class CollectionBook_Story : MonoBehaviour {
 				// 리뷰 모드.
 				if(!Memory.Instance.ReviewMode)
 				{
-					getDB.Add(get_cnt, t1);
+					getDB.Add(get_cnt, list_row);
 					get_cnt+=1;
 				}
 				else
 				{
 					if(get_GetDB[i]["group"].ToInt() <= Memory.Instance.ReviewGroupLimit)
 					{
-						getDB.Add(get_cnt, t1);
+						getDB.Add(get_cnt, list_row);
 						get_cnt+=1;
 					}
 				}
@@ -293,55 +293,55 @@ public class CollectionBook_Story : MonoBehaviour {
 			get_list.transform.Find("title").gameObject.SetActive(false);
 			for(int j = 1; j <= 8; j++)//8개
 			{
-				GameObject ll1 = get_list.transform.Find("grid").transform.Find(j.ToString()).gameObject;
+				GameObject slot = get_list.transform.Find("grid").transform.Find(j.ToString()).gameObject;
 				if(getDB[i][j.ToString()] != "-")
 				{
 					UnityEngine.Debug.Log("Collection Book_Story : UpdateContentStory()");
 					UnityEngine.Debug.Log("\tdb_story_list / id / " + getDB[i][j.ToString()] + " : Find Value.");
-					Dictionary<string, string> t_l1 = OwlDataAssetManager.Instance.FindData("db_story_list", "id", getDB[i][j.ToString()])[0];
+					Dictionary<string, string> story_row = OwlDataAssetManager.Instance.FindData("db_story_list", "id", getDB[i][j.ToString()])[0];
 					
-					CollectionBook_Icon ll2 = ll1.GetComponent<CollectionBook_Icon>();
-					tk2dBaseSprite ll3 = ll1.GetComponent<tk2dBaseSprite>();
+					CollectionBook_Icon slot_icon = slot.GetComponent<CollectionBook_Icon>();
+					tk2dBaseSprite slot_sprite = slot.GetComponent<tk2dBaseSprite>();
 
 					// Resets the sprite to the mandrake collection's first sprite before the
 					// type-specific sprite is set, so a recycled slot never shows stale art.
-					ll3.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, 0);	// 초기화.
-					ll2.touched = false;
+					slot_sprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col, 0);	// 초기화.
+					slot_icon.touched = false;
 
-					ll2.item_id = t_l1["id"].ToInt();
-					ll2.item_type = "story";
+					slot_icon.item_id = story_row["id"].ToInt();
+					slot_icon.item_type = "story";
 
-					if(msystem.LoadTamhumData(t_l1["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
+					if(msystem.LoadTamhumData(story_row["check_tamhurm"].ToInt()) > 0 || msystem.SettingDevLoad("Content_Free") == "0")
 					{
-						ll2.touched = true;
-						switch(t_l1["type"])
+						slot_icon.touched = true;
+						switch(story_row["type"])
 						{
-							case "0":	ll3.SetSprite("story_n_1");	break;
-							case "1":	ll3.SetSprite("story_r_1");	break;
-							case "2":	ll3.SetSprite("story_a_1");	break;
-							case "3":	ll3.SetSprite("story_b_1");	break;
-							case "4":	ll3.SetSprite("story_c_1");	break;
+							case "0":	slot_sprite.SetSprite("story_n_1");	break;
+							case "1":	slot_sprite.SetSprite("story_r_1");	break;
+							case "2":	slot_sprite.SetSprite("story_a_1");	break;
+							case "3":	slot_sprite.SetSprite("story_b_1");	break;
+							case "4":	slot_sprite.SetSprite("story_c_1");	break;
 						}
-						ll1.transform.Find("cnt").gameObject.SetActive(true);
-						ll1.transform.Find("cnt").GetComponent<tk2dTextMesh>().text = t_l1["icon_title"];
+						slot.transform.Find("cnt").gameObject.SetActive(true);
+						slot.transform.Find("cnt").GetComponent<tk2dTextMesh>().text = story_row["icon_title"];
 					}
 					else
 					{
-						switch(t_l1["type"])
+						switch(story_row["type"])
 						{
-							case "0":	ll3.SetSprite("story_n_0");	break;
-							case "1":	ll3.SetSprite("story_r_0");	break;
-							case "2":	ll3.SetSprite("story_a_0");	break;
-							case "3":	ll3.SetSprite("story_b_0");	break;
-							case "4":	ll3.SetSprite("story_c_0");	break;
+							case "0":	slot_sprite.SetSprite("story_n_0");	break;
+							case "1":	slot_sprite.SetSprite("story_r_0");	break;
+							case "2":	slot_sprite.SetSprite("story_a_0");	break;
+							case "3":	slot_sprite.SetSprite("story_b_0");	break;
+							case "4":	slot_sprite.SetSprite("story_c_0");	break;
 						}
-						ll1.transform.Find("cnt").gameObject.SetActive(false);
+						slot.transform.Find("cnt").gameObject.SetActive(false);
 					}
-					ll1.SetActive(true);
+					slot.SetActive(true);
 				}
 				else
 				{
-					ll1.SetActive(false);
+					slot.SetActive(false);
 				}
 			}
 			get_list.transform.Find("grid").GetComponent<UIGrid>().repositionNow = true;
