@@ -123,9 +123,9 @@ public class CollectionReward_Panel : MonoBehaviour {
 
 	private void UpdateContentMand(GameObject get_list, int i)
 	{
-		CollectionReward_SubStory ll1 = get_list.GetComponent<CollectionReward_SubStory>();
-		ll1.set_col	= get_col;
-		ll1.set_Data = getDB[i];
-		ll1.UpdateContent();
+		CollectionReward_SubStory row = get_list.GetComponent<CollectionReward_SubStory>();
+		row.set_col	= get_col;
+		row.set_Data = getDB[i];
+		row.UpdateContent();
 	}
 }
