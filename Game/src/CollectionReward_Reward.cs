@@ -109,28 +109,28 @@ public class CollectionReward_Reward : MonoBehaviour {
 					GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(397),msystem.TextLoad(3),0,string.Empty);
 					break;
 				case 1:
-					msystem.ChangeUserData(result.rewardItemID,(int)result.rewardItemCount,true);
+					msystem.ChangeUserData(result.rewardItemID,result.rewardItemCount,true);
 					GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("1" , result.rewardItemID.ToString() , result.rewardItemCount.ToString());
 					break;
 				case 2:
-					msystem.ChangeItemCount(result.rewardItemID, true, (int)result.rewardItemCount);
+					msystem.ChangeItemCount(result.rewardItemID, true, result.rewardItemCount);
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("2" , result.rewardItemID.ToString() , result.rewardItemCount.ToString());
 					break;
 				case 3:
-					msystem.SaveMandrakeCount(0 , result.rewardItemID, (int)result.rewardItemCount);
+					msystem.SaveMandrakeCount(0 , result.rewardItemID, result.rewardItemCount);
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake" , result.rewardItemID.ToString() , "0");
 					break;
 				case 4:
-					msystem.SaveMandrakeCount(1 , result.rewardItemID, (int)result.rewardItemCount);
+					msystem.SaveMandrakeCount(1 , result.rewardItemID, result.rewardItemCount);
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake" , result.rewardItemID.ToString() , "1");
 					break;
 				case 5:
-					msystem.SaveMandrakeCount(2 , result.rewardItemID, (int)result.rewardItemCount);
+					msystem.SaveMandrakeCount(2 , result.rewardItemID, result.rewardItemCount);
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("mail_mandrake" , result.rewardItemID.ToString() , "2");
 					break;
 				case 6:
-					Memory.Instance.MaterialData.Inc(result.rewardItemID, (int)result.rewardItemCount);
+					Memory.Instance.MaterialData.Inc(result.rewardItemID, result.rewardItemCount);
 					GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("material" , result.rewardItemID.ToString() , result.rewardItemCount.ToString());
 					break;
 				case 7:
