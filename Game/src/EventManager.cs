@@ -151,27 +151,27 @@ public class EventManager : MonoBehaviour {
     public void RemoveEvent(TYPE arg_Type, int arg_EventKey)
     {
 		// 타입에 맞는 리스트 찾기
-        List<EventState> list = null;
+        List<EventState> list_evtstate = null;
         switch(arg_Type)
         {
 		    case TYPE.Seed:
-		        list = m_list_evtstate_Seed;
+		        list_evtstate = m_list_evtstate_Seed;
 			    break;
 
 		    // Any type other than Seed falls through to the exploration list.
 		    default:
-		        list = m_list_evtstate_Explore;
+		        list_evtstate = m_list_evtstate_Explore;
 			    break;
         }
 
 		// 리스트에 이벤트 삭제하기
-	    for(int i = 0; i < list.Count; ++i)
+	    for(int i = 0; i < list_evtstate.Count; ++i)
 	    {
 	        // Only the first entry with this key is removed; an unknown key leaves both lists
 	        // unchanged.
-	        if(list[i].event_key == arg_EventKey)
+	        if(list_evtstate[i].event_key == arg_EventKey)
 	        {
-	            list.RemoveAt(i);
+	            list_evtstate.RemoveAt(i);
 	            break;
 	        }
 	    }
