@@ -49,21 +49,21 @@ public class EventSeed : Seed
 
 	public override void PlantSeed()
 	{
-		int num = 0;
+		int seedItemID = 0;
 		// A random_set of "-" picks a random seed between get_min and get_max. Otherwise the fixed
 		// m_ItemID is planted.
 		if (getDB["random_set"].Equals("-"))
 		{
 			Dictionary<string, string> randomSeedID = GetRandomSeedID(getDB["get_min"], getDB["get_max"]);
-			num = randomSeedID["item_id"].ToInt();
+			seedItemID = randomSeedID["item_id"].ToInt();
 		}
 		else
 		{
-			num = m_ItemID;
+			seedItemID = m_ItemID;
 		}
 		// Arguments are name/value pairs. The item id carries EVENT_SEED_PREFIX, which the success
 		// handler subtracts again to look up the seed name. Money and star costs are sent as 0.
-		NetworksUtility.QueryToServer<ChangeCoolTimeForEventResult>("ajax_ChangeCoolTimeForEvent.aspx", complete_ChangeCoolTimeForEvent, fail_ChangeCoolTimeForEvent, "user_key", Memory.Instance.userkey, "uuid", Memory.Instance.uuid, "event_key", UnDisposableObjectsManager.m_EventManager.GetEventKey_Seed(getDB["item_id"].ToInt()).ToString(), "cooltime_id", Memory.Instance.pot_id[pot_id].ToString(), "cooltime_item_id", (EVENT_SEED_PREFIX + num).ToString(), "cooltime_interval", getDB["sinsundo"], "use_money", "0", "use_star", "0", "current_money", msystem.LoadUserData()[1].ToString(), "current_star", msystem.LoadUserData()[2].ToString());
+		NetworksUtility.QueryToServer<ChangeCoolTimeForEventResult>("ajax_ChangeCoolTimeForEvent.aspx", complete_ChangeCoolTimeForEvent, fail_ChangeCoolTimeForEvent, "user_key", Memory.Instance.userkey, "uuid", Memory.Instance.uuid, "event_key", UnDisposableObjectsManager.m_EventManager.GetEventKey_Seed(getDB["item_id"].ToInt()).ToString(), "cooltime_id", Memory.Instance.pot_id[pot_id].ToString(), "cooltime_item_id", (EVENT_SEED_PREFIX + seedItemID).ToString(), "cooltime_interval", getDB["sinsundo"], "use_money", "0", "use_star", "0", "current_money", msystem.LoadUserData()[1].ToString(), "current_star", msystem.LoadUserData()[2].ToString());
 		ShowLoading(true);
 	}
 
