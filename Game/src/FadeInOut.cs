@@ -169,30 +169,30 @@ public class FadeInOut : MonoBehaviour
 		}
 	}
 
-	void return_images(Transform obj)
+	void return_images(Transform target)
 	{
-		SpriteRenderer tmp = obj.GetComponent<SpriteRenderer>();
-		if(tmp != null)
+		SpriteRenderer sprite_renderer = target.GetComponent<SpriteRenderer>();
+		if(sprite_renderer != null)
 		{
-			Images.Add(tmp);
+			Images.Add(sprite_renderer);
 		}
-		if(obj.childCount>0)
+		if(target.childCount>0)
 		{
-			for (int i = 0; i < obj.childCount; i++)
+			for (int i = 0; i < target.childCount; i++)
 			{
-				return_images(obj.GetChild(i));
+				return_images(target.GetChild(i));
 			}
 		}
 	}
 	
-	private void Set_Color(float color)
+	private void Set_Color(float alpha)
 	{
         int i = 0;
         Color _color;
         for(;i<Images.Count;i++)
         {
             _color = Images[i].color;
-            _color.a = color;
+            _color.a = alpha;
             Images[i].color = _color;
         }
     }
