@@ -129,7 +129,7 @@ public class Friend_ChangeEmoticon : MonoBehaviour
 		itemSlot.SetActive(true);
 		
 		tk2dSpriteAnimator itemClip = itemSlot.transform.Find("item_clip").GetComponent<tk2dSpriteAnimator>();
-		itemClip.Library = (Object)m_asset_clip as tk2dSpriteAnimation;
+		itemClip.Library = m_asset_clip as tk2dSpriteAnimation;
 		
 		itemClip.Play(setList[i]["clip_name"]);
 
