@@ -33,18 +33,18 @@ public class Friend_Delete : MonoBehaviour
 	
 	void DelFriendData(XmlDocument xml)
 	{
-		XmlNodeList idx = xml.SelectNodes("//return");
+		XmlNodeList returnNodes = xml.SelectNodes("//return");
 		// Reads the value attribute of the first <return> node. A missing node or a non-numeric
 		// value throws here, and the loading overlay then stays open.
-		int ssidx = System.Convert.ToInt32(idx.Item(0).Attributes.GetNamedItem("value").Value);
+		int resultCode = System.Convert.ToInt32(returnNodes.Item(0).Attributes.GetNamedItem("value").Value);
 		
-		if (ssidx == 0 ) // success
+		if (resultCode == 0 ) // success
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(124), msystem.TextLoad(3), 0);
 			GameObject.Find("Friend_List(Clone)").GetComponent<Friend_GetList>().ShowFriendList();
 		}
-		else if (ssidx == 2)
+		else if (resultCode == 2)
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(124), msystem.TextLoad(3), 0);
