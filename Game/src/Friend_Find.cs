@@ -101,7 +101,7 @@ public class Friend_Find : MonoBehaviour {
 
 		for(int i=0; i<list_xml.Count; i++) {
 			
-			string avata_id = ((XmlNode)list_xml.Item(i)).ChildNodes[2].InnerText;
+			string avata_id = list_xml.Item(i).ChildNodes[2].InnerText;
 			
 			// Avatar id "0" is treated as avatar "1", so the table lookup below finds a row for
 			// it.
@@ -111,16 +111,16 @@ public class Friend_Find : MonoBehaviour {
 			
 			// Only the first matching row is used. If no row matches, indexing [0] throws and the
 			// load chain stops.
-			Dictionary<string, string> input = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
+			Dictionary<string, string> avata_row = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
 			string group = null;
 			
 			
 			// m_type "2" uses the shared mix atlas; every other type takes its atlas group from
 			// its mandrake data.
-			if(input["m_type"] == "2") {
+			if(avata_row["m_type"] == "2") {
 				group = "mix";
 			} else {
-				Dictionary<string, string> Mand_info = msystem.GetMandrakeData (input["m_type"], input["m_id"]);
+				Dictionary<string, string> Mand_info = msystem.GetMandrakeData (avata_row["m_type"], avata_row["m_id"]);
 				group = Mand_info["group"];
 			}
 			
@@ -163,15 +163,15 @@ public class Friend_Find : MonoBehaviour {
 	/// </summary>
 	void LoadFriendsIcon(AssetBundle tmp_AssetBundle) {
 		
-		tk2dSpriteCollectionData icon_atlas_mix=null;
+		tk2dSpriteCollectionData icon_atlas=null;
 		
 		if(load_group_list[load_group_index] == "mix") {
-			icon_atlas_mix = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
+			icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
 		}else {
-			icon_atlas_mix = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", load_group_list[load_group_index]));
+			icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", load_group_list[load_group_index]));
 		}
 		
-		load_icon_col.Add(load_group_list[load_group_index], icon_atlas_mix);
+		load_icon_col.Add(load_group_list[load_group_index], icon_atlas);
 		// Unload(false) frees the bundle but keeps the loaded atlas, which the slots still use as
 		// their sprite source.
 		tmp_AssetBundle.Unload (false);
@@ -186,7 +186,7 @@ public class Friend_Find : MonoBehaviour {
 		// ChildNodes of the root holds one node per recommended user and one extra node, so the
 		// count is reduced by one; the user at slot i is read from child i + 1. With 5 users there
 		// are 6 children, and slots 0 to 4 read children 1 to 5.
-		int xml_get = getXmlData.ChildNodes.Count - 1;
+		int user_count = getXmlData.ChildNodes.Count - 1;
 		int data_index = 0;
 		
 		for(int i=0; i<ListGrid.transform.childCount; i++) {
@@ -195,7 +195,7 @@ public class Friend_Find : MonoBehaviour {
 			
 			data_index = i + 1;
 			
-			if(i < xml_get) {
+			if(i < user_count) {
 				
 				Slot.SetActive(true);
 				
@@ -236,15 +236,15 @@ public class Friend_Find : MonoBehaviour {
 
 		// ListSlot makes the same "0" to "1" swap as the loaders, so it picks the same row and
 		// therefore the same atlas group that was loaded.
-		Dictionary<string, string> input = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
+		Dictionary<string, string> avata_row = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
 
 		// The lookup in load_icon_col assumes the group was queued and loaded beforehand; a group
 		// that was not loaded throws KeyNotFoundException.
-		if(input["type"] == "mand") {
-			Dictionary<string, string> Mand_info = msystem.GetMandrakeData (input["m_type"], input["m_id"]);
-			avata_icon.SetSprite(load_icon_col[Mand_info["group"]], input["icon"]);
-		}else if(input["type"] == "mix") {
-			avata_icon.SetSprite(load_icon_col["mix"], input["icon"]);
+		if(avata_row["type"] == "mand") {
+			Dictionary<string, string> Mand_info = msystem.GetMandrakeData (avata_row["m_type"], avata_row["m_id"]);
+			avata_icon.SetSprite(load_icon_col[Mand_info["group"]], avata_row["icon"]);
+		}else if(avata_row["type"] == "mix") {
+			avata_icon.SetSprite(load_icon_col["mix"], avata_row["icon"]);
 		}
 		
 		// When the social item setting is "0", the emoticon is hidden no matter what the server
@@ -316,20 +316,20 @@ public class Friend_Find : MonoBehaviour {
 		
 		for(int i=0; i<list_xml.Count; i++) {
 			
-			string avata_id = ((XmlNode)list_xml.Item(i)).ChildNodes[2].InnerText;
+			string avata_id = list_xml.Item(i).ChildNodes[2].InnerText;
 			
 			if(avata_id == "0") {
 				avata_id = "1";
 			}
 			
-			Dictionary<string, string> input = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
+			Dictionary<string, string> avata_row = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
 			string group = null;
 			
 			
-			if(input["m_type"] == "2") {
+			if(avata_row["m_type"] == "2") {
 				group = "mix";
 			} else {
-				Dictionary<string, string> Mand_info = msystem.GetMandrakeData (input["m_type"], input["m_id"]);
+				Dictionary<string, string> Mand_info = msystem.GetMandrakeData (avata_row["m_type"], avata_row["m_id"]);
 				group = Mand_info["group"];
 			}
 
@@ -371,15 +371,15 @@ public class Friend_Find : MonoBehaviour {
 
 	void LoadFriendsIconAdd(AssetBundle tmp_AssetBundle) {
 		
-		tk2dSpriteCollectionData icon_atlas_mix=null;
+		tk2dSpriteCollectionData icon_atlas=null;
 		
 		if(load_group_list_add[load_group_index_add] == "mix") {
-			icon_atlas_mix = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
+			icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, "atlas_icon_mix");
 		}else {
-			icon_atlas_mix = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", load_group_list_add[load_group_index_add]));
+			icon_atlas = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle, string.Format("atlas_icon_mand_group{0}", load_group_list_add[load_group_index_add]));
 		}
 		
-		load_icon_col.Add(load_group_list_add[load_group_index_add], icon_atlas_mix);
+		load_icon_col.Add(load_group_list_add[load_group_index_add], icon_atlas);
 
 		tmp_AssetBundle.Unload (false);
 		
@@ -547,7 +547,7 @@ public class Friend_Find : MonoBehaviour {
 			
 		}else {
 			
-			Dictionary<string, string> input = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", badge_id)[0];
+			Dictionary<string, string> equip_row = OwlDataAssetManager.Instance.FindData("db_equip_item", "item_id", badge_id)[0];
 			tk2dSpriteAnimator anim_badge = Slot.transform.Find("user_badge").GetComponent <tk2dSpriteAnimator>();
 			
 			
@@ -556,11 +556,11 @@ public class Friend_Find : MonoBehaviour {
 			// icon_badge.unity3d.
 			anim_badge.Library = Asset_EquipItem_clip;
 			
-			anim_badge.Play(input["clip_name"]);
+			anim_badge.Play(equip_row["clip_name"]);
 			
 			
 			// "-" in effect_clip means the badge has no effect animation.
-			if(input["effect_clip"] == "-") {
+			if(equip_row["effect_clip"] == "-") {
 				
 				Slot.transform.Find("user_effect").gameObject.SetActive(false);
 				
@@ -570,7 +570,7 @@ public class Friend_Find : MonoBehaviour {
 				anim_eff.gameObject.SetActive(true);
 				anim_eff.Library = Asset_EquipItem_clip;
 				
-				anim_eff.Play(input["effect_clip"]);
+				anim_eff.Play(equip_row["effect_clip"]);
 				
 				
 			}
