@@ -180,7 +180,7 @@ public class Friend_GetList : MonoBehaviour
                 //전체 선물 받기
 
                 //물 갯수가 초과했을 때 경고창 출력 
-                if (Memory.Instance.WaterGetCount + msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID) > ((string)msystem.SettingLoad("water_limit_from_friend")).ToInt())
+                if (Memory.Instance.WaterGetCount + msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID) > msystem.SettingLoad("water_limit_from_friend").ToInt())
                 {
                     GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(145), msystem.TextLoad(3));
                 }
@@ -310,19 +310,19 @@ public class Friend_GetList : MonoBehaviour
             Dictionary<string, string> dr_avata_icon_temp = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", friend_avata)[0];
 
             //친구의 아바타 아이콘을 로딩해야하는 그룹목록에 추가
-            string tmp_str_written = null;
+            string friend_group = null;
 
             if (dr_avata_icon_temp["m_type"] == "2")
             {
-                tmp_str_written = "mix";
+                friend_group = "mix";
             }
             else
             {
-                tmp_str_written = msystem.GetMandrakeData(dr_avata_icon_temp["m_type"], dr_avata_icon_temp["m_id"])["group"];
+                friend_group = msystem.GetMandrakeData(dr_avata_icon_temp["m_type"], dr_avata_icon_temp["m_id"])["group"];
             }
 
-            if (!load_group_list.Contains(tmp_str_written))
-                load_group_list.Add(tmp_str_written);
+            if (!load_group_list.Contains(friend_group))
+                load_group_list.Add(friend_group);
         }
 
         load_group_count = load_group_list.Count;
@@ -617,18 +617,18 @@ public class Friend_GetList : MonoBehaviour
         {
             avata_id = "1";
         }
-        Dictionary<string, string> a = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
+        Dictionary<string, string> dr_avata_icon = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
 
-        if (a["type"] == "mand")
+        if (dr_avata_icon["type"] == "mand")
         {
-            Dictionary<string, string> dr_mand = msystem.GetMandrakeData(a["m_type"], a["m_id"]);
+            Dictionary<string, string> dr_mand = msystem.GetMandrakeData(dr_avata_icon["m_type"], dr_avata_icon["m_id"]);
             // The group key must have been queued in CreateFriendList for this avatar. If it was
             // not, the dictionary lookup throws.
-            tmp_character.SetSprite(load_icon_col[dr_mand["group"]], a["icon"]);
+            tmp_character.SetSprite(load_icon_col[dr_mand["group"]], dr_avata_icon["icon"]);
         }
-        else if (a["type"] == "mix")
+        else if (dr_avata_icon["type"] == "mix")
         {
-            tmp_character.SetSprite(load_icon_col["mix"], a["icon"]);
+            tmp_character.SetSprite(load_icon_col["mix"], dr_avata_icon["icon"]);
         }
 
 
@@ -637,7 +637,7 @@ public class Friend_GetList : MonoBehaviour
 
         if (lastLogin != "null")
         {
-            int hour = 0;
+            int days = 0;
             // Convert.ToSingle uses the current culture, so lastLogin must be a number in that
             // format.
             float tmpTime = System.Convert.ToSingle(lastLogin);
@@ -645,15 +645,15 @@ public class Friend_GetList : MonoBehaviour
             // lastLogin is divided by 60 and then by 24. For example, 3000 gives 3000 / 60 / 24 =
             // 2.08, which floors to 2. Results below 1 use text 116, and results of 8 or more are
             // shown as 7.
-            hour = Mathf.FloorToInt((tmpTime / 60f) / 24f);
+            days = Mathf.FloorToInt((tmpTime / 60f) / 24f);
 
-            if (hour < 1)
+            if (days < 1)
             {
                 strLastLogin = msystem.TextLoad(116);
             }
-            else if (hour >= 1 && hour < 8)
+            else if (days >= 1 && days < 8)
             {
-                strLastLogin = string.Format(msystem.TextLoad(117), hour);
+                strLastLogin = string.Format(msystem.TextLoad(117), days);
             }
             else
             {
