@@ -53,19 +53,19 @@ public class Friend_Illust : MonoBehaviour
 			string path = string.Format("file://{0}/{1}.png", Application.persistentDataPath, avata_id);		
 			// The random RKey query value makes each server URL differ so an intermediate cache
 			// does not serve a stale file.
-			string path2 = string.Format("{0}/Illust_Friend/{1}.png?RKey={2}", Memory.Instance.serverUrl_Resource_Global, avata_id, UnityEngine.Random.Range(0, 100000));	
+			string server_path = string.Format("{0}/Illust_Friend/{1}.png?RKey={2}", Memory.Instance.serverUrl_Resource_Global, avata_id, UnityEngine.Random.Range(0, 100000));	
 			
 			// The version saved after the last successful download decides the path: a match reads
 			// the local cache, a mismatch or nothing saved downloads anew and saves.
 			if(illust_ver == Load.LoadString(string.Format("DOWNLOADILLUSTFRIENDVER{0}", illust_id)))
 			{
-				Debug.Log("dlg_ReloadTexture:" + avata_id + ", " + path + ", " + path2);
-				GetComponent<WebImageDownLoader>().Load_Cache(avata_id, path, path2, new WebImageDownLoader.delegate_RecProc(dlg_ReloadTexture), new WebImageDownLoader.delegate_Fail(dlg_Fail));
+				Debug.Log("dlg_ReloadTexture:" + avata_id + ", " + path + ", " + server_path);
+				GetComponent<WebImageDownLoader>().Load_Cache(avata_id, path, server_path, new WebImageDownLoader.delegate_RecProc(dlg_ReloadTexture), new WebImageDownLoader.delegate_Fail(dlg_Fail));
 			}
 			else
 			{
-				Debug.Log("dlg_ReloadTexture_NewDownload:" + avata_id + ", " + path + ", " + path2);
-				GetComponent<WebImageDownLoader>().LoadToSave(avata_id, path, path2, new WebImageDownLoader.delegate_RecProc(dlg_ReloadTexture_NewDownload), new WebImageDownLoader.delegate_Fail(dlg_Fail));
+				Debug.Log("dlg_ReloadTexture_NewDownload:" + avata_id + ", " + path + ", " + server_path);
+				GetComponent<WebImageDownLoader>().LoadToSave(avata_id, path, server_path, new WebImageDownLoader.delegate_RecProc(dlg_ReloadTexture_NewDownload), new WebImageDownLoader.delegate_Fail(dlg_Fail));
 			}
 		}
 	}
