@@ -86,16 +86,16 @@ public class Friend_Request : MonoBehaviour
 		getXmlData = xmlData.ChildNodes[1];
         Debug.Log(getXmlData.InnerXml);
 		
-		XmlNodeList list = getXmlData.SelectNodes("//requestedusers");
-		getcount_page = list.Count;
+		XmlNodeList requested_users = getXmlData.SelectNodes("//requestedusers");
+		getcount_page = requested_users.Count;
 		getcount_total = Convert.ToInt32(xmlData.SelectNodes("//totalrequestedusers").Item(0).InnerText);
 		Label_Request_Count.text = string.Format(msystem.TextLoad(134), getcount_total);
 		Label_Friend_Count.text = string.Format(msystem.TextLoad(135), Memory.Instance.friendcount, Memory.Instance.friendMax);
 		
-		for(int i = 0; i < list.Count; i++)
+		for(int i = 0; i < requested_users.Count; i++)
 		{
 			// The third child of each entry is the avatar id; "0" is shown as avatar "1".
-			string avata_id = list.Item(i).ChildNodes[2].InnerText;
+			string avata_id = requested_users.Item(i).ChildNodes[2].InnerText;
 			if(avata_id == "0")
 				avata_id = "1";
 			Dictionary<string, string> avata_icon = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", avata_id)[0];
@@ -212,7 +212,7 @@ public class Friend_Request : MonoBehaviour
 	
 	void ListSlot(GameObject Slot, string nickname, string comment, string avata_id, string cntmandrake, string user_key, string badge_id_1, string badge_id_2)
 	{
-		var imageData = Slot.transform.Find("user_avata").GetComponent<tk2dBaseSprite>();
+		var avata_sprite = Slot.transform.Find("user_avata").GetComponent<tk2dBaseSprite>();
 		Slot.transform.Find("user_name").GetComponent<UILabel>().text = WWW.UnEscapeURL(nickname);
 		Slot.transform.Find("user_comment").GetComponent<UILabel>().text = WWW.UnEscapeURL(comment);
 		Slot.transform.Find("user_mand_count").GetComponent<tk2dTextMesh>().text = cntmandrake;
@@ -224,11 +224,11 @@ public class Friend_Request : MonoBehaviour
 			Dictionary<string, string> mandrake = msystem.GetMandrakeData(avata_icon["m_type"], avata_icon["m_id"]);
 			// The icon group must be among those loaded in GetRecommanded, else the dictionary
 			// lookup throws.
-			imageData.SetSprite(load_icon_col[mandrake["group"]], avata_icon["icon"]);
+			avata_sprite.SetSprite(load_icon_col[mandrake["group"]], avata_icon["icon"]);
 		}
 		else if(avata_icon["type"] == "mix")
 		{
-			imageData.SetSprite(load_icon_col["mix"], avata_icon["icon"]);
+			avata_sprite.SetSprite(load_icon_col["mix"], avata_icon["icon"]);
 		}
 		// With this setting "0", the second badge is forced off.
 		if(msystem.SettingLoad("social_item_system_android") == "0")
@@ -265,12 +265,12 @@ public class Friend_Request : MonoBehaviour
 	        listpagePrev.SetActive(true);
 			
 	        // Five requests per page; for example 12 requests give CeilToInt(12 / 5f) = 3 pages.
-	        int maxline = Mathf.CeilToInt(Convert.ToSingle(getcount) / 5);
-	        PagePanel.transform.Find("friend_page").gameObject.GetComponent<UILabel>().text = string.Format("{0} / {1}", currentpage, maxline);
+	        int max_page = Mathf.CeilToInt(Convert.ToSingle(getcount) / 5);
+	        PagePanel.transform.Find("friend_page").gameObject.GetComponent<UILabel>().text = string.Format("{0} / {1}", currentpage, max_page);
 	
 	        // Next is hidden on the last page or when only one page exists; Prev is hidden on page
 	        // 1.
-	        if(maxline <= 1 || maxline == currentpage)
+	        if(max_page <= 1 || max_page == currentpage)
 	        {
 	            listpageNext.SetActive(false);
 	        }
@@ -383,10 +383,10 @@ public class Friend_Request : MonoBehaviour
 			}
 			else
 			{
-				var anim2 = Slot.transform.Find("user_effect").GetComponent<tk2dSpriteAnimator>();
-				anim2.gameObject.SetActive(true);
-				anim2.Library = Asset_EquipItem_clip;
-				anim2.Play(item_data["effect_clip"]);
+				var effect_anim = Slot.transform.Find("user_effect").GetComponent<tk2dSpriteAnimator>();
+				effect_anim.gameObject.SetActive(true);
+				effect_anim.Library = Asset_EquipItem_clip;
+				effect_anim.Play(item_data["effect_clip"]);
 			}
 		}
 	}
