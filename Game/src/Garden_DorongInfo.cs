@@ -157,10 +157,10 @@ public class Garden_DorongInfo : MonoBehaviour {
 		}
 
 		// turn, only, random
-		string str = string.Empty;
-		str = msystem.GetUnityAdsDB("using_tapjoy_type_android");
+		string tapjoy_type = string.Empty;
+		tapjoy_type = msystem.GetUnityAdsDB("using_tapjoy_type_android");
 
-		switch(str){
+		switch(tapjoy_type){
 		case "turn" :
 			
 			Debug.Log(" -> turn");
