@@ -96,22 +96,22 @@ public class Garden_Flower : MonoBehaviour {
 
 			if(rTime.TotalHours >= 1){//1시간 이상인 경우 
 				
-				string str = string.Format("{0:#}",rTime.TotalHours - 0.5);
+				string timeText = string.Format("{0:#}",rTime.TotalHours - 0.5);
 
-				if(prevTimeshow != str){
+				if(prevTimeshow != timeText){
 					_time_show.ResetLocalizingImage("UI_time_h");
-					_time_value.text = str;
-					prevTimeshow = str;
+					_time_value.text = timeText;
+					prevTimeshow = timeText;
 				}
 			}
 			else if( rTime.TotalHours < 1 ){	//1시간 미만인 경우
 				
-				string str = string.Format("{0:#}",rTime.TotalMinutes + 0.5);
+				string timeText = string.Format("{0:#}",rTime.TotalMinutes + 0.5);
 
-				if(prevTimeshow != str){
+				if(prevTimeshow != timeText){
 					_time_show.ResetLocalizingImage("UI_time_m");
-					_time_value.text = str;
-					prevTimeshow = str;
+					_time_value.text = timeText;
+					prevTimeshow = timeText;
 				}
 			}
 		}
