@@ -152,8 +152,7 @@ public class Garden_Harvest : MonoBehaviour
 
 		if (pMandMaster)
 		{
-			var pModandData_normal = OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "rare_chance", nextMandrakeID.ToString());
-			float rareChance = pModandData_normal.ToSingle();
+			float rareChance = OwlDataAssetManager.Instance.GetDataById("db_mand_list_normal", "rare_chance", nextMandrakeID.ToString()).ToSingle();
 			int result_change = Equip_Skill.GetRareChance(0, rareChance, Memory.Instance.user_Equip_slot_1_badge);
             int _rate = UnityEngine.Random.Range(1, 10001);
 			if (_rate <= result_change)
@@ -251,19 +250,19 @@ public class Garden_Harvest : MonoBehaviour
                     _effectControl.Fx_Mandrake(gameObject.transform, info["group"], info["sprite"]);
 					if (flowerData.harvest_rare == 0 && msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == (msystem.GetMandrakeData("0", flowerData.harvest_id.ToString())["master_count"].ToInt()))
 					{
-                        var info2 = new Dictionary<string, int>();
-                        info2.Add("mand_type", flowerData.harvest_rare);
-                        info2.Add("mand_id", flowerData.harvest_id);
-                        info2.Add("info_type", 1);
-                        _mainControl.CheckNewFind.Push(info2);
+                        var masterFindInfo = new Dictionary<string, int>();
+                        masterFindInfo.Add("mand_type", flowerData.harvest_rare);
+                        masterFindInfo.Add("mand_id", flowerData.harvest_id);
+                        masterFindInfo.Add("info_type", 1);
+                        _mainControl.CheckNewFind.Push(masterFindInfo);
                     }
 					if (msystem.GetMandCount(flowerData.harvest_rare, flowerData.harvest_id) == 1)
 					{
-                        var info1 = new Dictionary<string, int>();
-                        info1.Add("mand_type", flowerData.harvest_rare);
-                        info1.Add("mand_id", flowerData.harvest_id);
-                        info1.Add("info_type", 0);
-                        _mainControl.CheckNewFind.Push(info1);
+                        var firstFindInfo = new Dictionary<string, int>();
+                        firstFindInfo.Add("mand_type", flowerData.harvest_rare);
+                        firstFindInfo.Add("mand_id", flowerData.harvest_id);
+                        firstFindInfo.Add("info_type", 0);
+                        _mainControl.CheckNewFind.Push(firstFindInfo);
 
                         _main_top.ShowUserInfoTypeMandrakeCount(1);
                     }
