@@ -14,9 +14,9 @@ public class Garden_Harvest_All : MonoBehaviour
         harvest_icon = transform.Find("Harvest").GetComponent<tk2dBaseSprite>();
 	}
 	
-	public void SetCheck(int index,bool flag)
+	public void SetCheck(int index,bool ready)
 	{
-		harvest_check[index] = flag;
+		harvest_check[index] = ready;
 		changed = true;
 	}
 	
@@ -56,8 +56,8 @@ public class Garden_Harvest_All : MonoBehaviour
 		}
 		if (harvest_check[sel_index - 1])
 		{
-			GameObject pObj = transform.Find(string.Format("Flower{0}", sel_index)).gameObject;
-			pObj.GetComponent<Garden_Harvest>().GetMandrake(pObj.GetComponent<Garden_Flower>().Flower_id);
+			GameObject flower = transform.Find(string.Format("Flower{0}", sel_index)).gameObject;
+			flower.GetComponent<Garden_Harvest>().GetMandrake(flower.GetComponent<Garden_Flower>().Flower_id);
 			GetComponent<PlayMakerFSM>().Fsm.Event("next_wait");
 		}
 		else
