@@ -159,9 +159,9 @@ public class Garden_Ladybug : MonoBehaviour
         float _posX = UnityEngine.Random.Range(-300f, 300f);
         float _posY = UnityEngine.Random.Range(-380f, 420f);
                 
-        Vector3 m_pos = new Vector3(_posX, _posY, transform.localPosition.z);
+        Vector3 movePos = new Vector3(_posX, _posY, transform.localPosition.z);
       
-        GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmVector3("pos_f").Value = m_pos;
+        GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmVector3("pos_f").Value = movePos;
     }
 
     private void SetMovePos()
@@ -181,9 +181,9 @@ public class Garden_Ladybug : MonoBehaviour
 
     private void MoveOutPos()
     {
-        Vector3 m_pos = new Vector3(0, 650, transform.localPosition.z);
+        Vector3 movePos = new Vector3(0, 650, transform.localPosition.z);
 
-        GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmVector3("pos_f").Value = m_pos;
+        GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmVector3("pos_f").Value = movePos;
     }
 
     public void Touched()
