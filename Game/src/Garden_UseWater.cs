@@ -81,9 +81,9 @@ public class Garden_UseWater : MonoBehaviour {
 			string set_endtime_scala_origin = reduce.flowerDatas[i].endtime_scalar_origin.ToString();
 			int rest_time = reduce.flowerDatas[i].resttime;
 			// Stored start time is now minus resttime; e.g. resttime 120 gives two minutes ago.
-			System.DateTime New = System.DateTime.Now.AddSeconds(rest_time*-1); 
+			System.DateTime start_time = System.DateTime.Now.AddSeconds(rest_time*-1); 
 			
-			msystem.ChangeFlowerTime(set_pod_key, set_pod_id, New.ToString()
+			msystem.ChangeFlowerTime(set_pod_key, set_pod_id, start_time.ToString()
 			                         ,set_endtime_scala
 			                         ,set_mandrake
 			                         ,set_mandrake_rar
@@ -138,9 +138,9 @@ public class Garden_UseWater : MonoBehaviour {
 		int set_endtime_scala = result.flower.endtime_scalar;
 		string set_endtime_scala_origin = result.flower.endtime_scalar_origin.ToString();
 		int rest_time = result.flower.resttime;
-		System.DateTime New = System.DateTime.Now.AddSeconds(rest_time*-1); 
+		System.DateTime start_time = System.DateTime.Now.AddSeconds(rest_time*-1); 
 		
-		msystem.ChangeFlowerTime(set_pod_key, set_pod_id, New.ToString()
+		msystem.ChangeFlowerTime(set_pod_key, set_pod_id, start_time.ToString()
 		                         ,set_endtime_scala
 		                         ,set_mandrake
 		                         ,set_mandrake_rar
