@@ -31,20 +31,20 @@ public class Garden_item_skin : MonoBehaviour
         Dictionary<int, Dictionary<string, string>> everydata = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_item_skins", "type", "0");
        
         setDB = new Dictionary<int, Dictionary<string, string>>();
-        int asdasd = 0;
+        int listCount = 0;
         for (int i = 0; i < everydata.Count; i++)
         {
             if (everydata[i]["get"] == "1")
             {
-                setDB[asdasd] = everydata[i];
-                asdasd++;
+                setDB[listCount] = everydata[i];
+                listCount++;
             }
             else if (everydata[i]["get"] == "2")
             {
                 if (msystem.CheckSlotUnLock(everydata[i]["condition"], everydata[i]["value"]))
                 {
-                    setDB[asdasd] = everydata[i];
-                    asdasd++;
+                    setDB[listCount] = everydata[i];
+                    listCount++;
                 }
             }
 
