@@ -159,22 +159,22 @@ public class House_EditPanel : MonoBehaviour {
 
         for (int i = 0; i < GridSetHouse.transform.childCount; i++)
         {
-            GameObject obj = GridSetHouse.transform.GetChild(i).gameObject;
+            GameObject slot = GridSetHouse.transform.GetChild(i).gameObject;
 
             if (i < load_house_count)
             {
-                obj.SetActive(true);
+                slot.SetActive(true);
                 // The slot name is set to its list index, which HouseListTouch reads back as
                 // select_house_id.
-                obj.name = i.ToString();
-                Dictionary<string, string> temp = msystem.LoadSeedDataTypeDictionary(load_house_list[i]);
-                obj.transform.Find("seed_icon").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, temp["sprite"]);
-                obj.transform.Find("seed_name").GetComponent<UILabel>().text = temp[msystem.toLocalizingExtension("name")];
-                obj.transform.Find("seed_group").GetComponent<UILabel>().text = temp[msystem.toLocalizingExtension("group_name")];
+                slot.name = i.ToString();
+                Dictionary<string, string> seed_data = msystem.LoadSeedDataTypeDictionary(load_house_list[i]);
+                slot.transform.Find("seed_icon").GetComponent<tk2dBaseSprite>().SetSprite(Memory.Instance.Asset_icon_mand_asset_col, seed_data["sprite"]);
+                slot.transform.Find("seed_name").GetComponent<UILabel>().text = seed_data[msystem.toLocalizingExtension("name")];
+                slot.transform.Find("seed_group").GetComponent<UILabel>().text = seed_data[msystem.toLocalizingExtension("group_name")];
             }
             else
             {
-                obj.SetActive(false);
+                slot.SetActive(false);
             }
         }
         GridSetHouse.repositionNow = true;
@@ -195,15 +195,15 @@ public class House_EditPanel : MonoBehaviour {
             Button_House_Down.SetActive(false);
         }
 
-        UISprite temp = a_SeedList.transform.parent.Find("select").GetComponent<UISprite>();
-        if (temp.color.a > 0)
+        UISprite select_sprite = a_SeedList.transform.parent.Find("select").GetComponent<UISprite>();
+        if (select_sprite.color.a > 0)
         {
-            temp.color = Color.clear;
+            select_sprite.color = Color.clear;
             Button_House_In.SetActive(false);
         }
         else
         {
-            temp.color = Color_On;
+            select_sprite.color = Color_On;
         }
 
         // Tapping the selected seed again clears the selection; tapping another moves the
@@ -263,14 +263,14 @@ public class House_EditPanel : MonoBehaviour {
             select_seed_id = "0";
 
             select_house_id = select_house_list_slot.name;
-            UISprite temp = a_ngui.transform.parent.Find("select").GetComponent<UISprite>();
-            if (temp.color.a > 0)
+            UISprite select_sprite = a_ngui.transform.parent.Find("select").GetComponent<UISprite>();
+            if (select_sprite.color.a > 0)
             {
-                temp.color = Color.clear;
+                select_sprite.color = Color.clear;
             }
             else
             {
-                temp.color = Color_On;
+                select_sprite.color = Color_On;
             }
         }
 
@@ -342,17 +342,17 @@ public class House_EditPanel : MonoBehaviour {
     void ChangeStateSeed(string seed_id, bool a_contains)
     {
         if (SeedListGrid.transform.Find(seed_id)) {
-            GameObject temp = SeedListGrid.transform.Find(seed_id).gameObject;            
-            temp.transform.Find("select").GetComponent<UISprite>().color = Color.clear;
-            temp.transform.Find("disable").gameObject.SetActive(a_contains);
+            GameObject seed_slot = SeedListGrid.transform.Find(seed_id).gameObject;            
+            seed_slot.transform.Find("select").GetComponent<UISprite>().color = Color.clear;
+            seed_slot.transform.Find("disable").gameObject.SetActive(a_contains);
         }
     }
 
     void DisableSelectHouse()
     {
         GameObject grid = select_house_list_slot.transform.parent.gameObject;
-        GameObject temp = grid.transform.Find(select_house_list_slot.name).gameObject;        
-        temp.transform.Find("select").GetComponent<UISprite>().color = Color.clear;
+        GameObject house_slot = grid.transform.Find(select_house_list_slot.name).gameObject;        
+        house_slot.transform.Find("select").GetComponent<UISprite>().color = Color.clear;
     }
 
     /// <summary>
@@ -374,16 +374,16 @@ public class House_EditPanel : MonoBehaviour {
     /// </summary>
     void HouseMoveUp()
     {
-        int temp = select_prev.transform.GetSiblingIndex();
+        int slot_index = select_prev.transform.GetSiblingIndex();
 
-        if(temp > 0){
+        if(slot_index > 0){
             ReSelectMove(-1);
 
-            select_prev.transform.SetSiblingIndex(temp - 1);
-            select_prev.name = string.Format("{0:D}", temp - 1);
+            select_prev.transform.SetSiblingIndex(slot_index - 1);
+            select_prev.name = string.Format("{0:D}", slot_index - 1);
             // After SetSiblingIndex, the child now at the old index is the displaced neighbour,
             // which takes the old index as its name.
-            select_prev.transform.parent.GetChild(temp).name = string.Format("{0:D}", temp);
+            select_prev.transform.parent.GetChild(slot_index).name = string.Format("{0:D}", slot_index);
             GridSetHouse.repositionNow = true;
         }else{
             GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(425),msystem.TextLoad(3), 0, string.Empty);
@@ -392,16 +392,16 @@ public class House_EditPanel : MonoBehaviour {
 
     void HouseMoveDown()
     {
-        int temp = select_prev.transform.GetSiblingIndex();
-        Debug.Log(temp + "/" +load_house_list.Count);
+        int slot_index = select_prev.transform.GetSiblingIndex();
+        Debug.Log(slot_index + "/" +load_house_list.Count);
 
         // The last list index is Count - 1; for a list of 5 a slot at index 4 cannot move down.
-        if(temp < load_house_list.Count - 1){
+        if(slot_index < load_house_list.Count - 1){
             ReSelectMove(1);
 
-            select_prev.transform.SetSiblingIndex(temp + 1);
-            select_prev.name = string.Format("{0:D}", temp + 1);
-            select_prev.transform.parent.GetChild(temp).name = string.Format("{0:D}", temp);
+            select_prev.transform.SetSiblingIndex(slot_index + 1);
+            select_prev.name = string.Format("{0:D}", slot_index + 1);
+            select_prev.transform.parent.GetChild(slot_index).name = string.Format("{0:D}", slot_index);
             GridSetHouse.repositionNow = true;
         }else{
             GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(425),msystem.TextLoad(3), 0, string.Empty);
