@@ -23,7 +23,7 @@ public class House_House : MonoBehaviour
         label_chr_name = transform.GetChild(1).Find("Label_names").GetComponent<UILabel>();
     }
 
-    public void ViewInfo(string group,Color str_color){
+    public void ViewInfo(string group,Color name_color){
         group_id = group;
         label_group.text = msystem.LoadSeedDataString(group,msystem.toLocalizingExtension("group_name"));
 
@@ -42,7 +42,7 @@ public class House_House : MonoBehaviour
             }
         }
 
-    label_chr_name.color = str_color;
+    label_chr_name.color = name_color;
         label_chr_name.text = chr_name;
   }
 
