@@ -47,7 +47,7 @@ public class House_Info : MonoBehaviour {
 
   private void GetAssetBundleMandrakeIcon(AssetBundle tmp_AssetBundle)
   {
-    tk2dSpriteCollectionData tmp_ASset_IconColletion = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle,string.Format("atlas_icon_mand_group{0}",get_id));       
+    tk2dSpriteCollectionData icon_mand_col = Memory.LoadAsset<tk2dSpriteCollectionData>(tmp_AssetBundle,string.Format("atlas_icon_mand_group{0}",get_id));       
     tmp_AssetBundle.Unload(false);
 
     // 하우스 정보
@@ -68,7 +68,7 @@ public class House_Info : MonoBehaviour {
                     int have = msystem.GetMandCount(get_mandList[i]["type"].ToInt(),get_mandList[i]["id"].ToInt());
                     if (have > 0)
                     {
-                        spr_img.SetSprite(tmp_ASset_IconColletion, msystem.LoadMandrakeSpriteName(get_mandList[i]["type"].ToInt(), get_mandList[i]["id"].ToInt()));
+                        spr_img.SetSprite(icon_mand_col, msystem.LoadMandrakeSpriteName(get_mandList[i]["type"].ToInt(), get_mandList[i]["id"].ToInt()));
                         // Owned entries fill the icon's data and allow it to be tapped; locked
                         // ones only block taps.
                         node.GetComponent<CollectionBook_Icon>().item_id = get_mandList[i]["id"].ToInt();
