@@ -214,10 +214,10 @@ public class House_Panel : MonoBehaviour
             // loop forever.
             while (setShowGroupList.Count < limit_load_group)
             {
-                var tmp = getGroupList[UnityEngine.Random.Range(0, getGroupList.Count)];
-                if (!setShowGroupList.Contains(tmp))
+                var picked_group = getGroupList[UnityEngine.Random.Range(0, getGroupList.Count)];
+                if (!setShowGroupList.Contains(picked_group))
                 {
-                    setShowGroupList.Add(tmp);
+                    setShowGroupList.Add(picked_group);
                     setShowGroupType.Add("normal");
                 }
             }
@@ -461,8 +461,8 @@ public class House_Panel : MonoBehaviour
 
         obj_build.repositionNow = true;
 
-        List<int> group_Type = new List<int>();
-        List<string> group_str = new List<string>();
+        List<int> chara_types = new List<int>();
+        List<string> chara_ids = new List<string>();
         List<string> anime_store = new List<string>();
 
         ////////////////////////////////
@@ -479,10 +479,10 @@ public class House_Panel : MonoBehaviour
                     if (sub[0]["mid_" + i] != "0"
                         && msystem.GetMandCount(0, sub[0]["mid_" + i].ToInt()) > 0)
                     {
-                        if (!group_str.Contains(sub[0]["mid_" + i]))
+                        if (!chara_ids.Contains(sub[0]["mid_" + i]))
                         {
-                            group_str.Add(sub[0]["mid_" + i]);
-                            group_Type.Add(0);
+                            chara_ids.Add(sub[0]["mid_" + i]);
+                            chara_types.Add(0);
                             anime_store.Add(setShowGroupList[n]);
                         }
                     }
@@ -497,8 +497,8 @@ public class House_Panel : MonoBehaviour
                     {
                         if (msystem.GetMandCount(2, db_mix_sub[i]["id"].ToInt()) > 0)
                         {
-                            group_str.Add(db_mix_sub[i]["id"]);
-                            group_Type.Add(2);
+                            chara_ids.Add(db_mix_sub[i]["id"]);
+                            chara_types.Add(2);
                             anime_store.Add("0");
                         }
                     }
@@ -508,19 +508,19 @@ public class House_Panel : MonoBehaviour
         for (int i = 0; i < obj_chara.transform.childCount; i++)
         {
             GameObject obj_tmp = obj_chara.transform.GetChild(i).gameObject;
-            if (i < group_str.Count)
+            if (i < chara_ids.Count)
             {
                 // Characters are spread evenly across the width, less an 80 margin. For example,
                 // with mapSize 1120 and 4 characters they sit at x = 0, 260, 520 and 780.
-                obj_tmp.transform.localPosition = new Vector3((mapSize - 80f) / group_str.Count * i, obj_tmp.transform.localPosition.y, obj_tmp.transform.localPosition.z);
+                obj_tmp.transform.localPosition = new Vector3((mapSize - 80f) / chara_ids.Count * i, obj_tmp.transform.localPosition.y, obj_tmp.transform.localPosition.z);
                 obj_tmp.GetComponent<House_Chara>().house_size = mapSize - 80;
 
-                obj_tmp.GetComponent<House_Chara>().mandrake_type = group_Type[i];
-                obj_tmp.GetComponent<House_Chara>().mandrake_id = group_str[i];
+                obj_tmp.GetComponent<House_Chara>().mandrake_type = chara_types[i];
+                obj_tmp.GetComponent<House_Chara>().mandrake_id = chara_ids[i];
 
-                var db_tmp = msystem.GetMandrakeData(group_Type[i].ToString(), group_str[i]);
+                var mand_data = msystem.GetMandrakeData(chara_types[i].ToString(), chara_ids[i]);
 
-                if (group_Type[i] == 0)
+                if (chara_types[i] == 0)
                 {
                     // The animation library is looked up by group name, so the group must have
                     // been loaded by LoadAniGroup or this throws.
@@ -528,19 +528,19 @@ public class House_Panel : MonoBehaviour
                     obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("ani_group_{0}", anime_store[i]);
                     // Clip names follow "<anime_clip>_1/_2/_3" for stop, move and touch, and the
                     // PlayMaker FSM reads these variables.
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", db_tmp["anime_clip"]);
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", db_tmp["anime_clip"]);
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", db_tmp["anime_clip"]);
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", mand_data["anime_clip"]);
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", mand_data["anime_clip"]);
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", mand_data["anime_clip"]);
                 }
-                else if (group_Type[i] == 2)
+                else if (chara_types[i] == 2)
                 {
-                    obj_tmp.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[db_tmp["anime_asset"]];
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", db_tmp["anime_asset"]);
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", db_tmp["anime_clip"]);
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", db_tmp["anime_clip"]);
-                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", db_tmp["anime_clip"]);
+                    obj_tmp.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[mand_data["anime_asset"]];
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}", mand_data["anime_asset"]);
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1", mand_data["anime_clip"]);
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2", mand_data["anime_clip"]);
+                    obj_tmp.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3", mand_data["anime_clip"]);
                 }
-                obj_tmp.GetComponent<House_Chara>().mandrake_voice = db_tmp["voice_dot"];
+                obj_tmp.GetComponent<House_Chara>().mandrake_voice = mand_data["voice_dot"];
                 obj_tmp.GetComponent<House_Chara>().PlayAction();
             }
             else
@@ -613,9 +613,9 @@ public class House_Panel : MonoBehaviour
         {
             // Unload(true) also destroys the objects loaded from these bundles, so this must run
             // only after the town no longer uses them.
-            foreach (var key in Memory.Instance.get_AniAssetBundle)
+            foreach (var entry in Memory.Instance.get_AniAssetBundle)
             {
-                Memory.Instance.get_AniAssetBundle[key.Key].Unload(true);
+                Memory.Instance.get_AniAssetBundle[entry.Key].Unload(true);
             }
             Memory.Instance.get_AniAssetBundle.Clear();
         }
