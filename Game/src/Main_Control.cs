@@ -378,9 +378,9 @@ public class Main_Control : MonoBehaviour {
 		
 	}
 
-	public void ShowSnsScreenShot(bool flag)
+	public void ShowSnsScreenShot(bool show)
 	{
-		if (flag)
+		if (show)
 		{
 
 			// The overlay is tracked by its instance name rather than a reference. A new one is
