@@ -21,22 +21,22 @@ public class Menu_Help : MonoBehaviour
     /// </summary>
     public void LoadList()
     {
-        Dictionary<int, Dictionary<string, string>> list = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_help", "show", "1");
+        Dictionary<int, Dictionary<string, string>> helpList = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_help", "show", "1");
 
         for (int i = 0; i < Obj_List_Grid.transform.childCount; i++)
         {
-            GameObject g = Obj_List_Grid.transform.GetChild(i).gameObject;
-            if (i < list.Count)
+            GameObject slot = Obj_List_Grid.transform.GetChild(i).gameObject;
+            if (i < helpList.Count)
             {
                 // Help ids are 1-based and index HELPCHECKED at id-1. An id larger than the saved
                 // array would throw.
-                g.transform.Find("new").gameObject.SetActive(!Load.LoadBoolArray("HELPCHECKED")[list[i]["id"].ToInt() - 1]);
-                g.transform.Find("title").GetComponent<UILabel>().text = list[i][msystem.toLocalizingExtension("title")];
-                g.GetComponent<Menu_Help_Slot>().item_id = list[i]["id"];
+                slot.transform.Find("new").gameObject.SetActive(!Load.LoadBoolArray("HELPCHECKED")[helpList[i]["id"].ToInt() - 1]);
+                slot.transform.Find("title").GetComponent<UILabel>().text = helpList[i][msystem.toLocalizingExtension("title")];
+                slot.GetComponent<Menu_Help_Slot>().item_id = helpList[i]["id"];
             }
             else
             {
-                g.SetActive(false);
+                slot.SetActive(false);
             }
         }
         Obj_Title_Text.text = string.Format(msystem.TextLoad(162), msystem.GetHelpCount());
