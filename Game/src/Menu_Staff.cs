@@ -41,11 +41,11 @@ public class Menu_Staff : MonoBehaviour {
 		// Get height.
 		int calculate_height = ui_label.height;
 		// Option.
-		BoxCollider calculate_complete    = Object_Text.GetComponent<BoxCollider>();
+		BoxCollider text_collider    = Object_Text.GetComponent<BoxCollider>();
 		// The collider is sized to the label's height after the text is set. For example, a height
 		// of 1200 gives a 600x1200 box centred at -600, so it spans from y=0 down to y=-1200.
-		calculate_complete.size           = new Vector3(600f, calculate_height, 1f);
-		calculate_complete.center         = new Vector3(0f, (calculate_height / 2) * -1f, 0f);
+		text_collider.size           = new Vector3(600f, calculate_height, 1f);
+		text_collider.center         = new Vector3(0f, (calculate_height / 2) * -1f, 0f);
 		
 		// Event show.
 		this.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
