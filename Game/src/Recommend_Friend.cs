@@ -10,9 +10,9 @@ public class Recommend_Friend : MonoBehaviour
 	public void Set_RecommendCount(int count)
 	{
 		// At 50 or more referrals the completion panel is shown. This method never hides it again.
-		int num = 50;
+		int completeCount = 50;
 		Label_RemainCount.text = count.ToString();
-		if (count >= num)
+		if (count >= completeCount)
 		{
 			Panel_CompleteRecommend.SetActive(true);
 		}
