@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Syderex.CodeExtensions; // #RCN_CodeCleanUp_171121
+using Syderex.CodeExtensions;
 using OwlDataAssetComponent;
 
 /// <summary>
@@ -20,12 +20,12 @@ public class Shop_Moonbangoo : MonoBehaviour
 	public GameObject lbl_NoBadge;
 	public GameObject obj_HaveListPanel;
 
-	// 이모티콘 아이템 #RCN_ItemFeature_170814
+	// 이모티콘 아이템
 	public GameObject Panel_EmoticonItem;
 	public UIGrid grid_EmoticonItemList;
 
 	private UnityEngine.Object m_set_asset_clip;
-    private string m_set_categori;	// 아이템 카테고리 #RCN_ItemFeature_170814
+    private string m_set_categori;	// 아이템 카테고리
 	private string m_set_badgebuy_type;
 	private string m_set_badgebuy_price;
 	private int item_count;
@@ -41,7 +41,7 @@ public class Shop_Moonbangoo : MonoBehaviour
         m_set_badgebuy_type = msystem.SettingLoad("social_item_badge_price_type");
         m_set_badgebuy_price = msystem.SettingLoad("social_item_badge_price_value");
 
-        m_set_asset_clip = asset_clip;	// #20160519 Added
+        m_set_asset_clip = asset_clip;
 
 	    if (a_categori == 0)
             m_set_categori = "badge";
@@ -327,7 +327,7 @@ public class Shop_Moonbangoo : MonoBehaviour
 		}
 	}
 
-	// 이모티콘 장착 확인창 #RCN_ItemFeature_170814
+	// 이모티콘 장착 확인창
 	private void ApplyEmotionItem(GameObject a_btn)
     {
 		string m_touch_id = a_btn.transform.parent.name;
