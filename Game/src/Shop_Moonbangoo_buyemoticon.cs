@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using OwlDataAssetComponent; // #RCN_CodeCleanUp_171121
+using OwlDataAssetComponent;
 
 public class Shop_Moonbangoo_buyemoticon : MonoBehaviour
 {
