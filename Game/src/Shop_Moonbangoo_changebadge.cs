@@ -29,12 +29,12 @@ public class Shop_Moonbangoo_changebadge : UnityEngine.MonoBehaviour
 	public void SetBadgeItem(string a_item_id, string a_slot_number)
 	{
 		string url = Memory.Instance.serverUrl + "/ajax_ChangeBadge.aspx";
-		System.Collections.Generic.Dictionary<string, string> dictionary = new System.Collections.Generic.Dictionary<string, string>();
-		dictionary.Add("user_key", Memory.Instance.userkey);
-		dictionary.Add("uuid", Memory.Instance.uuid);
-		dictionary.Add("badge_id", a_item_id);
-		dictionary.Add("badge_slot_number", a_slot_number);
-		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ChangeBadgeResponse>(url, dictionary, ResultChangeBadgeItem, Fail_Connect);
+		System.Collections.Generic.Dictionary<string, string> parameter = new System.Collections.Generic.Dictionary<string, string>();
+		parameter.Add("user_key", Memory.Instance.userkey);
+		parameter.Add("uuid", Memory.Instance.uuid);
+		parameter.Add("badge_id", a_item_id);
+		parameter.Add("badge_slot_number", a_slot_number);
+		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ChangeBadgeResponse>(url, parameter, ResultChangeBadgeItem, Fail_Connect);
 	}
 
 	/// <summary>
