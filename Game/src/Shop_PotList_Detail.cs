@@ -104,8 +104,8 @@ public class Shop_PotList_Detail : MonoBehaviour
 	/// </summary>
 	private bool IsItRandomSeed(int arg_SeedID)
 	{
-		System.Collections.Generic.Dictionary<string, string> dictionary = msystem.LoadSeedDataTypeDictionaryFromID(arg_SeedID.ToString());
-		if (dictionary["item_id"] == "0")
+		System.Collections.Generic.Dictionary<string, string> seedData = msystem.LoadSeedDataTypeDictionaryFromID(arg_SeedID.ToString());
+		if (seedData["item_id"] == "0")
 		{
 			return true;
 		}
