@@ -13,8 +13,8 @@ public class Shop_Store_List : MonoBehaviour
 		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(2);
 		if (GameObject.Find("Shop_Store(Clone)") != null)
 		{
-			GameObject obj = GameObject.Find("Shop_Store(Clone)");
-			obj.GetComponent<Shop_Store_Main>().BuyItem(shopItemId);
+			GameObject storeWindow = GameObject.Find("Shop_Store(Clone)");
+			storeWindow.GetComponent<Shop_Store_Main>().BuyItem(shopItemId);
 		}
 	}
 }
