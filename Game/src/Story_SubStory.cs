@@ -69,7 +69,7 @@ public class Story_SubStory : MonoBehaviour {
 	}
 
 	void UpdataContent(){
-		GameObject NewCell = Instantiate (set_Content, new Vector3 (0, -1000, 0), Quaternion.identity) as GameObject;
+		GameObject NewCell = Instantiate (set_Content, new Vector3 (0, -1000, 0), Quaternion.identity);
 		NewCell.transform.parent = GridContent.transform;
 
 		NewCell.GetComponent<Story_SubStoryContent> ().UpdateContent (get_col,SubStoryDB[NowLine]);
@@ -114,7 +114,7 @@ public class Story_SubStory : MonoBehaviour {
 	}
 
 	void UpdataContentEnd(){
-		GameObject NewCell = Instantiate (set_ContentEnd, new Vector3 (0, -1000, 0), Quaternion.identity) as GameObject;
+		GameObject NewCell = Instantiate (set_ContentEnd, new Vector3 (0, -1000, 0), Quaternion.identity);
 		NewCell.transform.parent = GridContent.transform;
 
 		GridContent.repositionNow = true;
