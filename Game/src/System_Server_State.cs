@@ -23,9 +23,9 @@ public class System_Server_State : MonoBehaviour {
 	private void dlg_Complete(Texture2D arg_Texture) {
 		Debug.Log("dlg_Complete");
 		
-        GameObject Texture = GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmGameObject("Texture").Value;
+        GameObject texture_obj = GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmGameObject("Texture").Value;
         // The pivot is centered, and the sprite uses the full texture size.
-        Texture.GetComponent<SpriteRenderer>().sprite = Sprite.Create(arg_Texture, new Rect(0, 0, arg_Texture.width, arg_Texture.height), new Vector2(0.5f, 0.5f));
+        texture_obj.GetComponent<SpriteRenderer>().sprite = Sprite.Create(arg_Texture, new Rect(0, 0, arg_Texture.width, arg_Texture.height), new Vector2(0.5f, 0.5f));
 
 		GetComponent<PlayMakerFSM>().Fsm.Event("set_texture");
 		GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
