@@ -86,19 +86,19 @@ public class Tamhum_Main : MonoBehaviour
         // and rows beyond the child count are never shown.
         for (int i = 0; i < area_list.transform.childCount; i++)
         {
-            GameObject buff = area_list.transform.GetChild(i).gameObject;
+            GameObject area_marker = area_list.transform.GetChild(i).gameObject;
 
             if (i < AreaList.Count)
             {
-                buff.SetActive(true);
-                buff.name = AreaList[i]["id"];
+                area_marker.SetActive(true);
+                area_marker.name = AreaList[i]["id"];
                 // Table coordinates are doubled, so pos_x 120 puts the marker at local x 240; z
                 // -10 keeps it in front of the map.
-                buff.transform.localPosition = new Vector3(AreaList[i]["pos_x"].ToSingle() * 2.0f, AreaList[i]["pos_y"].ToSingle() * 2.0f, -10.0f);
+                area_marker.transform.localPosition = new Vector3(AreaList[i]["pos_x"].ToSingle() * 2.0f, AreaList[i]["pos_y"].ToSingle() * 2.0f, -10.0f);
 				Dictionary<int, Dictionary<string, string>> TamhumList = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "area_id", AreaList[i]["id"] );
                 int count = 0;
                 int ma_count = 0;
-                Debug.Log("Area id : " + buff.name);
+                Debug.Log("Area id : " + area_marker.name);
                 Debug.Log("get_list count : " + ((TamhumList != null) ? TamhumList.Count.ToString() : "is Null"));
                 // A null TamhumList is logged above but would still throw here, so every area id
                 // needs a db_tamhum_list result.
@@ -112,15 +112,15 @@ public class Tamhum_Main : MonoBehaviour
                     }
                     count++;
                 }
-                buff.transform.Find("count").GetComponent<tk2dTextMesh>().text = ma_count.ToString();
-                buff.transform.Find("Area_Name").transform.Find("Name").GetComponent<UILabel>().text = AreaList[i][msystem.toLocalizingExtension("area_name")];
+                area_marker.transform.Find("count").GetComponent<tk2dTextMesh>().text = ma_count.ToString();
+                area_marker.transform.Find("Area_Name").transform.Find("Name").GetComponent<UILabel>().text = AreaList[i][msystem.toLocalizingExtension("area_name")];
                 if (ma_count > 0)
                 {
-                    buff.GetComponent<tk2dBaseSprite>().SetSprite("UI_Point_Red");
+                    area_marker.GetComponent<tk2dBaseSprite>().SetSprite("UI_Point_Red");
                 }
                 else
                 {
-                    buff.GetComponent<tk2dBaseSprite>().SetSprite("UI_Point_Gray");
+                    area_marker.GetComponent<tk2dBaseSprite>().SetSprite("UI_Point_Gray");
                 }
 
 				// An event area with nothing available is hidden, while a normal area stays
@@ -129,18 +129,18 @@ public class Tamhum_Main : MonoBehaviour
                 {
 					if( AreaList[i]["event"] == "1")
 					{
-						buff.SetActive(false);
+						area_marker.SetActive(false);
 					}
                 }
 				// An area with no expedition rows is always hidden, whatever its event flag.
 				if (count <= 0)
 				{
-					buff.SetActive(false);
+					area_marker.SetActive(false);
 				}
 			}
             else
             {
-                buff.SetActive(false);
+                area_marker.SetActive(false);
             }
 
         }
@@ -149,16 +149,16 @@ public class Tamhum_Main : MonoBehaviour
         if (Memory.Instance.ResetTreasureMandrake && msystem.SettingLoad("treasure_system_open") == "1")
             GameObject.Find("mainControl").GetComponent<Main_Control>().Notifi(msystem.TextLoad(447), 50.0f);
 
-        string tempStr = "review_system_open_";
+        string review_setting_key = "review_system_open_";
         // Platforms other than iOS fall back to the Android setting key, so the editor and desktop
         // builds read review_system_open_android.
         switch(Application.platform)
         {
-            case RuntimePlatform.Android: tempStr += "android"; break;
-            case RuntimePlatform.IPhonePlayer: tempStr += "ios"; break;
-            default: tempStr += "android"; break;
+            case RuntimePlatform.Android: review_setting_key += "android"; break;
+            case RuntimePlatform.IPhonePlayer: review_setting_key += "ios"; break;
+            default: review_setting_key += "android"; break;
         }
-        if(msystem.SettingLoad(tempStr) == "1")
+        if(msystem.SettingLoad(review_setting_key) == "1")
             Check_Review();
 	}
     
