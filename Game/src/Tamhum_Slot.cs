@@ -22,7 +22,7 @@ public class Tamhum_Slot : MonoBehaviour
 			// Assumes list_id matches at least one db_tamhum_list row; an empty result throws on
 			// [0].
 			Dictionary<string, string> CheckPlay = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_tamhum_list", "id", list_id)[0];
-			string ppp = string.Empty;
+			string msg_text = string.Empty;
 			// A dash in either column means there is no mandrake condition. Mandrake types 0 and 1
 			// and any other type each use their own message text, with title, name and number
 			// filled in.
@@ -33,7 +33,7 @@ public class Tamhum_Slot : MonoBehaviour
 					if(msystem.GetMandCount(CheckPlay["check_mand_type"].ToInt(), CheckPlay["check_mand_id"].ToInt()) <= 0)
 					{
 						Dictionary<string, string> Mand = msystem.GetMandrakeData(CheckPlay["check_mand_type"], CheckPlay["check_mand_id"]);
-						ppp = string.Format(msystem.TextLoad(227), Mand[msystem.toLocalizingExtension("character_title")],Mand[msystem.toLocalizingExtension("character_name")],Mand["no"]);
+						msg_text = string.Format(msystem.TextLoad(227), Mand[msystem.toLocalizingExtension("character_title")],Mand[msystem.toLocalizingExtension("character_name")],Mand["no"]);
 					}
 				}
 				else if( CheckPlay["check_mand_type"] == "1")
@@ -41,7 +41,7 @@ public class Tamhum_Slot : MonoBehaviour
 					if(msystem.GetMandCount(CheckPlay["check_mand_type"].ToInt(), CheckPlay["check_mand_id"].ToInt()) <= 0)
 					{
 						Dictionary<string, string> Mand = msystem.GetMandrakeData(CheckPlay["check_mand_type"], CheckPlay["check_mand_id"]);
-						ppp = string.Format(msystem.TextLoad(256), Mand[msystem.toLocalizingExtension("character_title")],Mand[msystem.toLocalizingExtension("character_name")],Mand["no"]);
+						msg_text = string.Format(msystem.TextLoad(256), Mand[msystem.toLocalizingExtension("character_title")],Mand[msystem.toLocalizingExtension("character_name")],Mand["no"]);
 					}				
 				}
 				else
@@ -49,7 +49,7 @@ public class Tamhum_Slot : MonoBehaviour
 					if(msystem.GetMandCount(CheckPlay["check_mand_type"].ToInt(), CheckPlay["check_mand_id"].ToInt()) <= 0)
 					{
 						Dictionary<string, string> Mand = msystem.GetMandrakeData(CheckPlay["check_mand_type"], CheckPlay["check_mand_id"]);
-						ppp = string.Format(msystem.TextLoad(257), Mand[msystem.toLocalizingExtension("character_title")],Mand[msystem.toLocalizingExtension("character_name")],Mand["no"]);
+						msg_text = string.Format(msystem.TextLoad(257), Mand[msystem.toLocalizingExtension("character_title")],Mand[msystem.toLocalizingExtension("character_name")],Mand["no"]);
 					}				
 				}
 			}
@@ -80,19 +80,19 @@ public class Tamhum_Slot : MonoBehaviour
 			{
 				// When a mandrake message is already there, a blank line separates it from the
 				// expedition list.
-				if(ppp == string.Empty)
+				if(msg_text == string.Empty)
 				{
-					ppp = ppp + string.Format(msystem.TextLoad(228), pck_count);
-					ppp = ppp + pck_text;
+					msg_text = msg_text + string.Format(msystem.TextLoad(228), pck_count);
+					msg_text = msg_text + pck_text;
 				}
 				else
 				{
-					ppp = ppp + System.Environment.NewLine + System.Environment.NewLine + string.Format(msystem.TextLoad(228), pck_count);
-					ppp = ppp + pck_text;
+					msg_text = msg_text + System.Environment.NewLine + System.Environment.NewLine + string.Format(msystem.TextLoad(228), pck_count);
+					msg_text = msg_text + pck_text;
 				}
 			}
-			// If no condition is found unmet, ppp stays empty and an empty message is shown.
-			GameObject.Find("mainControl").GetComponent<Main_Control>().ViewMsg(ppp, msystem.TextLoad(3), 0, string.Empty);
+			// If no condition is found unmet, msg_text stays empty and an empty message is shown.
+			GameObject.Find("mainControl").GetComponent<Main_Control>().ViewMsg(msg_text, msystem.TextLoad(3), 0, string.Empty);
 		}
 		else
 		{
