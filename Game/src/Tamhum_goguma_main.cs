@@ -218,39 +218,39 @@ public class Tamhum_goguma_main : MonoBehaviour
 	{
 		for (int i = 0; i < MandrakeGrid.transform.childCount; ++i)
 		{
-			GameObject	temp_obj	= MandrakeGrid.transform.GetChild(i).gameObject;
-			temp_obj.name = i.ToString();
+			GameObject	slot_obj	= MandrakeGrid.transform.GetChild(i).gameObject;
+			slot_obj.name = i.ToString();
 			
-			temp_obj.transform.Find("button_reuse").gameObject.SetActive(false);
-			temp_obj.transform.Find("Label_aleady_use").gameObject.SetActive(false);
-			temp_obj.transform.Find("Label_no_have").gameObject.SetActive(false);
+			slot_obj.transform.Find("button_reuse").gameObject.SetActive(false);
+			slot_obj.transform.Find("Label_aleady_use").gameObject.SetActive(false);
+			slot_obj.transform.Find("Label_no_have").gameObject.SetActive(false);
 			
 			if (Memory.Instance.TreasureMandrakeList[i]["mandType"] == "2")
 			{
 				if (i == 0)
 				{
-					temp_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col["mix"], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
+					slot_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col["mix"], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
 				}
 				else
 				{
-					temp_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col["mix"], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
+					slot_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col["mix"], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
 				}
 				
 				if (msystem.GetMandCount(2, Memory.Instance.TreasureMandrakeList[i]["id"].ToInt()) <= 0)
 				{
-					temp_obj.transform.Find("button_use").gameObject.SetActive(false);
-					temp_obj.transform.Find("Label_no_have").gameObject.SetActive(true);
+					slot_obj.transform.Find("button_use").gameObject.SetActive(false);
+					slot_obj.transform.Find("Label_no_have").gameObject.SetActive(true);
 				}
 				else if (Memory.Instance.TreasureMandrakeList[i]["is_complete"] == "True")
 				{
-					temp_obj.transform.Find("button_use").gameObject.SetActive(false);
+					slot_obj.transform.Find("button_use").gameObject.SetActive(false);
 					if (i != 0 && msystem.SettingLoad("treasure_try_again_use") == "1")
 					{
-						temp_obj.transform.Find("button_reuse").gameObject.SetActive(true);
+						slot_obj.transform.Find("button_reuse").gameObject.SetActive(true);
 					}
 					else
 					{
-						temp_obj.transform.Find("Label_aleady_use").gameObject.SetActive(true);
+						slot_obj.transform.Find("Label_aleady_use").gameObject.SetActive(true);
 					}
 				}
 			}
@@ -258,28 +258,28 @@ public class Tamhum_goguma_main : MonoBehaviour
 			{
 				if (i == 0)
 				{
-					temp_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col[Memory.Instance.TreasureMandrakeList[i]["group"]], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
+					slot_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col[Memory.Instance.TreasureMandrakeList[i]["group"]], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
 				}
 				else
 				{
-					temp_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col[Memory.Instance.TreasureMandrakeList[i]["group"]], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
+					slot_obj.transform.Find("icon_mandrake").GetComponent<tk2dBaseSprite>().SetSprite(load_icon_col[Memory.Instance.TreasureMandrakeList[i]["group"]], Memory.Instance.TreasureMandrakeList[i]["sprite"]);
 				}
 				
 				if (msystem.GetMandCount(Memory.Instance.TreasureMandrakeList[i]["mandType"].ToInt(), Memory.Instance.TreasureMandrakeList[i]["id"].ToInt()) <= 0)
 				{
-					temp_obj.transform.Find("button_use").gameObject.SetActive(false);
-					temp_obj.transform.Find("Label_no_have").gameObject.SetActive(true);
+					slot_obj.transform.Find("button_use").gameObject.SetActive(false);
+					slot_obj.transform.Find("Label_no_have").gameObject.SetActive(true);
 				}
 				else if (Memory.Instance.TreasureMandrakeList[i]["is_complete"] == "True")
 				{
-					temp_obj.transform.Find("button_use").gameObject.SetActive(false);
+					slot_obj.transform.Find("button_use").gameObject.SetActive(false);
 					if (i != 0 && msystem.SettingLoad("treasure_try_again_use") == "1")
 					{
-						temp_obj.transform.Find("button_reuse").gameObject.SetActive(true);
+						slot_obj.transform.Find("button_reuse").gameObject.SetActive(true);
 					}
 					else
 					{
-						temp_obj.transform.Find("Label_aleady_use").gameObject.SetActive(true);
+						slot_obj.transform.Find("Label_aleady_use").gameObject.SetActive(true);
 					}
 				}
 			}
@@ -287,13 +287,13 @@ public class Tamhum_goguma_main : MonoBehaviour
 			int			extra_count		= Equip_Skill.GetGogumaWalkCount(i, Memory.Instance.user_Equip_slot_1_badge);
 			if (i == 0)
 			{
-				temp_obj.transform.Find("slot_name").Find("label_mandname").GetComponent<UILabel>().text = WWW.UnEscapeURL(Memory.Instance.user_nick);
-				temp_obj.transform.Find("slot_count").Find("label_count").GetComponent<UILabel>().text = string.Format(msystem.TextLoad(430) , Memory.Instance.friendcount + 10 + extra_count);
+				slot_obj.transform.Find("slot_name").Find("label_mandname").GetComponent<UILabel>().text = WWW.UnEscapeURL(Memory.Instance.user_nick);
+				slot_obj.transform.Find("slot_count").Find("label_count").GetComponent<UILabel>().text = string.Format(msystem.TextLoad(430) , Memory.Instance.friendcount + 10 + extra_count);
 			}
 			else
 			{
-				temp_obj.transform.Find("slot_name").Find("label_mandname").GetComponent<UILabel>().text = string.Format("{0} {1}", Memory.Instance.TreasureMandrakeList[i][msystem.toLocalizingExtension("character_title")], Memory.Instance.TreasureMandrakeList[i][msystem.toLocalizingExtension("character_name")]);
-				temp_obj.transform.Find("slot_count").Find("label_count").GetComponent<UILabel>().text = string.Format(msystem.TextLoad(430), msystem.SettingLoad("treasure_move_count_grade" + Memory.Instance.TreasureMandrakeList[i]["grade"]).ToInt() + extra_count);
+				slot_obj.transform.Find("slot_name").Find("label_mandname").GetComponent<UILabel>().text = string.Format("{0} {1}", Memory.Instance.TreasureMandrakeList[i][msystem.toLocalizingExtension("character_title")], Memory.Instance.TreasureMandrakeList[i][msystem.toLocalizingExtension("character_name")]);
+				slot_obj.transform.Find("slot_count").Find("label_count").GetComponent<UILabel>().text = string.Format(msystem.TextLoad(430), msystem.SettingLoad("treasure_move_count_grade" + Memory.Instance.TreasureMandrakeList[i]["grade"]).ToInt() + extra_count);
 			}
 		}
 
@@ -387,17 +387,17 @@ public class Tamhum_goguma_main : MonoBehaviour
 		
 		for (int index_hei = 0; index_hei < tot_hei; index_hei++)
 		{
-			string			aa					= string.Empty;
+			string			row_map					= string.Empty;
 			List<int>		temp_OX_matrix		= new List<int>();
 			List<int>		temp_item_matrix	= new List<int>();
 			
 			if ((index_hei == 0) || (index_hei == (tot_hei - 1)))
 			{
-				for (int kk = 0; kk < tot_wid; kk++)
+				for (int index_wid = 0; index_wid < tot_wid; index_wid++)
 				{
 					temp_OX_matrix.Add(0);
 					temp_item_matrix.Add(0);
-					aa += "X";
+					row_map += "X";
 				}
 			}
 			else if (index_hei == select_hei)
@@ -407,17 +407,17 @@ public class Tamhum_goguma_main : MonoBehaviour
 					if ((index_wid == 0) || (index_wid == (tot_wid - 1)))
 					{
 						temp_OX_matrix.Add(0);
-						aa += "X";
+						row_map += "X";
 					}
 					else if (index_wid == select_wid)
 					{
-						aa += "S";
+						row_map += "S";
 						temp_OX_matrix.Add(2);
 						temp_item_matrix.Add(0);
 					}
 					else
 					{
-						aa += "O";
+						row_map += "O";
 						temp_OX_matrix.Add(1);
 						temp_OX_string = string.Format("{0},{1}", index_wid, index_hei);
 						if (!move_OX_list.Contains(temp_OX_string))
@@ -436,7 +436,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 					if ((index_wid == 0) || (index_wid == (tot_wid - 1)))
 					{
 						temp_OX_matrix.Add(0);
-						aa += "X";
+						row_map += "X";
 					}
 					else
 					{
@@ -446,7 +446,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 							move_OX_list.Add(temp_OX_string);
 						}
 						
-						aa += "O";
+						row_map += "O";
 						temp_OX_matrix.Add(1);
 					}
 					temp_item_matrix.Add(0);
@@ -482,7 +482,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 			temp_item_count++;
 		}
 		
-		int									move_ok				= 1;
+		int									move_step				= 1;
 		move_direction = new List<Dictionary<string, string>>();
 		
 		get_box_result_coin			= 0;
@@ -498,7 +498,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 		List<string>							tile_num		= new List<string>();
 		
 
-		while (move_ok <= move_count_max)
+		while (move_step <= move_count_max)
 		{
 			List<string>						okMoveDir		= new List<string>();
 			
@@ -653,7 +653,7 @@ public class Tamhum_goguma_main : MonoBehaviour
 
 			move_direction.Add(temp_move_dir);
 
-			move_ok++;
+			move_step++;
 		}
 		
 		// 장비 보물 파밍 쿠폰
@@ -879,9 +879,9 @@ public class Tamhum_goguma_main : MonoBehaviour
 				temp_Prob[index1]	= a_getDB[index1]["equip_skill_prob"].ToInt();
 			}
 			
-			ProbCalc2					probCalcSummonMandrake	= new ProbCalc2(temp_id, temp_Prob);
+			ProbCalc2					probCalcBoxItem	= new ProbCalc2(temp_id, temp_Prob);
 
-			Dictionary<string, string>	tempBoxItem		= OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_treasure_item", "id", probCalcSummonMandrake.GetNext())[0];
+			Dictionary<string, string>	tempBoxItem		= OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_treasure_item", "id", probCalcBoxItem.GetNext())[0];
 			ResultAddBoxItems(tempBoxItem);
 			
 			Dictionary<string, string>	retdict		= new Dictionary<string, string>();
