@@ -19,7 +19,7 @@ public class android_backkey : MonoBehaviour {
                 {
                     Debug.Log("android_backkey : now_onExit : Close");
                     Memory.Instance.BackButton = true;
-                    Memory.Instance.UI_Layer_3.SendMessage("CloseWin", (SendMessageOptions)SendMessageOptions.DontRequireReceiver);
+                    Memory.Instance.UI_Layer_3.SendMessage("CloseWin", SendMessageOptions.DontRequireReceiver);
                     Memory.Instance.UI_Layer_3 = null;
                 }
                 else if (Memory.Instance.UI_Layer_1 == null && Memory.Instance.UI_Layer_2 == null && Memory.Instance.UI_Layer_3 == null && now_onExit == false)
@@ -32,19 +32,19 @@ public class android_backkey : MonoBehaviour {
                     if (Memory.Instance.UI_Layer_3 != null)
                     {
                         Memory.Instance.BackButton = true;
-                        Memory.Instance.UI_Layer_3.SendMessage("CloseWin", (SendMessageOptions)SendMessageOptions.DontRequireReceiver);
+                        Memory.Instance.UI_Layer_3.SendMessage("CloseWin", SendMessageOptions.DontRequireReceiver);
                         Memory.Instance.UI_Layer_3 = null;
                     }
                     else if (Memory.Instance.UI_Layer_2 != null)
                     {
                         Memory.Instance.BackButton = true;
-                        Memory.Instance.UI_Layer_2.SendMessage("CloseWin", (SendMessageOptions)SendMessageOptions.DontRequireReceiver);
+                        Memory.Instance.UI_Layer_2.SendMessage("CloseWin", SendMessageOptions.DontRequireReceiver);
                         Memory.Instance.UI_Layer_2 = null;
                     }
                     else if (Memory.Instance.UI_Layer_1 != null)
                     {
                         Memory.Instance.BackButton = true;
-                        Memory.Instance.UI_Layer_1.SendMessage("CloseWin", (SendMessageOptions)SendMessageOptions.DontRequireReceiver);
+                        Memory.Instance.UI_Layer_1.SendMessage("CloseWin", SendMessageOptions.DontRequireReceiver);
                         Memory.Instance.UI_Layer_1 = null;
                     }
                 }
