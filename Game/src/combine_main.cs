@@ -101,18 +101,18 @@ public class combine_main : MonoBehaviour {
 			Category_menu_event.GetComponentInParent<UIGrid>().repositionNow = true;		
 			
 			//초대장 보유수 체크 포함
-			int tmp_count = msystem.GetItemHaveCount(141);
-			if(tmp_count > 0) {
+			int ticket_b_count = msystem.GetItemHaveCount(141);
+			if(ticket_b_count > 0) {
 				Ticket_B_Icon.SetActive(true);
-				Ticket_B_Count.text = tmp_count.ToString();
+				Ticket_B_Count.text = ticket_b_count.ToString();
 			} else {
 				Ticket_B_Icon.SetActive(false);
 			}	
 			
-			int tmp_count2 = msystem.GetItemHaveCount(142);
-			if(tmp_count2 > 0) {
+			int ticket_s_count = msystem.GetItemHaveCount(142);
+			if(ticket_s_count > 0) {
 				Ticket_S_Icon.SetActive(true);
-				Ticket_S_Count.text = tmp_count2.ToString();
+				Ticket_S_Count.text = ticket_s_count.ToString();
 			} else {
 				Ticket_S_Icon.SetActive(false);
 			}		
