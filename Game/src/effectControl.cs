@@ -59,25 +59,25 @@ public class effectControl : MonoBehaviour
 		m_EffectPool.Prepare();
 		// Moves the effect 200 toward the camera on z so it draws in front of the pot.
 		Vector3 position = pos_vector.position + new Vector3(0f, 0f, -200f);
-		GameObject objObject_Dust = m_EffectPool.GetObject_Dust();
-		GameObject objObject_Mandrake = m_EffectPool.GetObject_Mandrake();
-		if (objObject_Dust == null)
+		GameObject obj_Dust = m_EffectPool.GetObject_Dust();
+		GameObject obj_Mandrake = m_EffectPool.GetObject_Mandrake();
+		if (obj_Dust == null)
 		{
 			Debug.Log("obj_Dust is null");
 		}
-		objObject_Dust.transform.position = position;
-		objObject_Dust.SetActive(value: true);
+		obj_Dust.transform.position = position;
+		obj_Dust.SetActive(value: true);
 		Debug.Log("Fx_Mandrake : mad_group(" + mand_group + "), sprite_name(" + sprite_name + ")");
-		if (objObject_Mandrake != null)
+		if (obj_Mandrake != null)
 		{
-			objObject_Mandrake.SetActive(value: true);
+			obj_Mandrake.SetActive(value: true);
 			// Starts at zero scale; the "harvest" FSM event is expected to grow it.
-			objObject_Mandrake.transform.localScale = new Vector3(0f, 0f, 1f);
-			objObject_Mandrake.transform.position = position;
+			obj_Mandrake.transform.localScale = new Vector3(0f, 0f, 1f);
+			obj_Mandrake.transform.position = position;
 			// Needs mand_group to be loaded into Asset_mand_fx_col by assetbundleControl first, or
 			// the dictionary lookup throws.
-			objObject_Mandrake.GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_mand_fx_col[mand_group], sprite_name);
-			objObject_Mandrake.GetComponent<PlayMakerFSM>().Fsm.Event("harvest");
+			obj_Mandrake.GetComponent<tk2dSprite>().SetSprite(Memory.Instance.Asset_mand_fx_col[mand_group], sprite_name);
+			obj_Mandrake.GetComponent<PlayMakerFSM>().Fsm.Event("harvest");
 		}
 		else
 		{
@@ -95,8 +95,8 @@ public class effectControl : MonoBehaviour
 		Vector3 position = pos_vector.position;
 		position.y += 20f;
 		position.z -= pos_up;
-		GameObject gameObject = Object.Instantiate(Fx_WaterCan, position, Quaternion.identity);
-		gameObject.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
+		GameObject waterCan = Object.Instantiate(Fx_WaterCan, position, Quaternion.identity);
+		waterCan.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 	}
 
 	public void Fx_GachaWaitShow(string type, GameObject a_target, List<string> a_arg, string a_msg)
@@ -104,14 +104,14 @@ public class effectControl : MonoBehaviour
 		Debug.Log("Fx_GachaWaitShow");
 		// Created at 2000, 2000, which is away from the main view; fx_gacha_wait positions it from
 		// there.
-		GameObject gameObject = Object.Instantiate(Fx_GachaWait, new Vector3(2000f, 2000f, -30f), Quaternion.identity);
-		gameObject.GetComponent<fx_gacha_wait>().ShowFxGacha(type, a_target, a_arg, a_msg);
+		GameObject gachaWait = Object.Instantiate(Fx_GachaWait, new Vector3(2000f, 2000f, -30f), Quaternion.identity);
+		gachaWait.GetComponent<fx_gacha_wait>().ShowFxGacha(type, a_target, a_arg, a_msg);
 	}
 
 	public void Fx_OpenNewPot()
 	{
-		GameObject gameObject = Object.Instantiate(Fx_OpenNewPotObj, new Vector3(0f, 0f, 0f), Quaternion.identity);
-		gameObject.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
+		GameObject newPot = Object.Instantiate(Fx_OpenNewPotObj, new Vector3(0f, 0f, 0f), Quaternion.identity);
+		newPot.GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 	}
 
 	/// <summary>
@@ -130,16 +130,16 @@ public class effectControl : MonoBehaviour
 
 		public void Load(GameObject m_arg_prefab_Dust, GameObject m_arg_prefab_Madrake)
 		{
-			Debug.Log("MAX_EFFECT : " + 16);
-			for (int i = 0; i < 16; i++)
+			Debug.Log("MAX_EFFECT : " + MAX_EFFECT);
+			for (int i = 0; i < MAX_EFFECT; i++)
 			{
-				GameObject gameObject = Object.Instantiate(m_arg_prefab_Dust, Vector3.zero, Quaternion.identity);
-				GameObject gameObject2 = Object.Instantiate(m_arg_prefab_Madrake, Vector3.zero, Quaternion.identity);
-				if (gameObject != null)
+				GameObject dust = Object.Instantiate(m_arg_prefab_Dust, Vector3.zero, Quaternion.identity);
+				GameObject mandrake = Object.Instantiate(m_arg_prefab_Madrake, Vector3.zero, Quaternion.identity);
+				if (dust != null)
 				{
-					m_list_effect_Dust.Add(gameObject);
+					m_list_effect_Dust.Add(dust);
 				}
-				m_list_effect_Mandrake.Add(gameObject2);
+				m_list_effect_Mandrake.Add(mandrake);
 			}
 			Debug.Log("@@ m_list_effect_Dust.Count : " + m_list_effect_Dust.Count);
 		}
@@ -151,7 +151,7 @@ public class effectControl : MonoBehaviour
 		public void Prepare()
 		{
 			m_Counter++;
-			if (m_Counter >= 16)
+			if (m_Counter >= MAX_EFFECT)
 			{
 				m_Counter = 0;
 			}
