@@ -20,23 +20,23 @@ public class tip_script : MonoBehaviour
         // tip_count is 0 here, so the first wait uses row 0's time even when the shown tip is
         // random; the same holds in ShowTip.
         GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmFloat("wait").Value = getTip[tip_count]["time"].ToSingle(); ;
-        string buff = string.Empty;
+        string tip_text = string.Empty;
 
         if (Tip_Type == "2")
         {
             // Random.Range with int arguments excludes the upper bound, so the index stays inside
             // 0..Count-1.
-            buff = "[TIP] " + getTip[(UnityEngine.Random.Range(0, getTip.Count))][msystem.toLocalizingExtension("tip")];
+            tip_text = "[TIP] " + getTip[(UnityEngine.Random.Range(0, getTip.Count))][msystem.toLocalizingExtension("tip")];
         }
         else
         {
             // Types other than 2 begin with the tip of id 0, and tip_count is not advanced, so
             // ShowTip shows row 0 next.
-            buff = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_tip", msystem.toLocalizingExtension("tip"), "0");
+            tip_text = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_tip", msystem.toLocalizingExtension("tip"), "0");
         }
 
         // Table text marks line breaks with the literal /n, not an escape.
-        GetComponent<UILabel>().text = buff.Replace("/n", System.Environment.NewLine);
+        GetComponent<UILabel>().text = tip_text.Replace("/n", System.Environment.NewLine);
         GetComponent<PlayMakerFSM>().Fsm.Event("next");
     }
 
@@ -50,19 +50,19 @@ public class tip_script : MonoBehaviour
         }
 
         GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmFloat("wait").Value = getTip[tip_count]["time"].ToSingle();
-        string buff = string.Empty;
+        string tip_text = string.Empty;
 
         if (Tip_Type == "2")
         {
-            buff = "[TIP] " + getTip[(UnityEngine.Random.Range(0, getTip.Count))][msystem.toLocalizingExtension("tip")];
+            tip_text = "[TIP] " + getTip[(UnityEngine.Random.Range(0, getTip.Count))][msystem.toLocalizingExtension("tip")];
         }
         else
         {
-            buff = getTip[tip_count][msystem.toLocalizingExtension("tip")];
+            tip_text = getTip[tip_count][msystem.toLocalizingExtension("tip")];
             tip_count++;
         }
 
-        GetComponent<UILabel>().text = buff.Replace("/n", System.Environment.NewLine);
+        GetComponent<UILabel>().text = tip_text.Replace("/n", System.Environment.NewLine);
         GetComponent<PlayMakerFSM>().Fsm.Event("next");
     }
 	void ShowNext()
