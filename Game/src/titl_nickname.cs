@@ -274,7 +274,7 @@ public class titl_nickname : MonoBehaviour
     }
 	void ConfirmStartOWL()
 	{
-		GameObject createAccountInstance = (GameObject)Instantiate(CreateSyderexAccount, new Vector3(0, 0, 0), Quaternion.identity);	
+		GameObject createAccountInstance = Instantiate(CreateSyderexAccount, new Vector3(0, 0, 0), Quaternion.identity);	
 		createAccountInstance.GetComponent<Account_CreateAccount> ().ShowWindow (gameObject);
 	}
 	/// <summary>
