@@ -95,9 +95,9 @@ public class title_notice : MonoBehaviour
         }
 
         GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmTexture("Texture").Value = arg_Texture;
-        GameObject m_TestMat = GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmGameObject("testMat").Value;
+        GameObject notice_image = GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmGameObject("testMat").Value;
         // The rect covers the whole texture and the 0.5,0.5 pivot centres the sprite.
-        m_TestMat.GetComponent<SpriteRenderer>().sprite = Sprite.Create(arg_Texture, new Rect(0, 0, arg_Texture.width, arg_Texture.height), new Vector2(0.5f, 0.5f));
+        notice_image.GetComponent<SpriteRenderer>().sprite = Sprite.Create(arg_Texture, new Rect(0, 0, arg_Texture.width, arg_Texture.height), new Vector2(0.5f, 0.5f));
         GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 
         // The window joins the Android back-key layer only once an image is shown.
