@@ -42,7 +42,7 @@ public class Shop_PotList_Main : MonoBehaviour
 	public void CloseWin()
 	{
 		Memory.Instance.ScrollValue_SeedList = Panel_Drag.horizontalScrollBar.value;
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
 		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
 	}
 

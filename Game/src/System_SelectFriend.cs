@@ -104,7 +104,7 @@ public class System_SelectFriend : MonoBehaviour {
     }
 
     private void CloseWin() {
-        UnityEngine.GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
+        UnityEngine.GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
         base.GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
     }
 

@@ -355,7 +355,7 @@ public class mandrakeDetail : MonoBehaviour {
 			isCloseWin = true;
 		}
 		
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
 		
 		GetComponent<PlayMakerFSM>().Fsm.Event("close_win");
 	}
@@ -636,7 +636,7 @@ public class mandrakeDetail : MonoBehaviour {
 			close_aniclip = true;
 		}
 		
-		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID((int)se_list.close);
+		GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(1);
 		
 		obj_play_animation.Fsm.Event("stop_anime");
 		GetComponent<PlayMakerFSM>().Fsm.Event("close_clip");
