@@ -53,7 +53,7 @@ public class Garden_item_sprinker : MonoBehaviour
         string[] coolTime = msystem.LoadCoolTime(1);
         if (coolTime == null)
         {
-            msystem.ResetCoolTime(1, msystem.LoadCoolTime(1)[3].ToInt());
+            msystem.ResetCoolTime(1, 1);
             coolTime = msystem.LoadCoolTime(1);
         }
 

@@ -35,7 +35,7 @@ public class House_EditPanel : MonoBehaviour {
     /// Holds the selected house slot's index as a string; empty means none, and ToInt turns it back
     /// into a list index.
     /// </summary>
-    private string select_house_id = "0";
+    private string select_house_id = string.Empty;
     private Color Color_On = new Color(0, 0, 0, 0.39f);
     private List<string> load_house_list;
     int load_house_count;
@@ -190,10 +190,10 @@ public class House_EditPanel : MonoBehaviour {
         if (load_house_count < 20)
         {
             Button_House_In.SetActive(true);
-            Button_House_Out.SetActive(false);
-            Button_House_Up.SetActive(false);
-            Button_House_Down.SetActive(false);
         }
+        Button_House_Out.SetActive(false);
+        Button_House_Up.SetActive(false);
+        Button_House_Down.SetActive(false);
 
         UISprite select_sprite = a_SeedList.transform.parent.Find("select").GetComponent<UISprite>();
         if (select_sprite.color.a > 0)
@@ -243,8 +243,7 @@ public class House_EditPanel : MonoBehaviour {
 
         select_house_list_slot = a_ngui.transform.parent.gameObject;
 
-        // A second tap on the same slot clears the selection, though the remove and move buttons
-        // stay shown.
+        // A second tap on the same slot clears the selection and hides the remove and move buttons.
         if (select_house_id.Equals(a_ngui.transform.parent.name))
         {
             if (select_prev != null){
@@ -276,9 +275,9 @@ public class House_EditPanel : MonoBehaviour {
 
 
         Button_House_In.SetActive(false);
-        Button_House_Out.SetActive(true);
-        Button_House_Up.SetActive(true);
-        Button_House_Down.SetActive(true);
+        Button_House_Out.SetActive(select_prev != null);
+        Button_House_Up.SetActive(select_prev != null);
+        Button_House_Down.SetActive(select_prev != null);
     }
 
     /// <summary>

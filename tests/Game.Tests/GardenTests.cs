@@ -189,6 +189,13 @@ public class GardenTests
 			// Charging: a tap opens its info window instead.
 			Assert.True(DateTime.Parse(msystem.LoadCoolTime(1)[2]) > DateTime.Now);
 		}
+		// No sprinkler record from the server (the server makes one with each account): the first
+		// level starts charging.
+		using (Player p = Kit.EnterMain("gardener", a => a.CoolTimes.Remove(1), 0.5f))
+		{
+			Assert.Equal("1", msystem.LoadCoolTime(1)[3]);
+			Assert.True(DateTime.Parse(msystem.LoadCoolTime(1)[2]) > DateTime.Now);
+		}
 	}
 
 	// The pot's seed (a 1 s random seed after the tutorial) has run out.

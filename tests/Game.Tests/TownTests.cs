@@ -118,8 +118,16 @@ public class TownTests
 			Assert.Equal(new[] { "2", "1", "3", "5", "6" }, Houses(town));
 			Assert.Equal("2,1,3,5,6", string.Join(",", Load.LoadStringArray("HOUSELIST")));
 
-			// One out leaves four: not saved.
+			// A new editor's first slot takes one tap; a second tap drops it and its buttons.
 			edit = OpenEditor(p, town);
+			Kit.Tap(p, edit, "GridSetHouse/0/button");
+			Kit.Tap(p, edit, "GridSetHouse/0/button");
+			Assert.False(edit.transform.Find("Button_House_Up").gameObject.activeSelf);
+			Kit.Tap(p, edit, "GridSetHouse/0/button");
+			Kit.Tap(p, edit, "Button_House_Down");
+			Assert.Equal("Seed 1", Kit.Text(edit, "GridSetHouse/0/seed_name"));
+
+			// One out leaves four: not saved.
 			Kit.Tap(p, edit, "GridSetHouse/4/button");
 			Kit.Tap(p, edit, "Button_House_Out");
 			Kit.Tap(p, edit, "Button_Save");
@@ -138,6 +146,14 @@ public class TownTests
 			town = Kit.Opened(p, "House_Panel");
 			Assert.Null(Load.LoadStringArray("HOUSELIST"));
 			Assert.Equal(20, Houses(town).Length);
+
+			// A full list (saved ahead: the player's seed list does not scroll to a ninth row): a seed
+			// tapped after a house hides the house's buttons.
+			Save.SaveStringArray("HOUSELIST", Enumerable.Range(1, 20).Select(i => i.ToString()).ToArray());
+			edit = OpenEditor(p, town);
+			Kit.Tap(p, edit, "GridSetHouse/3/button");
+			Kit.Tap(p, edit, "SeedList/List/1/button");
+			Assert.False(edit.transform.Find("Button_House_Out").gameObject.activeSelf);
 		}
 	}
 	//============================================================================
